@@ -1,0 +1,10 @@
+namespace AppLibrary.NewDesign
+{
+    /// <summary>
+    /// A selectable comment.
+    /// </summary>
+    public struct CommentItem
+    {
+        public string Name;
+    }
+}

@@ -1,0 +1,12 @@
+namespace AppLibrary.NewDesign
+{
+    /// <summary>
+    /// State reported while sending mail.
+    /// </summary>
+    public enum MailSendEvent
+    {
+        Error,
+        Sent,
+        ReadyForMail
+    }
+}

@@ -1,0 +1,10 @@
+namespace AppLibrary.NewDesign
+{
+    /// <summary>
+    /// Section header row in a list.
+    /// </summary>
+    public struct SectionItem : IListItem
+    {
+        public string Title;
+    }
+}

@@ -1,0 +1,12 @@
+namespace AppLibrary {
+    /// <summary>
+    /// Which kind of item an overview lists.
+    /// </summary>
+    public enum OverviewMode
+    {
+        Task,
+        Scheme,
+        Documentation,
+        Predefined
+    }
+}

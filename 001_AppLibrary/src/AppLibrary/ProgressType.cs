@@ -1,0 +1,10 @@
+namespace AppLibrary {
+    /// <summary>
+    /// Two-state progress of an item.
+    /// </summary>
+    public enum ProgressType
+    {
+        InProgress,
+        Done
+    }
+}

@@ -1,0 +1,10 @@
+namespace AppLibrary {
+    /// <summary>
+    /// Whether an item has a schedule.
+    /// </summary>
+    public enum ScheduleType
+    {
+        Scheduled,
+        Unscheduled
+    }
+}

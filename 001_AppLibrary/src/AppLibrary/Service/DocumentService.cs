@@ -1,0 +1,64 @@
+using AppLibrary.Model;
+using AppLibrary.NewDesign;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace AppLibrary.Service
+{
+    /// <summary>
+    /// Service for document folders and spreadsheet documents, exposed as a lazily created
+    /// singleton. Creation is not locked.
+    /// </summary>
+    public class DocumentService : BaseServiceAsync
+    {
+        private static DocumentService _currentInstance;
+
+        public static DocumentService Current
+        {
+            get
+            {
+                if (_currentInstance == null)
+                {
+                    _currentInstance = new DocumentService();
+                }
+                return _currentInstance;
+            }
+        }
+
+        public async Task<Result> GetDocuments(int masterProjectId)
+        {
+            var url = Constants.BaseUrl + "DocumentFolders/GetByMasterProjectId?masterProjectId=" + masterProjectId;
+
+            // Timeout argument of 600000, which is 10 minutes if it is in milliseconds.
+            var result = await CreateGet<List<DocumentFolder>>(url, 600000, _defaultCts.Token);
+            return result;
+        }
+
+        public async Task<Result> GetGlobalDocuments()
+        {
+            var url = Constants.BaseUrl + "DocumentFolders/GetGlobal";
+
+            var result = await CreateGet<List<DocumentFolder>>(url, 600000, _defaultCts.Token);
+            return result;
+        }
+
+        public async Task<WorksheetRoot> GetExcel(string guid)
+        {
+            // This path starts with a slash after BaseUrl, unlike the other calls in this service.
+            var url = Constants.BaseUrl + "/Document/GetExcel?documentGuid=" + guid;
+
+            // ConfigureAwait(false) means callers may resume off the UI thread.
+            var result = await Get<WorksheetRoot>(url, 600000, _defaultCts.Token).ConfigureAwait(false);
+            return result;
+        }
+
+        public async Task<Result> SaveExcel(string guid, List<WorksheetCell> editedCells)
+        {
+            var url = Constants.BaseUrl + "/Document/SaveExcel?documentGuid=" + guid;
+
+            var result = await CreatePost<Result>(url, editedCells, 600000).ConfigureAwait(false);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System.Threading.Tasks;
+using AppLibrary.Model;
+using System.Web;
+namespace AppLibrary.Service
+{
+    public class LoginService : BaseServiceAsync
+    {
+        private static LoginService cCurrentInstance;
+
+        public static LoginService Current
+        {
+            get
+            {
+                if (cCurrentInstance == null) { cCurrentInstance = new LoginService(); }
+                return cCurrentInstance;
+            }
+        }
+
+        private LoginService()
+        {
+        }
+
+        public Task<Result> Login(string companyId, string userName, string password, string phoneBrand, string phoneModel, string versionNr, string phoneOS, string deviceIdentifier, string firebaseDeviceToken)
+        {
+            string url = string.Format(Constants.BaseUri, "api");
+            string requestUrl = url + "Login/Login/?companyid=" + companyId + "&userName=" + userName.Replace("&","%26") + "&password=" + HttpUtility.UrlEncode(password)
+               + "&phonebrand=" + phoneBrand + "&phonemodel=" + phoneModel + "&versionNr=" + versionNr + "&phoneOsVersion=" + phoneOS
+               + "&deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseDeviceToken;
+
+            var result = CreateGet<LoginResult>(requestUrl, 600000,_defaultCts.Token,true);
+            return result;
+        }
+
+        internal Task<Result> Logout(string deviceIdentifier)
+        {
+            return CreatePost(Constants.BaseUrl + "Login/Logout/?deviceIdentifier=" + deviceIdentifier, null, 600000);
+        }
+
+        internal Task<Result> UpdateTokenOnServer(string deviceIdentifier, string firebaseToken)
+        {
+            return CreatePost(Constants.BaseUrl + "Login/UpdateFirebaseToken/?deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseToken, null, 600000);
+        }
+
+        public Task<Result> UpdatePassword(string newPassword)
+        {
+            string url = Constants.BaseUrl + "Login/UpdatePassword/?password=" + HttpUtility.UrlEncode(newPassword);
+            var result = CreatePost<Result>(url, null, 600000);
+            return result;
+        }
+    }
+
+
+
+
+}

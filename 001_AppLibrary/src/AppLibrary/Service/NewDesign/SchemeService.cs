@@ -1,0 +1,181 @@
+using System;
+
+using AppLibrary.Model;
+
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+
+using Newtonsoft.Json;
+
+namespace AppLibrary.Service.NewDesign
+{
+    /// <summary>
+    /// Client for checklist schemes, their responses and reports. All requests share _defaultCts,
+    /// so CancelTasks stops every one of them that is still running.
+    /// </summary>
+    public class SchemeService : BaseServiceAsync
+    {
+        private static SchemeService _currentInstance;
+        public static SchemeService Current
+        {
+            get
+            {
+                if (_currentInstance == null)
+                {
+                    _currentInstance = new SchemeService();
+                }
+                return _currentInstance;
+            }
+        }
+
+        public void CancelTasks()
+        {
+            // After Cancel, the shared token stays cancelled; any later call that uses
+            // _defaultCts.Token sees a cancelled token.
+            _defaultCts.Cancel();
+        }
+
+        public async Task<Result> SchemeResponseGetMy(int menuItemId, int projectId, int from, int to, int? schemeId)
+        {
+            // A schemeId of 0 becomes null, and formats as an empty value, so 0 means "no scheme
+            // filter".
+            string urlSchemeResponseGetMy = Constants.BaseUrl + string.Format("Scheme/GetOwnResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
+                menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
+
+            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(urlSchemeResponseGetMy, 600000, _defaultCts.Token, false);            
+            return res;
+        }
+
+        public async Task<Result> SchemeResponseGetAll(int menuItemId, int projectId, int from, int to, int? schemeId)
+        {
+            string url = Constants.BaseUrl + string.Format("Scheme/GetAllResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
+                menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
+
+            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(url, 600000, _defaultCts.Token, false);
+            return res;
+        }
+
+        public async Task<Result> GetResponseForEdit(int headerId, bool hasScheme)
+        {
+            string uri = Constants.BaseUrl + string.Format("Scheme/GetResponseForEdit/?headerId={0}&hasScheme={1}", headerId, hasScheme);
+            var res = await CreateGet<SchemeResponseForEdit>(uri, 600000, _defaultCts.Token, false);
+            return res;
+        }
+
+        public async Task<Result> DownloadReport(List<int> schemeIds)
+        {
+            // Here the ids are sent as repeated "schemeIds=" pairs without brackets, unlike the
+            // task endpoints.
+            string url = Constants.BaseUrl + "Scheme/GetSchemePdfByIds/?schemeIds=" + string.Join("&schemeIds=", schemeIds);
+
+            Result res = new Result();
+
+            try
+            {
+                // This bypasses the base helpers, so neither the timeout nor the cancellation
+                // token applies to this download. The WebClient is never disposed.
+                WebClient client = new WebClient();
+                byte[] bytes = await client.DownloadDataTaskAsync(url);
+
+                res.Success = true;
+                res.Data = bytes;
+            }
+            catch (Exception ex)
+            {
+                // Any error is returned as a failed Result with the full exception text, not
+                // thrown. On success the data is the raw PDF bytes.
+                res.Success = false;
+                res.Message = ex.ToString();
+            }
+
+            return res;
+        }
+
+        public async Task<Result> SchemeSendRapport(ServiceEmailRapport mail)
+        {
+            string uri = Constants.BaseUrl + string.Format("Scheme/SendSchemePdf/");
+
+            Result res = await CreatePost<Result>(uri, mail, 600000);
+            return res;
+        }
+
+        public async Task<Result> SchemeByProjectIdGet(int schemeTypeId, int masterProjectId)
+        {
+            string url = Constants.BaseUrl + "Scheme/GetByMasterProjectId/?schemeTypeId=" + schemeTypeId + "&masterProjectId=" + masterProjectId;
+
+            // ConfigureAwait(false) means the code after the await can run off the UI thread.
+            Result res = await CreateGet<List<Scheme>>(uri: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+
+            return res;
+        }
+
+        public async Task<Result> PostResponseHeader(SchemeResponseHeader header)
+        {
+            string url = Constants.BaseUrl + "SchemeResponse/ResponseHeaderCreate/";            
+
+            Result res = await CreatePost(url, header, 600000);
+            return res;
+        }
+
+        public async Task<Result> PostResponse(SchemeQuestionResponse response)
+        {
+            string url = Constants.BaseUrl + "SchemeResponse/QuestionResponseCreate/";            
+
+            Result res = await CreatePost(url, response, 600000);
+            return res;            
+        }
+
+        public async Task<Result> ResponseHeaderGetNotDone(int menuItemId, int projectId)
+        {
+            string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderGetNotDone?menuItemId={0}&projectId={1}", menuItemId, projectId);
+
+            Result res = await CreateGet<List<SchemeResponseHeader>>(uri: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+
+            return res;
+        }
+
+        public async Task<Result> ResponseHeaderDelete(int headerId)
+        {
+            string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderDelete?headerID={0}", headerId);
+            Result res = await CreatePost(url, null, 600000);
+            return res;
+        }
+
+        public async Task<List<MinimalSchemeData>> GetMinimalSchemeData(int projectId, int menuItemId)
+        {
+            string url = string.Format("{0}Scheme/GetMinimalSchemeData?projectId={1}&menuItemId={2}", Constants.BaseUrl, projectId, menuItemId);
+
+            // GetAsObject hands back the object itself, not a Result, so what a failed call
+            // returns is decided by the base class.
+            var res = await GetAsObject<List<MinimalSchemeData>>(url, 600000, _defaultCts.Token, false);
+            return res;
+        }
+
+        public async Task<Scheme> GetSchemeById(int schemeId, int masterProjectId)
+        {
+            string url = string.Format("{0}Scheme/GetSchemeById?schemeId={1}&masterProjectId={2}", Constants.BaseUrl, schemeId, masterProjectId);
+
+            var res = await GetAsObject<Scheme>(url, 600000, _defaultCts.Token, false);
+
+            return res;
+        }
+
+        public async Task<System.Collections.Generic.List<PredefinedCheckpoint>> GetPredefinedCheckPoints(int projectId, int schemeId, int drawingRevId)
+        {
+            string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCheckPoints?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
+
+            var res = await GetAsObject<System.Collections.Generic.List<PredefinedCheckpoint>>(url, 600000, _defaultCts.Token, false);
+            return res;
+        }
+
+        public async Task<Result> GetPredefinedCountForDrawing(int projectId, int schemeId, int drawingRevId)
+        {
+            string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCountForDrawing?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
+
+            // The server reply is read as a tuple of saved and header counts.
+            var res = await CreateGet<(int countSaved, int countHeader)>(url, 600000, _defaultCts.Token, false);
+            return res;
+        }
+    }
+}

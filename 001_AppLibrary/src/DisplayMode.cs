@@ -1,0 +1,9 @@
+/// <summary>
+/// How a screen was opened, such as from a notification while in the background or foreground.
+/// </summary>
+public enum DisplayMode {
+    Read,
+    ViewFromBackground,
+    ViewFromForeground,
+    ViewWithoutAction
+}

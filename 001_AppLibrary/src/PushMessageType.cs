@@ -1,0 +1,13 @@
+/// <summary>
+/// Type of an incoming push message; None means no specific target.
+/// </summary>
+public enum PushMessageType {
+    None,
+    Task,
+    Document,
+    Drawing,
+    MultipleDocuments,
+    MultipleDrawings,
+    MultipleTasks,
+    CommunicationMessageRecieved
+}
