@@ -5,5 +5,7 @@ public enum DisplayMode {
     Read,
     ViewFromBackground,
     ViewFromForeground,
-    ViewWithoutAction
+    ViewWithoutAction,
+    None = Read,
+    DoNotShow = 4
 }

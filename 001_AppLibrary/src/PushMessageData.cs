@@ -1,6 +1,5 @@
 using Android.App;
 using AppLibrary;
-using AppLibrary.HelperFunctions;
 using Newtonsoft.Json;
 using System;
 

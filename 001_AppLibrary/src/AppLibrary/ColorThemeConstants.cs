@@ -4,6 +4,7 @@ using Android.App;
 
 namespace AppLibrary
 {
+    using Resource = ixdaNix.Resource;
     public class ColorThemeConstants
     {
         /// <summary>

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using AppLibrary.Database;
 using AppLibrary.Model;
 using AppLibrary.Service;
+using Task = System.Threading.Tasks.Task;
 
 namespace AppLibrary
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Gestures;
 using AppLibrary.Database;
 using AppLibrary.Model;
 using SharedModel;
@@ -266,7 +265,7 @@ namespace AppLibrary
 
                 var getResult = SchemeManager.Current.GetSchemeResponseHeaderBySchemeType(
                     ProjectModel.Current.SelectedProject.Id,
-                    menuItem.Id);
+                    menuItem.Id, new List<int>());
 
                 if (getResult.Success)
                 {

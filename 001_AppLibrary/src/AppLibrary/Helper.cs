@@ -847,7 +847,7 @@ namespace AppLibrary
 
             else
             {
-                var reports = (List<TimeRegModel.TimeReg>) responses.Data;
+                var reports = (List<Model.TimeRegModel.TimeReg>) responses.Data;
                 if (reports.Count > 0)
                 {
                     var result = await TimeRegHelper.Current.UploadTimeReg(reports);
@@ -2037,7 +2037,7 @@ namespace AppLibrary
         /// <summary>
         /// Loads responseheaders where headerStatus not is 10.
         /// </summary>
-        public async Task<Result> GetSchemeResponseHeadersInProgress(int projectId, int schemeTypeId, List<int> schemeIds)
+        public async Task<Result> GetSchemeResponseHeadersInProgress(int projectId, int schemeTypeId, List<int> schemeIds = null)
         {
             // Reads the local in-progress headers, then, when online, merges in the open headers
             // from the server. Every server header is marked status 8, and its responses status 9.

@@ -8,6 +8,7 @@ using AppLibrary.Service;
 
 namespace AppLibrary
 {
+    using Task = System.Threading.Tasks.Task;
     public class LoginHelper
     {
         public bool LoggedIn

@@ -49,7 +49,7 @@ namespace AppLibrary
                // no project is selected, as in global mode.
                result = await Task.Run(() =>
                {
-                   return EntrepriseHelper.Current.EntrepriseGetAll(currentProject != null ? currentProject.MasterProjectId : 0);
+                   return Helper.Current.EntrepriseGetAll(currentProject != null ? currentProject.MasterProjectId : 0);
                });
 
                if (result.Success)

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using AppLibrary.Database;
 using AppLibrary.Model;
 using AppLibrary.Model.TimeRegModel;
-using AppLibrary.Model.TimeRegModel.Responses;
+using AppLibrary.NewDesign;
 using AppLibrary.Service;
 using ClockIn = AppLibrary.Model.TimeRegModel.ClockIn;
 

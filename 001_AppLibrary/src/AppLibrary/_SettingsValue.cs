@@ -51,6 +51,10 @@ namespace AppLibrary
             BothOptions = 0,
             AlwaysLocal = 1,
             AlwaysServer = 2,
+            AlwaysAsk = BothOptions,
+            Standard = BothOptions,
+            ShowOnSave = BothOptions,
+            AskSaveMode = BothOptions,
         }
 
         /// <summary>

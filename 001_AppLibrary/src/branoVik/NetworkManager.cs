@@ -2,8 +2,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using branoVik.Helpers;
-using branoVik.InterFaces.Local;
 using System;
 using System.Net;
 using System.Net.Sockets;

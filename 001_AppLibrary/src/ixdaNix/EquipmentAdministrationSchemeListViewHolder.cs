@@ -15,7 +15,8 @@ namespace ixdaNix
 			public enum IconMode
 			{
 				Arrow,
-				Checkmark
+				Checkmark,
+				Check = Checkmark
 			}
 
 			public TextView SchemeText { get; set; }

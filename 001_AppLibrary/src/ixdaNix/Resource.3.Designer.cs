@@ -543,6 +543,18 @@ namespace ixdaNix {
 			
 			// aapt resource value: 0x7f0a0060
 			public const int white = 2131361888;
+
+			// aapt resource value: 0x7f0a00b3
+			public const int BarOrange = 2131361971;
+
+			// aapt resource value: 0x7f0a00b4
+			public const int main_color = 2131361972;
+
+			// aapt resource value: 0x7f0a00b5
+			public const int main_color_darker = 2131361973;
+
+			// aapt resource value: 0x7f0a00b6
+			public const int menu_background_color = 2131361974;
 			
 			static Color() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -6,7 +6,6 @@ namespace ixdaNix {
 	/// <summary>
 	///  Auto-generated class that provide access to all resources in the project.
 	/// </summary>
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource {
 		
 		public partial class Id {

@@ -6,7 +6,6 @@ namespace ixdaNix {
 	/// <summary>
 	///  Resource class
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource {
 		public partial class Styleable {
 			

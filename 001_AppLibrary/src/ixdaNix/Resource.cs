@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 namespace ixdaNix {
-[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 public partial class Resource {
         public partial class Drawable {
             // aapt resource value: 0x7f020000

@@ -1,7 +1,5 @@
 using Android.Content;
-using Android.Database;
 using Android.Widget;
-using AppLibrary.Helper;
 using AppLibrary.Model;
 using Mono.Data.Sqlite;
 using System;
@@ -604,7 +602,7 @@ namespace AppLibrary.Database
                         login.Password = reader["Password"].ToString();
                         login.Username = reader["Username"].ToString();
                         login.ProjectOverviewHeadline = reader["ProjectOverviewHeadline"].ToString();
-                        login.TimeRegMode = (TimeRegModel.TimeRegSetting.TimeRegMode)int.Parse(reader["TimeRegMode"].ToString());
+                        login.TimeRegMode = (Model.TimeRegModel.TimeRegSetting.TimeRegMode)int.Parse(reader["TimeRegMode"].ToString());
                         var colorTheme = reader["ColorTheme"].ToString();
                         if (!string.IsNullOrEmpty(colorTheme))
                         {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Mono.Data.Sqlite;
 using System.Data;
 using AppLibrary.Database;
-using AppLibrary.General;
 using AppLibrary.Model;
 using System;
 

@@ -8,6 +8,7 @@ using Mono.Data.Sqlite;
 
 namespace AppLibrary.Database
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Stores and reads predefined checkpoints in the customer database file, and counts them per
     /// project, form and form type.
@@ -275,7 +276,7 @@ namespace AppLibrary.Database
         /// <param name="schemeId">Scheme ID</param>
         /// <param name="menuItemIds">Menu item ids, passing null will get all counts</param>
         /// <param name="answered">Answered, passing false will count the unanswered checkpoints</param>
-        public static Dictionary<int, (int awaiting, int overdue)> GetPredefinedCount(int projectId, int schemeId, int[] menuItemIds, int drawingRevId, bool answered = false)
+        public static Dictionary<int, (int awaiting, int overdue)> GetPredefinedCount(int projectId, int schemeId, int[] menuItemIds = null, int drawingRevId = 0, bool answered = false)
         {
             // Key 0 holds the total when menuItemIds is null; otherwise each key is a menu item
             // id, used as a form type id.
@@ -364,7 +365,7 @@ namespace AppLibrary.Database
         /// Async form of the count, except that here rows are not limited to SchemeResponseId = 0,
         /// so checkpoints already holding a form id are also counted.
         /// </summary>
-        public static async Task<Dictionary<int, (int awaiting, int overdue)>> GetPredefinedCountAsync(int projectId, int schemeId, int[] menuItemIds, int drawingRevId, bool answered = false)
+        public static async Task<Dictionary<int, (int awaiting, int overdue)>> GetPredefinedCountAsync(int projectId, int schemeId, int[] menuItemIds = null, int drawingRevId = 0, bool answered = false)
         {
             Dictionary<int, (int awaiting, int overdue)> data = new Dictionary<int, (int awaiting, int overdue)>();
             using (SqliteConnection conn = new SqliteConnection(ConnectionString))

@@ -11,6 +11,7 @@ using static AppLibrary.Model.Contact;
 
 namespace AppLibrary.Database
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Singleton data access for projects and folders. Each public operation opens its own
     /// connection, except the helpers that take a SqliteCommand, which join the caller's

@@ -90,22 +90,22 @@ namespace AppLibrary.Database
                                                     VALUES 
                                                     (@Id,@Name,@MasterTypeId,@OrderBy,@IconId,@MandatoryPlacementText,@AllowBarcodeAsLocation,@AllowCreate,@AllowSeeOwn,@AllowSeeAll,@AllowMapMarking, @ColoringMode, @AllowAnswerAllWithDefaultValue, @IsForInspection, @TerminologyLocationText, @DefaultAddToDeadline, @FilteredEntrepriseIds, @AssigneeSetting, @ModuleType, @Active, @ShowLocation)";
 
-                                cmd.Parameters.Add(new SqliteParameter("Id", System.Data.DbType.Int32)).Value = item.Id;
-                                cmd.Parameters.Add(new SqliteParameter("Name", System.Data.DbType.String)).Value = item.Name;
-                                cmd.Parameters.Add(new SqliteParameter("MasterTypeId", System.Data.DbType.Int32)).Value = item.MasterTypeId;
-                                cmd.Parameters.Add(new SqliteParameter("OrderBy", System.Data.DbType.Int32)).Value = item.OrderBy;
-                                cmd.Parameters.Add(new SqliteParameter("IconId", System.Data.DbType.Int32)).Value = item.IconId;
+                                cmd.Parameters.Add(new SqliteParameter("Id", System.Data.DbType.Int32) { Value = item.Id });
+                                cmd.Parameters.Add(new SqliteParameter("Name", System.Data.DbType.String) { Value = item.Name });
+                                cmd.Parameters.Add(new SqliteParameter("MasterTypeId", System.Data.DbType.Int32) { Value = item.MasterTypeId });
+                                cmd.Parameters.Add(new SqliteParameter("OrderBy", System.Data.DbType.Int32) { Value = item.OrderBy });
+                                cmd.Parameters.Add(new SqliteParameter("IconId", System.Data.DbType.Int32) { Value = item.IconId });
                                 // Booleans are stored as 1/0. The readers treat only the text "1"
                                 // as true.
-                                cmd.Parameters.Add(new SqliteParameter("AllowCreate", System.Data.DbType.Int32)).Value = item.AllowCreate ? 1 : 0;
-                                cmd.Parameters.Add(new SqliteParameter("AllowSeeOwn", System.Data.DbType.Int32)).Value = item.AllowSeeOwn ? 1 : 0;
-                                cmd.Parameters.Add(new SqliteParameter("AllowSeeAll", System.Data.DbType.Int32)).Value = item.AllowSeeAll ? 1 : 0;
-                                cmd.Parameters.Add(new SqliteParameter("AllowMapMarking", System.Data.DbType.Int32)).Value = item.AllowMapMarking ? 1 : 0;
+                                cmd.Parameters.Add(new SqliteParameter("AllowCreate", System.Data.DbType.Int32) { Value = item.AllowCreate ? 1 : 0 });
+                                cmd.Parameters.Add(new SqliteParameter("AllowSeeOwn", System.Data.DbType.Int32) { Value = item.AllowSeeOwn ? 1 : 0 });
+                                cmd.Parameters.Add(new SqliteParameter("AllowSeeAll", System.Data.DbType.Int32) { Value = item.AllowSeeAll ? 1 : 0 });
+                                cmd.Parameters.Add(new SqliteParameter("AllowMapMarking", System.Data.DbType.Int32) { Value = item.AllowMapMarking ? 1 : 0 });
                                 // The enum is stored as its integer value. The readers cast it
                                 // straight back, so renumbering ColoringMode would change what
                                 // existing rows mean.
-                                cmd.Parameters.Add(new SqliteParameter("ColoringMode", System.Data.DbType.Int16)).Value = (int)item.ColoringMode;
-                                cmd.Parameters.Add(new SqliteParameter("IsForInspection", System.Data.DbType.Int32)).Value = item.IsForInspection ? 1 : 0;
+                                cmd.Parameters.Add(new SqliteParameter("ColoringMode", System.Data.DbType.Int16) { Value = (int)item.ColoringMode });
+                                cmd.Parameters.Add(new SqliteParameter("IsForInspection", System.Data.DbType.Int32) { Value = item.IsForInspection ? 1 : 0 });
                                 cmd.Parameters.AddWithValue("MandatoryPlacementText", item.MandatoryPlacementText ? 1 : 0);
                                 cmd.Parameters.AddWithValue("AllowAnswerAllWithDefaultValue", item.AllowAnswerAllWithDefaultValue ? 1 : 0);
                                 cmd.Parameters.AddWithValue("TerminologyLocationText", item.TerminologyLocationText);
@@ -137,9 +137,9 @@ namespace AppLibrary.Database
                                                             (MenuId,Key,Value)
                                                             VALUES
                                                             (@MenuId,@Key,@Value)";
-                                        cmd.Parameters.Add(new SqliteParameter("MenuId", System.Data.DbType.Int32)).Value = item.Id;
-                                        cmd.Parameters.Add(new SqliteParameter("Key", System.Data.DbType.String)).Value = property.Key;
-                                        cmd.Parameters.Add(new SqliteParameter("Value", System.Data.DbType.String)).Value = property.Value;
+                                        cmd.Parameters.Add(new SqliteParameter("MenuId", System.Data.DbType.Int32) { Value = item.Id });
+                                        cmd.Parameters.Add(new SqliteParameter("Key", System.Data.DbType.String) { Value = property.Key });
+                                        cmd.Parameters.Add(new SqliteParameter("Value", System.Data.DbType.String) { Value = property.Value });
                                         cmd.ExecuteNonQuery();
                                         cmd.Parameters.Clear();
                                     }
@@ -512,8 +512,8 @@ namespace AppLibrary.Database
                                 cmd.CommandText = @"insert or replace INTO project_menuItem
                                                     (ProjectId, MenuItemId, MandatoryDrawingMarking, HasSchemes) VALUES (@ProjectId, @MenuItemId, @MandatoryDrawingMarking, @HasSchemes)";
 
-                                cmd.Parameters.Add(new SqliteParameter("ProjectId", System.Data.DbType.Int32)).Value = item.ProjectId;
-                                cmd.Parameters.Add(new SqliteParameter("MenuItemId", System.Data.DbType.Int32)).Value = item.MenuItemId;
+                                cmd.Parameters.Add(new SqliteParameter("ProjectId", System.Data.DbType.Int32) { Value = item.ProjectId });
+                                cmd.Parameters.Add(new SqliteParameter("MenuItemId", System.Data.DbType.Int32) { Value = item.MenuItemId });
                                 // Stored as 1/0. The project menu query compares HasSchemes = 1
                                 // and reads MandatoryDrawingMarking as "1".
                                 cmd.Parameters.AddWithValue("MandatoryDrawingMarking", item.MandatoryDrawingMarking ? 1 : 0);
@@ -777,7 +777,7 @@ namespace AppLibrary.Database
                 Dictionary<string, string> properties = new Dictionary<string, string>();
 
                 cmd.CommandText = "Select * from ProjectMenuProperties WHERE MenuId=@MenuId";
-                cmd.Parameters.Add(new SqliteParameter("MenuId", System.Data.DbType.Int32)).Value = menuId;
+                cmd.Parameters.Add(new SqliteParameter("MenuId", System.Data.DbType.Int32) { Value = menuId });
 
                 using (var reader = cmd.ExecuteReader())
                 {

@@ -1,7 +1,5 @@
-using AppLibrary.Enum;
 using AppLibrary.Helpers;
 using AppLibrary.Model;
-using AppLibrary.WebService.Models;
 using Mono.Data.Sqlite;
 using Newtonsoft.Json;
 using System;

@@ -5,7 +5,6 @@ namespace AppLibrary.Database
     using Newtonsoft.Json;
     using System.Collections.Generic;
     using System.Linq;
-    using Helper;
     using Microsoft.AppCenter.Crashes;
     using System;
     using AppLibrary;

@@ -1,4 +1,3 @@
-using AppLibrary.Manager;
 using Microsoft.AppCenter.Crashes;
 using Mono.Data.Sqlite;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Mono.Data.Sqlite;
 using Newtonsoft.Json;
 using AppLibrary.Model;
-using static AppLibrary.Model.SchemeQuestionAnswerConditionSelection;
 using System.Linq;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;

@@ -1,7 +1,4 @@
-using AppLibrary.DAL;
-using AppLibrary.Helper;
 using AppLibrary.Model;
-using Java.IO;
 using Java.Lang;
 using Mono.Data.Sqlite;
 using System;

@@ -9,6 +9,7 @@ using Mono.Data.Sqlite;
 
 namespace AppLibrary.Database
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Singleton that reads and writes the Settings and AutoCompleteValues tables. Every method
     /// opens its own connection and disposes it before returning.
@@ -262,8 +263,8 @@ namespace AppLibrary.Database
                                                 (Key, Value) 
                                                 VALUES 
                                                 (@Key, @Value)";
-                            cmd.Parameters.Add(new SqliteParameter("Key", DbType.String)).Value = key;
-                            cmd.Parameters.Add(new SqliteParameter("Value", DbType.String)).Value = value;
+                            cmd.Parameters.Add(new SqliteParameter("Key", DbType.String) { Value = key });
+                            cmd.Parameters.Add(new SqliteParameter("Value", DbType.String) { Value = value });
 
                             cmd.ExecuteNonQuery();
                             trans.Commit();
@@ -305,8 +306,8 @@ namespace AppLibrary.Database
                             cmd.Transaction = trans;
 
                             cmd.CommandText = @"UPDATE Settings SET Value=@Value WHERE Key=@Key;";
-                            cmd.Parameters.Add(new SqliteParameter("Key", DbType.String)).Value = key;
-                            cmd.Parameters.Add(new SqliteParameter("Value", DbType.String)).Value = value;
+                            cmd.Parameters.Add(new SqliteParameter("Key", DbType.String) { Value = key });
+                            cmd.Parameters.Add(new SqliteParameter("Value", DbType.String) { Value = value });
 
                             cmd.ExecuteNonQuery();
                             trans.Commit();

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace AppLibrary.Database
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Local SQLite store for time registration data: per-project settings, questions, list
     /// options, answer values, activities, time entries with their responses, and the clock-in.

@@ -1,12 +1,10 @@
 using AppLibrary.Database;
-using AppLibrary.DependencyServices;
 using AppLibrary.Localization;
 using AppLibrary.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static AppLibrary.Model.TaskStatus;
 
 namespace AppLibrary.Helpers
 {

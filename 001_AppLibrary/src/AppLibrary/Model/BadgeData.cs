@@ -31,7 +31,7 @@ namespace AppLibrary.Model
 		/// Fills FilteredTaskCounts by merging statuses that share a colour. Statuses not found in
 		/// the given list are dropped, and zero counts are skipped.
 		/// </summary>
-		public async Task CreateFilteredCounts(List<TaskStatus> statuses)
+		public async System.Threading.Tasks.Task CreateFilteredCounts(List<TaskStatus> statuses)
 		{
 			var combinedStatuses = new Dictionary<string, int>();
 			if (TaskCount != null)

@@ -32,14 +32,4 @@ namespace AppLibrary.Model
         public bool TimeRegBlockChanges { get; set; }
     }
 
-    public class ColorTheme
-    {
-        public int Id { get; set; }
-        public string Color1 { get; set; }
-        public string Color2 { get; set; }
-        public string Color3 { get; set; }
-        public string Color4 { get; set; }
-        public string Color5 { get; set; }
-        public string Name { get; set; }
-    }
 }

@@ -5,6 +5,7 @@ namespace AppLibrary.Model
         public string uid { get; set; }
         public string description { get; set; }
         public int type { get; set; }
+        public static class DocumentationType { public const int Picture = (int)Constants.DocumentationType.Image; }
 
         /// <summary>
         /// With no parameterless constructor, Newtonsoft fills this one by matching parameter

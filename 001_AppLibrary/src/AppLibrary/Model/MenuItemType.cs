@@ -8,6 +8,7 @@ namespace AppLibrary.Model
         Documentation = 1,
         Scheme = 2,
         SchemeWithDescription = 3,
-        Assignment = 4
+        Assignment = 4,
+        TaskList = Assignment
     }
 }

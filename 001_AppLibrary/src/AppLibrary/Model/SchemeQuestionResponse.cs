@@ -34,6 +34,7 @@ namespace AppLibrary.Model
 			}
 		}
 		public int ServerId { get; set; }
+		public System.Collections.Generic.List<SchemeQuestionOptionResponse> Values { get; set; }
 
 		/// <summary>
 		/// Converts the stored value into display text by answer type; a null type returns the raw

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AppLibrary.NewDesign.Question.HeaderOnly;
 
 namespace AppLibrary.Model
 {

@@ -1,16 +1,15 @@
 using AppLibrary.Model;
 using AppLibrary.ViewModels;
 using AppLibrary.ViewModels.NewDesign;
-using ClanceysLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static AppLibrary.NewDesign.TaskCommentModel;
-using static SharedModel.HtmlForMail;
 
 namespace AppLibrary.NewDesign
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Lists documentation headers page by page, either the user's own or all of them, and collects
     /// their markings for one drawing.

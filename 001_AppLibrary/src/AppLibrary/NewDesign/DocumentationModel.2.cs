@@ -8,22 +8,20 @@ using AppLibrary.Model;
 using Android.Locations;
 using System.Data;
 using static AppLibrary.Model.AddDocumentationMapModel;
-using static AppLibrary.Model.SettingsValues;
 using AppLibrary.ViewModels.NewDesign;
-using Java.Sql;
-using Android.Support.V4.App;
 using Android.Util;
 using ixdaNix.Utils;
-using AppLibrary.Utils;
 
 namespace AppLibrary.NewDesign
 {
+	using Task = System.Threading.Tasks.Task;
+	using SaveMode = AppLibrary.SettingsValues.SaveMode;
 	/// <summary>
 	/// One shared instance holds the record being edited. The maps below link each response,
 	/// scheme, question or task to its documentation header id, so reopening reuses the same
 	/// header.
 	/// </summary>
-	public class DocumentationModel
+	public partial class DocumentationModel
 	{
 		#region Dictionaries to store one docunumentation per response
 		private Dictionary<int, int> _taskDocumentationIds = null;

@@ -8,6 +8,7 @@ namespace AppLibrary.NewDesign
         Documentation,
         Scheme,
         Task,
-        SchemeQuestion
+        SchemeQuestion,
+        QuestionNote = SchemeQuestion
     }
 }

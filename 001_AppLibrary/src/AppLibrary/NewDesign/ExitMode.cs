@@ -9,6 +9,7 @@ namespace AppLibrary.NewDesign
         Local = 0x01,
         Server = 0x02,
         ShowInspectionNote = 0x03,
-        AddEquipmentAdministrationInspectionNote = 0x04
+        AddEquipmentAdministrationInspectionNote = 0x04,
+        None = Cancel
     }
 }

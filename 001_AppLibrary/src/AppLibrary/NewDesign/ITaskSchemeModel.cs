@@ -7,6 +7,7 @@ using AppLibrary.Model;
 
 namespace AppLibrary.NewDesign
 {
+    using Task = System.Threading.Tasks.Task;
 
 	public abstract class ITaskSchemeModel
 	{

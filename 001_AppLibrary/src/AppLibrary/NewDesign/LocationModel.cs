@@ -8,6 +8,7 @@ using AppLibrary.Localization;
 using AppLibrary.Model;
 
 namespace AppLibrary.NewDesign {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// One shared instance holds the placement state between screens until Setup or CleanUp resets
 	/// it.

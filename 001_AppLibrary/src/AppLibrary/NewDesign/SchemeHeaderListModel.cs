@@ -9,6 +9,7 @@ using AppLibrary.Model;
 
 namespace AppLibrary.NewDesign
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Holds one paging list of checklist registrations for a scheme, merging server pages with the
 	/// user's own synced in-progress ones.

@@ -8,6 +8,7 @@ using AppLibrary.Model;
 using AppLibrary.Service.NewDesign;
 
 namespace AppLibrary.NewDesign {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Holds the checklist list, folder navigation, the selected scheme and its current question.
 	/// It is shared through Current.

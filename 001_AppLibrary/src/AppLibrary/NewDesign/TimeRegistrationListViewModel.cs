@@ -9,6 +9,7 @@ using AppLibrary.Model.TimeRegModel;
 using AppLibrary.Service;
 
 namespace AppLibrary.NewDesign {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// View model for a project's time registrations, merging device-stored entries with server
     /// entries and building display labels for each.

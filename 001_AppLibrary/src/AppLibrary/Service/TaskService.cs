@@ -40,7 +40,7 @@ namespace AppLibrary.Service
             // Status ids are repeated as taskStatusIds[]=a&taskStatusIds[]=b. An empty list still
             // emits one empty taskStatusIds[]= pair. The bool prints as True or False.
             var url = Constants.BaseUrl + "Task/ReadoutTasks?taskStatusIds[]=" + string.Join("&taskStatusIds[]=", taskStatusIds) + "&withImages=" + withDrawing + "&projectId=" + projectId;
-            return base.CreateGet<Model.TaskReadout>(url, 600000);
+            return base.CreateGet<TaskReadout>(url, 600000);
         }
 
         /// <summary>

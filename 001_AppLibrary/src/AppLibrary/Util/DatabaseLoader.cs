@@ -1,13 +1,10 @@
-using AppLibrary.Exceptions;
 using AppLibrary.Helpers;
 using AppLibrary.Model;
-using AppLibrary.RCCConnection;
 using GoogleMaps.LocationServices;
 using MetadataExtractor;
 using MetadataExtractor.Formats.Exif;
 using Mono.Data.Sqlite;
 using Newtonsoft.Json;
-using Org.Apmem.Tools.Layouts;
 using System;
 using System.IO;
 using System.Net;
@@ -15,7 +12,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Reflection.Emit;
 using System.Threading.Tasks;
-using static Android.Util.EventLogTags;
 
 namespace AppLibrary.Util
 {

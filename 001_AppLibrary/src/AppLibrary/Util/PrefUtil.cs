@@ -1,8 +1,6 @@
 using Android.Content;
-using Android.Preferences;
 using Newtonsoft.Json;
 using System.Text;
-using static Android.Content.ClipData;
 
 namespace AppLibrary.Util
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using AppLibrary.DependencyServices;
 using AppLibrary.Helpers;
 using AppLibrary.Localization;
 using AppLibrary.Model;
 using AppLibrary.NewDesign;
-using AppLibrary.RCCConnection;
 using AppLibrary.Service;
-using AppLibrary.UI;
 using AppLibrary.ViewModels.NewDesign;
 
 namespace AppLibrary.Util

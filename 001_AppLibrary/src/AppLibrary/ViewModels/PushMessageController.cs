@@ -4,7 +4,6 @@ using AppLibrary.Model;
 using AppLibrary.NewDesign;
 using AppLibrary.Service;
 using AppLibrary.Service.NewDesign;
-using AppLibrary.ServicesSupport;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace AppLibrary.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
     public class PushMessageController
     {
         private static readonly int PAGE_SIZE = 20;

@@ -7,7 +7,6 @@ using AppLibrary.ViewModels.NewDesign;
 using AppLibrary.ViewModels.NewArchitecture.Task;
 
 using branoVik;
-using branoVik.NewDesign;
 
 using System;
 using System.Collections.Generic;
@@ -21,8 +20,6 @@ using System.Linq;
 
 using TaskStatus = AppLibrary.Model.TaskStatus;
 using Task = AppLibrary.Model.Task;
-using AppLibrary.ViewModels.NewArchitecture.Task.Inspection;
-using AppLibrary.ViewModels.Operations.Archive;
 
 namespace AppLibrary.ViewModels.NewDesign
 {

@@ -1,9 +1,7 @@
 using System;
 
 using System.Collections.Generic;
-using AppLibrary.Const;
 using AppLibrary.Database;
-using AppLibrary.Exceptions;
 using AppLibrary.Helpers.NewArchitecture;
 using AppLibrary.Localization;
 using AppLibrary.Model;
@@ -12,11 +10,10 @@ using System.Threading.Tasks;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using DataConnect;
-using Environment = AppLibrary.Const.Environment;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Screen model for creating or editing one piece of equipment. It holds the chosen storages,
     /// type, status, field values, status schemes, inspections and documents, and turns them into

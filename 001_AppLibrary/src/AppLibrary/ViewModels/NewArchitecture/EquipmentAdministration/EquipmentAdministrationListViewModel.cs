@@ -6,7 +6,6 @@ using AppLibrary.Helpers;
 using AppLibrary.Helpers.NewArchitecture;
 using AppLibrary.Localization;
 using AppLibrary.Model;
-using AppLibrary.Services;
 using branoVik;
 using System;
 using System.Collections.Generic;
@@ -17,8 +16,10 @@ using static AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration.Equip
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Resource = ixdaNix.Resource;
     public class EquipmentAdministrationListViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         public const string MOVED_EQUIPMENT_IDS_KEY = "moved_equipment_ids";
         public const string IS_MAIN_STORAGE_KEY = "is_main_storage";
         public const string NEW_STORAGE_ID_KEY = "new_storage_id";
@@ -1015,7 +1016,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             CreateEquipment,
             CreateMainStorage,
             CreateProjectStorage,
-            DoNothing
+            DoNothing,
+            OK = GoToEquipment
         }
 
         public enum CreateOption

@@ -8,8 +8,10 @@ using AppLibrary.NewDesign;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     public class EquipmentAdministrationSchemeListViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         #region Constants
         public const string SCHEME_LIST_KEY = "scheme_list";
         public const string STORAGE_ID_KEY = "storage_id";

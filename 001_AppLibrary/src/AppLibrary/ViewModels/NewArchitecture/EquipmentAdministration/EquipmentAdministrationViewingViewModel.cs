@@ -11,15 +11,10 @@ using AppLibrary.Model;
 using AppLibrary.NewDesign;
 using AppLibrary.Service.NewDesign;
 using branoVik;
-using branoVik.Entity;
-using branoVik.Entity.Enums;
-using branoVik.NewDesign.Constants;
-using branoVik.NewDesign.ViewModels;
-using branoVik.NewDesign.ViewModels.EquipmentAdmin;
-using CustomColors = AppLibrary.NewDesign.CustomColors;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+	using Task = System.Threading.Tasks.Task;
 	public class EquipmentAdministrationViewingViewModel : ViewModel, IThumbnailProvider
 	{
 		public enum ActionType
@@ -714,7 +709,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				if (_equipment.StatusSchemeIds != null && _equipment.StatusSchemeIds.ContainsKey(_equipment.StatusId))
 				{
 					var schemeId = _equipment.StatusSchemeIds[_equipment.StatusId];
-					var schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId);
+					var schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId, 0);
 					var storage = await ProductManager.Current.GetEquipmentStorage(_equipment.StorageId);
 					// The project must be selected before the scheme is opened. storage is
 					// dereferenced without a null check.
@@ -764,7 +759,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				// success false.
 				if (NetworkManager.IsConnected)
 				{
-					schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId);
+					schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId, 0);
 				}
 				else
 				{
@@ -1204,7 +1199,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 			// notifies listeners.
 			_equipment.Deleted = true;
 
-			var result = await EquipmentService.Current.DeleteEquipment(_equipment.Id);
+			var result = await EquipmentService.Current.DeleteEquipment(_equipment.Id, "");
 			
 			if (_equipment.EquipmentInspections != null)
 			{

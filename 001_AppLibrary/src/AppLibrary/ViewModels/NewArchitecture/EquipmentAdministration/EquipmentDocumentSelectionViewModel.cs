@@ -9,12 +9,14 @@ using AppLibrary.Service;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// One level of the shared document library; picking a folder opens another instance of this
     /// screen with that folder's contents passed through the message keys.
     /// </summary>
     public class EquipmentDocumentSelectionViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         #region Constants
         public const string DOCUMENTS_KEY = "documents";
         public const string FOLDERS_KEY = "folders";

@@ -7,6 +7,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
     public class EquipmentVideoPlayerViewModel : ViewModel
     {
+        protected override System.Collections.Generic.Dictionary<string, Type> ExpectedData => new System.Collections.Generic.Dictionary<string, Type>();
         #region Constants
         public const string URL_KEY = "url";
         #endregion

@@ -18,6 +18,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 	/// </summary>
 	public class SelectEquipmentStorageViewModel : ViewModel
 	{
+		protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
 		public enum ActionType
 		{
 			LoadNextStructure,

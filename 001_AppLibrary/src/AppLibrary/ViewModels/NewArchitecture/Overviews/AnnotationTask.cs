@@ -1,5 +1,4 @@
 using AppLibrary.Model;
-using AppLibrary.Organization.Models;
 using AppLibrary.Service;
 using GoogleMaps.LocationServices;
 

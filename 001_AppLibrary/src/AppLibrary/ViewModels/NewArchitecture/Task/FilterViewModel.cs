@@ -18,6 +18,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
     /// </summary>
     public class FilterViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         public static string TextProfessions => TextManager.Current.Get("App.SyncContent", "Entrepriser");
         public static string TextUserGroups => TextManager.Current.Get("App.SyncContent", "UserGroups");
         public static string TextUsers => TextManager.Current.Get("App.SyncContent", "Users");
@@ -104,7 +105,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
 
                 // Uses the selected project's master project, falling back to the project id in
                 // the stored settings.
-                Result resultEntreprises = await System.Threading.Tasks.Task.Run(() => EntrepriseHelper.Current.EntrepriseGetAll(ProjectModel.Current.SelectedProject?.MasterProjectId ?? _currentSettings.ProjectId));
+                Result resultEntreprises = await System.Threading.Tasks.Task.Run(() => Helper.Current.EntrepriseGetAll(ProjectModel.Current.SelectedProject?.MasterProjectId ?? _currentSettings.ProjectId));
                 if (resultEntreprises.Success)
                 {
                     var entreprises = resultEntreprises.GetData<List<Entreprise>>();

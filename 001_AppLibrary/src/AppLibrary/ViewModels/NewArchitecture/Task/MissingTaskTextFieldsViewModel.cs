@@ -17,6 +17,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
     /// </summary>
     public class MissingTaskTextFieldsViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         public const string TASK_ID_KEY = "task_id";
         public const string FIELD_IDS_KEY = "field_ids";
         public const string STATUS_KEY = "status";
@@ -32,7 +33,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
         public enum ActionType
         {
             GoToTaskSchemeView,
-            GoToTaskCommentView
+            GoToTaskCommentView,
+            AutoClose = GoToTaskSchemeView
         }
 
         public override async System.Threading.Tasks.Task<bool> Initialize()

@@ -1,11 +1,9 @@
 using AppLibrary.Database;
-using AppLibrary.Enums;
 using AppLibrary.Localization;
 using AppLibrary.Model;
 using AppLibrary.NewDesign;
 using AppLibrary.Service.NewDesign;
 using AppLibrary.Util;
-using AppLibrary.ViewModels.NewArchitecture.Inspections;
 using AppLibrary.ViewModels.NewDesign;
 using Newtonsoft.Json;
 using System;
@@ -17,6 +15,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
 {
     public class TaskListViewModel : ViewModel
     {
+        protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
         // Constants
         private const int PAGE_SIZE = 20;
 

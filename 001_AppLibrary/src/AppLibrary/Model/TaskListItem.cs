@@ -1,0 +1,9 @@
+namespace AppLibrary.Model
+{
+    /// <summary>
+    /// Row of the task list: a task, a section or a load-more row.
+    /// </summary>
+    public interface TaskListItem
+    {
+    }
+}
