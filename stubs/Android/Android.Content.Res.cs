@@ -63,12 +63,22 @@ namespace Android.Content.Res
             return Regex.Replace(text, @"\\(.)", m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "t" ? "\t" : m.Groups[1].Value);
         }
 
+        public bool GetBoolean(int id) => Value(id).Trim() == "true";
+
+        public Graphics.Drawables.Drawable GetDrawable(int id) => Graphics.Drawables.Drawable.FromResource(Application.Context, id);
+
         public Color GetColor(int id)
         {
             var text = Value(id).Trim();
             if (text.Length == 4 || text.Length == 5)
                 text = "#" + string.Concat(text.Substring(1).Select(c => new string(c, 2)));
             return Color.ParseColor(text);
+        }
+
+        internal string GetKey(int id)
+        {
+            LoadIds();
+            return idNames.TryGetValue(id, out var key) ? key : null;
         }
 
         string Value(int id)

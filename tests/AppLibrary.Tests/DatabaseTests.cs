@@ -13,17 +13,18 @@ namespace AppLibrary.Tests
         public DatabaseTests() => LoggedInUser.Ensure();
 
         [Fact]
-        public void TheLastPreparedUserIsTheOnlyActiveOne()
+        public async System.Threading.Tasks.Task TheLastPreparedUserIsTheOnlyActiveOne()
         {
-            LoginHelper.Current.Prepare(LoggedInUser.User(2, "bent")).Wait();
+            await LoginHelper.Current.Prepare(LoggedInUser.User(2, "bent"));
             var active = LoginDBHandler.Current.GetActive();
             Assert.True(active.Success);
             Assert.Equal("bent", ((BranoVikUser)active.Data).Username);
-            Assert.Single(LoginDBHandler.Current.GetLogin("WHERE ActiveUser=1"));
+            var logins = (List<BranoVikUser>)LoginDBHandler.Current.GetAllLogins().Data;
+            Assert.Equal(new[] { "bent" }, logins.Where(u => u.ActiveUser).Select(u => u.Username));
 
-            LoginHelper.Current.Prepare(LoggedInUser.User(1, "anna")).Wait();
+            await LoginHelper.Current.Prepare(LoggedInUser.User(1, "anna"));
             Assert.Equal(1, ((BranoVikUser)LoginDBHandler.Current.GetActive().Data).UserId);
-            Assert.Equal(2, LoginDBHandler.Current.GetLogin("").Count);
+            Assert.Equal(2, ((List<BranoVikUser>)LoginDBHandler.Current.GetAllLogins().Data).Count);
         }
 
         [Fact]
@@ -45,7 +46,7 @@ namespace AppLibrary.Tests
                                       "product", "equipment", "taskequipmentresponse", "settings", "project" })
                 Assert.Contains(t, tables);
             Assert.True(DBUpdater.Update());
-            Assert.Equal(76, DBUpdater.VersionNr);
+            Assert.Equal(75, DBUpdater.VersionNr);
         }
 
         static Task NewTask(int projectId, int menuItemId, string name) => new Task

@@ -119,7 +119,7 @@ namespace AppLibrary
         #endregion
 
         public const float RADIANS_PER_DEGREE = (float)(System.Math.PI / 180);
-        public static string BaseUri => "https://appapi4.branovik.example/{0}/";
+        public static string BaseUri => System.Environment.GetEnvironmentVariable("FIELDAPP_BASE_URI") ?? "https://appapi4.branovik.example/{0}/";
         /// <summary>
         /// The API key is placed in the path, for example key abc gives .../abc/. This requires a
         /// logged-in user.

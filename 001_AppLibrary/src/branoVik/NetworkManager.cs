@@ -23,7 +23,7 @@ namespace branoVik
                 try
                 {
                     using (var client = new WebClient())
-                    using (client.OpenRead("https://www.google.dk/"))
+                    using (client.OpenRead(string.Format(AppLibrary.Constants.BaseUri, "api")))
                         return true;
                 }
                 catch

@@ -519,7 +519,7 @@ namespace ixdaNix
                         {
                             // The optional local copy keeps the raw, unrotated bytes. Any failure
                             // here is ignored so it cannot block the main save path.
-                            var filename = Storage.GetStoragePath(externalStorage: true) + System.DateTime.Now.Ticks + ".jpg";
+                            var filename = Storage.GetStoragePath(true) + System.DateTime.Now.Ticks + ".jpg";
                             using (var outStream = new System.IO.FileStream(filename, System.IO.FileMode.Create))
                             {
                                 outStream.Write(imageBytes, 0, imageBytes.Length);

@@ -133,7 +133,7 @@ namespace ixdaNix
                     // The app's version name and the device manufacturer are passed to the
                     // download. The one flag that is not a literal true follows the user's
                     // offline-mode setting.
-                    bool success = AppLibrary.Helper.Current.GetOfflineContent(CompleteDone, version, Build.Manufacturer, true, true, true, true, true, true, true, true, true, AppLibrary.SettingsHelper.Current.OfflineModeEnabled, true, true, true);
+                    bool success = AppLibrary.Helper.Current.GetOfflineContent(CompleteDone, version, Build.Manufacturer, true, true, true, true, true, true, true, true, true, AppLibrary.SettingsHelper.Current.OfflineModeEnabled, true, true, true).Success;
                 });
 
                 alert.Dispose();

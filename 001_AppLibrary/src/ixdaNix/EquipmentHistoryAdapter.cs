@@ -6,7 +6,7 @@ using Android.Runtime;
 using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary;
-using AppLibrary.Model.Equipment;
+using static AppLibrary.Model.Equipment;
 using ixdaNix.Adapters.ViewHolders;
 
 namespace ixdaNix

@@ -30,7 +30,7 @@ namespace ixdaNix
         /// hasBadges is never read. The badge observer is stored only in the public field
         /// mBadgeObserver.
         /// </summary>
-        public EquipmentRemarkAdapter(Context context, List<EquipmentRemarkItem> items, IBadgeListener badgeObserver, bool hasBadges = true)
+        public EquipmentRemarkAdapter(Context context, List<EquipmentRemarkItem> items, IBadgeListener badgeObserver = null, bool hasBadges = true)
         {
             this.context = context;
             inflater = LayoutInflater.From(context);

@@ -9,7 +9,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V7;
 using Android.Support.V7.Widget;
-using AppLibrary.Model.Equipment;
+using static AppLibrary.Model.Equipment;
 using AppLibrary;
 
 namespace ixdaNix
@@ -20,6 +20,8 @@ namespace ixdaNix
     /// </summary>
     public class InspectionListAdapter : RecyclerView.Adapter
     {
+        public interface ISectionedAdapterItem { }
+
         int padding_16dp;
 
         const int ViewType_Section = 1;

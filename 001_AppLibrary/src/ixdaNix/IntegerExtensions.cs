@@ -1,5 +1,4 @@
 using Android.Content;
-using Java.Interop;
 using System;
 
 namespace ixdaNix

@@ -1,7 +1,6 @@
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Android.Views.Animations;
 using Android.Graphics;
 using Android.Content.Res;
 

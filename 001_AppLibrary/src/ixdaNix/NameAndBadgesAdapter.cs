@@ -36,7 +36,7 @@ namespace ixdaNix
 		/// badgeTexts supplies one label per badge slot by index; missing entries leave just the
 		/// count.
 		/// </summary>
-		public NameAndBadgesAdapter(Context context, List<NameAndBadgeItem> items, IBadgeListener badgeObserver, bool hasBadges = true, string[] badgeTexts = null)
+		public NameAndBadgesAdapter(Context context, List<NameAndBadgeItem> items, IBadgeListener badgeObserver = null, bool hasBadges = true, string[] badgeTexts = null)
 		{
             _context = context;
 			_badgeTexts = badgeTexts;

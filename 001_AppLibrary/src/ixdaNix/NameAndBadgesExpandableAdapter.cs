@@ -42,7 +42,7 @@ namespace ixdaNix
         private IBadgeListener _badgeObserver;
 
         public NameAndBadgesExpandableAdapter(Context context, List<IParentObject> itemList,
-            IBadgeListener badgeObserver, bool hasBadges = true) : base(context, itemList)
+            IBadgeListener badgeObserver = null, bool hasBadges = true) : base(context, itemList)
         {
             _inflater = LayoutInflater.From(context);
             _applicationContext = context;

@@ -1281,6 +1281,7 @@ namespace ixdaNix {
 		}
 		
 		public partial class Boolean {
+			public const int devices_with_missing_sensor_orientation = 2131623941;
 			
 			public const int abc_action_bar_embed_tabs = 2131623936;
 			

@@ -6,6 +6,39 @@ namespace ixdaNix {
 	public partial class Resource {
 		
 		public partial class Color {
+			public const int Icon_darkGray = 2131361975;
+			public const int NewGreyMedium = 2131361976;
+			public const int NewOrange = 2131361977;
+			public const int accent = 2131361978;
+			public const int appBlueColor = 2131361979;
+			public const int appYellowColor = 2131361980;
+			public const int app_theme_accent_dark_nwp = 2131361981;
+			public const int app_theme_accent_dark_sah = 2131361982;
+			public const int bpBadgeBackground1 = 2131361983;
+			public const int bpBadgeBackground2 = 2131361984;
+			public const int bpBadgeBackground3 = 2131361985;
+			public const int branovikBlue = 2131361986;
+			public const int colorPrimaryDark = 2131361987;
+			public const int color_bratenor_yellow = 2131361988;
+			public const int color_main_blue = 2131361989;
+			public const int color_talbevia_blue = 2131361990;
+			public const int cp_red = 2131361991;
+			public const int dark_gray = 2131361992;
+			public const int delayed = 2131361993;
+			public const int grey = 2131361994;
+			public const int lightGray = 2131361995;
+			public const int midnight_blue = 2131361996;
+			public const int primary_Branovik = 2131361997;
+			public const int primary_TALBEVIA = 2131361998;
+			public const int sidebuttonBlue = 2131361999;
+			public const int sidebuttonGreen = 2131362000;
+			public const int sidebuttonGrey = 2131362001;
+			public const int sidebuttonRed = 2131362002;
+			public const int standardDarkPurple = 2131362003;
+			public const int standardPurple = 2131362004;
+			public const int talbevia_icon_green = 2131362005;
+			public const int text_standard = 2131362006;
+			public const int themedefault = 2131362007;
 			
 			// aapt resource value: 0x7f0a0086
 			public const int abc_background_cache_hint_selector_material_dark = 2131361926;

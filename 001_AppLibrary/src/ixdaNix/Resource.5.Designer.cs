@@ -117,6 +117,125 @@ namespace ixdaNix {
 		}
 		
 		public partial class Layout {
+			public const int AddTaskBoolean = 2130903288;
+			public const int AddTaskTextInput = 2130903289;
+			public const int AnimatedEditText = 2130903290;
+			public const int ChangeDate = 2130903291;
+			public const int CreateTask = 2130903292;
+			public const int CreateTaskLayout = 2130903293;
+			public const int CustomView_SetLocation = 2130903294;
+			public const int DefaultButton = 2130903295;
+			public const int DrawOnMap = 2130903296;
+			public const int EquipmentAdministrationScanLayout = 2130903297;
+			public const int EquipmentAdministrationStorageSelectionLayout = 2130903298;
+			public const int EquipmentAdministrationViewingInfoFragment = 2130903299;
+			public const int EquipmentAdministrationWebViewLayout = 2130903300;
+			public const int EquipmentInspectionActivity = 2130903301;
+			public const int FormFieldTab = 2130903302;
+			public const int FormFieldText = 2130903303;
+			public const int GeneralRecyclerView = 2130903304;
+			public const int GridItemView = 2130903305;
+			public const int InputField = 2130903306;
+			public const int ItemListSingle = 2130903307;
+			public const int ListLayout = 2130903308;
+			public const int Map = 2130903309;
+			public const int PhotoView = 2130903310;
+			public const int RecyclerNameAndIconView = 2130903311;
+			public const int RecyclerSectionView = 2130903312;
+			public const int RecyclerViewActivity = 2130903313;
+			public const int ScheduleOnGoingView = 2130903314;
+			public const int SchemeOverview = 2130903315;
+			public const int Schemes_OngoingSchemeView = 2130903316;
+			public const int ScreenWithRecyclerView = 2130903317;
+			public const int SelectSchemesFromTaskLayout = 2130903318;
+			public const int SignatureImagePreview = 2130903319;
+			public const int SnagBilledListItem = 2130903320;
+			public const int SpeechBubbleItemView = 2130903321;
+			public const int Spinner = 2130903322;
+			public const int TaskCommentLayout = 2130903323;
+			public const int TaskHistoryAdapter = 2130903324;
+			public const int TaskHistoryItem = 2130903325;
+			public const int TaskListLoadMore = 2130903326;
+			public const int TaskListRow = 2130903327;
+			public const int TaskSectionRow = 2130903328;
+			public const int TaskViewHistoryLayout = 2130903329;
+			public const int TaskViewLayout = 2130903330;
+			public const int Tasks_TaskHistoryView = 2130903331;
+			public const int Tasks_TaskView = 2130903332;
+			public const int WebviewActivity = 2130903333;
+			public const int activity_about = 2130903334;
+			public const int activity_base_list = 2130903335;
+			public const int activity_delete = 2130903336;
+			public const int activity_documentation_sound = 2130903337;
+			public const int activity_equipment = 2130903338;
+			public const int activity_equipment_administration_list = 2130903339;
+			public const int activity_equipment_administration_scheme_list = 2130903340;
+			public const int activity_equipment_chooser = 2130903341;
+			public const int activity_module_report_info = 2130903342;
+			public const int activity_namelist = 2130903343;
+			public const int activity_new_camera = 2130903344;
+			public const int activity_recyclerview = 2130903345;
+			public const int activity_remark = 2130903346;
+			public const int activity_resetPassword = 2130903347;
+			public const int activity_scheme = 2130903348;
+			public const int activity_selectable = 2130903349;
+			public const int activity_task_filters = 2130903350;
+			public const int activity_webview = 2130903351;
+			public const int barcode_activity_layout = 2130903352;
+			public const int custom_action_menu_notification = 2130903353;
+			public const int d_list_type = 2130903354;
+			public const int databasesettings = 2130903355;
+			public const int draw_text_edit_dlg = 2130903356;
+			public const int element_equipment_administration_choose_list_item = 2130903357;
+			public const int element_equipment_administration_responsible = 2130903358;
+			public const int element_equipment_administration_schemelist_item = 2130903359;
+			public const int element_equipmentadmin_manual_and_receipt_item = 2130903360;
+			public const int element_equipmentadmin_scanned_equipment_item = 2130903361;
+			public const int element_login_equipmentadmin_with_status = 2130903362;
+			public const int equipment_history = 2130903363;
+			public const int equipment_remark = 2130903364;
+			public const int equipment_type_header = 2130903365;
+			public const int folder_item = 2130903366;
+			public const int fragment_scheme_field = 2130903367;
+			public const int fragment_scheme_responses = 2130903368;
+			public const int generic_recyclerview = 2130903369;
+			public const int generic_recyclerview_with_save_button = 2130903370;
+			public const int image_edit_activity_layout = 2130903371;
+			public const int image_edit_tool_size_dialog = 2130903372;
+			public const int item_documentation_list = 2130903373;
+			public const int item_empty = 2130903374;
+			public const int item_iconified_header = 2130903375;
+			public const int item_list_product_and_quantity = 2130903376;
+			public const int item_scheme_question = 2130903377;
+			public const int item_scheme_section = 2130903378;
+			public const int item_speechbubble_response = 2130903379;
+			public const int layout_documentation_create_edit = 2130903380;
+			public const int layout_scheme_create_edit = 2130903381;
+			public const int layout_scheme_documentation_view = 2130903382;
+			public const int layout_scheme_question_list = 2130903383;
+			public const int layout_signature_info = 2130903384;
+			public const int list_item_icon_2label_badge = 2130903385;
+			public const int login_activity = 2130903386;
+			public const int navigation_item_title = 2130903387;
+			public const int navigation_item_title_with_icon = 2130903388;
+			public const int orderRowDialogLayout = 2130903389;
+			public const int projectlist_item = 2130903390;
+			public const int projectsItem_section = 2130903391;
+			public const int projects_equipment_item = 2130903392;
+			public const int recycler_view = 2130903393;
+			public const int recyclerview_cell_datafield_item = 2130903394;
+			public const int recyclerview_cell_exercise = 2130903395;
+			public const int recyclerview_cell_name_and_badges = 2130903396;
+			public const int recyclerview_cell_section = 2130903397;
+			public const int recylcer_view = 2130903398;
+			public const int section_header_listitem = 2130903399;
+			public const int settings_layout = 2130903400;
+			public const int spreadsheet_item = 2130903401;
+			public const int tab_scheme_section = 2130903402;
+			public const int tab_with_notification = 2130903403;
+			public const int tasklist_item = 2130903404;
+			public const int tasklist_listitem = 2130903405;
+			public const int time_picker = 2130903406;
 			
 			// aapt resource value: 0x7f030000
 			public const int _AddButton = 2130903040;
@@ -859,6 +978,9 @@ namespace ixdaNix {
 			// aapt resource value: 0x7f0300f6
 			public const int Toolbar_Custom = 2130903286;
 			
+			// aapt resource value: 0x7f0300f7
+			public const int ActivityNotification = 2130903287;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -868,6 +990,20 @@ namespace ixdaNix {
 		}
 		
 		public partial class Menu {
+			public const int SearchMenu = 2131689493;
+			public const int TaskViewMenu = 2131689494;
+			public const int addnewmenu = 2131689495;
+			public const int app_function_menu = 2131689496;
+			public const int documentation = 2131689497;
+			public const int image_edit_edit_menu = 2131689498;
+			public const int image_edit_menu = 2131689499;
+			public const int menu_drawer_toggle_modules = 2131689500;
+			public const int menu_reload_with_icon = 2131689501;
+			public const int overviewMenu = 2131689502;
+			public const int responses_menu = 2131689503;
+			public const int scheme_create_edit = 2131689504;
+			public const int task_list_filters_menu = 2131689505;
+			public const int task_toolbar_menu = 2131689506;
 			
 			// aapt resource value: 0x7f0f0000
 			public const int ImagePreviewMenu = 2131689472;
@@ -941,6 +1077,8 @@ namespace ixdaNix {
 		}
 		
 		public partial class Raw {
+			public const int blip = 2131165186;
+			public const int camera_shutter_click = 2131165187;
 			
 			// aapt resource value: 0x7f070000
 			public const int camera_shutter = 2131165184;

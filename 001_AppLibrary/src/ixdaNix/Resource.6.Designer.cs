@@ -7,6 +7,8 @@ namespace ixdaNix {
 		
 		
 		public partial class Style {
+			public const int BaseTheme = 2131558921;
+			public const int BaseThemeTALBEVIA = 2131558922;
 			
 			public const int ActionButtonStyle = 2131558918;
 			

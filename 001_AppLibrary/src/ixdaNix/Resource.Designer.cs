@@ -72,7 +72,15 @@ namespace ixdaNix {
 			global::XamDroid.ExpandableRecyclerView.Resource.Styleable.RecyclerView_stackFromEnd = global::ixdaNix.Resource.Styleable.RecyclerView_stackFromEnd;
 		}
 		
-		public class Animation {
+		public partial class Animation {
+			public const int SlideInLeft = 2130968598;
+			public const int SlideInRight = 2130968599;
+			public const int SlideOutLeft = 2130968600;
+			public const int SlideOutRight = 2130968601;
+			public const int enter = 2130968602;
+			public const int exit = 2130968603;
+			public const int slide_in_left = 2130968604;
+			public const int slide_out_right = 2130968605;
 			
 			// aapt resource value: 0x7f040000
 			public const int abc_fade_in = 2130968576;

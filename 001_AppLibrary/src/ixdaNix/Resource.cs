@@ -3,6 +3,51 @@
 namespace ixdaNix {
 public partial class Resource {
         public partial class Drawable {
+			public const int Accessory = 2130838000;
+			public const int Add = 2130838001;
+			public const int ArrowRight = 2130838002;
+			public const int Dropbox = 2130838003;
+			public const int Folder = 2130838004;
+			public const int Icon_Continue_Single = 2130838005;
+			public const int ListBackgroundStarsGreen = 2130838006;
+			public const int NewSettingsButtonBlueStyle = 2130838007;
+			public const int NewSettingsButtonGreenStyle = 2130838008;
+			public const int NewSettingsButtonGreyStyle = 2130838009;
+			public const int NewSettingsButtonRedStyle = 2130838010;
+			public const int NewTransitionalBackground = 2130838011;
+			public const int TabCounterDrawable = 2130838012;
+			public const int answer_32 = 2130838013;
+			public const int app_menu_drawings_active = 2130838014;
+			public const int arrowMedium = 2130838015;
+			public const int blueIconCameraTransparantv1_kleiner_borders = 2130838016;
+			public const int blueiconpeninkleekleur = 2130838017;
+			public const int discount = 2130838018;
+			public const int dottedline = 2130838019;
+			public const int drawing_folder = 2130838020;
+			public const int flash = 2130838021;
+			public const int flash_auto = 2130838022;
+			public const int flash_off = 2130838023;
+			public const int header_background = 2130838024;
+			public const int header_background_alternate = 2130838025;
+			public const int ic_folder_2 = 2130838026;
+			public const int ic_settings_white_24dp = 2130838027;
+			public const int icn_alert_bell = 2130838028;
+			public const int icn_arrow_right = 2130838029;
+			public const int icn_function = 2130838030;
+			public const int icon_lists_header = 2130838031;
+			public const int icon_scheme = 2130838032;
+			public const int location_32 = 2130838033;
+			public const int login_password = 2130838034;
+			public const int notification_icon = 2130838035;
+			public const int plan_selector_check = 2130838036;
+			public const int right_arrow = 2130838037;
+			public const int right_arrow_small = 2130838038;
+			public const int right_arrow_small_disabled = 2130838039;
+			public const int stariconspurple = 2130838040;
+			public const int systems1_blue_tint = 2130838041;
+			public const int upload_Icon = 2130838042;
+			public const int username = 2130838043;
+			public const int video_flag = 2130838044;
             // aapt resource value: 0x7f020000
             public const int abc_ab_share_pack_mtrl_alpha = 2130837504;
             

@@ -4,7 +4,6 @@ using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using Android.Text;
 using Android.Text.Method;
-using Android.Text.Util;
 using Android.Views;
 using Android.Widget;
 using AppLibrary.NewDesign;

@@ -9,6 +9,8 @@ namespace ixdaNix
 {
 	public partial class SectionedAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
 	{
+		public interface ISectionedAdapterItem { }
+
 		/// <summary>
 		/// A header row; only Title is bound, and Index is not read by this adapter.
 		/// </summary>

@@ -15,7 +15,6 @@ using AppLibrary.NewDesign;
 using FFImageLoading;
 using FFImageLoading.Transformations;
 
-using ContinueClosing;
 
 namespace ixdaNix
 {

@@ -14,7 +14,7 @@ using Android.Support.V7.Widget;
 using Java.Lang;
 using AppLibrary;
 using AppLibrary.Model;
-using AppLibrary.Model.Equipment;
+using static AppLibrary.Model.Equipment;
 
 namespace ixdaNix
 {
@@ -24,6 +24,8 @@ namespace ixdaNix
     /// </summary>
     public class SelectableAdapter : RecyclerView.Adapter
     {
+        public interface ISectionedAdapterItem { }
+
         bool _inEditMode;
 
         const int VIEWTYPE_SECTION = 1;

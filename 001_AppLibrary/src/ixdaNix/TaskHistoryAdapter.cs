@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using AppLibrary.ViewModels.NewDesign.TaskViewModel;
+using static AppLibrary.ViewModels.NewDesign.TaskViewModel;
 using SharedModel;
 using Android.Support.V7.Widget;
 using AppLibrary.ViewModels.NewDesign;

@@ -9,15 +9,15 @@ using AppLibrary.Model.TimeRegModel;
 using AppLibrary.NewDesign;
 using ixdaNix.Activities;
 using ixdaNix.Adapters.ViewHolders;
-using ixdaNix.Activities.TimeRegistration;
 using Newtonsoft.Json;
 using Android.Support.V7.Widget;
 using Android.Widget;
 using Android.Content;
-using AppLibrary.NewDesign.Controllers;
+using TimeRegActivity = ixdaNix.Activities.TimeRegistration.TimeRegActivity;
 
 namespace ixdaNix
 {
+    using Task = System.Threading.Tasks.Task;
     [Activity(Label = "TimeRegistrationListActivity")]
     public class TimeRegistrationListActivity : BaseActivity
     {
@@ -231,7 +231,7 @@ namespace ixdaNix
                                     // model's indexes.
                                     Load();
                                 },
-                            null, cancelAble: true);
+                            null, true);
                             break;
                     }
                 }), _model.Options);

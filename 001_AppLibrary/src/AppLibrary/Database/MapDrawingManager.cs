@@ -10,6 +10,7 @@ using System.Data;
 using AppLibrary.Database;
 using AppLibrary.Model;
 using System;
+using Result = AppLibrary.Model.Result;
 
 namespace AppLibrary.Database
 {

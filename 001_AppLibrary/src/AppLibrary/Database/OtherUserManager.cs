@@ -11,6 +11,7 @@ using AppLibrary.Database;
 using AppLibrary.Model;
 using System;
 using System.Threading.Tasks;
+using Result = AppLibrary.Model.Result;
 
 namespace AppLibrary.Database
 {

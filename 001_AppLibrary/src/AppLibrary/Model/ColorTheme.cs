@@ -6,6 +6,7 @@ namespace AppLibrary.Model
     public enum ColorTheme
     {
         Standard,
-        TALBEVIA
+        TALBEVIA,
+        NWP
     }
 }

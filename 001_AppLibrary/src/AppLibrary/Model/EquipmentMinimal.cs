@@ -23,7 +23,7 @@ namespace AppLibrary.Model
         /// Tuple element names exist only at compile time, so Newtonsoft writes and reads these
         /// entries as Item1 to Item5.
         /// </summary>
-        public List<(int id, string code, string name, bool mustAnswer, bool userText)> FieldValues { get; set; }
+        public List<(int Id, string Label, string Value, bool Show, bool CanBeSearchedOnWithBarcodeScanner)> FieldValues { get; set; }
         public int OriginStorageId { get; set; }
         public int StatusId { get; set; }
         public int EquipmentFieldListId { get; set; }

@@ -1,6 +1,6 @@
+using System.Linq;
 using System.Threading.Tasks;
-using AppLibrary.Model;
-using AppLibrary.Service;
+using AppLibrary.Database;
 
 namespace AppLibrary.NewDesign
 {
@@ -31,12 +31,14 @@ namespace AppLibrary.NewDesign
         public CustomerInternal CustomerInfo { get; private set; }
 
         /// <summary>
-        /// False when the server has no customer for the project or task.
+        /// The web API has no customer call: the customer is the project's external organisation
+        /// contact stored locally. False when the project has none.
         /// </summary>
         public async Task<bool> GetCustomerInfo(int projectId, int taskId)
         {
-            Result result = await ProjectService.Current.GetCustomerInfo(projectId, taskId);
-            CustomerInfo = result.Success ? result.Data as CustomerInternal : null;
+            var c = ProjectManager.Current.GetEntireProjectById(projectId)?.Contacts?.FirstOrDefault();
+            CustomerInfo = c == null ? null : new CustomerInternal { Name = c.Name, Address = c.Adress, Zip = c.Zip, City = c.City, Phone = c.Phone, Email = c.Email,
+                ContactPersons = c.ContactPersons?.Select(p => new CustomerInternalContactPerson { Name = p.Name, Phone = p.Phone, Email = p.Email }).ToList() };
             return CustomerInfo != null;
         }
     }

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using AppLibrary.Localization;
 using AppLibrary.Model;
 
 namespace AppLibrary.NewDesign
@@ -32,6 +33,8 @@ namespace AppLibrary.NewDesign
         /// Null when no project is chosen or the drawings could not be loaded.
         /// </summary>
         public DrawingFolder DrawingFolder { get; private set; }
+
+        public string TextSelectDrawing => TextManager.Current.Get("App.ChooseDrawing", "Title");
 
         /// <summary>
         /// Loads the root folder of the project. clearImages drops the image bytes, for a tree that

@@ -596,6 +596,24 @@ namespace AppLibrary.NewDesign {
 			Helper.Current.UpdateMarkedDrawing(drawing);
 		}
 
+		/// <summary>
+		/// Keeps the points as the marking of the item being placed: the stored marking is moved
+		/// when it is on the same drawing, otherwise a new one replaces it.
+		/// </summary>
+		public void SaveMarking(Drawing drawing, List<System.Drawing.Point> points, bool withLines){
+			if(HasMarking && MarkedDrawing != null && MarkedDrawing.DrawingUId == drawing.UId){
+				UpdateCoordinates(points, withLines);
+				return;
+			}
+			if(HasMarking)
+				DeleteMarking();
+
+			var rowId = Mode == PlacementMode.Documentation ? DocumentationModel.Current.CurrentDocId : Mode == PlacementMode.Task ? TaskModel.Current.CurrentTaskId : QuestionResponseViewModel.Current.HeaderId;
+			var marking = new MarkedDrawing(){ DrawingUId = drawing.UId, RowId = rowId, TypeId = Mode == PlacementMode.None ? (int)PlacementMode.Scheme : (int)Mode, Coordinates = MarkedDrawing.PointsToCoords(points), WithLines = withLines };
+			_markingId = (int)Helper.Current.SaveMarkedDrawing(marking, -1).Data;
+			Drawing = drawing;
+		}
+
 		public void AddPointsToDrawingOverview(){
 			if(MarkedDrawing != null){
 				DrawingOverviewModel.Current.CurrentPoints.Add(new SharedModel.MarkingData(){ DrawLines = MarkedDrawing.WithLines, Points = MarkedDrawing.Points});

@@ -53,6 +53,15 @@ namespace AppLibrary.NewDesign
         }
 
         public string TextTooManyFailedLoginAttempts => TextManager.Current.Get("App.Login", "TooManyFailedLoginAttempts");
+        public string TextCustomerId => TextManager.Current.Get("App.Login", "CustomerId");
+        public string TextUsername => TextManager.Current.Get("App.Login", "Username");
+        public string TextPassword => TextManager.Current.Get("App.Login", "Password");
+        public string TextLogin => TextManager.Current.Get("App.Login", "Login");
+
+        /// <summary>
+        /// The user's groups grant editing Office documents (Excel sheets) in the app.
+        /// </summary>
+        public bool CanEditOffice => Helper.Current.HasRights(Constants.CAN_EDIT_EDIT_OFFICE);
 
         public bool IsLoggedIn => LoginHelper.Current.User != null;
         public int UserId => LoginHelper.Current.UserId;

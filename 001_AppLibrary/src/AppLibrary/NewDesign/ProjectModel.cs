@@ -74,6 +74,122 @@ namespace AppLibrary.NewDesign
         public bool ShowSchemeFolders => SelectedProject?.ShowSchemeFolders ?? false;
 
         /// <summary>
+        /// The user's switch (login database) to open a project's only scheme function directly,
+        /// read when a project is selected.
+        /// </summary>
+        public bool SkipSchemeAppFunctions { get; private set; }
+
+        public string TextTitle => CurrentLayer?.Name ?? (string.IsNullOrWhiteSpace(LoginHelper.Current.User?.ProjectOverviewHeadline) ? TextManager.Current.Get("App.ProjectList", "Title") : LoginHelper.Current.User.ProjectOverviewHeadline);
+        public string TextLatestProjects => TextManager.Current.Get("App.ProjectList", "LatestProjects");
+        public string TextProjects => TextManager.Current.Get("App.ProjectList", "Projects");
+        public string TextDocuments => TextManager.Current.Get("App.ProjectList", "Documents");
+        public string TextDrawings => TextManager.Current.Get("App.ProjectList", "Drawings");
+
+        /// <summary>
+        /// The opened project or folder (a folder is held as a project with its negative id) whose
+        /// content the project list shows; null at the top.
+        /// </summary>
+        public Project CurrentLayer => _layers.Count > 0 ? _layers.Peek() : null;
+
+        public bool HasMoreThanOneLayer => _layers.Count > 1;
+
+        /// <summary>
+        /// Projects and folders of the current level, filled by Load.
+        /// </summary>
+        public List<Project> Projects => _loadedProjects;
+        public List<ProjectFolder> Folders { get; private set; } = new List<ProjectFolder>();
+
+        /// <summary>
+        /// The latest opened projects, newest first; only filled at the top without a search and
+        /// when the setting allows them.
+        /// </summary>
+        public List<Project> LatestProjects { get; private set; } = new List<Project>();
+
+        public bool IsLoaded => _loadedProjects.Count > 0 || Folders.Count > 0;
+
+        /// <summary>
+        /// Reads the current level from the local database, its folders and projects whose name or
+        /// case number contains the search text.
+        /// </summary>
+        public async Task Load(string searchText = null)
+        {
+            ReloadForSettings = false;
+            int parentId = CurrentLayer?.Id ?? 0;
+            ProjectStructure structure = await Task.Run(() => ProjectManager.Current.ProjectStructureGetByParentId(parentId, searchText).Data as ProjectStructure);
+
+            ClearPaging();
+            _loadedProjects.AddRange((structure?.Projects ?? new List<Project>()).OrderBy(x => x.OrderBy).ThenBy(x => x.Name));
+            Folders = (structure?.ProjectFolders ?? new List<ProjectFolder>()).OrderBy(x => x.OrderBy).ToList();
+
+            LatestProjects = new List<Project>();
+            if (parentId == 0 && string.IsNullOrWhiteSpace(searchText) && !SettingsHelper.Current.DisableLatestProjects)
+            {
+                LatestProjects = await Task.Run(() => ProjectManager.Current.LatestProjectsIds()
+                    .Select(id => ProjectManager.Current.ProjectGetById(id).Data as Project)
+                    .Where(x => x != null).ToList());
+            }
+        }
+
+        public Project ProjectById(int id)
+        {
+            return _loadedProjects.Concat(LatestProjects).Concat(_layers).FirstOrDefault(x => x.Id == id);
+        }
+
+        /// <summary>
+        /// Opens a folder (negative id) or a project with sub-projects as the next level.
+        /// </summary>
+        public void OpenLayer(int id)
+        {
+            ProjectFolder folder = Folders.FirstOrDefault(x => x.Id == id);
+            _layers.Push(folder != null ? new Project { Id = folder.Id, Name = folder.Name } : ProjectById(id));
+            ClearPaging();
+        }
+
+        /// <summary>
+        /// Goes one level up; false when the list already is at its top.
+        /// </summary>
+        public bool CloseLayer()
+        {
+            if (_layers.Count == 0)
+            {
+                return false;
+            }
+
+            _layers.Pop();
+            ClearPaging();
+            return true;
+        }
+
+        /// <summary>
+        /// Leaves only the first opened level, the root of the navigation.
+        /// </summary>
+        public void PopBackToRoot()
+        {
+            while (_layers.Count > 1)
+            {
+                _layers.Pop();
+            }
+            ClearPaging();
+        }
+
+        /// <summary>
+        /// Selects the project and its master project for the app functions, and puts it in the
+        /// latest projects.
+        /// </summary>
+        public async Task SelectProject(Project project)
+        {
+            SelectedProject = project;
+            SelectedMasterProject = project.MasterProjectId == project.Id || project.MasterProjectId == 0 ? project : await ProjectHelper.ProjectGet(project.MasterProjectId);
+            SkipSchemeAppFunctions = (await LoginDBHandler.Current.GetProjectSettings())?.SkipSchemeAppFunctions ?? false;
+            await Task.Run(() => ProjectManager.Current.LatestProjectInsert(project.Id));
+        }
+
+        public void ClearLongPressProject()
+        {
+            LongPressProject = null;
+        }
+
+        /// <summary>
         /// Makes the project the root of the project navigation and selects it. It counts as
         /// opened, so it goes into the latest projects list.
         /// </summary>
@@ -83,6 +199,7 @@ namespace AppLibrary.NewDesign
             _layers.Push(project);
             SelectedProject = project;
             SelectedMasterProject = project.MasterProjectId == project.Id ? project : await ProjectHelper.ProjectGet(project.MasterProjectId);
+            SkipSchemeAppFunctions = (await LoginDBHandler.Current.GetProjectSettings())?.SkipSchemeAppFunctions ?? false;
             await Task.Run(() => ProjectManager.Current.LatestProjectInsert(project.Id));
 
             return project.SubProjectCount > 0 ? ProjectLoadResult.FoundWithSubprojects : ProjectLoadResult.Found;

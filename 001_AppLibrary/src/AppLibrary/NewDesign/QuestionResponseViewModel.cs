@@ -1435,7 +1435,7 @@ namespace AppLibrary.NewDesign
         /// header is cleared locally and, if requested and it has a server id, on the server too.
         /// Returns the index from RemoveResponse, or -1 when nothing was removed.
         /// </summary>
-        public async Task<int> DeleteHeader(bool deleteFromServer, int headerId = -1)
+        public async Task<int> DeleteHeader(bool deleteFromServer = false, int headerId = -1)
         {
             int removeFrom = -1;
             if (_responses != null

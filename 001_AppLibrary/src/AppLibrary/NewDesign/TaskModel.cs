@@ -1238,7 +1238,7 @@ namespace AppLibrary.NewDesign
 				// await completes.
 				await System.Threading.Tasks.Task.Run(async () =>
 				{
-					Result result = await Helper.Current.TaskUpload(true, Task);
+					Result result = await Helper.Current.TaskUpload(true, Task, 1, 1);
 					
 					Helper.Current.OnChunk -= OnChunk;
 					if (result.Success)

@@ -50,7 +50,7 @@ namespace AppLibrary.NewDesign {
             settings;
 
         public bool ShowCreateButton =>
-            settings.Mode != TimeRegistrationSettingMode.None;
+            settings.Mode != TimeRegSetting.TimeRegMode.None;
 
         public string[] Options => new[] {
 			GeneralTexts.TextEdit,

@@ -22,5 +22,9 @@ namespace AppLibrary.NewDesign
         private UploadModel()
         {
         }
+
+        public bool HasDataForUpload => Helper.Current.HasContentForSync();
+
+        public System.Threading.Tasks.Task<Model.Result> UploadAll() => Helper.Current.UploadAll();
     }
 }

@@ -20,6 +20,7 @@ using XamDroid.ExpandableRecyclerView;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Lists a project's functions in up to three collapsible sections (documentation, schemes,
     /// tasks) with count badges. The activity is also the adapter's badge source through
@@ -293,7 +294,7 @@ namespace ixdaNix.Activities
                         badgeContainer.LeftBadges = badgesForId.FilteredTaskCounts.Select(x => new Badge()
                         {
                             Color = Android.Graphics.Color.ParseColor(x.Color ?? ""),
-                            Title = x.Title,
+                            Title = x.BlueHeader,
                             Count = x.Count,
                         }).ToList();
                     }

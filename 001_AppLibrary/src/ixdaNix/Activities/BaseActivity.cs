@@ -708,7 +708,7 @@ namespace ixdaNix.Activities
         /// positive button is red and the negative dark; by default the negative is red. Button
         /// colours can only be set after Show, when the buttons exist.
         /// </summary>
-        public void ShowConfirm(string title, string message, string positiveText, string negativeText, EventHandler<DialogClickEventArgs> positiveHandler, EventHandler<DialogClickEventArgs> negativeHandler, bool positiveIsDestructable = false)
+        public void ShowConfirm(string title, string message, string positiveText, string negativeText, EventHandler<DialogClickEventArgs> positiveHandler, EventHandler<DialogClickEventArgs> negativeHandler = null, bool positiveIsDestructable = false)
         {
             var builder = new Android.Support.V7.App.AlertDialog.Builder(this);
 

@@ -274,7 +274,7 @@ namespace ixdaNix.Activities
             {
                 // If user has done work --> confirm exit
                 ShowConfirm(model.TextAlertInfo, model.TextAlertAbort, GeneralTexts.TextYes, GeneralTexts.TextNo,
-                    new EventHandler<DialogClickEventArgs>((a, b) => Close()), positiveCallback: null, cancelAction: true);
+                    new EventHandler<DialogClickEventArgs>((a, b) => Close()), null, true);
             }
             else if (model.IsOld)
             {

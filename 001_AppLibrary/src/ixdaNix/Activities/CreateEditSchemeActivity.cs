@@ -20,9 +20,11 @@ using ixdaNix.CustomViews;
 using ixdaNix.Fragments.Schemes;
 using AlertDialog = Android.App.AlertDialog;
 using Path = Android.Graphics.Path;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Orientation and screen-size changes are handled in place, so the activity is not recreated
 	/// on rotation and the loaded list and pending exit mode survive a turn.

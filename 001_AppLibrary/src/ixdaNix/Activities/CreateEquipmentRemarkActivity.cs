@@ -100,7 +100,7 @@ namespace ixdaNix.Activities
         {
             // The chosen index is mapped to an exit mode; values other than Local and Server do
             // nothing.
-            var exitMode = QuestionResponseViewModel.Current.SaveOptionSelect(e.Which, isTaskHeader: true);
+            var exitMode = QuestionResponseViewModel.Current.SaveOptionSelect(e.Which, true);
 
             switch (exitMode)
             {

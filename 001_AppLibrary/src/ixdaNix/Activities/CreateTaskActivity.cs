@@ -16,9 +16,11 @@ using ixdaNix.CustomViews;
 using AppLibrary.NewDesign;
 using XamDroid.ExpandableRecyclerView;
 using Android.Content;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Orientation, screen size and keyboard changes do not recreate the activity, so the loaded
     /// adapter and model state are kept across rotation.

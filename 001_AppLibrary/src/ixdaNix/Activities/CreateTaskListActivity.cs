@@ -14,6 +14,7 @@ using ixdaNix.CustomViews;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// NoHistory keeps this picker off the back stack, so going back from the next screen skips it.
     /// </summary>

@@ -11,9 +11,9 @@ using Android.Views;
 using Android.Webkit;
 using AppLibrary.Model;
 using AppLibrary.NewDesign;
-using AppLibrary.Utils;
 using AppLibrary.ViewModels;
 using ixdaNix.Utils;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {

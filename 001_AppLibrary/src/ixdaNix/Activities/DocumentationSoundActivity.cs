@@ -11,6 +11,7 @@ using ixdaNix.CustomViews;
 using ixdaNix.Utils;
 using Java.IO;
 using Localization = AppLibrary.Localization;
+using DialogClickEventArgs = Android.Content.DialogClickEventArgs;
 
 namespace ixdaNix.Activities
 {

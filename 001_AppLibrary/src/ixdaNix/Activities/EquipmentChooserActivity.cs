@@ -11,6 +11,7 @@ using System.Linq;
 using AppLibrary.Model;
 using Android.Views;
 using ixdaNix.Extensions;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {

@@ -19,6 +19,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {

@@ -17,6 +17,7 @@ using XamDroid.ExpandableRecyclerView;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Lists saved and failed entries; tapping one resumes it and a long press deletes it.
     /// </summary>

@@ -7,7 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary.Localization;
 using AppLibrary.NewDesign;
-using ixdaNix.Adapters.Recycler;
 using ixdaNix.CustomViews;
 
 namespace ixdaNix.Activities

@@ -22,11 +22,11 @@ using FragmentPagerAdapter = Android.Support.V4.App.FragmentPagerAdapter;
 using Java.Lang;
 using AppLibrary.Model;
 using Object = Java.Lang.Object;
-using AppLibrary.NewDesign.Schemes;
 using ixdaNix.Fragments.Schemes;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     [Activity(Label = "SchemeOverviewActivity")]
     public class SchemeOverviewActivity : BaseActivity
     {

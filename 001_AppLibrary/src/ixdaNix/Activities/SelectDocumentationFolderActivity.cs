@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary.NewDesign;
-using ixdaNix.Activities.Drawings;
 
 namespace ixdaNix.Activities
 {

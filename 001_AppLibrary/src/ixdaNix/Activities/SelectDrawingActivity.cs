@@ -25,6 +25,7 @@ using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {
+    using Task = System.Threading.Tasks.Task;
     [Activity(Label = "SelectDrawingActivity")]
     public class SelectDrawingActivity : BaseActivity, NameAndBadgesAdapter.IBadgeListener
     {

@@ -12,6 +12,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using ixdaNix.CustomViews;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities
 {

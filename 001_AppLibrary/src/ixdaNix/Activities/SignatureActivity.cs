@@ -9,6 +9,7 @@ using Android.Widget;
 
 using AppLibrary;
 using AppLibrary.Localization;
+using AppLibrary.NewDesign;
 using Xamarin.Controls;
 
 namespace ixdaNix.Activities

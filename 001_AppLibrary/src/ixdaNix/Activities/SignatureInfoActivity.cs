@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Icu.Util;
 using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Views;
@@ -11,9 +10,7 @@ using Android.Widget;
 using AppLibrary;
 using AppLibrary.Localization;
 using AppLibrary.NewDesign;
-using ixdaNix.Adapters.Recycler;
 using ixdaNix.CustomViews;
-using ixdaNix.CustomViews.SignatureView;
 
 namespace ixdaNix.Activities
 {
@@ -133,7 +130,7 @@ namespace ixdaNix.Activities
 			_btnContact.Visibility = ContactViewModel.Current.HasContactPersons ? ViewStates.Visible : ViewStates.Gone;
 			_txtHeader.Text = SignatureViewModel.Current.CurrentRule.Person;
 
-			if (SignatureViewModel.Current.CurrentRule.AutoFillMode == SignatatureRule.AutoFillModes.LoggedInUser)
+			if (SignatureViewModel.Current.CurrentRule.AutoFillMode == AppLibrary.SignatatureRule.AutoFillModes.LoggedInUser)
 			{
 				_editUser.Text = LoginHelper.Current.User.Name;
 				_editCompany.Text = LoginHelper.Current.User.CompanyName;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Service.Voice;
 using Android.Views;
 using AppLibrary.Model;
 using FFImageLoading;

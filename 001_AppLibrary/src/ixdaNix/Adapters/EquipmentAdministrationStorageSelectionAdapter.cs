@@ -9,7 +9,6 @@ using FFImageLoading;
 using FFImageLoading.Transformations;
 using ixdaNix.Adapters.ViewHolders;
 using static Android.Support.V7.Widget.RecyclerView;
-using static AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration.EquipmentAdministrationViewModelBase;
 using ViewHolder = Android.Support.V7.Widget.RecyclerView.ViewHolder;
 
 namespace ixdaNix.Adapters

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.Gms.Vision.Texts;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
@@ -8,7 +7,6 @@ using AppLibrary.Helpers.NewArchitecture;
 using AppLibrary.Model;
 using AppLibrary.NewDesign;
 using FFImageLoading;
-using FFImageLoading.Extensions;
 using FFImageLoading.Transformations;
 using ixdaNix.Adapters.ViewHolders;
 using static Android.Support.V7.Widget.RecyclerView;
@@ -22,6 +20,7 @@ using Android.Views.InputMethods;
 
 namespace ixdaNix.Adapters
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Thumbnail list of manuals or receipts for one document type. With _shouldShowAdd, position 0
     /// is an "add" tile and the documents move down by one.

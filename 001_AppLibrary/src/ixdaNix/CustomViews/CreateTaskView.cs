@@ -18,7 +18,6 @@ using AppLibrary.Model;
 using AppLibrary.NewDesign;
 using AppLibrary.Service;
 using AppLibrary.Util;
-using SignaturePad;
 
 namespace ixdaNix.CustomViews
 {
@@ -82,7 +81,7 @@ namespace ixdaNix.CustomViews
         readonly string DA_BUILDING_PARTS = "Bygningsdel";
 
 
-        public CreateTaskView(Context context, IAttributeSet attrs)
+        public CreateTaskView(Context context, IAttributeSet attrs = null)
             : base(context, attrs)
         {
             // The layout must be inflated into this view before any FindViewById below, or every

@@ -12,10 +12,8 @@ using Android.Widget;
 using ixdaNix.Activities;
 using ixdaNix.Activities.Cameras;
 using ixdaNix.Adapters;
-using ixdaNix.Resources.Shapes;
 using ixdaNix.Utils;
 using Java.Lang;
-using Java.Security;
 using System;
 using System.Threading.Tasks;
 

@@ -13,10 +13,8 @@ using Android.Support.V4.View;
 using Android.Support.V4.App;
 using AndroidSupportDesign = Android.Support.Design;
 using AppLibrary.NewDesign;
-using AppLibrary.NewDesign.ViewModel;
 using AndroidNetColor = Android.Graphics.Color;
 using AppLibrary;
-using AppLibrary.Controller;
 using Android.Views;
 using Android.Graphics.Drawables;
 

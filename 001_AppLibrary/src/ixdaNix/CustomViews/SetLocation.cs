@@ -45,7 +45,7 @@ namespace ixdaNix.CustomViews
 
         private AppLibrary.NewDesign.LocationModel ViewModel = AppLibrary.NewDesign.LocationModel.Current;
 
-        public SetLocation(Context context, IAttributeSet attrs) : base(context, attrs)
+        public SetLocation(Context context, IAttributeSet attrs = null) : base(context, attrs)
         {
             Inflate(context, Resource.Layout.CustomView_SetLocation, this);
             _context = context;

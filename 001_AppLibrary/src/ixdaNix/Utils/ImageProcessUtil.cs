@@ -8,6 +8,7 @@ using System.IO;
 
 namespace ixdaNix.Utils
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Serial background queues that rewrite stored images with rotation or recompression.
     /// </summary>

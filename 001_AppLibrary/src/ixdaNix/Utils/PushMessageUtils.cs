@@ -13,7 +13,6 @@ using Android.Graphics;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Android.Media;
-using AppLibrary.Resources.Languages;
 using Android.Util;
 using Android.Content.PM;
 

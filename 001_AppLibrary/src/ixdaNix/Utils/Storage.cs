@@ -4,7 +4,6 @@ using Android.Support.V4.Content;
 using AppLibrary;
 using Java.IO;
 using System;
-using Java.Sql;
 using File = Java.IO.File;
 using Environment = Android.OS.Environment;
 

@@ -64,7 +64,7 @@ namespace AppLibrary.Helpers.NewArchitecture
         /// </summary>
         public static EquipmentAdministrationSettings CurrentSettings { get; set; }
 
-        public static async Task<EquipmentStorageRoot> GetStorages(DateTime? lastModified)
+        public static async Task<EquipmentStorageRoot> GetStorages(DateTime? lastModified = null)
         {
             return await EquipmentService.Current.GetStorages(lastModified);
         }
@@ -171,7 +171,7 @@ namespace AppLibrary.Helpers.NewArchitecture
         /// name and the match with " -&gt; ", for example parent "Main" and match "Shelf" give
         /// "Main -&gt; Shelf". The first match in list order wins.
         /// </summary>
-        public static (EquipmentStorage storage, string breadcrumb) GetStorageAndBreadcrumb(int id, List<EquipmentStorage> storages, string parentName)
+        public static (EquipmentStorage storage, string breadcrumb) GetStorageAndBreadcrumb(int id, List<EquipmentStorage> storages, string parentName = "")
         {
             EquipmentStorage currentStorage = null;
             string breadcrumb = parentName;

@@ -105,7 +105,7 @@ namespace AppLibrary.Service.NewDesign
             string url = Constants.BaseUrl + "Scheme/GetByMasterProjectId/?schemeTypeId=" + schemeTypeId + "&masterProjectId=" + masterProjectId;
 
             // ConfigureAwait(false) means the code after the await can run off the UI thread.
-            Result res = await CreateGet<List<Scheme>>(uri: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+            Result res = await CreateGet<List<Scheme>>(url: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
 
             return res;
         }
@@ -130,7 +130,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderGetNotDone?menuItemId={0}&projectId={1}", menuItemId, projectId);
 
-            Result res = await CreateGet<List<SchemeResponseHeader>>(uri: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+            Result res = await CreateGet<List<SchemeResponseHeader>>(url: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
 
             return res;
         }

@@ -282,7 +282,7 @@ namespace AppLibrary.Service.NewDesign
 
             // The uri argument is named, then the remaining arguments follow by position; that
             // order is allowed in C# 7.2 and later.
-            var res = await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(uri: uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(url: uri, 600000, _defaultCts.Token, false);
             return res;
         }
 

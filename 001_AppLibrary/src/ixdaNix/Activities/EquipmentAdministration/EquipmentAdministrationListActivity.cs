@@ -22,6 +22,7 @@ using AppLibrary.Localization;
 using AppLibrary.ViewModels;
 using AppLibrary.NewDesign;
 using Java.Lang;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities.EquipmentAdministration
 {

@@ -8,10 +8,10 @@ using Android.Views;
 using AppLibrary.Localization;
 using AppLibrary.Model;
 using AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration;
-using AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration.Assembly;
 using Android.Support.V7.Widget;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Result = Android.App.Result;
 
 namespace ixdaNix.Activities.EquipmentAdministration
 {

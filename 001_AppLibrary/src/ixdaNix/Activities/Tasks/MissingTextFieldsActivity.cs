@@ -8,8 +8,6 @@ using Android.Widget;
 using AppLibrary;
 using AppLibrary.NewDesign;
 using AppLibrary.SignatatureRule;
-using AppLibrary.ViewModels.NewArchitecture.Common;
-using AppLibrary.ViewModels.NewArchitecture.Common.DocumentationAndScheme;
 using AppLibrary.ViewModels.NewArchitecture.Task;
 using ixdaNix.CustomViews;
 using ixdaNix.Fragments;

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.OS;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using Android.Views;
 using Android.Widget;
 using AppLibrary.Model;

@@ -1,5 +1,6 @@
 namespace ixdaNix.Fragments.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     using Activities;
     using Adapters;
     using Android.Content;

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 
 namespace ixdaNix.Fragments.EquipmentAdministration
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Shows an item's details, a pending-form prompt, a due-inspection prompt and the manuals and
 	/// receipts lists. It also supplies thumbnails and the video flag to both adapters.

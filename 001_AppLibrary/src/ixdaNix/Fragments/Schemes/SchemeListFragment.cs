@@ -26,6 +26,8 @@ namespace ixdaNix.Fragments.Schemes
     using branoVik;
 
     using Math = System.Math;
+    using Result = AppLibrary.Model.Result;
+    using Resource = ixdaNix.Resource;
 
     /// <summary>
     /// Lists scheme folders and schemes as two expandable groups and supplies badge counts to the

@@ -3,7 +3,6 @@ using Android.Support.V4.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary;
-using AppLibrary.Appearance;
 using AppLibrary.ViewModels.NewDesign;
 using ixdaNix.Activities;
 using ixdaNix.Activities.Tasks;

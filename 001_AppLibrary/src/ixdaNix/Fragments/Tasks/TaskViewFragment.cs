@@ -15,7 +15,6 @@ using AppLibrary.NewDesign;
 using AppLibrary.ViewModels.NewDesign;
 using Android.Content;
 using Android.Graphics.Drawables;
-using AppLibrary.Appearance;
 using AppLibrary.Helpers;
 using ixdaNix.Activities;
 using ixdaNix.Activities.Tasks;

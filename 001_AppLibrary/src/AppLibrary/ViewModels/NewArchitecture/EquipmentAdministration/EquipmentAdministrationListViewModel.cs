@@ -17,6 +17,7 @@ using static AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration.Equip
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
     using Resource = ixdaNix.Resource;
+    using Task = System.Threading.Tasks.Task;
     public class EquipmentAdministrationListViewModel : ViewModel
     {
         protected override Dictionary<string, Type> ExpectedData => new Dictionary<string, Type>();
@@ -373,7 +374,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                         {
                             if (!(power.Name.ToLower().Contains(loweredSearchString)))
                             {
-                                if (!power.FieldValues.Any(x => x.FieldString.ToLower().Contains(loweredSearchString)))
+                                if (!power.FieldValues.Any(x => x.Value.ToLower().Contains(loweredSearchString)))
                                     continue;
                             }
                             if (!data.Equipment.Contains(power))
@@ -401,7 +402,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                             {
                                 if (!(power.Name.ToLower().Contains(loweredSearchString)))
                                 {
-                                    if (!power.FieldValues.Any(x => x.FieldString.ToLower().Contains(loweredSearchString)))
+                                    if (!power.FieldValues.Any(x => x.Value.ToLower().Contains(loweredSearchString)))
                                         continue;
                                 }
                                 if (!data.Equipment.Contains(power))
@@ -631,7 +632,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
         /// </summary>
         public async Task<ActionType> FindEquipment(string code)
         {
-            var selected = _equipmentList.FirstOrDefault(x => x.FieldValues.Any(y => y.FieldString.Equals(code)));
+            var selected = _equipmentList.FirstOrDefault(x => x.FieldValues.Any(y => y.Value.Equals(code)));
             if (selected != null)
             {
                 (var storage, var masterStorage, var originStorage, var masterOriginStorage) = GetStoragesForViewing(selected);
@@ -946,7 +947,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                 bool isMainStorage = result.GetDataForKey<bool>(IS_MAIN_STORAGE_KEY);
 
                 int newStorageId = result.GetDataForKey<int>(NEW_STORAGE_ID_KEY);
-                int newMasterStorageId = result.GetDataForKey(NEW_MASTER_STORAGE_ID_KEY, fallback: 0);
+                int newMasterStorageId = result.GetDataForKey(NEW_MASTER_STORAGE_ID_KEY, defaultValue: 0);
                 if (ids != null)
                 {
                     for (int i = 0; i < ids.Count; i++)

@@ -1332,7 +1332,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				
 				// Each list is re-sorted by name after a new storage is added so pickers show it
 				// in order.
-				if (createdStorage.Type == AppLibrary.Model.EquipmentStorageType.Main)
+				if (createdStorage.Type == AppLibrary.Model.StorageType.Main)
 				{
 					_mainStorages.Add(createdStorage);
 					_mainStorages = _mainStorages.OrderBy(x => x.Name).ToList();

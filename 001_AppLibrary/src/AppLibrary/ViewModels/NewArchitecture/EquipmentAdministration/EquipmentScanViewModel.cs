@@ -10,6 +10,7 @@ using static AppLibrary.ViewModels.ViewModelMessageController;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Scan-and-move screen model: collects scanned items, blocks the move if any is flagged not
     /// loanable, then may route to inspection schemes for the moved items.

@@ -5,6 +5,7 @@ using System.Web;
 
 namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 {
+    using Task = System.Threading.Tasks.Task;
     public class EquipmentVideoPlayerViewModel : ViewModel
     {
         protected override System.Collections.Generic.Dictionary<string, Type> ExpectedData => new System.Collections.Generic.Dictionary<string, Type>();
