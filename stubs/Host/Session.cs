@@ -44,7 +44,7 @@ namespace Host
             foreach (var name in new[] { "Libraries.Stub", "PelvirelVusikview" })
                 try { Assembly.Load(name); } catch (IOException) { }
             var types = Types(typeof(ixdaNix.App).Assembly);
-            foreach (var field in new[] { "ixdaNix.Resource+Id" }.Select(n => typeof(ixdaNix.App).Assembly.GetType(n)).Where(t => t != null).Concat(new[] { typeof(Android.Resource.Id) })
+            foreach (var field in new[] { typeof(ixdaNix.App).Assembly.GetType("ixdaNix.Resource+Id"), typeof(Android.Resource.Id) }.Where(t => t != null)
                 .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.FieldType == typeof(int)))
             {
                 var name = (field.DeclaringType == typeof(Android.Resource.Id) ? "android:" : "") + field.Name;
@@ -196,9 +196,12 @@ namespace Host
 
         void Click(View view, bool longClick)
         {
-            if (!view.Enabled) { output.WriteLine("(" + Name(view.Id) + " is disabled)"); return; }
-            if (!(longClick ? view.PerformLongClick() : view.PerformClick()))
-                output.WriteLine("(nothing listens to that " + (longClick ? "long click" : "click") + ")");
+            foreach (var v in Shown(view))
+            {
+                if (!v.Enabled) { output.WriteLine("(" + (v.Id == -1 ? v.GetType().Name : Name(v.Id)) + " is disabled)"); return; }
+                if ((longClick ? v.PerformLongClick() : v.PerformClick()) || !longClick && v is CompoundButton) return;
+            }
+            output.WriteLine("(nothing listens to that " + (longClick ? "long click" : "click") + ")");
         }
 
         void Tap(View view, string arg)
@@ -308,12 +311,14 @@ namespace Host
                     s.Append(' ').Append(Quote(tv.Text));
                     if (tv.Text == "" && !string.IsNullOrEmpty(tv.Hint)) s.Append(" hint ").Append(Quote(tv.Hint));
                 }
+                if (v is TextInputLayout til && !string.IsNullOrEmpty(til.Hint)) s.Append(" hint ").Append(Quote(til.Hint));
                 if (v is CompoundButton cb) s.Append(cb.Checked ? " checked" : " unchecked");
                 if (!v.Enabled) s.Append(" disabled");
                 if (hidden) s.Append(v.Visibility == ViewStates.Gone ? " gone" : " invisible");
                 if (v is TabLayout tabs)
                     for (var i = 0; tabs.GetTabAt(i) is TabLayout.Tab tab; i++)
                         s.Append(" [").Append(i).Append("] ").Append(Quote(tab.Text ?? RowText(tab.CustomView))).Append(tab.IsSelected ? "*" : "");
+                if (v is Android.Support.V4.Widget.DrawerLayout drawer) s.Append(drawer.IsOpen ? " open" : " closed");
                 if (v is ViewPager pager && pager.Adapter != null) s.Append(" page ").Append(pager.CurrentItem).Append(" of ").Append(pager.Adapter.Count);
                 output.WriteLine(s);
                 depth++;

@@ -87,9 +87,17 @@ namespace Server
             _file = Path.Combine(dataDir, "data.json");
             if (!File.Exists(_file))
             {
-                using (var seed = typeof(ApiServer).Assembly.GetManifestResourceStream("seed.json"))
-                using (var file = File.Create(_file))
-                    seed.CopyTo(file);
+                // seed.json, then each area's seed.AREA.json merged into it (lists are joined).
+                var asm = typeof(ApiServer).Assembly;
+                JObject seed = null;
+                foreach (var name in asm.GetManifestResourceNames().Where(n => n.StartsWith("seed") && n.EndsWith(".json")).OrderBy(n => n.Length))
+                    using (var reader = new StreamReader(asm.GetManifestResourceStream(name)))
+                    {
+                        var part = JObject.Parse(reader.ReadToEnd());
+                        if (seed == null) seed = part;
+                        else seed.Merge(part, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Concat });
+                    }
+                File.WriteAllText(_file, seed.ToString());
             }
             Data = JObject.Parse(File.ReadAllText(_file));
 
