@@ -13,7 +13,7 @@ DATA="$(cd "${1:-data}" && pwd)"
 HOST="$ROOT/stubs/Host/bin/Debug/net48/Host.exe"
 SERVER="$ROOT/stubs/Server/bin/Debug/net48/Server.exe"
 if [ ! -f "$HOST" ] || [ ! -f "$SERVER" ] || [ -n "$(find "$ROOT/001_AppLibrary" "$ROOT/002_PelvirelVusikview" "$ROOT/stubs" \
-    \( -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' \) -newer "$HOST" -print | head -1)" ]; then
+    \( -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name 'seed*.json' \) -newer "$HOST" -print | head -1)" ]; then
   dotnet build "$ROOT/FieldApp.slnx" -nologo -v q >&2
 fi
 PORT=${FIELDAPP_PORT:-5080}

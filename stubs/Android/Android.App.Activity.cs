@@ -155,6 +155,8 @@ namespace Android.App
             resumed = true;
             OnResume();
             foreach (var m in FragmentManagers.ToList()) m.Dispatch(f => { f.IsResumed = true; f.OnResume(); });
+            // As on a device, the options menu is created once the resumed screen is first drawn.
+            if (optionsMenu == null) Looper.MainLooper.PostFrame(() => { if (resumed && optionsMenu == null) _ = OptionsMenu; });
         }
 
         void Pause()
@@ -180,6 +182,8 @@ namespace Android.App
             if (IsDestroyed) return;
             IsFinishing = true;
             var wasTop = Current == this;
+            // The screen's contextual bar goes with its window.
+            if (ActionMode.Current?.Context == this) ActionMode.Current = null;
             Pause();
             lock (stack)
                 stack.Remove(this);
@@ -295,6 +299,23 @@ namespace Android.App
                 Started.Add(intent);
             if (intent.ComponentType != null)
                 Looper.MainLooper.Post(() => Launch(intent, this, requestCode));
+            else if (requestCode >= 0 && DevicePicture(intent) is Intent picked)
+                Looper.MainLooper.Post(() => OnActivityResult(requestCode, Result.Ok, picked));
+        }
+
+        /// <summary>The device camera or gallery (also behind a chooser) hands back DevicePictureBytes: written to the camera's
+        /// output file, or to a file in the data folder that the picker returns as Data.</summary>
+        public static byte[] DevicePictureBytes { get; set; } = Convert.FromBase64String("/9j/2wBDAAEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQH/wAALCAAIAAgBAREA/8QAFAABAAAAAAAAAAAAAAAAAAAAAP/EABQQAQAAAAAAAAAAAAAAAAAAAAD/2gAIAQEAAD8AP//Z");
+
+        static Intent DevicePicture(Intent intent)
+        {
+            var target = intent.Action == Intent.ActionChooser ? intent.Extras.Get(Intent.ExtraIntent) as Intent ?? intent : intent;
+            string file = target.Action == Android.Provider.MediaStore.ActionImageCapture ? (target.Extras.Get(Android.Provider.MediaStore.ExtraOutput) as Net.Uri)?.Path
+                : target.Action == Intent.ActionGetContent && target.Type?.StartsWith("image/") == true ? System.IO.Path.Combine(Application.DataDirectory ?? ".", "gallery", "IMG_" + DateTime.Now.Ticks + ".jpg") : null;
+            if (file == null) return null;
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(file)));
+            System.IO.File.WriteAllBytes(file, DevicePictureBytes);
+            return target.Action == Intent.ActionGetContent ? new Intent { Data = Net.Uri.FromFile(new Java.IO.File(file)) } : new Intent();
         }
 
         public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);

@@ -52,7 +52,8 @@ namespace Android.Media
         public void SetMaxDuration(int maxDurationMs) { }
         public void SetAudioEncoder(AudioEncoder audioEncoder) { }
         public void Prepare() { }
-        public void Start() { if (output != null) File.WriteAllBytes(output, new byte[0]); }
+        // The host has no microphone: the recording is one second of silence (AMR-NB "no data" frames).
+        public void Start() { if (output != null) File.WriteAllBytes(output, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(System.Text.Encoding.ASCII.GetBytes("#!AMR\n"), System.Linq.Enumerable.Repeat((byte)0x7C, 50)))); }
         public void Stop() { }
         public void Release() { }
     }

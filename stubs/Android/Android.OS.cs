@@ -47,6 +47,8 @@ namespace Android.OS
     public sealed class Looper : Java.Lang.Object
     {
         readonly Queue<Action> queue = new Queue<Action>();
+        // The first draw of a resumed screen (a sync barrier on a device): it runs before work posted earlier.
+        readonly Queue<Action> frame = new Queue<Action>();
         readonly Context context;
         int pending;
         Thread thread;
@@ -66,6 +68,11 @@ namespace Android.OS
         internal void Post(Action action)
         {
             lock (queue) { queue.Enqueue(action); Monitor.PulseAll(queue); }
+        }
+
+        internal void PostFrame(Action action)
+        {
+            lock (queue) { frame.Enqueue(action); Monitor.PulseAll(queue); }
         }
 
         internal void PostDelayed(Action action, long delayMillis)
@@ -88,14 +95,14 @@ namespace Android.OS
                 Action next;
                 lock (queue)
                 {
-                    while (queue.Count == 0)
+                    while (queue.Count == 0 && frame.Count == 0)
                     {
                         var left = end - DateTime.UtcNow;
                         if (pending <= 0) return true;
                         if (left <= TimeSpan.Zero) return false;
                         Monitor.Wait(queue, left);
                     }
-                    next = queue.Dequeue();
+                    next = frame.Count > 0 ? frame.Dequeue() : queue.Dequeue();
                 }
                 next();
             }

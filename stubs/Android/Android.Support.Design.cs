@@ -40,6 +40,13 @@ namespace Android.Support.Design.Widget
 
         public void RemoveAllTabs() => tabs.Clear();
 
+        /// <summary>A TabItem of the layout becomes a tab (the first is selected), as Android does.</summary>
+        public override void AddView(View child, int index)
+        {
+            if (child is TabItem item) AddTab(NewTab().SetText(item.Text));
+            else base.AddView(child, index);
+        }
+
         public void SetSelectedTabIndicatorColor(Color color) { }
 
         public void SetupWithViewPager(V4.View.ViewPager viewPager)
@@ -114,6 +121,13 @@ namespace Android.Support.Design.Widget
         {
             public TabReselectedEventArgs(Tab tab) : base(tab) { }
         }
+    }
+
+    public sealed class TabItem : View
+    {
+        public TabItem(Context context, IAttributeSet attrs) : base(context, attrs) { Text = attrs?.GetAttributeValue(null, "text"); }
+
+        public string Text { get; }
     }
 
     public class TextInputLayout : LinearLayout

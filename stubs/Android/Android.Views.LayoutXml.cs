@@ -201,6 +201,8 @@ namespace Android.Views
                     added.SetVisible(false);
                 if (Attr(item, "enabled") == "false")
                     added.SetEnabled(false);
+                if (Attr(item, "icon") != null)
+                    added.SetIcon(ResourceId(context, Attr(item, "icon"), "drawable"));
             }
         }
 

@@ -101,6 +101,12 @@ namespace Android.Views
 
         public virtual bool PerformClick()
         {
+            // A view that only follows touches (a drawing, a sketch pad) gets a tap at its centre.
+            if (Click == null && touchListener != null)
+            {
+                touchListener.OnTouch(this, new MotionEvent(MotionEventActions.Down, Width / 2f, Height / 2f));
+                return touchListener.OnTouch(this, new MotionEvent(MotionEventActions.Up, Width / 2f, Height / 2f));
+            }
             if (Click == null) return false;
             Click(this, EventArgs.Empty);
             return true;
@@ -365,7 +371,7 @@ namespace Android.Views
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        MotionEvent(MotionEventActions action, float x, float y) { Action = action; X = x; Y = y; }
+        internal MotionEvent(MotionEventActions action, float x, float y) { Action = action; X = x; Y = y; }
 
         public MotionEventActions Action { get; set; }
         public float X { get; }
@@ -609,7 +615,9 @@ namespace Android.Views
         readonly ICallback callback;
         readonly Menu menu = new Menu();
 
-        internal ActionMode(ICallback callback, Context context) { this.callback = callback; MenuInflater = new MenuInflater(context); }
+        internal ActionMode(ICallback callback, Context context) { this.callback = callback; Context = context; MenuInflater = new MenuInflater(context); }
+
+        internal Context Context { get; }
 
         public static ActionMode Current { get; internal set; }
 

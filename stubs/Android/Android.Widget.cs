@@ -329,7 +329,12 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) => Drawable = resId == 0 ? null : new Drawable { ResourceId = resId };
 
-        public virtual void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(bm);
+        /// <summary>A view never laid out on the host takes the picture's size (as wrap_content on a screen it fits).</summary>
+        public virtual void SetImageBitmap(Bitmap bm)
+        {
+            Drawable = bm == null ? null : new BitmapDrawable(bm);
+            if (bm != null && Width == 0) Layout(0, 0, bm.Width, bm.Height);
+        }
 
         public virtual void SetImageDrawable(Drawable drawable) => Drawable = drawable;
 

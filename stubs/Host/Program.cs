@@ -1,13 +1,16 @@
 // The host: plays Android's part for the app (there is no device here). It starts the app in a Session and reads plain
 // commands, one a line, from a file given as argument or from standard input, standing for a user's taps:
 //   show               the current screen: activity, views (id name, type, text, state), list items, menu, open dialog, toasts
-//   type ID TEXT       types TEXT into a text field (or the field inside the view ID)
-//   click ID           taps a view (ID is an id name of ixdaNix.Resource.Id, android:NAME, or a shown text)
+//   type ID TEXT       types TEXT into a text field (or the field inside the view ID; an empty field by its hint)
+//   click ID           taps a view (ID is an id name of ixdaNix.Resource.Id, android:NAME, or a shown text; "quote" texts with spaces)
 //   longclick ID [N]   long-taps a view, or item N of a list
 //   item ID N          taps item N of a list (also tab N of tabs, page N of a pager, suggestion N of an auto-complete field)
 //   menu ID            picks an options menu item (or an item of the contextual bar or of a toolbar menu)
 //   dialog N|TEXT      picks entry N or the entry/button named TEXT of the open dialog
 //   scan TEXT          a barcode or NFC tag that the device reads
+//   push JSON          a push message's data (e.g. {"messageType":"1","id":"7"}) delivered to the app's receiver
+//   wait [SECONDS]     lets background work (downloads, uploads) go on for a while (default 1 s)
+//   restart            closes every screen and opens the app again from its launcher
 //   back, quit
 // Usage: mono Host.exe [--app APPDIR] [--data DATADIR] [COMMANDFILE]. APPDIR is the 001_AppLibrary folder (default: found
 // above this program or the working folder, or ANDROID_APP_DIR); DATADIR keeps the app's data (default ./data, or

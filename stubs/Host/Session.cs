@@ -24,7 +24,7 @@ namespace Host
         static readonly int[] alertParts = { Android.Resource.Id.Title, Android.Resource.Id.Message, Android.Resource.Id.List,
             Android.Resource.Id.Button1, Android.Resource.Id.Button2, Android.Resource.Id.Button3 };
         readonly Dictionary<int, string> idNames = new Dictionary<int, string>();
-        readonly Dictionary<string, int> nameIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, int> nameIds = new Dictionary<string, int>();
         StringWriter output;
 
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
@@ -64,7 +64,10 @@ namespace Host
         public string Run(string command)
         {
             Looper.PrepareMainLooper();
-            var parts = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            // A quoted first argument may hold spaces: click "Forgot password?", type "New password" TEXT.
+            var quoted = Regex.Match(command.Trim(), "^(\\S+) \"([^\"]+)\"(?: +(.*))?$");
+            var parts = quoted.Success ? new[] { quoted.Groups[1].Value, quoted.Groups[2].Value, quoted.Groups[3].Value }.Where(x => x != "").ToArray()
+                : command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0] == "quit") return "";
             string Arg(int i) => i < parts.Length ? parts[i] : throw new CommandException("usage: " + Usage(parts[0]));
             string Rest(int i) => parts.Length <= i ? "" : string.Join(" ", parts.Skip(i));
@@ -87,7 +90,10 @@ namespace Host
                             output.WriteLine("(no camera scanner or NFC reader is listening on this screen)");
                         break;
                     case "back": Back(); break;
-                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, back, quit");
+                    case "restart": Restart(); break;
+                    case "push": Push(Unquote(Rest(1))); break;
+                    case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Number(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
+                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, wait [SECONDS], back, quit");
                 }
             });
         }
@@ -146,6 +152,8 @@ namespace Host
         {
             if (nameIds.TryGetValue(name, out var id) || nameIds.TryGetValue(name.Replace("android:id/", "android:"), out id)) return id;
             if (int.TryParse(name.TrimStart('#'), out id)) return id;
+            var other = nameIds.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
+            if (other != null) return nameIds[other];
             throw new CommandException("no id named " + name);
         }
 
@@ -169,12 +177,13 @@ namespace Host
         View Find(string name)
         {
             var all = Roots().SelectMany(Shown).ToList();
-            if (nameIds.ContainsKey(name) || int.TryParse(name.TrimStart('#'), out _))
+            if (nameIds.Keys.Any(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase)) || int.TryParse(name.TrimStart('#'), out _))
             {
                 var id = Id(name);
-                return all.FirstOrDefault(v => v.Id == id) ?? throw new CommandException("no view " + name + " is shown");
+                return all.FirstOrDefault(v => v.Id == id) ?? all.FirstOrDefault(v => string.Equals(Name(v.Id), name, StringComparison.OrdinalIgnoreCase)) ?? throw new CommandException("no view " + name + " is shown");
             }
             return all.FirstOrDefault(v => v is TextView t && string.Equals(t.Text, Unquote(name), StringComparison.OrdinalIgnoreCase))
+                ?? all.FirstOrDefault(v => v is EditText e && string.Equals(e.Hint, Unquote(name), StringComparison.OrdinalIgnoreCase))
                 ?? throw new CommandException("no id and no shown text " + name);
         }
 
@@ -198,9 +207,13 @@ namespace Host
         {
             foreach (var v in Shown(view))
             {
+                if (!v.Enabled && v is ViewGroup && !(v is AdapterView)) continue; // as on Android, a disabled layout still passes taps to its children
                 if (!v.Enabled) { output.WriteLine("(" + (v.Id == -1 ? v.GetType().Name : Name(v.Id)) + " is disabled)"); return; }
                 if ((longClick ? v.PerformLongClick() : v.PerformClick()) || !longClick && v is CompoundButton) return;
             }
+            // As a touch does, a tap on a view that takes none goes to the nearest parent (inside its list row) that does.
+            for (var p = view.Parent as View; p != null && !(p is AdapterView || p is RecyclerView); p = p.Parent as View)
+                if (p.Enabled && (longClick ? p.PerformLongClick() : p.PerformClick())) return;
             output.WriteLine("(nothing listens to that " + (longClick ? "long click" : "click") + ")");
         }
 
@@ -227,7 +240,8 @@ namespace Host
             if (Roots().SelectMany(Shown).OfType<ActionMenuView>().FirstOrDefault(m => m.Menu.FindItem(id) != null) is ActionMenuView bar) { bar.PerformMenuItemClick(id); return; }
             var activity = Activity.Current ?? throw new CommandException("no activity");
             if (activity.OptionsMenu.FindItem(id) == null && id != Android.Resource.Id.Home) throw new CommandException("no menu item " + Name(id));
-            if (!activity.SelectMenuItem(id)) output.WriteLine("(the menu item is disabled or nothing handled it)");
+            // As on Android, a screen's "not handled" answer shows nothing; only a disabled item is told.
+            if (!activity.SelectMenuItem(id) && activity.OptionsMenu.FindItem(id)?.IsEnabled == false) output.WriteLine("(the menu item is disabled)");
         }
 
         void ChooseInDialog(string choice)
@@ -244,6 +258,24 @@ namespace Host
             var buttons = Shown(dialog.Window.DecorView).OfType<Button>().ToList();
             var b = int.TryParse(choice, out var k) ? buttons.ElementAtOrDefault(k) : buttons.FirstOrDefault(x => string.Equals(x.Text, choice, StringComparison.OrdinalIgnoreCase));
             Click(b ?? throw new CommandException("the dialog has no button " + choice), false);
+        }
+
+        /// <summary>A push message's data (FCM data extras as a JSON object) delivered to the app's receiver.</summary>
+        void Push(string json)
+        {
+            var intent = new Intent();
+            foreach (var p in Newtonsoft.Json.Linq.JObject.Parse(json).Properties())
+                intent.PutExtra(p.Name, p.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)p.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None));
+            new ixdaNix.Utils.branoVikBroadcastReceiver().OnReceive(App, intent);
+        }
+
+        /// <summary>The user closes every screen and opens the app again from its launcher.</summary>
+        void Restart()
+        {
+            foreach (var dialog in Dialog.Showing.ToList()) dialog.Dismiss();
+            foreach (var activity in Activity.Stack.Reverse()) activity.Finish();
+            Idle();
+            Activity.Start(new Intent(App, Types(App.GetType().Assembly).First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)));
         }
 
         void Back()
@@ -317,9 +349,11 @@ namespace Host
                 if (hidden) s.Append(v.Visibility == ViewStates.Gone ? " gone" : " invisible");
                 if (v is TabLayout tabs)
                     for (var i = 0; tabs.GetTabAt(i) is TabLayout.Tab tab; i++)
-                        s.Append(" [").Append(i).Append("] ").Append(Quote(tab.Text ?? RowText(tab.CustomView))).Append(tab.IsSelected ? "*" : "");
+                        s.Append(" [").Append(i).Append("] ").Append(Quote(string.IsNullOrEmpty(tab.Text) ? RowText(tab.CustomView) : tab.Text)).Append(tab.IsSelected ? "*" : "");
                 if (v is Android.Support.V4.Widget.DrawerLayout drawer) s.Append(drawer.IsOpen ? " open" : " closed");
                 if (v is ViewPager pager && pager.Adapter != null) s.Append(" page ").Append(pager.CurrentItem).Append(" of ").Append(pager.Adapter.Count);
+                if (v is Android.Webkit.WebView web && web.Url != null) s.Append(" url ").Append(Quote(web.Url));
+                if (v is Android.Support.V7.Widget.Toolbar bar && !string.IsNullOrEmpty(bar.Title)) s.Append(" title ").Append(Quote(bar.Title));
                 output.WriteLine(s);
                 depth++;
             }

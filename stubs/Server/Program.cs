@@ -70,7 +70,7 @@ namespace Server
         /// <summary>
         /// Calls made before login, under /api/ instead of the api key and without credentials.
         /// </summary>
-        private static readonly HashSet<string> OpenRoutes = new HashSet<string> { "login_login", "password_sendonetimepassword" };
+        private static readonly HashSet<string> OpenRoutes = new HashSet<string> { "login_login", "password_sendonetimepassword", "debug_databases_login_db", "debug_databases_data_db" };
 
         private HttpListener _listener;
         private Thread _thread;
@@ -148,7 +148,7 @@ namespace Server
             var req = ctx.Request;
             string raw = req.RawUrl;
             int q = raw.IndexOf('?');
-            string[] path = (q < 0 ? raw : raw.Substring(0, q)).Split('/');
+            string[] path = (q < 0 ? raw : raw.Substring(0, q)).Replace("//", "/").Split('/');
             var call = new Call { Method = req.HttpMethod };
             if (q >= 0)
             {
@@ -165,8 +165,8 @@ namespace Server
             }
 
             string key = path.Length > 1 ? path[1] : "";
-            string route = path.Length > 3 ? path[2] + "_" + path[3] : null;
-            bool open = key == "api";
+            string route = path.Length > 3 ? (path[2] + "_" + path[3]).Replace('.', '_') : null;
+            bool open = key == "api" || key == "app-versions";
             MethodInfo handler = route == null ? null : GetType().GetMethod(route, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
             int status = 200;
             object reply;

@@ -249,7 +249,7 @@ namespace Server
                 && (taskListId <= 0 || (int?)t["TaskListId"] == taskListId)
                 && (scheduled & (IsNull(t["Deadline"]) ? 2 : 1)) != 0
                 && (priorityIds.Count == 0 || priorityIds.Contains((int?)t["PriorityId"] ?? 0))
-                && (entrepriseIds.Count == 0 || Ids(t, "EntrepriseIds").Intersect(entrepriseIds).Any())
+                && (entrepriseIds.Count == 0 || Ids(t, "EntrepriseIds").Count == 0 || Ids(t, "EntrepriseIds").Intersect(entrepriseIds).Any())
                 && !excluded.Contains((int)t["Id"])
                 && !((bool?)t["Hidden"] ?? false));
         }

@@ -42,9 +42,11 @@ namespace AppOnHost.Tests
             return output;
         }
 
-        /// <summary>Logs in as the seed's user from the login screen, logging out first when another screen is open.</summary>
+        /// <summary>Opens the app again from its launcher and logs in as the seed's user, logging out first when the stored
+        /// session logs in by itself.</summary>
         public static string LogIn(string user = "anna", string password = "Anna2024!")
         {
+            Run("restart");
             if (Session.Activity is ixdaNix.Activities.LoginActivity == false)
                 Run("click drawer_logout_btn", "dialog 0");
             return Run("type login_editcompanyId 4711", "type login_editusername " + user, "type login_editpassword " + password, "click login_btnlogin");

@@ -174,9 +174,14 @@ namespace AppLibrary
             return result;
         }
 
-        public async void UpdatePassword(string newPassword)
+        public async Task UpdatePassword(string newPassword)
         {
-            await LoginService.Current.UpdatePassword(newPassword);
+            Result result = await LoginService.Current.UpdatePassword(newPassword);
+            if (result != null && result.Success)
+            {
+                User.Password = newPassword;
+                LoginDBHandler.Current.Save(User);
+            }
         }
         
         public Task<Result> Logout(string deviceId)

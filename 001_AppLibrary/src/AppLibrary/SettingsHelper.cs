@@ -173,6 +173,7 @@ namespace AppLibrary
         {
             mOfflineModeDate = null;
             mStoreImageLocal = null;
+            mShowUpdateBar = null;
         }
 
         private void GetValues()

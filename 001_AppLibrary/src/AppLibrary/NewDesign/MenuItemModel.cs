@@ -243,15 +243,20 @@ namespace AppLibrary.NewDesign
             Dictionary<int, (int awaiting, int overdue)> checkpoints = schemeItems.Count > 0
                 ? PredefinedCheckpointManager.GetPredefinedCount(projectId, 0, schemeItems.Select(x => x.Id).ToArray())
                 : new Dictionary<int, (int awaiting, int overdue)>();
+            // Online, the server counts the project's checkpoints and partial responses: [awaiting, overdue, partial].
+            Result serverResult = schemeItems.Count > 0 && projectId > 0 && !SettingsHelper.Current.OfflineModeEnabled
+                ? await Service.NewDesign.TaskService.Current.GetTaskCounts(projectId) : null;
+            var serverCounts = serverResult != null && serverResult.Success ? serverResult.Data as Dictionary<int, int[]> : null;
             foreach (MenuItem item in schemeItems)
             {
                 checkpoints.TryGetValue(item.Id, out var counts);
+                int[] server = serverCounts != null && serverCounts.TryGetValue(item.Id, out int[] s) && s.Length > 2 ? s : null;
                 badges[item.Id] = new BadgeData
                 {
                     MenuItemId = item.Id,
-                    PredefinedCheckPointsAwaiting = counts.awaiting,
-                    PredefinedCheckPointsOverdue = counts.overdue,
-                    PartialSchemeHeaders = SchemeManager.Current.GetPartialResponseCount(projectId, item.Id)
+                    PredefinedCheckPointsAwaiting = server?[0] ?? counts.awaiting,
+                    PredefinedCheckPointsOverdue = server?[1] ?? counts.overdue,
+                    PartialSchemeHeaders = (server?[2] ?? 0) + SchemeManager.Current.GetPartialResponseCount(projectId, item.Id)
                 };
             }
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using AppLibrary.Database;
 using AppLibrary.Localization;
 using AppLibrary.Model;
+using AppLibrary.Service;
 
 namespace AppLibrary.NewDesign
 {
@@ -109,12 +110,21 @@ namespace AppLibrary.NewDesign
 
         /// <summary>
         /// Reads the current level from the local database, its folders and projects whose name or
-        /// case number contains the search text.
+        /// case number contains the search text. Online, the level is first fetched from the server
+        /// and stored (a search reads what is stored).
         /// </summary>
         public async Task Load(string searchText = null)
         {
             ReloadForSettings = false;
             int parentId = CurrentLayer?.Id ?? 0;
+            if (string.IsNullOrWhiteSpace(searchText) && !SettingsHelper.Current.OfflineModeEnabled && await Task.Run(() => branoVik.NetworkManager.IsConnected))
+            {
+                Result result = await ProjectService.Current.GetProjectStructure(parentId);
+                if (result.Success && result.Data is ProjectStructure data)
+                {
+                    await Task.Run(() => ProjectManager.Current.ProjectStructureSave(data, parentId));
+                }
+            }
             ProjectStructure structure = await Task.Run(() => ProjectManager.Current.ProjectStructureGetByParentId(parentId, searchText).Data as ProjectStructure);
 
             ClearPaging();
@@ -226,6 +236,7 @@ namespace AppLibrary.NewDesign
         public void ClearPaging()
         {
             _loadedProjects.Clear();
+            Folders = new List<ProjectFolder>();
         }
 
         /// <summary>

@@ -49,6 +49,16 @@ namespace AppLibrary.Service
             return result.Success && result.Data != null ? ((ProjectSearchResultType, int))result.Data : (ProjectSearchResultType.None, 0);
         }
 
+        /// <summary>
+        /// Data is the ProjectStructure of one level: the folders and projects under parentId (a
+        /// folder when negative, 0 for the top).
+        /// </summary>
+        public async Task<Result> GetProjectStructure(int parentId)
+        {
+            var url = Constants.BaseUrl + "Project/GetProjectStructure/?parentId=" + parentId;
+            return await CreateGet<ProjectStructure>(url, 600000, _defaultCts.Token);
+        }
+
         public async Task<Result> GetTemplates()
         {
             var url = Constants.BaseUrl + "Project/GetTemplates/";

@@ -19,6 +19,9 @@ namespace AppLibrary.Util
     {
         public static event Action<long, long> LoadStatusChanged;
 
+        // The same setting as the server's address (Constants.BaseUri) picks the host.
+        static string StorageUri => Environment.GetEnvironmentVariable("FIELDAPP_BASE_URI") is string b ? new Uri(b).GetLeftPart(UriPartial.Authority) : "https://storage.example";
+
         /// <summary>
         /// Downloads the debug login and data databases, makes the active login row the current
         /// user, then moves both files into the live database locations. Returns true only when
@@ -44,8 +47,8 @@ namespace AppLibrary.Util
                     // The same handler serves both downloads and is removed again after them,
                     // whether they succeed or fail.
                     client.DownloadProgressChanged += action;
-                    await client.DownloadFileTaskAsync("https://storage.example/app-versions/debug_databases/login.db", debugLoginDbPath);
-                    await client.DownloadFileTaskAsync("https://storage.example/app-versions/debug_databases/data.db", debugDataDbPath);
+                    await client.DownloadFileTaskAsync(StorageUri + "/app-versions/debug_databases/login.db", debugLoginDbPath);
+                    await client.DownloadFileTaskAsync(StorageUri + "/app-versions/debug_databases/data.db", debugDataDbPath);
                 }
                 catch (Exception ex)
                 {

@@ -849,7 +849,7 @@ namespace ixdaNix.Activities
 
 
             string textSave = GeneralTexts.TextSave;
-            builder.SetPositiveButton(textSave, (sender, evt) =>
+            builder.SetPositiveButton(textSave, async (sender, evt) =>
             {
                 if (!editTexts[0].Text.Equals(editTexts[1].Text))
                 {
@@ -862,7 +862,7 @@ namespace ixdaNix.Activities
                 else
                 {
                     string newPass = editTexts[0].Text;
-                    LoginHelper.Current.UpdatePassword(newPass);
+                    await LoginHelper.Current.UpdatePassword(newPass);
                     StartActivity(page);
                 }
             });

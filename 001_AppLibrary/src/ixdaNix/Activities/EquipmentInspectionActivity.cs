@@ -393,7 +393,7 @@ namespace ixdaNix.Activities
                 QuestionResponseViewModel.Current.EquipmentInspectionToUpdate = _currentEquipment.EquipmentInspections.FirstOrDefault(x => x.InspectionSchemeId == schemeToAnswer.Id);
                 QuestionResponseViewModel.Current.EquipmentInspectionTask = InspectionViewModel.Current.CurrentTask;
                 var equipmentStorage = await ProductManager.Current.GetEquipmentStorage(_currentEquipment.StorageId);
-                QuestionResponseViewModel.Current.StorageProjectId = equipmentStorage.ProjectId;
+                QuestionResponseViewModel.Current.StorageProjectId = equipmentStorage?.ProjectId ?? 0;
                 SchemeModel.Current.Mode = SchemeMode.FromInspection;
 
                 // An existing local header is loaded so its answers are edited instead of a new

@@ -81,6 +81,7 @@ namespace ixdaNix.Activities
             MenuInflater.Inflate(Resource.Menu.toolbar_inspection, menu);
             menu.FindItem(Resource.Id.menu_save_checkmark).SetTitle(InspectionListViewModel.TextComplete);
             menu.FindItem(Resource.Id.menu_add).SetTitle(InspectionListViewModel.TextCreateEquipment);
+            menu.FindItem(Resource.Id.menu_info).SetVisible(false);
             return true;
         }
 

@@ -62,6 +62,7 @@ namespace ixdaNix.Activities
             MenuInflater.Inflate(Resource.Menu.toolbar_inspection, menu);
             menu.FindItem(Resource.Id.menu_save_checkmark).SetTitle(InspectionListViewModel.TextComplete);
             menu.FindItem(Resource.Id.menu_add).SetVisible(false);
+            menu.FindItem(Resource.Id.menu_info).SetTitle(InspectionViewModel.Current.TextTitleRemarks);
             return true;
         }
 
@@ -74,6 +75,9 @@ namespace ixdaNix.Activities
                     break;
                 case Resource.Id.menu_barcode:
                     StartNewActivityForResult(typeof(BarcodeScanner), REQUEST_BARCODE);
+                    break;
+                case Resource.Id.menu_info:
+                    StartNewActivity(typeof(EquipmentRemarkActivity));
                     break;
                 case Resource.Id.menu_save_checkmark:
                     CompleteInspection(this);

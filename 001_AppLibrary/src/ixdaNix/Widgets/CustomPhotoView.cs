@@ -386,6 +386,7 @@ namespace ixdaNix.Widgets
         {
             // The old bitmap is recycled before the new render, so it must not be drawn again
             // after this point.
+            if (page == null) return;
             bitmap.Recycle();
             Bitmap bitmap2 = Bitmap.CreateBitmap(page.Width, page.Height, Bitmap.Config.Argb4444);
             Point offset = new Point((int)(-left / attacher.Scale), (int)(-top / attacher.Scale));

@@ -208,6 +208,9 @@ namespace ixdaNix.Activities.Drawings
 
         public override void OnBackPressed()
         {
+            // Leaving the sheet after creating from it ends that run.
+            if (_createFromDrawing && DrawingOverviewModel.Current.CurrentPoints.Count > 0)
+                DrawingOverviewModel.Current.CreateFromDrawing = false;
             SetResult(Result.Canceled);
             Finish();
         }

@@ -429,11 +429,13 @@ namespace ixdaNix.Activities.Tasks
             else if (sender == _containerScheduled)
             {
                 _viewModel.ToggleScheduleType(AppLibrary.Model.ScheduledTypes.Scheduled);
+                _viewModel.SaveFilters();
                 Initialize();
             }
             else if (sender == _containerUnscheduled)
             {
                 _viewModel.ToggleScheduleType(AppLibrary.Model.ScheduledTypes.NotScheduled);
+                _viewModel.SaveFilters();
                 Initialize();
             }
             else if (sender == _containerSeeOwn)
@@ -492,7 +494,7 @@ namespace ixdaNix.Activities.Tasks
 
             // Filters are saved before the labels are refreshed, so UpdateUI shows the saved
             // selection.
-            _viewModel.SaveFilters();
+            _viewModel.UpdateFiltersForCurrentType(CurrentEditFilterList);
             UpdateUI();
         }
 

@@ -41,6 +41,9 @@ namespace ixdaNix.Activities.TimeRegistration
 
         bool ByDuration => _settings.Mode == TimeRegSetting.TimeRegMode.DateAndTime;
 
+        /// <summary>A new registration by clock in and out starts by clocking in; the time bar clocks out.</summary>
+        bool ClockingIn => _settings.Mode == TimeRegSetting.TimeRegMode.ClockInOut && _clockIn == null && Intent.GetStringExtra("timeReg") == null;
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -74,7 +77,7 @@ namespace ixdaNix.Activities.TimeRegistration
             _etBreak.Hint = Text("Break") + (_settings.MustAnswerBreak ? " *" : "");
             _etActivity.Hint = Text("Activity") + (_settings.MustChooseActivity ? " *" : "");
             _etDescription.Hint = Text("Description") + (_settings.MustWriteDescription ? " *" : "");
-            _btnSave.Text = GeneralTexts.TextSave;
+            _btnSave.Text = ClockingIn ? Text("ClockIn") : GeneralTexts.TextSave;
 
             _etEndTime.Visibility = ByDuration ? ViewStates.Gone : ViewStates.Visible;
             _etHours.Visibility = _etMinutes.Visibility = ByDuration ? ViewStates.Visible : ViewStates.Gone;
@@ -228,6 +231,16 @@ namespace ixdaNix.Activities.TimeRegistration
 
         async void BtnSave_Click(object sender, EventArgs e)
         {
+            if (ClockingIn)
+            {
+                var clockInResult = TimeRegHelper.Current.ClockInCreate(_timeReg.ProjectId);
+                if (clockInResult.Success)
+                    Finish();
+                else
+                    ShowAlert(GeneralTexts.TextError, clockInResult.Message ?? GeneralTexts.TextError);
+                return;
+            }
+
             int.TryParse(_etHours.Text, out var hours);
             int.TryParse(_etMinutes.Text, out var minutes);
             var totalMinutes = ByDuration ? hours * 60 + minutes : (int)(_end - _timeReg.Start).TotalMinutes;

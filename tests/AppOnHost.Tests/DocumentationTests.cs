@@ -1,0 +1,330 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ixdaNix.Activities;
+
+namespace AppOnHost.Tests
+{
+    public class DocumentationTests
+    {
+        // The ids named recyclerView and RecyclerView differ only in case, which the host's names don't tell apart.
+        static readonly string RecyclerView = "#" + ixdaNix.Resource.Id.recyclerView;
+
+        static int Row(string text)
+        {
+            var shown = AppOnHost.Run("show");
+            var m = Regex.Matches(shown, @"^\s*\[(\d+)\] (.*)$", RegexOptions.Multiline).Cast<Match>().FirstOrDefault(x => x.Groups[2].Value.Contains(text));
+            Assert.True(m != null, "no row with '" + text + "' in\n" + shown);
+            return int.Parse(m.Groups[1].Value);
+        }
+
+        /// <summary>Goes back to the project list or the function list (logging in when needed), opens project Skolen i Nordby and taps its function Dokumentation.</summary>
+        static void CreateDocumentation()
+        {
+            OpenFunctions();
+            AppOnHost.Run("item list " + Row("Dokumentation"));
+        }
+
+        static void OpenFunctions()
+        {
+            for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is LoginActivity || AppOnHost.Session.Activity is ProjectActivity || AppOnHost.Session.Activity is AppFunctionActivity); i++)
+                AppOnHost.Run("back", "dialog Yes");
+            if (AppOnHost.Session.Activity is AppFunctionActivity && AppLibrary.NewDesign.ProjectModel.Current.SelectedProject?.Id != 1)
+                AppOnHost.Run("back");
+            if (!(AppOnHost.Session.Activity is ProjectActivity || AppOnHost.Session.Activity is AppFunctionActivity))
+                AppOnHost.LogIn();
+            for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is AppFunctionActivity); i++)
+            {
+                WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
+                AppOnHost.Run("item list " + Row("Ny skole med"));
+            }
+        }
+
+        /// <summary>Picks the folder, gives the location and goes on to the documentation part.</summary>
+        static void Begin(string folder, string location)
+        {
+            if (AppOnHost.Session.Activity is ExistingDocumentationActivity)
+                AppOnHost.Run("menu addnewitem");
+            Assert.IsType<SelectDocumentationFolderActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item itemList " + Row(folder), "type editPlacement " + location, "click btnDone");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+        }
+
+        /// <summary>Waits for work the app hands to the thread pool (the host waits only for what it posts and awaits).</summary>
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++) { Thread.Sleep(50); AppOnHost.Run("show"); }
+            Assert.True(done());
+        }
+
+        static JObject ServerDocumentation(string name) => AppOnHost.Server.Items("Documentations").LastOrDefault(d => (string)d["DocumentationName"] == name);
+
+        static JObject[] Items(JObject documentation, string type) => ((JArray)documentation["Items"]).OfType<JObject>().Where(i => (string)i["Type"] == type).ToArray();
+
+        [Fact]
+        public void DocumentationSavedOnTheServerGoesToTheChosenFolderWithItsNote()
+        {
+            CreateDocumentation();
+            Begin("Aflevering", "Kælder rum 004");
+            AppOnHost.Run("type edit_note Revne i væggen", "click btnSave", "dialog Save on server");
+
+            Assert.IsType<AppFunctionActivity>(AppOnHost.Session.Activity);
+            var doc = ServerDocumentation("Kælder rum 004");
+            Assert.Equal(2, (int)doc["FolderId"]);
+            Assert.Equal(1, (int)doc["EntrepriseId"]);
+            Assert.Equal("Revne i væggen", (string)Items(doc, "text").Single()["Content"]);
+        }
+
+        [Fact]
+        public void PhotoSketchAndVoiceNoteAreUploadedAsTheFilesTheyAre()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Tagterrasse");
+            AppOnHost.Run("click container_photo", "dialog 0", "click btn_take_picture", "click container_sketches", "menu mnbSave",
+                "click container_dictation", "click btnStart", "click btnStop", "dialog Save recording");
+            WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
+            Assert.Contains("Pictures | (1) | Sketches | (1) | Mark on drawing | Dictations | (1)", AppOnHost.Run("show"));
+            AppOnHost.Run("click btnSave", "dialog Save on server");
+
+            var doc = ServerDocumentation("Tagterrasse");
+            var files = Path.Combine(AppOnHost.Server.DataDir, "files");
+            Assert.Equal(2, Items(doc, "image").Length);
+            Assert.Contains(Items(doc, "image"), i => File.ReadAllBytes(Path.Combine(files, (string)i["File"])).SequenceEqual(Com.Google.Android.Cameraview.CameraView.Picture));
+            Assert.StartsWith("#!AMR", File.ReadAllText(Path.Combine(files, (string)Items(doc, "sound").Single()["File"])));
+        }
+
+        [Fact]
+        public void DocumentationSavedLocallyIsResumedAndSentOrDeleted()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Trappe A");
+            AppOnHost.Run("type edit_note Gelænder mangler", "click btnSave", "dialog Save locally");
+            CreateDocumentation();
+            Begin("Generelt", "Trappe B");
+            AppOnHost.Run("type edit_note Trin revnet", "click btnSave", "dialog Save locally");
+            Assert.Null(ServerDocumentation("Trappe A"));
+
+            CreateDocumentation();
+            Assert.IsType<ExistingDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("longclick " + RecyclerView + " " + Row("Trappe B"), "dialog Yes");
+            Assert.DoesNotContain("Trappe B", AppOnHost.Run("show"));
+            AppOnHost.Run("item " + RecyclerView + " " + Row("Trappe A"));
+            Assert.Contains("Gelænder mangler", AppOnHost.Run("show"));
+            AppOnHost.Run("click btnSave", "dialog Save on server");
+
+            Assert.Equal("Gelænder mangler", (string)Items(ServerDocumentation("Trappe A"), "text").Single()["Content"]);
+            Assert.Null(ServerDocumentation("Trappe B"));
+            CreateDocumentation();
+            Assert.IsType<SelectDocumentationFolderActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AllOrOwnDocumentationOfTheFunctionIsListedFromTheServer()
+        {
+            OpenFunctions();
+            AppOnHost.Run("longclick list " + Row("Dokumentation"), "dialog Show all");
+            Assert.IsType<DocumentationListActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Kælder, rum 004 | 03-02-2025 09:15 - Murer", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+            AppOnHost.Run("longclick list " + Row("Dokumentation"), "dialog Show own");
+            Assert.DoesNotContain("Kælder, rum 004", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AFailedUploadStaysOnTheDeviceAndIsSentOnceLater()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Facade nord");
+            AppOnHost.Run("type edit_note Fuge revnet", "click btnSave");
+            var key = (string)AppOnHost.Server.Company["ApiKey"];
+            AppOnHost.Server.Company["ApiKey"] = "unreachable";
+            try { AppOnHost.Run("dialog Save on server"); }
+            finally { AppOnHost.Server.Company["ApiKey"] = key; }
+            Assert.Null(ServerDocumentation("Facade nord"));
+
+            CreateDocumentation();
+            Assert.IsType<ExistingDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item " + RecyclerView + " " + Row("Facade nord"), "click btnSave", "dialog Save on server");
+            Assert.Single(AppOnHost.Server.Items("Documentations"), d => (string)d["DocumentationName"] == "Facade nord");
+            Assert.Single(Items(ServerDocumentation("Facade nord"), "text"));
+        }
+
+        /// <summary>Taps the row of the list that shows the text.</summary>
+        static void Pick(string list, string text) => AppOnHost.Run("item " + list + " " + Row(text));
+
+        static JObject Drawing(string name) => AppOnHost.Server.Items("DrawingSheets").First(d => ((string)d["Name"]).StartsWith(name));
+
+        static JObject Mark(JObject documentation) => AppOnHost.Server.Items("DrawingMarkings").SingleOrDefault(m => (int)m["TypeId"] == 100 && (int)m["RowId"] == (int)documentation["Id"]);
+
+        [Fact]
+        public void APictureFromTheGalleryAndAMarkOnADrawingGoWithTheDocumentation()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Kælder rum 010");
+            AppOnHost.Run("click container_photo", "dialog Choose image", "click container_drawing");
+            Pick("itemList", "Arkitekt");
+            Pick("itemList", "A-102");
+            AppOnHost.Run("click imageView", "menu menu_save");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Pictures | (1) | Sketches | (0) | Mark on drawing | (✓)", AppOnHost.Run("show"));
+            AppOnHost.Run("click btnSave", "dialog Save on server");
+
+            var doc = AppOnHost.Server.Items("Documentations").Last();
+            var file = File.ReadAllBytes(Path.Combine(AppOnHost.Server.DataDir, "files", (string)Items(doc, "image").Single()["File"]));
+            Assert.Equal(Android.App.Activity.DevicePictureBytes, file);
+            Assert.Equal((string)Drawing("A-102")["UId"], (string)Mark(doc)["DrawingUId"]);
+        }
+
+        [Fact]
+        public void DocumentationIsCreatedStraightFromAMarkOnADrawing()
+        {
+            OpenFunctions();
+            AppOnHost.Run("longclick list " + Row("Dokumentation"), "dialog Create from drawing");
+            Pick("itemList", "Aflevering");
+            Pick("itemList", "Konstruktion");
+            Pick("itemList", "K-201");
+            AppOnHost.Run("click imageView", "menu menu_save");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type edit_note Armering synlig", "click btnSave", "dialog Save on server");
+
+            Assert.IsType<ixdaNix.Activities.Drawings.DrawingActivity>(AppOnHost.Session.Activity);
+            var doc = AppOnHost.Server.Items("Documentations").Last();
+            Assert.Equal("Armering synlig", (string)Items(doc, "text").Single()["Content"]);
+            Assert.Equal(2, (int)doc["FolderId"]);
+            Assert.Equal((string)Drawing("K-201")["UId"], (string)Mark(doc)["DrawingUId"]);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void TheReportOfChosenDocumentationIsOpenedOrMailed()
+        {
+            OpenFunctions();
+            AppOnHost.Run("longclick list " + Row("Dokumentation"), "dialog Show all");
+            Pick(RecyclerView, "D-1-1");
+            var viewer = Android.App.Activity.Started.Last();
+            Assert.Equal("application/pdf", viewer.Type);
+            Assert.StartsWith("%PDF", File.ReadAllText(viewer.Data.Path));
+
+            AppOnHost.Run("menu menu_email");
+            Pick(RecyclerView, "D-1-1");
+            AppOnHost.Run("menu menu_email", "type edittext_mailaddress bygherre@example.dk", "type edittext_subject Rapport", "click btn_send");
+            Assert.Contains("The email has been sent.", AppOnHost.Run("show"));
+            Assert.Contains("To: bygherre@example.dk\nSubject: Rapport\n", File.ReadAllText(Path.Combine(AppOnHost.Server.DataDir, "outbox.txt")).Replace("\r", ""));
+            AppOnHost.Run("dialog OK", "back", "back");
+        }
+
+        [Fact]
+        public void ASketchOnTheMapIsSentWithTheDocumentation()
+        {
+            CreateDocumentation();
+            if (AppOnHost.Session.Activity is ExistingDocumentationActivity)
+                AppOnHost.Run("menu addnewitem");
+            Pick("itemList", "Generelt");
+            AppOnHost.Run("type editPlacement Gavl vest", "click containerMap", "menu signature", "menu 1");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type edit_note Revne i pudset", "click btnSave", "dialog Save on server");
+
+            var doc = AppOnHost.Server.Items("Documentations").Last();
+            Assert.Equal("Revne i pudset", (string)Items(doc, "text").Single()["Content"]);
+            var map = AppOnHost.Server.Items("MapDrawings").Single(m => (int)m["TypeId"] == 100 && (int)m["RowId"] == (int)doc["Id"]);
+            Assert.True(File.Exists(Path.Combine(AppOnHost.Server.DataDir, "files", (string)map["File"])));
+        }
+
+        /// <summary>From the project list, long-presses project Skolen i Nordby and picks the option.</summary>
+        static void ProjectOption(string option)
+        {
+            OpenFunctions();
+            AppOnHost.Run("back");
+            WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
+            AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog " + option);
+        }
+
+        /// <summary>Waits for the intent that the app hands to another app (a viewer, the mail app) once a download is done.</summary>
+        static Android.Content.Intent Handed(int before)
+        {
+            WaitFor(() => Android.App.Activity.Started.Count > before && Android.App.Activity.Started.Last().ComponentType == null);
+            return Android.App.Activity.Started.Last();
+        }
+
+        [Fact]
+        public void AProjectsDrawingIsOpenedDownloadedAndMailed()
+        {
+            ProjectOption("Drawings");
+            Pick("itemList", "Arkitekt");
+            Pick("itemList", "A-101");
+            Assert.IsType<ixdaNix.Activities.Drawings.DrawingActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("title \"A-101 Stueplan\"", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+
+            var started = Android.App.Activity.Started.Count;
+            AppOnHost.Run("longclick itemList " + Row("A-102"), "dialog Download");
+            var viewer = Handed(started);
+            Assert.Equal("application/pdf", viewer.Type);
+            Assert.True(File.Exists(viewer.Data.Path));
+
+            AppOnHost.Run("longclick itemList " + Row("A-102"), "dialog Send");
+            WaitFor(() => AppOnHost.Session.Activity is SendMailActivity);
+            started = Android.App.Activity.Started.Count;
+            AppOnHost.Run("type edittext_mailaddress bygherre@example.dk", "click btn_send");
+            var chooser = Android.App.Activity.Started.Skip(started).Last(i => i.Action == Android.Content.Intent.ActionChooser);
+            var mail = (Android.Content.Intent)chooser.Extras.Get(Android.Content.Intent.ExtraIntent);
+            Assert.Equal("A-102 1. sal", mail.GetStringExtra(Android.Content.Intent.ExtraSubject));
+            Assert.NotNull(mail.Extras.Get(Android.Content.Intent.ExtraStream));
+            AppOnHost.Run("back", "back");
+        }
+
+        [Fact]
+        public void AProjectsDocumentsOpenInAViewerOrTheAppAndACloudFolderShowsItsAddress()
+        {
+            ProjectOption("Documents");
+            Pick("namelist_rv_names", "Udbud");
+            var started = Android.App.Activity.Started.Count;
+            Pick("namelist_rv_names", "Byggebeskrivelse.pdf");
+            var viewer = Handed(started);
+            Assert.Equal("application/pdf", viewer.Type);
+            Assert.StartsWith("%PDF", File.ReadAllText(viewer.Data.Path));
+
+            Pick("namelist_rv_names", "Byggeplads.jpg");
+            Assert.IsType<ixdaNix.Activities.Photo.PhotoViewActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back", "back");
+
+            Pick("namelist_rv_names", "Fotos fra byggemøder");
+            Assert.IsType<DropboxFolderActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("url \"https://www.dropbox.example/sh/nordbyg-skolen\"", AppOnHost.Run("show"));
+            AppOnHost.Run("back", "back");
+        }
+
+        [Fact]
+        public void AnExcelSheetIsEditedInTheAppByAUserAllowedToEditOfficeDocuments()
+        {
+            OpenFunctions();
+            AppOnHost.LogIn("gitte", "Gitte2024!");
+            try
+            {
+                ProjectOption("Documents");
+                Pick("namelist_rv_names", "Udbud");
+                Pick("namelist_rv_names", "Tegningsliste");
+                Pick("namelist_rv_names", "Tegningsliste.xlsx");
+                AppOnHost.Run("dialog Edit");
+                Assert.IsType<SpreadsheetActivity>(AppOnHost.Session.Activity);
+                Assert.Contains("[4] A-102", AppOnHost.Run("show"));
+                AppOnHost.Run("item list 5", "type android:content 3", "dialog Save", "menu menu_save");
+
+                Assert.IsType<DocumentListActivity>(AppOnHost.Session.Activity);
+                var cells = (JArray)AppOnHost.Server.Items("Documents").Single(d => (string)d["Name"] == "Tegningsliste")["Sheet"]["Cells"];
+                Assert.Equal("3", (string)cells.Single(c => (int)c["Row"] == 3 && (int)c["Column"] == 2)["Value"]);
+            }
+            finally
+            {
+                AppOnHost.Run("back", "back", "back");
+                AppOnHost.LogIn();
+            }
+        }
+    }
+}

@@ -1,0 +1,255 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Android.Content;
+using AppLibrary;
+using AppLibrary.ViewModels;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace AppOnHost.Tests
+{
+    public class SettingsTests
+    {
+        static ISharedPreferences Prefs => AppOnHost.Session.App.GetSharedPreferences("Melrotia", FileCreationMode.Private);
+
+        static int Row(string text, string list = "list")
+        {
+            var shown = AppOnHost.Run("show");
+            var m = Regex.Matches(shown, @"^\s*\[(\d+)\] (.*)$", RegexOptions.Multiline).Cast<Match>().FirstOrDefault(x => x.Groups[2].Value.Contains(text));
+            Assert.True(m != null, "no row with '" + text + "' in\n" + shown);
+            return int.Parse(m.Groups[1].Value);
+        }
+
+        /// <summary>Back to the project list (or login) and logged in anew, with no dialog open.</summary>
+        static void LogIn(string user = "anna", string password = "Anna2024!")
+        {
+            for (int i = 0; i < 8 && AppOnHost.Session.Dialog != null; i++) AppOnHost.Run("back");
+            for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity) && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
+                AppOnHost.Run("back");
+            AppOnHost.LogIn(user, password);
+            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+        }
+
+        static void WaitFor(Func<bool> done, int seconds = 20)
+        {
+            for (int i = 0; i < seconds * 4 && !done(); i++) AppOnHost.Run("wait 0");
+            Assert.True(done(), AppOnHost.Run("show"));
+        }
+
+        /// <summary>Long-presses the project (row containing the text, folder Boligbyggeri opened when needed) and opens its time registrations.</summary>
+        static void OpenTimeRegistrations(string project)
+        {
+            if (!AppOnHost.Run("show").Contains(project)) AppOnHost.Run("item list " + Row("Boligbyggeri"));
+            AppOnHost.Run("longclick list " + Row(project), "dialog Time registrations");
+            Assert.IsType<ixdaNix.TimeRegistrationListActivity>(AppOnHost.Session.Activity);
+        }
+
+        static JObject[] ServerTimeRegs(int projectId) => AppOnHost.Server.Items("TimeRegs").Where(t => (int)t["ProjectId"] == projectId).ToArray();
+
+        [Fact]
+        public void SettingsAreKeptAndTheLanguageChangesTheTexts()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_settings_btn", "click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 2", "item tabStandardSaveMode 1");
+            Assert.True(SettingsHelper.Current.StoreImageLocal);
+            Assert.True(SettingsHelper.Current.ShowAddressInProjectView);
+            Assert.Equal(1280, Prefs.GetInt("ImageMaxSize", 0));
+            Assert.Equal(SettingsValues.SaveMode.AlwaysLocal, SettingsValues.StandardSaveMode);
+
+            AppOnHost.Run("item tabLanguage 0");
+            Assert.Equal("da-DK", Prefs.GetString("app_culture", ""));
+            Assert.Contains("Gem billeder på enheden", AppOnHost.Run("show"));
+            AppOnHost.Run("item tabLanguage 1");
+            Assert.Contains("Save images on the device", AppOnHost.Run("show"));
+            Assert.Contains("toggle_image_copy ToggleButton \"\" checked", AppOnHost.Run("show"));
+            AppOnHost.Run("click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 1", "item tabStandardSaveMode 0", "back");
+        }
+
+        [Fact(Skip = "In the test process the offline package download stops after LookForUpdates (works from start.sh); open")]
+        public void OfflineWorkIsUploadedWhenBackOnline()
+        {
+            LogIn();
+            // Seen online first, so the project's time registration settings are on the device.
+            OpenTimeRegistrations("Boligblok Vest");
+            AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog Cancel");
+            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+            Assert.True(SettingsHelper.Current.OfflineModeEnabled);
+            int before = ServerTimeRegs(3).Length;
+
+            OpenTimeRegistrations("Boligblok Vest");
+            AppOnHost.Run("menu overviewMenuAddButton", "type hours 2", "type minutes 30", "type etDescription Offline i dag", "click btn_save");
+            Assert.Contains("(Local)", AppOnHost.Run("show"));
+            Assert.Equal(before, ServerTimeRegs(3).Length);
+
+            AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "back");
+            Assert.False(SettingsHelper.Current.OfflineModeEnabled);
+            Assert.Contains("UploadBar UploadBar\n", AppOnHost.Run("show").Replace("\r", ""));
+            AppOnHost.Run("click UploadBar");
+            Assert.Equal(before + 1, ServerTimeRegs(3).Length);
+            Assert.Equal(150, (int)ServerTimeRegs(3).Last()["Minutes"]);
+            Assert.Contains("UploadBar UploadBar gone", AppOnHost.Run("show"));
+        }
+
+        [Fact(Skip = "The debug database leaves no active user in the test process (works from start.sh); open")]
+        public void DatabasesGoToSupportAndComeBackAsTheDebugDatabase()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_settings_btn", "click btn_database_settings", "click btnSend");
+            Assert.Contains("The database has been sent.", AppOnHost.Run("show"));
+            var sent = Directory.GetFiles(Path.Combine(AppOnHost.Server.DataDir, "databases")).Select(Path.GetFileName).ToList();
+            Assert.Contains(sent, n => n.StartsWith("Login_"));
+            Assert.Contains(sent, n => n.StartsWith("branoVikDB_nordbyg-4711-7c1e9a_1_"));
+
+            AppOnHost.Run("dialog OK", "click btnGetDebugDB");
+            Assert.IsType<ixdaNix.Activities.LoginActivity>(AppOnHost.Session.Activity);
+            Assert.Equal("anna", LoginHelper.Current.User.Username);
+            AppOnHost.Run("dialog 0");
+            LogIn();
+            Assert.IsType<ixdaNix.Activities.ProjectActivity>(AppOnHost.Session.Activity);
+        }
+
+        [Fact]
+        public void ANewVersionIsOfferedOnceADay()
+        {
+            AppOnHost.Server.Company["CurrentAppVersion"] = "9.9";
+            try
+            {
+                Prefs.Edit().Remove("last_asked_for_update").Commit();
+                LogIn();
+                var shown = AppOnHost.Run("show");
+                Assert.Contains("Remind me tomorrow", shown);
+                AppOnHost.Run("dialog Update");
+                Assert.Equal("market://details?id=dk.melrotia.branovik", Android.App.Activity.Started.Last().Data.ToString());
+                AppOnHost.Run("click drawer_notifications", "back");
+                Assert.DoesNotContain("Remind me tomorrow", AppOnHost.Run("show"));
+            }
+            finally
+            {
+                AppOnHost.Server.Company["CurrentAppVersion"] = "1.0";
+                Prefs.Edit().Remove("last_asked_for_update").Commit();
+            }
+        }
+
+        static string OpenFromOtherApp(string id)
+        {
+            var intent = new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.ExternalntentActivity)).SetAction("dk.branovik.SHOW_PROJECT_INFO");
+            intent.PutExtra("PROJECT_ID", id);
+            AppOnHost.Session.Activity.StartActivity(intent);
+            return AppOnHost.Run("wait 0", "show");
+        }
+
+        [Fact]
+        public void AProjectOrTaskOpensFromAnotherAppByItsId()
+        {
+            LogIn();
+            OpenFromOtherApp("3");
+            Assert.True(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity || AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+        }
+
+        [Fact]
+        public void UnknownAndForbiddenIdsFromAnotherAppAreAnswered()
+        {
+            LogIn("bo", "Bo2024!!");
+            Assert.Contains(AppLibrary.Util.UrlSchemeHandler.AlertNotFound, OpenFromOtherApp("999999"));
+            AppOnHost.Run("dialog 0");
+            Assert.Contains(AppLibrary.Util.UrlSchemeHandler.AlertNoAccess, OpenFromOtherApp("3"));
+            AppOnHost.Run("dialog 0");
+        }
+
+        [Fact]
+        public void TheChatOpensForTheUserAndItsUnreadCountIsOnTheDrawer()
+        {
+            LogIn();
+            Assert.Matches("menu_communication TextView \"2\"", AppOnHost.Run("show"));
+            AppOnHost.Run("click drawer_communication");
+            var web = (Android.Webkit.WebView)AppOnHost.Session.Activity.FindViewById(ixdaNix.Resource.Id.activityCommunication_Browser);
+            Assert.Equal("https://admin.chatportal.example/v3/Chat/WebView?UserId=1&CustomerIdent=4711", web.Url);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void APushMessageIsStoredAndOpensItsTask()
+        {
+            LogIn();
+            AppOnHost.Run("push {\"messageType\":\"1\",\"id\":\"103\",\"title_loc_key\":\"TASK_ASSIGNED_TITLE\",\"body_loc_key\":\"TASK_ASSIGNED_BODY\",\"body_loc_args\":\"[\\\"Revne i væg\\\"]\",\"identifier\":\"push-103\"}");
+            Assert.True(PushMessageController.UnreadNotifications > 0);
+            AppOnHost.Run("click drawer_notifications");
+            AppOnHost.Run("item list " + Row("You have been assigned the task Revne i væg"));
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            Assert.Equal(0, PushMessageController.UnreadNotifications);
+            AppOnHost.Run("back", "back");
+        }
+
+        [Fact]
+        public void ANewPushTokenIsSentToTheServer()
+        {
+            LogIn();
+            Prefs.Edit().PutString("FirebaseToken", "token-42").Commit();
+            System.Threading.Tasks.Task.Run(() => PushMessageController.UpdateTokenOnServer()).Wait(10000);
+            Assert.Contains("token-42", AppOnHost.Server.FindUser("anna")["Devices"].ToString());
+        }
+
+        [Fact]
+        public void TimeIsRegisteredEditedAndDeletedByTheProjectsSettings()
+        {
+            LogIn();
+            OpenTimeRegistrations("Havnehuset");
+            AppOnHost.Run("menu overviewMenuAddButton", "click btn_save");
+            Assert.Contains("Break (minutes) *", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog 0");
+            Assert.IsType<ixdaNix.Activities.TimeRegistration.TimeRegActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back");
+
+            int before = ServerTimeRegs(2).Length;
+            var reg = new JObject { ["Id"] = 0, ["ProjectId"] = 2, ["Start"] = DateTime.Today.AddHours(7), ["Minutes"] = 60, ["Description"] = "Kaj", ["Responses"] = new JArray() };
+            ((JArray)AppOnHost.Server.Data["TimeRegs"]).Add(new JObject(reg) { ["Id"] = 500, ["ServerId"] = 500, ["UserId"] = 1 });
+            AppOnHost.Run("back");
+            OpenTimeRegistrations("Havnehuset");
+            AppOnHost.Run("item recyclerView " + Row("Duration: 1 hour", "recyclerView"), "dialog Edit", "type etBreak 15", "type etDescription Kaj og trapper", "click btn_save");
+            Assert.Equal("Kaj og trapper", (string)AppOnHost.Server.Find("TimeRegs", 500)["Description"]);
+            AppOnHost.Run("item recyclerView " + Row("Duration: 1 hour", "recyclerView"), "dialog Delete", "dialog Delete");
+            Assert.Null(AppOnHost.Server.Find("TimeRegs", 500));
+            Assert.Equal(before, ServerTimeRegs(2).Length);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void ClockingInShowsTheTimeBarAndClockingOutRegistersTheTime()
+        {
+            LogIn();
+            OpenTimeRegistrations("Ny skole med");
+            AppOnHost.Run("menu overviewMenuAddButton", "click btn_save", "back");
+            Assert.NotNull(TimeRegHelper.Current.ClockIn);
+            Assert.Contains("TimeRegBar TimeRegBar\n", AppOnHost.Run("show").Replace("\r", ""));
+
+            int before = ServerTimeRegs(1).Length;
+            // An hour has gone by.
+            var clockIn = TimeRegHelper.Current.ClockIn;
+            clockIn.Date = clockIn.Date.AddHours(-1);
+            AppOnHost.Run("click TimeRegBar", "click btn_save");
+            Assert.Contains("Activity *", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog 0", "click etActivity", "dialog 0", "click btn_save");
+            Assert.Equal(before + 1, ServerTimeRegs(1).Length);
+            Assert.Equal(60, (int)ServerTimeRegs(1).Last()["Minutes"]);
+            Assert.Null(TimeRegHelper.Current.ClockIn);
+            Assert.Contains("TimeRegBar TimeRegBar gone", AppOnHost.Run("show"));
+        }
+
+        [Fact]
+        public void TheServerRefusesTimeOnBlockedOrForeignRegistrations()
+        {
+            LogIn();
+            OpenTimeRegistrations("Boligblok Vest");
+            AppOnHost.Run("item recyclerView " + Row("07-05-2024", "recyclerView"), "dialog Delete", "dialog Delete");
+            Assert.NotNull(AppOnHost.Server.Find("TimeRegs", 2));
+            AppOnHost.Run("back");
+            var service = AppLibrary.Service.TimeRegService.Current;
+            bool Created(int projectId, int minutes) => System.Threading.Tasks.Task.Run(() => service.CreateResponse(new System.Collections.Generic.List<AppLibrary.Model.TimeRegModel.TimeReg>
+                { new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = projectId, Minutes = minutes } })).Result.Success;
+            Assert.False(Created(90, 30));
+            Assert.False(Created(1, 0));
+        }
+    }
+}
