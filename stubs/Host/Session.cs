@@ -92,7 +92,7 @@ namespace Host
                     case "back": Back(); break;
                     case "restart": Restart(); break;
                     case "push": Push(Unquote(Rest(1))); break;
-                    case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Number(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
+                    case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Seconds(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
                     default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, wait [SECONDS], back, quit");
                 }
             });
@@ -189,6 +189,8 @@ namespace Host
 
         static int Number(string s) => int.TryParse(s, out var n) ? n : throw new CommandException("not a number: " + s);
 
+        static double Seconds(string s) => double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n) ? n : throw new CommandException("not a number: " + s);
+
         static View Row(View list, string n)
         {
             if (!(list is AdapterView || list is RecyclerView)) throw new CommandException("not a list");
@@ -273,9 +275,9 @@ namespace Host
         void Restart()
         {
             foreach (var dialog in Dialog.Showing.ToList()) dialog.Dismiss();
-            foreach (var activity in Activity.Stack.Reverse()) activity.Finish();
-            Idle();
-            Activity.Start(new Intent(App, Types(App.GetType().Assembly).First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)));
+            // Cleared at once, as a closed task is: finishing one by one would resume the screens below (the login logs in again).
+            Activity.Start(new Intent(App, Types(App.GetType().Assembly).First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true))
+                .SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
         }
 
         void Back()

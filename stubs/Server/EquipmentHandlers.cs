@@ -69,6 +69,7 @@ namespace Server
                 return new JObject { ["Item1"] = v["EquipmentFieldId"], ["Item2"] = field?["Name"], ["Item3"] = v["Value"], ["Item4"] = true, ["Item5"] = (bool?)field?["AllowBarcodeSearchOption"] ?? false };
             }));
             copy["StorageName"] = storage?["Name"];
+            copy["StatusSchemeIds"] = e["StatusSchemeIds"] ?? new JObject();
             copy["OnProject"] = storage != null && !((bool?)storage["IsMain"] ?? false);
             copy["Deleted"] = !IsNull(e["Deleted"]);
             copy["EquipmentInspections"] = new JArray(Items("EquipmentInspections").Where(i => (int)i["EquipmentId"] == (int)e["Id"] && IsNull(i["Deleted"])));
@@ -86,6 +87,21 @@ namespace Server
         /// builds the tree itself).
         /// </summary>
         private JArray Storages(bool main) => new JArray(Items("EquipmentStorages").Where(s => ((bool?)s["IsMain"] ?? false) == main));
+
+        /// <summary>
+        /// A scheme response to an equipment log entry (a status's submission scheme) answers the
+        /// item's pending response.
+        /// </summary>
+        private void EqResponseSaved(JObject header, JObject body)
+        {
+            int logId = (int?)body["EquipmentLogEntryId"] ?? 0;
+            if (logId <= 0) return;
+            header["EquipmentLogEntryId"] = logId;
+            foreach (var item in Items("Equipment").Where(e => (int?)e["MissingSchemeResponseOnLogEntryId"] == logId))
+            {
+                item["MissingSchemeResponseOnLogEntryId"] = 0;
+            }
+        }
 
         // ---- Equipment inspection
 
@@ -340,7 +356,7 @@ namespace Server
         private JObject EquipmentAdministration_GetMetaData(Call c)
         {
             var docs = Items("EquipmentDocuments").Where(d => (int)d["EquipmentId"] == c.Int("equipmentId")).ToList();
-            JArray Docs(bool videos) => new JArray(docs.Where(d => string.IsNullOrEmpty((string)d["VideoLink"]) != videos).Select(d => new JObject
+            JArray Docs(bool receipts) => new JArray(docs.Where(d => ((int?)d["Type"] ?? 0) == (receipts ? 1 : 0)).Select(d => new JObject
             {
                 ["Id"] = d["Id"], ["VideoLink"] = d["VideoLink"], ["Filename"] = d["Filename"], ["Uid"] = d["Uid"], ["Type"] = d["Type"]
             }));
@@ -467,7 +483,7 @@ namespace Server
             foreach (int docId in (body["Item2"] as JArray ?? new JArray()).Values<int>())
             {
                 var doc = Find("Documents", docId);
-                AddEquipmentDocument((int)item["Id"], c.Int("type"), (string)doc?["Filename"] ?? (string)doc?["Name"] ?? "document " + docId, (string)doc?["Guid"] ?? (string)doc?["Uid"] ?? Guid.NewGuid().ToString(), null);
+                AddEquipmentDocument((int)item["Id"], c.Int("type"), (string)doc?["Filename"] ?? (string)doc?["Name"] + (string)doc?["Extension"] ?? "document " + docId, (string)doc?["Guid"] ?? (string)doc?["UId"] ?? (string)doc?["Uid"] ?? Guid.NewGuid().ToString(), null);
             }
             Save();
             return true;

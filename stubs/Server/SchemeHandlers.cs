@@ -76,15 +76,15 @@ namespace Server
         private JObject Scheme_GetAllResponses(Call c) => Responses(c, false);
 
         /// <summary>
-        /// Submitted responses of the function in the project, newest first, from index from up to to.
+        /// Submitted responses of the function in the project, newest first, rows from up to to (1-based, inclusive).
         /// </summary>
         private JObject Responses(Call c, bool own)
         {
             var projectIds = SubTree(c.Int("projectId"));
-            int to = c.Query["to"] == null ? int.MaxValue : c.Int("to");
+            int from = Math.Max(1, c.Int("from")), to = c.Query["to"] == null ? int.MaxValue - 1 : c.Int("to");
             return Env(Items("SchemeResponseHeaders").Where(h => Done(h) && (int)h["MenuItemId"] == c.Int("menuItemId") && projectIds.Contains((int)h["ProjectId"])
                     && (c.Int("schemeId") == 0 || (int)h["SchemeId"] == c.Int("schemeId")) && (!own || c.User == null || (int)h["UserId"] == (int)c.User["Id"]))
-                .OrderByDescending(h => (DateTime)h["Date"]).Skip(c.Int("from")).Take(Math.Max(0, to - c.Int("from"))).Select(h => new JObject
+                .OrderByDescending(h => (DateTime)h["Date"]).Skip(from - 1).Take(Math.Max(0, to - from + 1)).Select(h => new JObject
                 {
                     ["HeaderId"] = h["Id"], ["HeaderName"] = h["Name"], ["Date"] = h["Date"], ["SchemeId"] = h["SchemeId"],
                     ["SchemeName"] = Find("Schemes", (int)h["SchemeId"])?["Name"], ["StatusColorId"] = 0, ["MenuItemId"] = h["MenuItemId"], ["UniqueId"] = h["UniqueId"],
@@ -149,7 +149,7 @@ namespace Server
         private JObject SchemeResponse_ResponseHeaderCreate(Call c)
         {
             var body = c.Json as JObject;
-            if (body == null || Find("Schemes", (int?)body["SchemeId"] ?? 0) == null || Find("Projects", (int?)body["ProjectId"] ?? 0) == null)
+            if (body == null || Find("Schemes", (int?)body["SchemeId"] ?? 0) == null || ((int?)body["ProjectId"] ?? 0) != 0 && Find("Projects", (int)body["ProjectId"]) == null)
             {
                 return Env(null, false, "The response needs a scheme and a project that exist.");
             }
@@ -164,6 +164,7 @@ namespace Server
                 if (body[name] != null) header[name] = body[name];
             header["UserId"] = c.User?["Id"] ?? body["UserId"];
             header["UniqueId"] = header["UniqueId"] ?? "R-" + header["Id"];
+            EqResponseSaved(header, body);
             if (Done(header) && Find("PredefinedCheckpoints", (int?)header["PredefinedCheckPointId"] ?? 0) is JObject checkpoint)
             {
                 checkpoint["Done"] = DateTime.Now;
@@ -205,7 +206,7 @@ namespace Server
         }
 
         /// <summary>
-        /// Ends the upload of a header: done when the app posted it done; the order mail goes to the given addresses.
+        /// Ends the upload of a header: the order mail goes to the given addresses, a done response to its email recipients.
         /// </summary>
         private JObject SchemeResponse_DoneUploadingResponses(Call c)
         {
@@ -215,6 +216,7 @@ namespace Server
                 return Env(null, false, "The response header does not exist.");
             }
             SendOrder(header, c.Str("sendOrderToEmails"));
+            if (Done(header)) SendOrder(header, (string)header["EmailRecipients"], "Response: ");
             return Env(true);
         }
 
@@ -224,11 +226,11 @@ namespace Server
             return header == null ? Env(null, false, "The response header does not exist.") : SendOrder(header, c.Str("sendOrderToEmails")) ? Env(true) : Env(null, false, "No recipients.");
         }
 
-        private bool SendOrder(JObject header, string emails)
+        private bool SendOrder(JObject header, string emails, string subject = "Order: ")
         {
             var to = (emails ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
             if (to.Count > 0)
-                Mail(to, "Order: " + header["Name"], string.Join("\n", ReportLines(new[] { (int)header["Id"] })));
+                Mail(to, subject + header["Name"], string.Join("\n", ReportLines(new[] { (int)header["Id"] })));
             return to.Count > 0;
         }
 

@@ -300,11 +300,20 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back", "back");
         }
 
+        /// <summary>Logs out (waiting for the login screen) and logs in as the user.</summary>
+        static void LogInAs(string user, string password)
+        {
+            AppOnHost.Run("click drawer_logout_btn", "dialog 0");
+            WaitFor(() => AppOnHost.Session.Activity is LoginActivity);
+            AppOnHost.LogIn(user, password);
+            WaitFor(() => AppOnHost.Session.Activity is ProjectActivity);
+        }
+
         [Fact]
         public void AnExcelSheetIsEditedInTheAppByAUserAllowedToEditOfficeDocuments()
         {
             OpenFunctions();
-            AppOnHost.LogIn("gitte", "Gitte2024!");
+            LogInAs("gitte", "Gitte2024!");
             try
             {
                 ProjectOption("Documents");
@@ -322,9 +331,23 @@ namespace AppOnHost.Tests
             }
             finally
             {
-                AppOnHost.Run("back", "back", "back");
-                AppOnHost.LogIn();
+                OpenFunctions();
+                LogInAs("anna", "Anna2024!");
             }
+        }
+
+        [Fact]
+        public void AScannedBarcodeBecomesTheLocation()
+        {
+            OpenFunctions();
+            AppOnHost.Run("longclick list " + Row("Mangler"), "dialog Create");
+            Pick("recyclerView1", "Stueetage");
+            AppOnHost.Run("click imgBtnBarcode");
+            Assert.IsType<ixdaNix.Activities.Cameras.BarcodeScanner>(AppOnHost.Session.Activity);
+            AppOnHost.Run("scan RUM-0042");
+            Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("RUM-0042 | Mark on drawing", AppOnHost.Run("show"));
+            AppOnHost.Run("back", "dialog OK");
         }
     }
 }

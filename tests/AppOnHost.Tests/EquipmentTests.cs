@@ -20,13 +20,14 @@ namespace AppOnHost.Tests
             return int.Parse(m.Groups[1].Value);
         }
 
-        /// <summary>Goes back to a screen with the drawer and logs in anew.</summary>
+        /// <summary>Goes back to a screen with the drawer, logging in as anna when needed.</summary>
         static void LogIn()
         {
             for (int i = 0; i < 10 && AppOnHost.Session.Activity != null && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity)
-                && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity) && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
+                && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
                 AppOnHost.Run("back");
-            AppOnHost.LogIn();
+            if (AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity || AppLibrary.LoginHelper.Current.User?.Username != "anna")
+                AppOnHost.LogIn();
         }
 
         /// <summary>Opens the task of the function (all tasks, own) from the drawer.</summary>
@@ -86,7 +87,7 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("ST-1002"));
             AppOnHost.Run("item " + Actions + " " + Row("Edit inspection", Actions));
             Assert.Contains("All questions have been answered.", AppOnHost.Run("show"));
-            AppOnHost.Run("click \"Save response\"", "click btnSave", "dialog \"Save on server\"");
+            AppOnHost.Run("click \"Save response\"", "type txtRemark Alt i orden", "click btnSave", "dialog \"Save on server\"");
             var header = AppOnHost.Server.Items("SchemeResponseHeaders").Last();
             Assert.Equal(901, (int)header["SchemeId"]);
             Assert.Contains(AppOnHost.Server.Items("TaskEquipmentResponses"), r => (int)r["TaskId"] == 202 && (int)r["EquipmentId"] == 2 && (int)r["SchemeResponseHeaderId"] == (int)header["Id"]);
@@ -95,7 +96,7 @@ namespace AppOnHost.Tests
             int started = Android.App.Activity.Started.Count;
             AppOnHost.Run("item list " + Row("ST-1002"));
             AppOnHost.Run("item " + Actions + " " + Row("See history", Actions));
-            AppOnHost.Run("item " + Actions + " " + Row("Alt i orden", Actions));
+            AppOnHost.Run("item " + Actions + " 0");
             WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Android.App.Activity.Started.Last().Data.Path));
             AppOnHost.Run("back");
@@ -124,6 +125,111 @@ namespace AppOnHost.Tests
             AppOnHost.Run("click nfcButton", "scan EL-2002");
             Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationViewingActivity>(AppOnHost.Session.Activity);
             Assert.Contains("Makita", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+        }
+
+        static void AnswerScheme() => AppOnHost.Run("click \"1. Er materiellet i orden?\"", "click btn_answer_picker", "dialog OK", "click btn_save", "click \"Save response\"");
+
+        [Fact]
+        public void AnItemsPendingSchemeAndDueInspectionAreAnsweredAndItsStatusChanged()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_equipment_administration", "click scanButton", "scan EL-2001", "click pendingResponseText");
+            AnswerScheme();
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationViewingActivity>(AppOnHost.Session.Activity);
+            var header = AppOnHost.Server.Items("SchemeResponseHeaders").Last();
+            Assert.Equal(901, (int)header["SchemeId"]);
+            Assert.Equal(3, (int)header["EquipmentLogEntryId"]);
+            Assert.Equal(0, (int)ServerItem("Equipment", 3)["MissingSchemeResponseOnLogEntryId"]);
+
+            AppOnHost.Run("menu #0", "dialog Klar");
+            Assert.Equal(1, (int)ServerItem("Equipment", 3)["StatusId"]);
+
+            AppOnHost.Run("back", "click scanButton", "scan ST-1001", "click pendingInspectionText");
+            AnswerScheme();
+            AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
+            Assert.Equal(System.DateTime.Today, ((System.DateTime)ServerItem("EquipmentInspections", 1)["LastInspected"]).Date);
+            Assert.Contains(AppOnHost.Server.Items("EquipmentLogEntries"), l => (int)l["EquipmentId"] == 1 && (int)l["Type"] == 7);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void EquipmentIsCreatedWithAUniqueSerialNumberAndAMainStorageIsCreated()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_button_bar_options_button", "click equipment_administration_list_button_bar_create_button");
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stiger");
+            AppOnHost.Run("item list " + Row("Current location"));
+            AppOnHost.Run("item " + Actions + " " + Row("Hovedlager", Actions));
+            AppOnHost.Run("item " + Actions + " " + Row("Reol A", Actions));
+            AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-1001", "dialog Save", "click btn_save");
+            Assert.Contains("ST-1001' er allerede i brug", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog 0");
+            AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-3003", "dialog Save", "click btn_save");
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationListActivity>(AppOnHost.Session.Activity);
+            var item = AppOnHost.Server.Items("Equipment").Last();
+            Assert.Equal(2, (int)item["StorageId"]);
+            Assert.Contains(item["FieldValues"], v => (string)v["Value"] == "ST-3003");
+
+            AppOnHost.Run("click equipment_administration_list_button_bar_options_button", "click equipment_administration_list_button_bar_create_storage_button");
+            AppOnHost.Run("type edit_text_name Container 7", "item list " + Row("Klar"));
+            AppOnHost.Run("item list " + Row("Til reparation"), "click btn_save");
+            var storage = AppOnHost.Server.Items("EquipmentStorages").Last();
+            Assert.Equal("Container 7", (string)storage["Name"]);
+            Assert.True((bool)storage["IsMain"]);
+            Assert.Equal(new[] { 2 }, storage["StatusIds"].Values<int>());
+            Assert.Contains("Container 7", AppOnHost.Run("show"));
+        }
+
+        [Fact]
+        public void ManualsAndReceiptsAreAddedAndRemovedAndAVideoIsWatched()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_button_bar_options_button", "click equipment_administration_list_button_bar_create_button");
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stiger");
+            AppOnHost.Run("item list " + Row("Current location"));
+            AppOnHost.Run("item " + Actions + " " + Row("Hovedlager", Actions));
+            AppOnHost.Run("item " + Actions + " " + Row("Reol A", Actions));
+            AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-3004", "dialog Save");
+            AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Add YouTube link\"", "type Name Opstilling", "type Link https://www.youtube.com/watch?v=opstilling.mp4", "dialog Save");
+            AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Select from documents\"");
+            AppOnHost.Run("item " + Actions + " " + Row("Sikkerhedsregler", Actions));
+            AppOnHost.Run("item list " + Row("Receipts"), "dialog \"Add photo\"", "click btn_save");
+            int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+            System.Collections.Generic.List<JObject> Docs() => AppOnHost.Server.Items("EquipmentDocuments").Where(d => (int)d["EquipmentId"] == id).ToList();
+            Assert.Equal(new[] { "Opstilling", "Sikkerhedsregler.pdf", "photo.jpg" }, Docs().Select(d => (string)d["Filename"]).OrderBy(x => x, System.StringComparer.Ordinal));
+            Assert.Equal(1, (int)Docs().Single(d => (string)d["Filename"] == "photo.jpg")["Type"]);
+
+            AppOnHost.Run("click scanButton", "scan ST-3004");
+            AppOnHost.Run("item manualsList " + Row("Opstilling", "manualsList"));
+            Assert.Contains("url \"https://www.youtube.com/embed/opstilling.mp4\"", AppOnHost.Run("show"));
+            AppOnHost.Run("back", "menu #1");
+            AppOnHost.Run("item list " + Row("Sikkerhedsregler"), "dialog Delete", "click btn_save");
+            Assert.DoesNotContain(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AnEquipmentRegistrationQuestionCreatesTheItem()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_projects");
+            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
+                AppOnHost.Run("back");
+            AppOnHost.Run("item list " + Row("Ny skole med"));
+            AppOnHost.Run("item list " + Row("Ny skole med"));
+            AppOnHost.Run("item list " + Row("Arbejdsmiljø"));
+            AppOnHost.Run("item list " + Row("Materielregistrering"));
+            AppOnHost.Run("click Skip", "click \"1. Registrer materiel\"", "click btn_answer_picker", "dialog Rullestillads");
+            Assert.IsType<ixdaNix.Activities.CreateEquipmentActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item list 0", "type \"\" RS-03", "dialog Save", "click btn_save", "click btn_save", "click \"Save response\"", "dialog \"Save on server\"");
+
+            var item = AppOnHost.Server.Items("Equipment").Last();
+            Assert.Equal(1, (int)item["ProductId"]);
+            Assert.Contains(item["FieldValues"], v => (string)v["Value"] == "RS-03");
+            var header = AppOnHost.Server.Items("SchemeResponseHeaders").Last();
+            Assert.Equal(902, (int)header["SchemeId"]);
+            Assert.Equal((string)item["Id"], (string)header["Questions"][0]["Value"]);
             AppOnHost.Run("back");
         }
 

@@ -53,7 +53,7 @@ namespace AppOnHost.Tests
             Run("item list " + Row("Back"), "item list " + Row("Back"));
             Assert.Contains("Tag", Run("menu action_reload", "show"));
 
-            Assert.Contains("Brandlukning | Awaiting 1 | Overdue 1", OpenSchemes("Kvalitetssikring"));
+            Assert.Contains("Brandlukning | Last answered: 12-02-2025 09:00 | Awaiting 1 | Overdue 1", OpenSchemes("Kvalitetssikring"));
         }
 
         [Fact]
@@ -92,6 +92,131 @@ namespace AppOnHost.Tests
             Assert.Equal("Restlevering aftalt", values[106]);
             Assert.Equal(new[] { 101, 102, 103, 104, 105, 106 }, values.Keys.OrderBy(x => x));
             Assert.False((bool)header["Done"]);
+        }
+
+        [Fact]
+        public void AResponseIsSavedOnTheServerWithItsEmailRecipientsAndSignatures()
+        {
+            AppOnHost.Server.Find("Projects", 1)["Contacts"] = JArray.Parse(@"[{ ""Id"": 1, ""TypeId"": 0, ""Name"": ""Nordbyg Rådgivning"",
+                ""ContactPersons"": [{ ""FirstName"": ""Bo"", ""LastName"": ""Madsen"", ""Email"": ""bo@nordbyg.dk"" }] }]");
+            OpenSchemes("Arbejdsmiljø");
+            Run("item list " + Row("Sikkerhedsrunde"), "dialog Yes", "menu defaultAnswer", "click \"Save response\"", "dialog \"Save on server\"");
+            Assert.Contains("send the response by email", Run("show"));
+            Run("dialog Yes", "type edittext_mailaddress bo@nordbyg.dk; kontor@nordbyg.dk", "click btn_send");
+            var rule = Run("show");
+            Assert.IsType<SignatureInfoActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("txtHeader TextView \"Byggeleder\"", rule);
+            Assert.Contains("btnSkip DefaultButton gone", rule);
+            Run("click btnContact", "item list 1");
+            Assert.Contains("inputUser EditText \"Bo Madsen\"", Run("show"));
+            Run("click btnSign", "click Save");
+            // The second rule fills in the logged-in user.
+            Assert.Contains("inputUser EditText \"Anna Holm\"", Run("show"));
+            var saved = Run("click btnSign", "click Save", "show");
+            Assert.True(AppOnHost.Session.Activity is SchemeOverviewActivity, saved);
+            var header = ServerHeaders(2).Last();
+            Assert.True((bool)header["Done"]);
+            Assert.Equal("bo@nordbyg.dk;kontor@nordbyg.dk", (string)header["EmailRecipients"]);
+            Assert.Equal(new[] { "Bo Madsen@Nordbyg Rådgivning", "Anna Holm@Nordbyg A/S" }, header["Signatures"].Select(x => (string)x["Person"]));
+            Assert.Contains("To: bo@nordbyg.dk, kontor@nordbyg.dk\nSubject: Response: " + header["Name"],
+                System.IO.File.ReadAllText(System.IO.Path.Combine(AppOnHost.Server.DataDir, "outbox.txt")));
+        }
+
+        [Fact]
+        public void OngoingResponsesAreUploadedReopenedAndDeleted()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("item list " + Row("Modtagekontrol"), "click \"1. Er leverancen komplet?\"", "click btn_answer_picker", "dialog Yes", "click btn_save", "back");
+            int before = ServerHeaders(1).Length;
+            Run("click \"Save response\"", "dialog \"Save locally\"", "item tabLayout 1");
+            Assert.Equal(before, ServerHeaders(1).Length);
+            Assert.Contains("Upload to server", Run("show"));
+            Run("click \"Upload to server\"");
+            Assert.Equal(before + 1, ServerHeaders(1).Length);
+            Assert.DoesNotContain("Upload to server", Run("show"));
+
+            Run("item recyclerView " + Row("Modtagekontrol"));
+            Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
+            Run("back", "item tabLayout 1");
+            var shown = Run("show");
+            int rows = Regex.Matches(shown, @"^\s*\[\d+\] ", RegexOptions.Multiline).Count;
+            Run("click ImgDelete", "dialog Delete");
+            Assert.Equal(before, ServerHeaders(1).Length);
+            Assert.Equal(rows - 1, Regex.Matches(Run("show"), @"^\s*\[\d+\] ", RegexOptions.Multiline).Count);
+        }
+
+        [Fact]
+        public void EverySchemeIsAnsweredWithItsDefaultsAndUploaded()
+        {
+            OpenSchemes("Kvalitetssikring");
+            System.Func<int> withDefaults = () => ServerHeaders(1).Count(h => h["Questions"].Any(r => (int)r["QuestionId"] == 104 && (string)r["Value"] == "10"));
+            int before = withDefaults();
+            Run("menu action_default");
+            // The responses tab opens, and the upload is offered.
+            Assert.Contains("[1] \"Responses", Run("show"));
+            Assert.Contains("dialog AlertDialog", Run("show"));
+            Run("dialog Yes");
+            Assert.True(withDefaults() > before);
+            Assert.DoesNotContain("ProgressDialog", Run("show"));
+        }
+
+        [Fact]
+        public void OwnSubmittedResponsesAreOpenedAndTheirReportsDownloadedAndMailed()
+        {
+            OpenSchemes("Arbejdsmiljø");
+            Run("longclick list " + Row("Sikkerhedsrunde"), "dialog \"See own responses\"");
+            Assert.IsType<SchemeResponseListActivity>(AppOnHost.Session.Activity);
+            var list = Run("show");
+            Assert.Contains("SR-1", list);
+            Assert.DoesNotContain("SR-2", list);
+
+            var pdf = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "scheme_1.pdf");
+            System.IO.File.Delete(pdf);
+            Run("item recyclerView " + Row("SR-1"), "dialog Download");
+            Assert.True(System.IO.File.Exists(pdf));
+
+            Run("menu menu_email", "item recyclerView " + Row("SR-1"), "menu menu_email", "type edittext_mailaddress kontor@nordbyg.dk", "type edittext_subject Rapport", "click btn_send");
+            Assert.Contains("The email has been sent.", Run("show"));
+            Run("dialog 0");
+            Assert.Contains("To: kontor@nordbyg.dk\nSubject: Rapport\n\nAttached: scheme report of SR-1",
+                System.IO.File.ReadAllText(System.IO.Path.Combine(AppOnHost.Server.DataDir, "outbox.txt")));
+
+            Run("item recyclerView " + Row("SR-1"), "dialog Edit");
+            Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Sikkerhedsrunde uge 6", Run("show"));
+            Run("back");
+        }
+
+        [Fact]
+        public void ASchemesResponsesAreShownOnADrawing()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("longclick list " + Row("Brandlukning"), "dialog \"Show on drawing\"");
+            Assert.IsType<SelectDrawingActivity>(AppOnHost.Session.Activity);
+            Run("item itemList " + Row("Arkitekt"));
+            Run("item itemList " + Row("A-101 Stueplan"));
+            Assert.IsType<DrawingOverviewActivity>(AppOnHost.Session.Activity);
+            var markings = AppOnHost.Session.Activity.FindViewById<ixdaNix.Widgets.CustomPhotoView>(ixdaNix.Resource.Id.imageView).Coordinates;
+            Assert.Single(markings);
+            Run("back", "back");
+        }
+
+        [Fact]
+        public void AnOptionalSignatureRuleIsSkippedAndTheResponseSavedWithoutIt()
+        {
+            OpenSchemes("Kvalitetssikring");
+            int before = ServerHeaders(4).Length;
+            Run("item list " + Row("Brandlukning"), "dialog \"Create new\"", "click \"1. Er gennemføringen brandlukket?\"", "click btn_answer_picker", "dialog OK", "click btn_done",
+                "click \"Save response\"", "dialog \"Save on server\"");
+            var rule = Run("show");
+            Assert.Contains("txtHeader TextView \"Brandrådgiver\"", rule);
+            Assert.Contains("btnSkip DefaultButton\n", rule);
+            Run("click btnSkip");
+            Assert.IsType<SchemeOverviewActivity>(AppOnHost.Session.Activity);
+            Assert.Equal(before + 1, ServerHeaders(4).Length);
+            var header = ServerHeaders(4).Last();
+            Assert.True((bool)header["Done"]);
+            Assert.Null(header["Signatures"]);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace AppOnHost.Tests
 
         static void WaitFor(Func<bool> done, int seconds = 20)
         {
-            for (int i = 0; i < seconds * 4 && !done(); i++) AppOnHost.Run("wait 0");
+            for (int i = 0; i < seconds * 4 && !done(); i++) AppOnHost.Run("wait 0.25");
             Assert.True(done(), AppOnHost.Run("show"));
         }
 
@@ -67,32 +67,63 @@ namespace AppOnHost.Tests
             AppOnHost.Run("click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 1", "item tabStandardSaveMode 0", "back");
         }
 
-        [Fact(Skip = "In the test process the offline package download stops after LookForUpdates (works from start.sh); open")]
+        [Fact]
         public void OfflineWorkIsUploadedWhenBackOnline()
         {
             LogIn();
-            // Seen online first, so the project's time registration settings are on the device.
-            OpenTimeRegistrations("Boligblok Vest");
-            AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog Cancel");
-            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
-            Assert.True(SettingsHelper.Current.OfflineModeEnabled);
-            int before = ServerTimeRegs(3).Length;
+            try
+            {
+                // Seen online first, so the project's time registration settings are on the device.
+                OpenTimeRegistrations("Boligblok Vest");
+                AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog Cancel");
+                WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+                Assert.True(SettingsHelper.Current.OfflineModeEnabled);
+                int before = ServerTimeRegs(3).Length;
 
-            OpenTimeRegistrations("Boligblok Vest");
-            AppOnHost.Run("menu overviewMenuAddButton", "type hours 2", "type minutes 30", "type etDescription Offline i dag", "click btn_save");
-            Assert.Contains("(Local)", AppOnHost.Run("show"));
-            Assert.Equal(before, ServerTimeRegs(3).Length);
+                OpenTimeRegistrations("Boligblok Vest");
+                AppOnHost.Run("menu overviewMenuAddButton", "type hours 2", "type minutes 30", "type etDescription Offline i dag", "click btn_save");
+                Assert.Contains("(Local)", AppOnHost.Run("show"));
+                Assert.Equal(before, ServerTimeRegs(3).Length);
 
-            AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "back");
-            Assert.False(SettingsHelper.Current.OfflineModeEnabled);
-            Assert.Contains("UploadBar UploadBar\n", AppOnHost.Run("show").Replace("\r", ""));
-            AppOnHost.Run("click UploadBar");
-            Assert.Equal(before + 1, ServerTimeRegs(3).Length);
-            Assert.Equal(150, (int)ServerTimeRegs(3).Last()["Minutes"]);
-            Assert.Contains("UploadBar UploadBar gone", AppOnHost.Run("show"));
+                AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "back");
+                Assert.False(SettingsHelper.Current.OfflineModeEnabled);
+                Assert.Contains("UploadBar UploadBar\n", AppOnHost.Run("show").Replace("\r", ""));
+                AppOnHost.Run("click UploadBar");
+                Assert.Equal(before + 1, ServerTimeRegs(3).Length);
+                Assert.Equal(150, (int)ServerTimeRegs(3).Last()["Minutes"]);
+                Assert.Contains("UploadBar UploadBar gone", AppOnHost.Run("show"));
+            }
+            finally
+            {
+                SettingsHelper.Current.OfflineModeDate = null;
+            }
         }
 
-        [Fact(Skip = "The debug database leaves no active user in the test process (works from start.sh); open")]
+        [Fact]
+        public void WaitingDataIsUploadedInItsOrderCommentsBeforeTimeRegistrations()
+        {
+            LogIn();
+            var comment = new AppLibrary.Model.TaskComment { TaskId = 108, StatusId = 43, ProjectId = 11, UserId = 1, UserName = "Anna Holm", Comment = "Tætnet igen" };
+            comment.Id = (int)Helper.Current.TaskCommentCreate(comment).Data;
+            Helper.Current.TaskCommentUpdate(comment);
+            TimeRegHelper.Current.SaveResponseLocal(new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = 1, Start = DateTime.Today.AddHours(6), Minutes = 45, Description = "Dør 108" });
+            LogIn();
+            Assert.Contains("UploadBar UploadBar\n", AppOnHost.Run("show").Replace("\r", ""));
+
+            // The stand-in server logs each call it answers on the console.
+            var calls = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(calls);
+            try { AppOnHost.Run("click UploadBar"); }
+            finally { Console.SetOut(console); }
+            int commentAt = calls.ToString().IndexOf("/Task/ChangeStatus/?taskId=108"), timeAt = calls.ToString().IndexOf("/TimeReg/CreateMultiple");
+            Assert.True(commentAt >= 0 && timeAt > commentAt, calls.ToString());
+            Assert.Contains(AppOnHost.Server.Items("TaskComments"), c => (int)c["TaskId"] == 108 && (string)c["Comment"] == "Tætnet igen");
+            Assert.Contains(ServerTimeRegs(1), r => (string)r["Description"] == "Dør 108");
+            Assert.False(AppLibrary.NewDesign.UploadModel.Current.HasDataForUpload);
+        }
+
+        [Fact]
         public void DatabasesGoToSupportAndComeBackAsTheDebugDatabase()
         {
             LogIn();
@@ -102,12 +133,27 @@ namespace AppOnHost.Tests
             Assert.Contains(sent, n => n.StartsWith("Login_"));
             Assert.Contains(sent, n => n.StartsWith("branoVikDB_nordbyg-4711-7c1e9a_1_"));
 
+            // The login screen opens with the debug database's active user (its password replaced), who then logs in by hand.
             AppOnHost.Run("dialog OK", "click btnGetDebugDB");
             Assert.IsType<ixdaNix.Activities.LoginActivity>(AppOnHost.Session.Activity);
-            Assert.Equal("anna", LoginHelper.Current.User.Username);
-            AppOnHost.Run("dialog 0");
+            var shown = AppOnHost.Run("show");
+            Assert.Contains("mEditText EditText \"anna\"", shown);
+            Assert.Contains("mEditText EditText \"DEBUG_PASSWORD_PLACEHOLDER\"", shown);
             LogIn();
             Assert.IsType<ixdaNix.Activities.ProjectActivity>(AppOnHost.Session.Activity);
+        }
+
+        [Fact]
+        public void ClearingTheDatabaseRebuildsItFromTheServer()
+        {
+            LogIn();
+            TimeRegHelper.Current.SaveResponseLocal(new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = 1, Start = DateTime.Today.AddHours(6), Minutes = 30, Description = "Slettes" });
+            Assert.True(AppLibrary.NewDesign.UploadModel.Current.HasDataForUpload);
+            AppOnHost.Run("click drawer_settings_btn", "click btn_database_settings", "click btnClear", "dialog OK");
+            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.SettingsActivity);
+            Assert.False(AppLibrary.NewDesign.UploadModel.Current.HasDataForUpload);
+            Assert.Contains((System.Collections.Generic.List<AppLibrary.Model.TimeRegModel.TimeRegActivity>)TimeRegHelper.Current.GetActivities().Data, a => a.Name == "Murerarbejde");
+            AppOnHost.Run("back");
         }
 
         [Fact]

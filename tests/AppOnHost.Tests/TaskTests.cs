@@ -18,21 +18,34 @@ namespace AppOnHost.Tests
             return int.Parse(m.Groups[1].Value);
         }
 
-        /// <summary>Goes back to a screen with the drawer (task screens have none) and logs in anew.</summary>
+        /// <summary>Goes back to a screen with the drawer (task screens have none), then logs in as anna or, when she
+        /// is logged in already, opens the list of projects anew through the drawer.</summary>
         static void LogIn()
         {
             for (int i = 0; i < 8 && AppOnHost.Session.Activity != null && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity)
                 && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity) && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
                 AppOnHost.Run("back");
-            AppOnHost.LogIn();
+            if (AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity || !AppOnHost.Run("show").Contains("Anna Holm"))
+                AppOnHost.LogIn();
+            else
+                AppOnHost.Run("click drawer_global_tasks", "click drawer_projects");
+            // The list of projects keeps the folder it showed last; back goes up to the top.
+            for (int i = 0; i < 3 && AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity && !Regex.IsMatch(AppOnHost.Run("show"), @"\[\d+\] Boligbyggeri"); i++)
+                AppOnHost.Run("back");
+        }
+
+        /// <summary>Logs in and opens the functions of project 1 (Skolen i Nordby).</summary>
+        static void OpenSchool()
+        {
+            LogIn();
+            for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
+                AppOnHost.Run("item list " + Row("Ny skole med"));
         }
 
         /// <summary>Logs in, opens project 1 (Skolen i Nordby), taps its function Mangler and picks the option.</summary>
         static void OpenDefects(string option)
         {
-            LogIn();
-            for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
-                AppOnHost.Run("item list " + Row("Ny skole med"));
+            OpenSchool();
             AppOnHost.Run("item list " + Row("Mangler"), "dialog " + option);
             Assert.IsType<ixdaNix.Activities.Tasks.NewTaskListActivity>(AppOnHost.Session.Activity);
         }
@@ -154,6 +167,205 @@ namespace AppOnHost.Tests
             Assert.Equal(52, (int)ServerTask(109)["StatusId"]);
             var local = (System.Collections.Generic.List<AppLibrary.Model.TaskComment>)AppLibrary.Database.TaskManager.Current.GetTaskComments(109).Data;
             Assert.Contains(local, x => x.StatusId == 53 && x.Comment == "Fint");
+        }
+
+        /// <summary>Logs in and opens the functions of a project in the folder Boligbyggeri.</summary>
+        static void OpenProject(string name)
+        {
+            LogIn();
+            if (!AppOnHost.Run("show").Contains(name))
+                AppOnHost.Run("item list " + Row("Boligbyggeri"));
+            AppOnHost.Run("item list " + Row(name));
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+        }
+
+        /// <summary>Creates a defect in project 1 in the task list given: types its location and text.</summary>
+        static void NewDefect(string taskList, string place, string text)
+        {
+            OpenSchool();
+            AppOnHost.Run("item list " + Row("Mangler"), "dialog Create");
+            Assert.IsType<ixdaNix.Activities.CreateTaskListActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item recyclerView1 " + Row(taskList, "recyclerView1"));
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type editPlacement " + place, "click btnDone", "type create_task_text_one " + text);
+        }
+
+        static JObject ServerTask(string text) => AppOnHost.Server.Items("Tasks").Cast<JObject>().LastOrDefault(t => (string)t["Text1"] == text);
+
+        [Fact]
+        public void ANewDefectWithPriorityAssigneeAndDateIsCreatedOnTheServerInItsTaskList()
+        {
+            NewDefect("1. sal", "Gang ved trappe", "Revne i væg ved trappe");
+            AppOnHost.Run("click create_task_priority_container", "click Høj", "click speechbubble_btn", "dialog Users", "dialog Bo Madsen", "dialog OK",
+                "click \"Choose date\"", "dialog OK", "click btnSave", "dialog Save on server");
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+            var task = ServerTask("Revne i væg ved trappe");
+            Assert.Equal("Gang ved trappe", (string)task["Name"]);
+            Assert.Equal(new[] { 1, 4, 2, 41, 1 }, new[] { (int)task["ProjectId"], (int)task["MenuItemId"], (int)task["TaskListId"], (int)task["StatusId"], (int)task["PriorityId"] });
+            Assert.Equal(new[] { 2 }, task["UserIds"].Values<int>());
+            Assert.Equal(System.DateTime.Today, ((System.DateTime)task["Deadline"]).Date);
+        }
+
+        [Fact]
+        public void ATaskCreatedFromASchemeResponseIsKeptOnTheDevice()
+        {
+            OpenSchool();
+            AppOnHost.Run("item list " + Row("Kvalitetssikring"));
+            var activity = AppOnHost.Session.Activity;
+            Assert.IsType<ixdaNix.Activities.SchemeOverviewActivity>(activity);
+            activity.StartActivity(new Android.Content.Intent(activity, typeof(ixdaNix.Activities.SelectTaskFromSchemeActivity)));
+            AppOnHost.Run("wait 0");
+            AppOnHost.Run("item recycler_view " + Row("Mangler", "recycler_view"));
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type editPlacement Skolegård", "click btnDone", "type create_task_text_one Fejl fundet ved gennemgang", "click btnSave");
+            Assert.IsType<ixdaNix.Activities.SchemeOverviewActivity>(AppOnHost.Session.Activity);
+            var local = AppLibrary.Database.TaskManager.Current.GetLocalTasksOnProject(1, 0).Single(t => t.Text1 == "Fejl fundet ved gennemgang");
+            Assert.Equal(new[] { 4, 5 }, new[] { local.MenuItemId, (int)local.TaskStatus });
+            Assert.Equal("Skolegård", local.Name);
+            Assert.Null(ServerTask("Fejl fundet ved gennemgang"));
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void ATaskSavedOnTheDeviceIsReopenedEditedAndSent()
+        {
+            NewDefect("Stueetage", "Kælder", "Vand på gulvet");
+            AppOnHost.Run("click btnSave", "dialog Save locally");
+            Assert.Null(ServerTask("Vand på gulvet"));
+            AppOnHost.Run("item list " + Row("Mangler"), "dialog Local tasks");
+            Assert.IsType<ixdaNix.Activities.Tasks.LocalTaskActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item list_content " + Row("Vand på gulvet", "list_content"));
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("click btnDone", "type create_task_text_one Vand på gulvet i kælderen", "click btnSave", "dialog Save on server");
+            Assert.IsType<ixdaNix.Activities.Tasks.LocalTaskActivity>(AppOnHost.Session.Activity);
+            Assert.DoesNotContain("Vand på gulvet", AppOnHost.Run("show"));
+            var task = ServerTask("Vand på gulvet i kælderen");
+            Assert.Equal("Kælder", (string)task["Name"]);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void FilteringOutHighAndLowPriorityLeavesTheNormalDefects()
+        {
+            OpenDefects("Show all");
+            AppOnHost.Run("menu menu_filter", "click container_priority", "dialog Høj", "dialog Lav", "dialog OK");
+            Assert.Contains("txt_detail_priority TextView \"Ingen, Normal\"", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+            var shown = AppOnHost.Run("show");
+            Assert.DoesNotContain("Udbedret |", shown);
+            Assert.DoesNotContain("Godkendt |", shown);
+            var created = AppOnHost.Run("item list " + Row("Oprettet |"), "show");
+            Assert.Contains("Fuge mangler", created);
+            Assert.DoesNotContain("Afdækning af gulv", created);
+        }
+
+        // The filters combine: off the scheduled ones, a list of all keeps only tasks without dates.
+        [Fact]
+        public void FilteringOutScheduledDefectsLeavesOnlyThoseWithoutDates()
+        {
+            OpenDefects("Show all");
+            AppOnHost.Run("menu menu_filter", "click container_scheduled");
+            Assert.Contains("img_scheduled ImageView gone", AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+            var shown = AppOnHost.Run("show");
+            if (shown.Contains("Oprettet |"))
+                shown = AppOnHost.Run("item list " + Row("Oprettet |"), "show");
+            Assert.DoesNotContain("Godkendt |", shown);
+            Assert.DoesNotContain("Fuge mangler", shown);
+            Assert.DoesNotContain("Afdækning af gulv", shown);
+        }
+
+        [Fact]
+        public void TwoDefectsAtOnePlaceOnTheMapArePickedFromAChooser()
+        {
+            OpenDefects("Show all");
+            AppOnHost.Run("menu extraOptionsButton", "dialog Show on map");
+            Assert.IsType<ixdaNix.Activities.Tasks.MapActivity>(AppOnHost.Session.Activity);
+            var map = (Android.Gms.Maps.GoogleMap)typeof(ixdaNix.Activities.Tasks.MapActivity)
+                .GetField("_map", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppOnHost.Session.Activity);
+            map.ClickMarker(map.Markers.First(m => m.Title.StartsWith("Loftplade")));
+            var chooser = AppOnHost.Run("wait 0", "show");
+            Assert.IsType<ixdaNix.Activities.TaskFromMarkingListActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Loftplade mangler", chooser);
+            AppOnHost.Run("item RecyclerView " + Row("Tætningsliste", "RecyclerView"));
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Tætningsliste ved hoveddør", AppOnHost.Run("show"));
+        }
+
+        [Fact]
+        public void ReadingOutApprovedDefectsStoresThemOnTheDevice()
+        {
+            OpenSchool();
+            AppLibrary.SettingsHelper.Current.OfflineModeDate = System.DateTime.Now;
+            try
+            {
+                AppOnHost.Run("item list " + Row("Mangler"), "dialog Download tasks");
+                Assert.IsType<ixdaNix.Activities.DownloadTasksActivity>(AppOnHost.Session.Activity);
+                AppOnHost.Run("item list " + Row("Godkendt"));
+                Assert.Contains("txt_count TextView \"Tasks: 1\"", AppOnHost.Run("show"));
+                AppOnHost.Run("click btn_download");
+                Assert.Contains("The tasks have been downloaded.", AppOnHost.Run("show"));
+                AppOnHost.Run("dialog OK");
+                Assert.NotNull(AppLibrary.Database.TaskManager.Current.GetTaskFromId(108, true).Data);
+            }
+            finally
+            {
+                AppLibrary.SettingsHelper.Current.OfflineModeDate = null;
+            }
+        }
+
+        [Fact]
+        public void AReportOfTheCheckedDefectsIsMailedToTheGivenAddress()
+        {
+            OpenDefects("Show all");
+            AppOnHost.Run("item list " + Row("Oprettet |"), "menu extraOptionsButton", "dialog Send email");
+            AppOnHost.Run("item list " + Row("Loftplade mangler"), "menu menu_send_mail");
+            Assert.IsType<ixdaNix.Activities.SendMailActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type edittext_mailaddress bo@nordbyg", "click btn_send");
+            Assert.Contains("message", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog OK", "type edittext_mailaddress bo@nordbyg.example", "type edittext_subject Mangelrapport", "click btn_send");
+            Assert.Contains("The email has been sent.", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog OK");
+            var outbox = System.IO.File.ReadAllText(System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("HOME"), "server", "outbox.txt"));
+            Assert.Contains("To: bo@nordbyg.example - Mangelrapport:  [task report 107]", outbox);
+        }
+
+        // The rules a new task rests on: its required text and assignee, and "save and new".
+        [Fact]
+        public void ANewDefectWithoutTextIsNotSaved()
+        {
+            NewDefect("Stueetage", "Trappe", "");
+            AppOnHost.Run("click btnSave", "dialog Save on server");
+            Assert.Contains("Mangel has not been filled out.", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog OK");
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            Assert.DoesNotContain(AppOnHost.Server.Items("Tasks").Cast<JObject>(), t => (string)t["Name"] == "Trappe");
+            AppOnHost.Run("back", "dialog OK");
+        }
+
+        [Fact]
+        public void ATaskOfAFunctionWithAMandatoryAssigneeNeedsOne()
+        {
+            OpenProject("Boligblok Vest");
+            AppOnHost.Run("item list " + Row("Opgaver"), "dialog Create");
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type editPlacement Opgang B", "click btnDone", "type create_task_text_one Afdæk trappen", "click btnSave", "dialog Save on server");
+            Assert.Contains("Please select a responsible.", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog OK", "click speechbubble_btn", "dialog Users", "dialog Dorte Lund", "dialog OK", "click btnSave", "dialog Save on server");
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+            Assert.Equal(new[] { 4 }, ServerTask("Afdæk trappen")["UserIds"].Values<int>());
+        }
+
+        [Fact]
+        public void SaveAndNewSavesTheTaskAndOpensAnEmptyOne()
+        {
+            NewDefect("Stueetage", "Aula", "Lampe mangler i aula");
+            AppOnHost.Run("click btnSavenNew", "dialog Save on server");
+            Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
+            Assert.Equal(1, (int)ServerTask("Lampe mangler i aula")["TaskListId"]);
+            Assert.DoesNotContain("Lampe mangler", AppOnHost.Run("show"));
+            if (AppOnHost.Run("back", "show").Contains("dialog AlertDialog"))
+                AppOnHost.Run("dialog OK");
         }
     }
 }

@@ -1340,6 +1340,7 @@ namespace AppLibrary.Database
                             command.Transaction = transaction;
                             command.CommandText =
                                   @"ALTER TABLE TimeRegSetting ADD COLUMN CanSelectMultipleActivities INTEGER DEFAULT 0;";
+                            command.ExecuteNonQuery();
                             // The text assigned here is the one that executes.
                             command.CommandText = @"ALTER TABLE TimeReg ADD COLUMN ActivityIds TEXT DEFAULT '';";
                             command.ExecuteNonQuery();

@@ -119,12 +119,14 @@ namespace AppLibrary.NewDesign
 
         /// <summary>
         /// Tells the server that this device logs out, then forgets the stored login at once, so
-        /// the login screen does not sign in again.
+        /// the login screen does not sign in again, and the chosen project and function.
         /// </summary>
         public void LogOut()
         {
             LoginHelper.Current.Logout(DeviceIdentifier);
             LoginHelper.Current.ClearStoredLogin();
+            ProjectModel.Current.CleanUp(true);
+            MenuItemModel.Current.CleanUp();
         }
     }
 }

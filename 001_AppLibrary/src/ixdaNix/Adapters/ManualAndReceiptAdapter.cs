@@ -120,7 +120,7 @@ namespace ixdaNix.Adapters
         /// to the same row.
         /// </summary>
         async void CheckForLoad(int position ,ManualAndReceiptViewHolder viewHolder) {
-            byte[] bytes = await ImageProvider?.GetImageForPosition(position, _type);
+            byte[] bytes = await (ImageProvider?.GetImageForPosition(position, _type) ?? Task.FromResult<byte[]>(null));
             // ImageProvider is a settable property, so it is checked again after the await.
             if (bytes != null && (int)viewHolder.Img.Tag == position && ImageProvider != null) {
                 bool isVideo = ImageProvider.IsVideo(position, _type);

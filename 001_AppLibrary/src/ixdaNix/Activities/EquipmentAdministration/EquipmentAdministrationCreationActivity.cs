@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Android.App;
+using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Support.V7.Widget;
@@ -23,6 +24,8 @@ namespace ixdaNix.Activities.EquipmentAdministration
     [Activity(Label = "")]
     public class EquipmentAdministrationCreationActivity : BaseActivity
     {
+        const int REQUEST_CAMERA_ROLL = 0;
+
         EquipmentAdministrationCreationViewModel _viewModel;
         SelectableAdapter _adapter;
         List<Action> _rowActions;
@@ -162,6 +165,21 @@ namespace ixdaNix.Activities.EquipmentAdministration
                 }));
             }
 
+            void AddDocumentRows(bool enabled, string title, EquipmentDocumentType type, EquipmentDocument[] documents)
+            {
+                if (!enabled)
+                    return;
+                AddRow((title, "+"), () => AddDocument(type));
+                for (int i = 0; i < documents.Length; i++)
+                {
+                    var index = i;
+                    AddRow((documents[i].Filename, documents[i].VideoLink), () => DocumentTapped(index, type));
+                }
+            }
+
+            AddDocumentRows(EquipmentAdministrationCreationViewModel.EnableManuals, EquipmentAdministrationCreationViewModel.TextManuals, EquipmentDocumentType.Document, _viewModel.GetDocuments());
+            AddDocumentRows(EquipmentAdministrationCreationViewModel.EnableReceipts, EquipmentAdministrationCreationViewModel.TextReceipts, EquipmentDocumentType.Receipt, _viewModel.GetReceipts());
+
             if (EquipmentAdministrationCreationViewModel.EnableInspection)
             {
                 for (int i = 0; i < _viewModel.EquipmentInspectionsData.Count; i++)
@@ -184,6 +202,80 @@ namespace ixdaNix.Activities.EquipmentAdministration
             }
 
             _adapter.SetData(rows);
+        }
+
+        /// <summary>
+        /// A manual or receipt from the document library, a photo from the camera roll or a video
+        /// link; they are uploaded when the equipment is saved.
+        /// </summary>
+        void AddDocument(EquipmentDocumentType type)
+        {
+            _viewModel.OnAdd(type);
+            ShowOptionDialog(index =>
+            {
+                switch (_viewModel.SelectAddOption(index))
+                {
+                    case ActionType.SelectFromExisting:
+                        StartNewActivity(typeof(EquipmentSelectDocumentActivity));
+                        break;
+                    case ActionType.SelectPhotoOption:
+                        var intent = new Intent(Intent.ActionGetContent);
+                        intent.SetType("image/*");
+                        StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
+                        break;
+                    case ActionType.AddYouTubeVideo:
+                        ShowTextAlert(EquipmentAdministrationViewingViewModel.TextEnterYouTubeLink, texts =>
+                        {
+                            _viewModel.AddYouTubeLink(texts[0], texts[1]);
+                            BuildRows();
+                        }, null, new TextAlertSettings { Placeholders = new[] { EquipmentAdministrationViewingViewModel.TextName, EquipmentAdministrationViewingViewModel.TextUrl } });
+                        break;
+                }
+            }, _viewModel.AddOptions);
+        }
+
+        /// <summary>
+        /// A video is watched or removed; another document is removed.
+        /// </summary>
+        void DocumentTapped(int index, EquipmentDocumentType type)
+        {
+            void Remove() => ShowConfirm(GeneralTexts.TextInfo, EquipmentAdministrationCreationViewModel.TextAlertDeleteDocument, GeneralTexts.TextDelete, GeneralTexts.TextCancel, (s, e) =>
+            {
+                _viewModel.RemoveDocument(index, type);
+                BuildRows();
+            }, null, true);
+
+            if (!_viewModel.IsVideo(index, type))
+            {
+                Remove();
+                return;
+            }
+            ShowOptionDialog(option =>
+            {
+                if (option == 1)
+                {
+                    Remove();
+                    return;
+                }
+                _viewModel.SelectVideo(index, type);
+                StartNewActivity(typeof(EquipmentAdministrationYouTubeViewingActivity));
+            }, AppLibrary.Localization.TextManager.Current.Get("App.EquipmentAdministration", "WatchVideo"), GeneralTexts.TextDelete);
+        }
+
+        protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+
+            if (requestCode == REQUEST_CAMERA_ROLL && resultCode == Android.App.Result.Ok && data?.Data != null)
+            {
+                using (var stream = ContentResolver.OpenInputStream(data.Data))
+                using (var memory = new System.IO.MemoryStream())
+                {
+                    stream.CopyTo(memory);
+                    _viewModel.AddPhoto(memory.ToArray());
+                }
+                BuildRows();
+            }
         }
 
         void Adapter_OnItemClick(object sender, int row)
