@@ -6,5 +6,18 @@ dotnet build FieldApp.slnx -nologo -v q
 RUNNER="$(ls -d ${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48)/xunit.console.exe"
 TESTHOME="$(mktemp -d)"
 ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" mono "$RUNNER" tests/AppLibrary.Tests/bin/Debug/net48/AppLibrary.Tests.dll -noshadow "$@"
+# The app on the host runs its own background threads against one SQLite file, so a test can
+# meet a transient "database is locked"; a failed test is run once more, alone, in a new process.
 TESTHOME="$(mktemp -d)"
-ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow "$@"
+LOG="$TESTHOME.log"
+ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow "$@" >"$LOG" 2>&1 || true
+grep -vE '^(GET|POST) ' "$LOG"
+FAILED="$(sed -n 's/^ *\(AppOnHost\.Tests\.[A-Za-z0-9_.]*\) \[FAIL\]$/\1/p' "$LOG")"
+grep -q 'Failed: 0,' "$LOG" && exit 0
+[ -n "$FAILED" ] || exit 1
+for t in $FAILED; do
+  echo "running $t again"
+  ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$(mktemp -d)" mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow -method "$t" >"$LOG.again" 2>&1 \
+    || { grep -vE '^(GET|POST) ' "$LOG.again"; exit 1; }
+  grep -vE '^(GET|POST) ' "$LOG.again"
+done

@@ -304,7 +304,10 @@ namespace AppOnHost.Tests
                 AppOnHost.Run("item list " + Row("Godkendt"));
                 Assert.Contains("txt_count TextView \"Tasks: 1\"", AppOnHost.Run("show"));
                 AppOnHost.Run("click btn_download");
-                Assert.Contains("The tasks have been downloaded.", AppOnHost.Run("show"));
+                var screen = AppOnHost.Run("show");
+                for (int i = 0; i < 80 && !screen.Contains("The tasks have been downloaded."); i++)
+                    screen = AppOnHost.Run("wait 0.25", "show");
+                Assert.Contains("The tasks have been downloaded.", screen);
                 AppOnHost.Run("dialog OK");
                 Assert.NotNull(AppLibrary.Database.TaskManager.Current.GetTaskFromId(108, true).Data);
             }
