@@ -96,7 +96,20 @@ namespace Server
 
         private int Documentation_CreateDocumentationHeaderGenerel(Call c) => CreateHeader(c, c.Int("documentationFolderId"), 0, 0);
 
-        private int Documentation_CreateDocumentationHeaderTask(Call c) => CreateHeader(c, 0, c.Int("taskId"), 0);
+        /// <summary>
+        /// A header on a task comment (taskId is then the comment's id, as the body's TaskCommentId
+        /// says) becomes the comment's documentation.
+        /// </summary>
+        private int Documentation_CreateDocumentationHeaderTask(Call c)
+        {
+            int id = CreateHeader(c, 0, c.Int("taskId"), 0);
+            if (id > 0 && Find("TaskComments", (int?)c.Json["TaskCommentId"] ?? 0) is JObject comment)
+            {
+                comment["DocumentationHeaderId"] = id;
+                Save();
+            }
+            return id;
+        }
 
         private int Documentation_CreateDocumentationHeaderSchemeQuestionResponse(Call c) => CreateHeader(c, 0, 0, c.Int("schemeQuestionReponseId"));
 
@@ -213,8 +226,8 @@ namespace Server
         /// </summary>
         private IEnumerable<JObject> Documentation_ShowDocumentationV2(Call c)
         {
-            var header = Find("Documentations", c.Int("documentationHeaderId"));
-            return ((header?["Items"] as JArray) ?? new JArray()).OfType<JObject>().Select(i => (string)i["Type"] == "image" ? new JObject { ["uid"] = i["File"], ["description"] = i["Description"], ["type"] = 0 }
+            var header = Find("Documentations", c.Int("documentationHeaderId")) ?? throw new FileNotFoundException("No such documentation.");
+            return ((header["Items"] as JArray) ?? new JArray()).OfType<JObject>().Select(i => (string)i["Type"] == "image" ? new JObject { ["uid"] = i["File"], ["description"] = i["Description"], ["type"] = 0 }
                 : (string)i["Type"] == "text" ? new JObject { ["uid"] = i["Content"], ["description"] = "", ["type"] = 2 }
                 : new JObject { ["uid"] = "dictation&|&" + i["File"], ["description"] = "", ["type"] = 3 });
         }

@@ -261,8 +261,8 @@ namespace Server
 
         /// <summary>
         /// Body {Item1: [{Item1: equipment id, Item2: is model}], Item2: master storage, Item3:
-        /// storage, Item4: status}. Returns per item (equipment id, log entry id, scheme id of the
-        /// status's submission scheme, 0 when none).
+        /// storage, Item4: status}. Returns (equipment id, log entry id, scheme id) for each item whose
+        /// new status has a submission scheme; an empty list when nothing is left to answer.
         /// </summary>
         private JArray EquipmentAdministration_MoveEquipment(Call c)
         {
@@ -291,7 +291,7 @@ namespace Server
                 {
                     inspection["StorageId"] = storage["Id"];
                 }
-                result.Add(new JObject { ["Item1"] = id, ["Item2"] = logId, ["Item3"] = schemeId });
+                if (schemeId != 0) result.Add(new JObject { ["Item1"] = id, ["Item2"] = logId, ["Item3"] = schemeId });
             }
             Save();
             return result;

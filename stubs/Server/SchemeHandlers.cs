@@ -160,7 +160,7 @@ namespace Server
                 header = new JObject { ["Id"] = NextId(list), ["Questions"] = new JArray() };
                 list.Add(header);
             }
-            foreach (var name in new[] { "SchemeId", "ProjectId", "MenuItemId", "Date", "Name", "Done", "PredefinedCheckPointId", "DrawingRevId", "GpsX", "GpsY", "TaskId", "EntrepriseIdHat", "SendOrderToEmails", "EmailRecipients", "SignedSignatureRules" })
+            foreach (var name in new[] { "SchemeId", "ProjectId", "MenuItemId", "Date", "Name", "Done", "PredefinedCheckPointId", "DrawingRevId", "GpsX", "GpsY", "TaskId", "TaskCommentId", "EntrepriseIdHat", "SendOrderToEmails", "EmailRecipients", "SignedSignatureRules" })
                 if (body[name] != null) header[name] = body[name];
             header["UserId"] = c.User?["Id"] ?? body["UserId"];
             header["UniqueId"] = header["UniqueId"] ?? "R-" + header["Id"];

@@ -44,13 +44,20 @@ namespace AppOnHost.Tests
             }
         }
 
-        /// <summary>Picks the folder, gives the location and goes on to the documentation part.</summary>
-        static void Begin(string folder, string location)
+        /// <summary>Picks the folder (past the list of documentation left on the device).</summary>
+        static void Folder(string folder)
         {
             if (AppOnHost.Session.Activity is ExistingDocumentationActivity)
                 AppOnHost.Run("menu addnewitem");
             Assert.IsType<SelectDocumentationFolderActivity>(AppOnHost.Session.Activity);
-            AppOnHost.Run("item itemList " + Row(folder), "type editPlacement " + location, "click btnDone");
+            AppOnHost.Run("item itemList " + Row(folder));
+        }
+
+        /// <summary>Picks the folder, gives the location and goes on to the documentation part.</summary>
+        static void Begin(string folder, string location)
+        {
+            Folder(folder);
+            AppOnHost.Run("type editPlacement " + location, "click btnDone");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
         }
 
@@ -77,6 +84,21 @@ namespace AppOnHost.Tests
             Assert.Equal(2, (int)doc["FolderId"]);
             Assert.Equal(1, (int)doc["EntrepriseId"]);
             Assert.Equal("Revne i væggen", (string)Items(doc, "text").Single()["Content"]);
+        }
+
+        [Fact]
+        public void SaveAndNewStartsTheNextDocumentationInTheSameFolder()
+        {
+            CreateDocumentation();
+            Begin("Aflevering", "Bad 1");
+            AppOnHost.Run("type edit_note Flise løs", "click btnSaveAndNew", "dialog Save on server");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type editPlacement Bad 2", "click btnDone", "type edit_note Silikone mangler", "click btnSave", "dialog Save on server");
+
+            Assert.IsType<AppFunctionActivity>(AppOnHost.Session.Activity);
+            Assert.Equal("Flise løs", (string)Items(ServerDocumentation("Bad 1"), "text").Single()["Content"]);
+            Assert.Equal("Silikone mangler", (string)Items(ServerDocumentation("Bad 2"), "text").Single()["Content"]);
+            Assert.Equal(2, (int)ServerDocumentation("Bad 2")["FolderId"]);
         }
 
         [Fact]
@@ -155,6 +177,29 @@ namespace AppOnHost.Tests
             Assert.Single(Items(ServerDocumentation("Facade nord"), "text"));
         }
 
+        [Fact]
+        public void APhotoTheServerCouldNotStoreIsSentFromTheUploadBarUnderTheSameHeader()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Skakt 3");
+            AppOnHost.Run("click container_photo", "dialog 0", "click btn_take_picture");
+            WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
+            AppOnHost.Run("type edit_note Låg revnet", "click btnSave");
+            var files = Path.Combine(AppOnHost.Server.DataDir, "files");
+            Directory.CreateDirectory(files);
+            Directory.Move(files, files + ".kept");
+            File.WriteAllText(files, "");
+            try { AppOnHost.Run("dialog Save on server"); }
+            finally { File.Delete(files); Directory.Move(files + ".kept", files); }
+            Assert.Empty(Items(ServerDocumentation("Skakt 3"), "image"));
+
+            OpenFunctions();
+            AppOnHost.Run("click UploadBar");
+            var doc = AppOnHost.Server.Items("Documentations").Single(d => (string)d["DocumentationName"] == "Skakt 3");
+            Assert.Single(Items(doc, "image"));
+            Assert.Single(Items(doc, "text"));
+        }
+
         /// <summary>Taps the row of the list that shows the text.</summary>
         static void Pick(string list, string text) => AppOnHost.Run("item " + list + " " + Row(text));
 
@@ -223,10 +268,10 @@ namespace AppOnHost.Tests
         public void ASketchOnTheMapIsSentWithTheDocumentation()
         {
             CreateDocumentation();
-            if (AppOnHost.Session.Activity is ExistingDocumentationActivity)
-                AppOnHost.Run("menu addnewitem");
-            Pick("itemList", "Generelt");
-            AppOnHost.Run("type editPlacement Gavl vest", "click containerMap", "menu signature", "menu 1");
+            Folder("Generelt");
+            AppOnHost.Run("type editPlacement Gavl vest", "click containerMap");
+            Assert.Contains("url \"https://maps.example/?q=Skolevej+1,+8200+Aarhus+N\"", AppOnHost.Run("show"));
+            AppOnHost.Run("menu signature", "menu 1");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
             AppOnHost.Run("type edit_note Revne i pudset", "click btnSave", "dialog Save on server");
 
@@ -337,17 +382,84 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void AScannedBarcodeBecomesTheLocation()
+        public void AScannedBarcodeOrAnEarlierLocationAndNoteOfferedAsSuggestionsAreTaken()
         {
-            OpenFunctions();
-            AppOnHost.Run("longclick list " + Row("Mangler"), "dialog Create");
-            Pick("recyclerView1", "Stueetage");
+            CreateDocumentation();
+            Folder("Generelt");
             AppOnHost.Run("click imgBtnBarcode");
             Assert.IsType<ixdaNix.Activities.Cameras.BarcodeScanner>(AppOnHost.Session.Activity);
-            AppOnHost.Run("scan RUM-0042");
-            Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
-            Assert.Contains("RUM-0042 | Mark on drawing", AppOnHost.Run("show"));
-            AppOnHost.Run("back", "dialog OK");
+            AppOnHost.Run("scan RUM-0042", "click btnDone", "type edit_note Stikkontakt løs", "click btnSave", "dialog Save on server");
+            Assert.Equal("Stikkontakt løs", (string)Items(ServerDocumentation("RUM-0042"), "text").Single()["Content"]);
+
+            CreateDocumentation();
+            Folder("Aflevering");
+            AppOnHost.Run("type editPlacement rum-0", "item editPlacement 0", "click btnDone", "type edit_note stik", "item edit_note 0", "click btnSave", "dialog Save on server");
+            var docs = AppOnHost.Server.Items("Documentations").Where(d => (string)d["DocumentationName"] == "RUM-0042").ToArray();
+            Assert.Equal(new[] { 1, 2 }, docs.Select(d => (int)d["FolderId"]));
+            Assert.All(docs, d => Assert.Equal("Stikkontakt løs", (string)Items(d, "text").Single()["Content"]));
+        }
+
+        [Fact]
+        public void APhotoFromTheCameraIsUploadedAsANewDrawingOfTheProject()
+        {
+            ProjectOption("Add picture as drawing");
+            AppOnHost.Run("click btn_take_picture");
+            Assert.IsType<PreviewImageActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("click btn_save");
+            Assert.Contains("The picture has been uploaded.", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog Okay");
+
+            Assert.IsType<ProjectActivity>(AppOnHost.Session.Activity);
+            var drawing = AppOnHost.Server.Items("DrawingSheets").Last();
+            Assert.StartsWith("Uploaded ", (string)drawing["Name"]);
+            Assert.Equal(1, (int)drawing["MasterProjectId"]);
+            Assert.Equal(Com.Google.Android.Cameraview.CameraView.Picture, File.ReadAllBytes(Path.Combine(AppOnHost.Server.DataDir, "files", (string)drawing["File"])));
+            ProjectOption("Drawings");
+            Assert.Contains((string)drawing["Name"], AppOnHost.Run("show"));
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void APhotoAsDrawingIsKeptForAnotherTryWhenItsUploadFailsAndDroppedOnCancel()
+        {
+            ProjectOption("Add picture as drawing");
+            var before = AppOnHost.Server.Items("DrawingSheets").Count();
+            AppOnHost.Run("click btn_take_picture");
+            var key = (string)AppOnHost.Server.Company["ApiKey"];
+            AppOnHost.Server.Company["ApiKey"] = "unreachable";
+            try { Assert.Contains("The upload failed. Please try again.", AppOnHost.Run("click btn_save", "show")); }
+            finally { AppOnHost.Server.Company["ApiKey"] = key; }
+            AppOnHost.Run("dialog Okay");
+            Assert.IsType<PreviewImageActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("click btn_save", "dialog Okay");
+            Assert.Equal(before + 1, AppOnHost.Server.Items("DrawingSheets").Count());
+
+            ProjectOption("Add picture as drawing");
+            AppOnHost.Run("click btn_take_picture");
+            var picture = AppOnHost.Session.Activity.Intent.GetStringExtra("imagePath");
+            AppOnHost.Run("click ClearButton");
+            Assert.IsType<ProjectActivity>(AppOnHost.Session.Activity);
+            Assert.False(File.Exists(picture));
+            Assert.Equal(before + 1, AppOnHost.Server.Items("DrawingSheets").Count());
+        }
+
+        [Fact]
+        public void AProjectWithOneFolderTakesItWithoutAsking()
+        {
+            CreateDocumentation();
+            Begin("Aflevering", "Skur 1");
+            AppOnHost.Run("type edit_note Dør mangler", "click btnSave", "dialog Save on server", "back");
+            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
+                AppOnHost.Run("back");
+            Pick("list", "Boligbyggeri");
+            Pick("list", "Havnehuset");
+            Pick("list", "Dokumentation");
+            Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("type editPlacement Gavl nord", "click btnDone", "type edit_note Tagrende utæt", "click btnSave", "dialog Save on server");
+            var doc = ServerDocumentation("Gavl nord");
+            Assert.Equal(2, (int)doc["ProjectId"]);
+            Assert.Equal(3, (int)doc["FolderId"]);
+            AppOnHost.Run("back", "back");
         }
     }
 }

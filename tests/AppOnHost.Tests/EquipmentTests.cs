@@ -60,6 +60,13 @@ namespace AppOnHost.Tests
             Assert.Equal("Kasseret", (string)ServerItem("Equipment", 21)["DeletedComment"]);
             Assert.DoesNotContain("Rullestillads 1", AppOnHost.Run("show"));
 
+            AppOnHost.Run("item list " + Row("Rullestillads 2"));
+            AppOnHost.Run("item " + Actions + " " + Row("Start inspection", Actions));
+            AnswerScheme();
+            AppOnHost.Run("type txtRemark Hjul skiftet", "click btnSave", "dialog \"Save on server\"");
+            int header = (int)AppOnHost.Server.Items("SchemeResponseHeaders").Last()["Id"];
+            Assert.Contains(AppOnHost.Server.Items("TaskEquipmentResponses"), r => (int)r["TaskId"] == 201 && (int)r["EquipmentId"] == 22 && (int)r["SchemeResponseHeaderId"] == header);
+
             AppOnHost.Run("menu menu_save_checkmark");
             Assert.Equal(62, (int)ServerItem("Tasks", 201)["StatusId"]);
         }
@@ -194,11 +201,13 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Add YouTube link\"", "type Name Opstilling", "type Link https://www.youtube.com/watch?v=opstilling.mp4", "dialog Save");
             AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Select from documents\"");
             AppOnHost.Run("item " + Actions + " " + Row("Sikkerhedsregler", Actions));
-            AppOnHost.Run("item list " + Row("Receipts"), "dialog \"Add photo\"", "click btn_save");
+            AppOnHost.Run("item list " + Row("Receipts"), "dialog \"Add photo\"", "dialog \"Take photo\"", "click btn_take_picture", "click btn_save");
             int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
             System.Collections.Generic.List<JObject> Docs() => AppOnHost.Server.Items("EquipmentDocuments").Where(d => (int)d["EquipmentId"] == id).ToList();
             Assert.Equal(new[] { "Opstilling", "Sikkerhedsregler.pdf", "photo.jpg" }, Docs().Select(d => (string)d["Filename"]).OrderBy(x => x, System.StringComparer.Ordinal));
-            Assert.Equal(1, (int)Docs().Single(d => (string)d["Filename"] == "photo.jpg")["Type"]);
+            var photo = Docs().Single(d => (string)d["Filename"] == "photo.jpg");
+            Assert.Equal(1, (int)photo["Type"]);
+            Assert.Equal(Com.Google.Android.Cameraview.CameraView.Picture, System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppOnHost.Server.DataDir, "equipment", (string)photo["Uid"] + ".jpg")));
 
             AppOnHost.Run("click scanButton", "scan ST-3004");
             AppOnHost.Run("item manualsList " + Row("Opstilling", "manualsList"));
@@ -209,8 +218,8 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back");
         }
 
-        [Fact]
-        public void AnEquipmentRegistrationQuestionCreatesTheItem()
+        /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
+        static void OpenProjectScheme(string scheme)
         {
             LogIn();
             AppOnHost.Run("click drawer_projects");
@@ -219,8 +228,14 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("Ny skole med"));
             AppOnHost.Run("item list " + Row("Ny skole med"));
             AppOnHost.Run("item list " + Row("Arbejdsmiljø"));
-            AppOnHost.Run("item list " + Row("Materielregistrering"));
-            AppOnHost.Run("click Skip", "click \"1. Registrer materiel\"", "click btn_answer_picker", "dialog Rullestillads");
+            AppOnHost.Run("item list " + Row(scheme), "click Skip");
+        }
+
+        [Fact]
+        public void AnEquipmentRegistrationQuestionCreatesTheItem()
+        {
+            OpenProjectScheme("Materielregistrering");
+            AppOnHost.Run("click \"1. Registrer materiel\"", "click btn_answer_picker", "dialog Rullestillads");
             Assert.IsType<ixdaNix.Activities.CreateEquipmentActivity>(AppOnHost.Session.Activity);
             AppOnHost.Run("item list 0", "type \"\" RS-03", "dialog Save", "click btn_save", "click btn_save", "click \"Save response\"", "dialog \"Save on server\"");
 
@@ -230,6 +245,95 @@ namespace AppOnHost.Tests
             var header = AppOnHost.Server.Items("SchemeResponseHeaders").Last();
             Assert.Equal(902, (int)header["SchemeId"]);
             Assert.Equal((string)item["Id"], (string)header["Questions"][0]["Value"]);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AChooseEquipmentQuestionPicksAnItemFromTheProjectsEquipmentLists()
+        {
+            OpenProjectScheme("Stilladskontrol");
+            AppOnHost.Run("click \"1. Vælg stillads\"", "click btn_answer_picker");
+            Assert.IsType<ixdaNix.Activities.EquipmentChooserActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("] Lifte", AppOnHost.Run("show"));
+            AppOnHost.Run("item recyclerViewBase " + Row("Stilladser"));
+            AppOnHost.Run("item recyclerViewBase " + Row("Rullestillads 2"));
+            Assert.Contains("btn_answer_picker TextView \"Rullestillads 2\"", AppOnHost.Run("show"));
+            AppOnHost.Run("click btn_save", "click \"Save response\"", "dialog \"Save on server\"");
+            var header = AppOnHost.Server.Items("SchemeResponseHeaders").Last();
+            Assert.Equal(903, (int)header["SchemeId"]);
+            Assert.Equal("22", (string)header["Questions"][0]["Value"]);
+        }
+
+        [Fact]
+        public void ScannedEquipmentIsMovedToAStorageWithAStatusAndItsReturnSchemeIsAnswered()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_move_button");
+            AppOnHost.Run("item recyclerView " + Row("Container 1"), "dialog \"Til reparation\"");
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationScanActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("(Status: 'Til reparation')", AppOnHost.Run("scan EL-2004", "click theBUTTON", "show"));
+            Assert.Equal(1, (int)ServerItem("Equipment", 6)["StorageId"]);
+            AppOnHost.Run("dialog 0", "back");
+
+            AppOnHost.Run("click equipment_administration_list_move_button", "menu nfc_menu", "scan LAGER-4", "dialog \"Til reparation\"");
+            AppOnHost.Run("scan EL-2003", "scan EL-2005", "click theBUTTON", "dialog Answer");
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationSchemeListActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("item rvEquipment 0");
+            AnswerScheme();
+            AppOnHost.Run("item rvEquipment 1");
+            AnswerScheme();
+            foreach (int id in new[] { 5, 7 })
+            {
+                var item = ServerItem("Equipment", id);
+                Assert.Equal(new[] { 4, 3, 0 }, new[] { (int)item["StorageId"], (int)item["StatusId"], (int)item["MissingSchemeResponseOnLogEntryId"] });
+                int log = (int)AppOnHost.Server.Items("EquipmentLogEntries").Last(l => (int)l["EquipmentId"] == id)["Id"];
+                Assert.Contains(AppOnHost.Server.Items("SchemeResponseHeaders"), h => (int)h["SchemeId"] == 901 && (int?)h["EquipmentLogEntryId"] == log);
+            }
+
+            AppOnHost.Run("back", "click scanButton", "scan EL-2005", "click moveButton");
+            AppOnHost.Run("item recyclerView " + Row("Hovedlager"));
+            Assert.Contains("The equipment has been moved.", AppOnHost.Run("item recyclerView " + Row("Reol A"), "show"));
+            Assert.Equal(new[] { 2, 1 }, new[] { (int)ServerItem("Equipment", 7)["StorageId"], (int)ServerItem("Equipment", 7)["StatusId"] });
+        }
+
+        [Fact]
+        public void AStoragesManagersAreCalledTextedAndMailed()
+        {
+            LogIn();
+            AppOnHost.Run("click drawer_equipment_administration");
+            AppOnHost.Run("longclick list " + Row("Hovedlager"));
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationStorageResponsibleActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Manager: Dorte Lund", AppOnHost.Run("show"));
+            string Opened() => (Android.App.Activity.Started.Last().Extras?.Get(Android.Content.Intent.ExtraIntent) as Android.Content.Intent ?? Android.App.Activity.Started.Last()).Data.ToString();
+            AppOnHost.Run("item list " + Row("20445566"), "dialog Call");
+            Assert.Equal("tel:20445566", Opened());
+            AppOnHost.Run("item list " + Row("20445566"), "dialog \"Send text message\"");
+            Assert.Equal("smsto:20445566", Opened());
+            AppOnHost.Run("item list " + Row("dorte@nordbyg.example"));
+            Assert.Equal("mailto:dorte@nordbyg.example", Opened());
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AnItemOffersEditAndDeleteOnlyWhenTheSettingsAllowThem()
+        {
+            LogIn();
+            var settings = (JObject)AppOnHost.Server.Data["EquipmentSettings"];
+            string Menu() => AppOnHost.Run("click scanButton", "scan ST-1001", "show").Split('\n').Single(l => l.StartsWith("menu:"));
+            try
+            {
+                settings["CanEditEquipment"] = false;
+                settings["CanDeleteEquipment"] = false;
+                AppOnHost.Run("click drawer_equipment_administration");
+                Assert.Equal("menu: #0 \"Change status\"", Menu());
+            }
+            finally
+            {
+                settings["CanEditEquipment"] = true;
+                settings["CanDeleteEquipment"] = true;
+            }
+            AppOnHost.Run("back", "menu mainMenuReload");
+            Assert.Contains("#2 \"Delete\"", Menu());
             AppOnHost.Run("back");
         }
 

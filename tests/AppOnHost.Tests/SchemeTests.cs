@@ -11,6 +11,15 @@ namespace AppOnHost.Tests
     {
         static string Run(params string[] commands) => AppOnHost.Run(commands);
 
+        /// <summary>Each test starts with Modtagekontrol (scheme 1) without predefined checkpoints, as seeded: other
+        /// classes add some on the server, and starting it would then ask for them first.</summary>
+        public SchemeTests()
+        {
+            Assert.NotNull(AppOnHost.Session);
+            foreach (var checkpoint in AppOnHost.Server.Items("PredefinedCheckpoints").Where(c => (int)c["SchemeId"] == 1).ToList())
+                checkpoint.Remove();
+        }
+
         /// <summary>The index of the first row of a list (as show prints it) that contains the text.</summary>
         static int Row(string text)
         {
@@ -18,6 +27,13 @@ namespace AppOnHost.Tests
             var m = Regex.Matches(shown, @"^\s*\[(\d+)\] (.*)$", RegexOptions.Multiline).Cast<Match>().FirstOrDefault(x => x.Groups[2].Value.Contains(text));
             Assert.True(m != null, "no row with '" + text + "' in\n" + shown);
             return int.Parse(m.Groups[1].Value);
+        }
+
+        /// <summary>Lets the app's background work (the upload after a save) go on until the screen is the given one.</summary>
+        static void WaitFor<T>()
+        {
+            for (int i = 0; i < 100 && !(AppOnHost.Session.Activity is T); i++) Run("wait 0.2");
+            Assert.IsType<T>(AppOnHost.Session.Activity);
         }
 
         static JObject[] ServerHeaders(int schemeId) => AppOnHost.Server.Items("SchemeResponseHeaders").Where(h => (int)h["SchemeId"] == schemeId).ToArray();
@@ -60,7 +76,8 @@ namespace AppOnHost.Tests
         public void StartingAResponseAsksToConfirmWhenTheControlAmountIsReached()
         {
             OpenSchemes("Arbejdsmiljø");
-            Assert.Contains("2 / 1", Run("show"));
+            // Two or more answers (earlier tests may add some) against an amount of 2.
+            Assert.Matches(@"\b([2-9]|\d{2,}) / 1\b", Run("show"));
             var alert = Run("item list " + Row("Sikkerhedsrunde"), "show");
             Assert.Contains("dialog AlertDialog", alert);
             Run("dialog Yes");
@@ -97,8 +114,6 @@ namespace AppOnHost.Tests
         [Fact]
         public void AResponseIsSavedOnTheServerWithItsEmailRecipientsAndSignatures()
         {
-            AppOnHost.Server.Find("Projects", 1)["Contacts"] = JArray.Parse(@"[{ ""Id"": 1, ""TypeId"": 0, ""Name"": ""Nordbyg Rådgivning"",
-                ""ContactPersons"": [{ ""FirstName"": ""Bo"", ""LastName"": ""Madsen"", ""Email"": ""bo@nordbyg.dk"" }] }]");
             OpenSchemes("Arbejdsmiljø");
             Run("item list " + Row("Sikkerhedsrunde"), "dialog Yes", "menu defaultAnswer", "click \"Save response\"", "dialog \"Save on server\"");
             Assert.Contains("send the response by email", Run("show"));
@@ -112,8 +127,8 @@ namespace AppOnHost.Tests
             Run("click btnSign", "click Save");
             // The second rule fills in the logged-in user.
             Assert.Contains("inputUser EditText \"Anna Holm\"", Run("show"));
-            var saved = Run("click btnSign", "click Save", "show");
-            Assert.True(AppOnHost.Session.Activity is SchemeOverviewActivity, saved);
+            Run("click btnSign", "click Save");
+            WaitFor<SchemeOverviewActivity>();
             var header = ServerHeaders(2).Last();
             Assert.True((bool)header["Done"]);
             Assert.Equal("bo@nordbyg.dk;kontor@nordbyg.dk", (string)header["EmailRecipients"]);
@@ -202,6 +217,29 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
+        public void AResponseIsStartedFromAMarkingOnADrawing()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("back");
+            Run("longclick list " + Row("Kvalitetssikring"), "dialog \"Create from drawing\"");
+            Run("item itemList " + Row("Arkitekt"));
+            Run("item itemList " + Row("A-102"), "click imageView", "menu menu_save");
+            Assert.IsType<SchemeFromDrawingActivity>(AppOnHost.Session.Activity);
+            Run("item list " + Row("Modtagekontrol"));
+            Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
+            Run("click \"1. Er leverancen komplet?\"", "click btn_answer_picker", "dialog Yes", "click btn_save", "back", "click \"Save response\"", "dialog \"Save on server\"");
+            // Back on the sheet for the next marking; the response went to the server with its marking.
+            Assert.IsType<ixdaNix.Activities.Drawings.DrawingActivity>(AppOnHost.Session.Activity);
+            var header = ServerHeaders(1).Last();
+            var mark = AppOnHost.Server.Items("DrawingMarkings").Single(m => (int)m["TypeId"] == 1 && (int)m["RowId"] == (int)header["Id"]);
+            Assert.Equal((string)AppOnHost.Server.Items("DrawingSheets").First(d => ((string)d["Name"]).StartsWith("A-102"))["UId"], (string)mark["DrawingUId"]);
+            // Leaving the sheet ends the run, so the next response starts as usual.
+            Run("back");
+            Assert.False(AppLibrary.DrawingOverviewModel.Current.CreateFromDrawing);
+            Run("back", "back");
+        }
+
+        [Fact]
         public void AnOptionalSignatureRuleIsSkippedAndTheResponseSavedWithoutIt()
         {
             OpenSchemes("Kvalitetssikring");
@@ -212,7 +250,7 @@ namespace AppOnHost.Tests
             Assert.Contains("txtHeader TextView \"Brandrådgiver\"", rule);
             Assert.Contains("btnSkip DefaultButton\n", rule);
             Run("click btnSkip");
-            Assert.IsType<SchemeOverviewActivity>(AppOnHost.Session.Activity);
+            WaitFor<SchemeOverviewActivity>();
             Assert.Equal(before + 1, ServerHeaders(4).Length);
             var header = ServerHeaders(4).Last();
             Assert.True((bool)header["Done"]);

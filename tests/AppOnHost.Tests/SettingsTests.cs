@@ -29,7 +29,7 @@ namespace AppOnHost.Tests
             for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity) && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
                 AppOnHost.Run("back");
             AppOnHost.LogIn(user, password);
-            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity && !AppOnHost.Run("show").Contains("(empty list)"));
         }
 
         static void WaitFor(Func<bool> done, int seconds = 20)
@@ -46,14 +46,21 @@ namespace AppOnHost.Tests
             Assert.IsType<ixdaNix.TimeRegistrationListActivity>(AppOnHost.Session.Activity);
         }
 
+        /// <summary>The host command delivering a push message of the type, naming its id, with the texts of the key and their arguments.</summary>
+        static string Push(int type, string id, string key, params string[] args) => "push " + new JObject { ["messageType"] = type.ToString(), ["id"] = id, ["title_loc_key"] = key + "_TITLE",
+            ["body_loc_key"] = key + "_BODY", ["body_loc_args"] = new JArray(args).ToString(Newtonsoft.Json.Formatting.None), ["identifier"] = "push-g9-" + type + "-" + string.Join(",", args) }.ToString(Newtonsoft.Json.Formatting.None);
+
         static JObject[] ServerTimeRegs(int projectId) => AppOnHost.Server.Items("TimeRegs").Where(t => (int)t["ProjectId"] == projectId).ToArray();
 
         [Fact]
         public void SettingsAreKeptAndTheLanguageChangesTheTexts()
         {
             LogIn();
-            AppOnHost.Run("click drawer_settings_btn", "click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 2", "item tabStandardSaveMode 1");
+            AppOnHost.Run("click drawer_settings_btn", "click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 2", "item tabStandardSaveMode 1",
+                "click toggle_project_getall", "click toggle_disable_suggestions", "click toggle_disable_latestprojects", "item tabCamera 1");
             Assert.True(SettingsHelper.Current.StoreImageLocal);
+            Assert.True(SettingsHelper.Current.DisableLatestProjects);
+            Assert.True(Prefs.GetBoolean("useDefaultCamera", false));
             Assert.True(SettingsHelper.Current.ShowAddressInProjectView);
             Assert.Equal(1280, Prefs.GetInt("ImageMaxSize", 0));
             Assert.Equal(SettingsValues.SaveMode.AlwaysLocal, SettingsValues.StandardSaveMode);
@@ -61,10 +68,15 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item tabLanguage 0");
             Assert.Equal("da-DK", Prefs.GetString("app_culture", ""));
             Assert.Contains("Gem billeder på enheden", AppOnHost.Run("show"));
-            AppOnHost.Run("item tabLanguage 1");
+            Assert.Contains("search_bar EditText \"\" hint \"Søg\"", AppOnHost.Run("back", "show"));
+            AppOnHost.Run("click drawer_settings_btn", "item tabLanguage 1");
             Assert.Contains("Save images on the device", AppOnHost.Run("show"));
-            Assert.Contains("toggle_image_copy ToggleButton \"\" checked", AppOnHost.Run("show"));
-            AppOnHost.Run("click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 1", "item tabStandardSaveMode 0", "back");
+            var shown = AppOnHost.Run("show");
+            foreach (var toggle in new[] { "image_copy", "project_getall", "disable_suggestions", "disable_latestprojects" })
+                Assert.Contains("toggle_" + toggle + " ToggleButton \"\" checked", shown);
+            Assert.Contains("[1] \"Standard camera\"*", shown);
+            AppOnHost.Run("click toggle_image_copy", "click toggle_project_address", "item tabImageQuality 1", "item tabStandardSaveMode 0",
+                "click toggle_project_getall", "click toggle_disable_suggestions", "click toggle_disable_latestprojects", "item tabCamera 0", "back");
         }
 
         [Fact]
@@ -242,12 +254,6 @@ namespace AppOnHost.Tests
         {
             LogIn();
             OpenTimeRegistrations("Havnehuset");
-            AppOnHost.Run("menu overviewMenuAddButton", "click btn_save");
-            Assert.Contains("Break (minutes) *", AppOnHost.Run("show"));
-            AppOnHost.Run("dialog 0");
-            Assert.IsType<ixdaNix.Activities.TimeRegistration.TimeRegActivity>(AppOnHost.Session.Activity);
-            AppOnHost.Run("back");
-
             int before = ServerTimeRegs(2).Length;
             var reg = new JObject { ["Id"] = 0, ["ProjectId"] = 2, ["Start"] = DateTime.Today.AddHours(7), ["Minutes"] = 60, ["Description"] = "Kaj", ["Responses"] = new JArray() };
             ((JArray)AppOnHost.Server.Data["TimeRegs"]).Add(new JObject(reg) { ["Id"] = 500, ["ServerId"] = 500, ["UserId"] = 1 });
@@ -296,6 +302,209 @@ namespace AppOnHost.Tests
                 { new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = projectId, Minutes = minutes } })).Result.Success;
             Assert.False(Created(90, 30));
             Assert.False(Created(1, 0));
+        }
+
+        [Fact]
+        public void ChosenMasterDataIsDownloadedAgain()
+        {
+            LogIn();
+            var group = new JObject { ["Id"] = 90, ["Name"] = "Stilladsfolk", ["Roles"] = new JArray() };
+            var trade = new JObject { ["Id"] = 90, ["Name"] = "Stillads", ["ProjectId"] = 0 };
+            ((JArray)AppOnHost.Server.Data["UserGroups"]).Add(group);
+            ((JArray)AppOnHost.Server.Data["Entreprises"]).Add(trade);
+            try
+            {
+                // Everything is chosen at first; the trades are left out.
+                AppOnHost.Run("click drawer_settings_btn", "click btn_update_settings", "dialog Trades", "dialog OK");
+                WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+                Assert.Contains((System.Collections.Generic.List<AppLibrary.Model.UserGroup>)Helper.Current.UserGroupGet().Data, g => g.Name == "Stilladsfolk");
+                Assert.DoesNotContain((System.Collections.Generic.List<AppLibrary.Model.Entreprise>)Helper.Current.EntrepriseGetAll().Data, e => e.Name == "Stillads");
+            }
+            finally
+            {
+                group.Remove();
+                trade.Remove();
+            }
+        }
+
+        [Fact]
+        public void APushMessageReceivedInTheBackgroundIsReplayedOnResume()
+        {
+            LogIn();
+            ixdaNix.App.InBackground = true;
+            AppOnHost.Run(Push(1, "103", "TASK_ASSIGNED", "Fuge i bad"));
+            Assert.Contains("Fuge i bad", Prefs.GetString("messages", ""));
+            // Back in the app: the next screen that resumes takes the waiting messages in.
+            AppOnHost.Run("click drawer_settings_btn", "back");
+            Assert.Equal("", Prefs.GetString("messages", ""));
+            AppOnHost.Run("click drawer_notifications");
+            AppOnHost.Run("item list " + Row("You have been assigned the task Fuge i bad"));
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back", "back");
+        }
+
+        [Fact]
+        public void PushMessagesOpenTheTasksDrawingOrDocumentsTheyName()
+        {
+            LogIn();
+            // A task close to its deadline, hidden from the lists.
+            var task = new JObject { ["Id"] = 990, ["ProjectId"] = 1, ["MenuItemId"] = 4, ["StatusId"] = 41, ["Text1"] = "Gelænder på trappe", ["Deadline"] = DateTime.Today.AddDays(2), ["RealDeadline"] = DateTime.Today.AddDays(2), ["UserIds"] = new JArray(1), ["Hidden"] = true };
+            ((JArray)AppOnHost.Server.Data["Tasks"]).Add(task);
+            try
+            {
+                AppOnHost.Run(Push(6, "990", "TASKS_CLOSE_TO_DEADLINE", "1"), Push(3, "1", "DRAWING_ADDED", "A-101 Stueplan", "Skolen i Nordby"), Push(4, "1", "MULTIPLE_DOCUMENTS_ADDED", "3", "Skolen i Nordby"));
+                AppOnHost.Run("click drawer_notifications");
+                AppOnHost.Run("item list " + Row("1 tasks are close to their deadline"));
+                Assert.IsType<ixdaNix.Activities.Tasks.TaskNotificationListActivity>(AppOnHost.Session.Activity);
+                AppOnHost.Run("item recyclerView " + Row("Gelænder på trappe", "recyclerView"));
+                Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+                AppOnHost.Run("back", "back");
+                AppOnHost.Run("item list " + Row("A-101 Stueplan has been added"));
+                Assert.IsType<ixdaNix.Activities.Drawings.DrawingActivity>(AppOnHost.Session.Activity);
+                AppOnHost.Run("back");
+                AppOnHost.Run("item list " + Row("3 documents have been added"));
+                Assert.IsType<ixdaNix.Activities.DocumentListActivity>(AppOnHost.Session.Activity);
+                Assert.Contains("Udbud", AppOnHost.Run("show"));
+                AppOnHost.Run("back", "back");
+            }
+            finally
+            {
+                task.Remove();
+            }
+        }
+
+        [Fact]
+        public void TheSaveModeAndOfflineModeDecideWhereAStatusChangeCanBeSaved()
+        {
+            LogIn();
+            string Options(int tab, bool offline)
+            {
+                AppOnHost.Run("click drawer_settings_btn", "item tabStandardSaveMode " + tab, "back");
+                SettingsHelper.Current.OfflineModeDate = offline ? DateTime.Now : (DateTime?)null;
+                return string.Join("|", new AppLibrary.NewDesign.TaskCommentModel().SaveOptions);
+            }
+            try
+            {
+                Assert.Equal("Save locally|Save on server", Options(0, false));
+                Assert.Equal("Save locally", Options(0, true));
+                Assert.Equal("Save locally", Options(1, false));
+                Assert.Equal("Save on server", Options(2, false));
+                Assert.Equal("Save locally", Options(2, true));
+            }
+            finally
+            {
+                SettingsHelper.Current.OfflineModeDate = null;
+                AppOnHost.Run("click drawer_settings_btn", "item tabStandardSaveMode 0", "back");
+            }
+        }
+
+        [Fact]
+        public void TheUpdateOfferWaitsADayAndNeedsANewerVersion()
+        {
+            try
+            {
+                Prefs.Edit().Remove("last_asked_for_update").Commit();
+                LogIn();
+                Assert.DoesNotContain("Remind me tomorrow", AppOnHost.Run("show"));
+                AppOnHost.Server.Company["CurrentAppVersion"] = "9.9";
+                Prefs.Edit().PutString("last_asked_for_update", DateTime.Now.AddHours(-23).ToString("s")).Commit();
+                LogIn();
+                Assert.DoesNotContain("Remind me tomorrow", AppOnHost.Run("show"));
+                Prefs.Edit().PutString("last_asked_for_update", DateTime.Now.AddHours(-25).ToString("s")).Commit();
+                Assert.Contains("Remind me tomorrow", AppOnHost.Run("click drawer_notifications", "show"));
+                AppOnHost.Run("dialog \"Remind me tomorrow\"", "back");
+            }
+            finally
+            {
+                AppOnHost.Server.Company["CurrentAppVersion"] = "1.0";
+                Prefs.Edit().Remove("last_asked_for_update").Commit();
+            }
+        }
+
+        [Fact]
+        public void ATimeRegistrationAsksForWhatTheProjectRequires()
+        {
+            LogIn();
+            // Havnehuset registers by duration for now, and its question has no default answer.
+            var settings = AppOnHost.Server.Items("TimeRegSettings").First(s => (int)s["ProjectId"] == 2);
+            var question = (JObject)settings["TimeRegQuestions"][0];
+            settings["Mode"] = 2;
+            question["YesNoDefault"] = 0;
+            try
+            {
+                OpenTimeRegistrations("Havnehuset");
+                int before = ServerTimeRegs(2).Length;
+                AppOnHost.Run("menu overviewMenuAddButton");
+                Assert.Matches("etEndTime EditText .* gone", AppOnHost.Run("show"));
+                string Missing(params string[] commands)
+                {
+                    var alert = Regex.Match(AppOnHost.Run(commands) + AppOnHost.Run("click btn_save", "show"), "message \"(.*)\"").Groups[1].Value;
+                    if (AppOnHost.Session.Dialog != null) AppOnHost.Run("dialog 0");
+                    return alert;
+                }
+                Assert.Equal("Please enter a valid time.", Missing());
+                Assert.Equal("Break (minutes) *", Missing("type hours 1"));
+                Assert.Equal("Description *", Missing("type etBreak 15"));
+                Assert.Equal("Kørsel i egen bil", Missing("type etDescription Trapper"));
+                Assert.Equal("", Missing("item list 0", "dialog Yes"));
+                Assert.Equal(before + 1, ServerTimeRegs(2).Length);
+                var reg = ServerTimeRegs(2).Last();
+                Assert.Equal(60, (int)reg["Minutes"]);
+                Assert.Equal("1", (string)reg["Responses"][0]["Value"]);
+                reg.Remove();
+                AppOnHost.Run("back");
+            }
+            finally
+            {
+                settings["Mode"] = 1;
+                question["YesNoDefault"] = 2;
+            }
+        }
+
+        [Fact]
+        public void ATappedNotificationOpensItsTaskButNotWhileSomethingIsBeingCreated()
+        {
+            LogIn();
+            var notifications = (Android.App.NotificationManager)AppOnHost.Session.App.GetSystemService(Context.NotificationService);
+            AppOnHost.Run(Push(1, "103", "TASK_ASSIGNED", "Fuge ved vindue"));
+            Assert.Contains(notifications.Posted.Values, n => n.Title == "Task assigned" && n.Text == "You have been assigned the task Fuge ved vindue");
+            void Tap()
+            {
+                AppOnHost.Session.Activity.StartActivity(new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.NotificationControlActivity)).PutExtra("messageGuid", "push-g9-1-Fuge ved vindue"));
+                AppOnHost.Run("wait 0");
+            }
+
+            OpenTimeRegistrations("Boligblok Vest");
+            AppOnHost.Run("menu overviewMenuAddButton");
+            Tap();
+            Assert.Contains("Please finish what you are creating before opening the notification.", AppOnHost.Run("show"));
+            Assert.IsType<ixdaNix.Activities.TimeRegistration.TimeRegActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("dialog 0", "back", "back");
+            Tap();
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            Assert.DoesNotContain(notifications.Posted.Values, n => n.Text == "You have been assigned the task Fuge ved vindue");
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AFailedUploadIsReportedAndTheRestIsStillUploaded()
+        {
+            LogIn();
+            var comment = new AppLibrary.Model.TaskComment { TaskId = 99999, StatusId = 43, ProjectId = 11, UserId = 1, UserName = "Anna Holm", Comment = "Opgaven findes ikke" };
+            comment.Id = (int)Helper.Current.TaskCommentCreate(comment).Data;
+            Helper.Current.TaskCommentUpdate(comment);
+            try
+            {
+                TimeRegHelper.Current.SaveResponseLocal(new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = 1, Start = DateTime.Today.AddHours(6), Minutes = 15, Description = "Efter fejlen" });
+                LogIn();
+                Assert.Contains("message \"Fejl: The task or the status does not exist. - \"", AppOnHost.Run("click UploadBar", "show"));
+                Assert.Contains(ServerTimeRegs(1), r => (string)r["Description"] == "Efter fejlen");
+            }
+            finally
+            {
+                for (int i = 0; i < 8 && AppOnHost.Session.Dialog != null; i++) AppOnHost.Run("back");
+                Helper.Current.TaskCommentDelete(comment.Id);
+            }
         }
     }
 }

@@ -119,6 +119,23 @@ namespace AppOnHost.Tests
             Assert.Equal(42, (int)ServerTask(102)["StatusId"]);
         }
 
+        [Fact]
+        public void ACommentWithAPhotoShowsThePictureInItsHistoryEntry()
+        {
+            OpenTask("Udbedret", "Dør til redskabsrum");
+            AppOnHost.Run("click btnAnswer", "dialog Comment", "click btn_camera_quick", "click btn_take_picture", "type txt_comment Karm malet, se foto", "click btn_save", "dialog Save on server");
+            var comment = AppOnHost.Server.Items("TaskComments").Last(x => (int)x["TaskId"] == 102);
+            Assert.Equal("Karm malet, se foto", (string)comment["Comment"]);
+            Assert.Equal("image", (string)AppOnHost.Server.Find("Documentations", (int)comment["DocumentationHeaderId"])["Items"][0]["Type"]);
+            if (!AppOnHost.Run("show").Contains("Dør til redskabsrum"))
+                AppOnHost.Run("item list " + Row("Udbedret |"));
+            AppOnHost.Run("item list " + Row("Dør til redskabsrum"), "item tablayout 1");
+            AppOnHost.Run("item recyclerView " + Row("Karm malet", "recyclerView"));
+            Assert.Contains("txtDocImgHeadline TextView \"Pictures\"", AppOnHost.Run("show"));
+            AppOnHost.Run("click listItemImg");
+            Assert.IsType<ixdaNix.Activities.Photo.PhotoViewActivity>(AppOnHost.Session.Activity);
+        }
+
         /// <summary>Opens a task from the list of all tasks of a function in the drawer's global tasks.</summary>
         static void OpenGlobalTask(string function, string status, string task)
         {
@@ -156,6 +173,18 @@ namespace AppOnHost.Tests
             AppOnHost.Run("dialog 0");
             Assert.IsType<ixdaNix.Activities.Tasks.TaskCommentActivity>(AppOnHost.Session.Activity);
             Assert.Equal(52, (int)ServerTask(109)["StatusId"]);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AStatusThatRequiresDocumentationIsRefusedWithOnlyAComment()
+        {
+            OpenTask("Oprettet", "Afdækning af gulv");
+            AppOnHost.Run("click btnAnswer", "dialog Udbedret", "type txt_comment Afdækket", "click btn_save");
+            Assert.Contains("A comment or documentation is required.", AppOnHost.Run("show"));
+            AppOnHost.Run("dialog 0");
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskCommentActivity>(AppOnHost.Session.Activity);
+            Assert.Equal(41, (int)ServerTask(103)["StatusId"]);
             AppOnHost.Run("back");
         }
 
@@ -206,6 +235,58 @@ namespace AppOnHost.Tests
             Assert.Equal(System.DateTime.Today, ((System.DateTime)task["Deadline"]).Date);
         }
 
+        static void AnswerFugttjek() =>
+            AppOnHost.Run("click \"1. Er måleren kalibreret?\"", "click btn_answer_picker", "dialog Yes", "click btn_save", "click \"Save response\"");
+
+        static JObject Response(string field, int id) => AppOnHost.Server.Items("SchemeResponseHeaders").Cast<JObject>().SingleOrDefault(h => (int)h["SchemeId"] == 8 && (int?)h[field] == id);
+
+        [Fact]
+        public void ANewTaskWhoseStatusRequiresASchemeIsSentWithItsAnswerAndCustomField()
+        {
+            OpenProject("Boligblok Vest");
+            AppOnHost.Run("item list " + Row("Tilsyn"), "dialog Create");
+            AppOnHost.Run("type editPlacement Opgang C", "click btnDone", "type create_task_text_one Fugt i opgang C", "type task_text_input 12", "click btnSave", "dialog \"Save on server\"");
+            Assert.IsType<ixdaNix.Activities.CreateEditSchemeActivity>(AppOnHost.Session.Activity);
+            Assert.Null(ServerTask("Fugt i opgang C"));
+            AnswerFugttjek();
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+            var task = ServerTask("Fugt i opgang C");
+            Assert.Equal("12", (string)task["TaskTextFieldValues"].Single(x => (int)x["TaskMultiFieldId"] == 801)["Value"]);
+            var comment = AppOnHost.Server.Items("TaskComments").Single(x => (int)x["TaskId"] == (int)task["Id"]);
+            Assert.NotNull(Response("TaskId", (int)comment["Id"]));
+        }
+
+        [Fact]
+        public void AStatusThatRequiresASchemeIsReachedAfterAnsweringIt()
+        {
+            OpenGlobalTask("Tilsyn", "Ny", "Fugtmåling i kælder");
+            AppOnHost.Run("click btnAnswer", "dialog \"I gang\"");
+            Assert.IsType<ixdaNix.Activities.SelectSchemeFromTaskActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("[2] Rum | Kælder A", AppOnHost.Run("menu action_tasktoolbar_info", "show"));
+            AppOnHost.Run("back");
+            AppOnHost.Run("item RecyclerView " + Row("Fugttjek", "RecyclerView"));
+            AnswerFugttjek();
+            Assert.Contains("[0] Answered schemes", AppOnHost.Run("show"));
+            AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
+            Assert.Equal(82, (int)ServerTask(105)["StatusId"]);
+            var comment = AppOnHost.Server.Items("TaskComments").Last(x => (int)x["TaskId"] == 105);
+            Assert.NotNull(Response("TaskCommentId", (int)comment["Id"]));
+        }
+
+        [Fact]
+        public void AnOrderIsSentWithItsOrderLines()
+        {
+            OpenProject("Boligblok Vest");
+            AppOnHost.Run("item list " + Row("Ordrer"), "dialog Create");
+            AppOnHost.Run("type editPlacement Opgang D", "click btnDone", "type create_task_text_one Rør til opgang D", "click \"Add agreement line\"",
+                "type editTaskName Rør 22 mm", "type editTaskAmount 2", "type editTaskPrice 40", "dialog OK");
+            Assert.Contains("Rør 22 mm 2 pcs.", AppOnHost.Run("show"));
+            AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
+            var lines = JObject.Parse((string)ServerTask("Rør til opgang D")["TaskTextFieldValues"].Single(x => (int)x["TaskMultiFieldId"] == 901)["Value"]);
+            Assert.Equal("Rør 22 mm", (string)lines["Orders"][0]["Text"]);
+            Assert.Equal(80m, (decimal)lines["Total"]);
+        }
+
         [Fact]
         public void ATaskCreatedFromASchemeResponseIsKeptOnTheDevice()
         {
@@ -240,8 +321,26 @@ namespace AppOnHost.Tests
             Assert.IsType<ixdaNix.Activities.Tasks.LocalTaskActivity>(AppOnHost.Session.Activity);
             Assert.DoesNotContain("Vand på gulvet", AppOnHost.Run("show"));
             var task = ServerTask("Vand på gulvet i kælderen");
+            Assert.Equal(new[] { 1, 1 }, new[] { (int)task["ProjectId"], (int)task["TaskListId"] });
             Assert.Equal("Kælder", (string)task["Name"]);
             AppOnHost.Run("back");
+        }
+
+        [Fact]
+        public void AStatusWithMoreThanAPageOfTasksShowsTheRestFromTheNextPage()
+        {
+            var tasks = (JArray)AppOnHost.Server.Data["Tasks"];
+            for (int i = 1; i <= 22; i++)
+                if (ServerTask(900 + i) == null)
+                    tasks.Add(new JObject { ["Id"] = 900 + i, ["ProjectId"] = 3, ["MenuItemId"] = 9, ["TaskListId"] = 0, ["TaskNumber"] = 100 + i, ["StatusId"] = 91, ["PriorityId"] = 2,
+                        ["Text1"] = "Bestilling " + i, ["Datetime"] = "2026-12-01T08:00:00", ["UserId"] = 1, ["UserIds"] = new JArray(1), ["EntrepriseIds"] = new JArray(), ["UserGroupIds"] = new JArray(), ["ObserverUserIds"] = new JArray() });
+            OpenProject("Boligblok Vest");
+            AppOnHost.Run("item list " + Row("Ordrer"), "dialog \"Show all\"");
+            AppOnHost.Run("item list " + Row("Bestilt |"));
+            Assert.DoesNotContain("Bestilling 21 |", AppOnHost.Run("show"));
+            var shown = AppOnHost.Run("item list " + Row("Load more"), "show");
+            for (int i = 1; i <= 22; i++)
+                Assert.Single(Regex.Matches(shown, "Bestilling " + i + " \\|").Cast<Match>());
         }
 
         [Fact]

@@ -38,6 +38,7 @@ namespace AppLibrary.NewDesign
 			// Mode is set before the scheme is added and selected, so the selection runs as
 			// started from the task.
 			SchemeModel.Current.Mode = SchemeMode.FromTask;
+			QuestionResponseViewModel.Current.CommentModel = this as TaskCommentModel;
 			SchemeModel.Current.AddScheme (SchemesForStatus [index].Scheme);
 			await SchemeModel.Current.SelectScheme (new MinimalSchemeData(SchemesForStatus [index].Scheme), false, true);
 		}

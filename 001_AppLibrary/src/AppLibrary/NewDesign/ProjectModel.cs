@@ -85,6 +85,7 @@ namespace AppLibrary.NewDesign
         public string TextProjects => TextManager.Current.Get("App.ProjectList", "Projects");
         public string TextDocuments => TextManager.Current.Get("App.ProjectList", "Documents");
         public string TextDrawings => TextManager.Current.Get("App.ProjectList", "Drawings");
+        public string TextAddPictureAsDrawing => TextManager.Current.Get("App.ProjectList", "AddPictureAsDrawing");
 
         /// <summary>
         /// The opened project or folder (a folder is held as a project with its negative id) whose

@@ -626,6 +626,7 @@ namespace AppLibrary.NewDesign
 			else
 			{
 				Task = taskForEdit;
+				selectedTaskListId = taskForEdit.TaskListId;
 			}
 
 			// Any exception while linking documentation is ignored, and Begin goes on to load the

@@ -233,6 +233,7 @@ namespace ixdaNix.Activities
             // The scheme is given the product's name before it is selected, so the inspection
             // shows the product name.
             scheme.Name = product.Name;
+            SchemeManager.Current.SchemesSave(new System.Collections.Generic.List<Scheme> { scheme }, new System.Collections.Generic.List<SchemeProject>(), false);
             await SchemeModel.Current.SelectScheme(new MinimalSchemeData(scheme));
             await QuestionResponseViewModel.Current.Begin();
 

@@ -113,6 +113,7 @@ namespace ixdaNix.Activities
         void OpenEquipment(Equipment equipment)
         {
             InspectionViewModel.Current.CurrentEquipment = equipment;
+            InspectionViewModel.Current.SelectedEquipment = equipment;
             StartNewActivity(typeof(EquipmentActivity));
         }
 

@@ -46,7 +46,7 @@ namespace ixdaNix.Adapters
 
             var castHolder = holder as ScannedEquipmentViewHolder;
             
-            castHolder.ItemView.Tag = position;
+            castHolder.RemoveButton.Tag = position;
 
             castHolder.RemoveButton.Text = GeneralTexts.TextRemove;
 

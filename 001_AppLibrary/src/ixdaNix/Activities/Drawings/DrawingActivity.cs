@@ -36,6 +36,7 @@ namespace ixdaNix.Activities.Drawings
         private Drawing _drawing;
         private bool _editable;
         private bool _createFromDrawing;
+        private bool _created;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -178,6 +179,7 @@ namespace ixdaNix.Activities.Drawings
             }
 
             StartSpinner();
+            _created = true;
             DrawingOverviewModel.Current.CurrentDrawing = _drawing;
             switch (DrawingOverviewModel.Current.MultipleMode)
             {
@@ -209,7 +211,7 @@ namespace ixdaNix.Activities.Drawings
         public override void OnBackPressed()
         {
             // Leaving the sheet after creating from it ends that run.
-            if (_createFromDrawing && DrawingOverviewModel.Current.CurrentPoints.Count > 0)
+            if (_createFromDrawing && (_created || DrawingOverviewModel.Current.CurrentPoints.Count > 0))
                 DrawingOverviewModel.Current.CreateFromDrawing = false;
             SetResult(Result.Canceled);
             Finish();

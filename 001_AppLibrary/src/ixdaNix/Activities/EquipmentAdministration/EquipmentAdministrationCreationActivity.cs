@@ -205,7 +205,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
         }
 
         /// <summary>
-        /// A manual or receipt from the document library, a photo from the camera roll or a video
+        /// A manual or receipt from the document library, a photo from the camera or the camera roll or a video
         /// link; they are uploaded when the equipment is saved.
         /// </summary>
         void AddDocument(EquipmentDocumentType type)
@@ -219,9 +219,22 @@ namespace ixdaNix.Activities.EquipmentAdministration
                         StartNewActivity(typeof(EquipmentSelectDocumentActivity));
                         break;
                     case ActionType.SelectPhotoOption:
-                        var intent = new Intent(Intent.ActionGetContent);
-                        intent.SetType("image/*");
-                        StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
+                        ShowOptionDialog(photoIndex =>
+                        {
+                            var action = _viewModel.SelectPhotoOption(photoIndex);
+                            if (action == ActionType.TakePhoto)
+                            {
+                                var bundle = new Bundle();
+                                bundle.PutBoolean("for_equipment", true);
+                                StartNewActivity(typeof(CameraViewActivity), bundle);
+                            }
+                            else if (action == ActionType.SelectFromCameraRoll)
+                            {
+                                var intent = new Intent(Intent.ActionGetContent);
+                                intent.SetType("image/*");
+                                StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
+                            }
+                        }, _viewModel.PhotoOptions);
                         break;
                     case ActionType.AddYouTubeVideo:
                         ShowTextAlert(EquipmentAdministrationViewingViewModel.TextEnterYouTubeLink, texts =>

@@ -105,7 +105,7 @@ namespace ixdaNix.Fragments.Schemes
 
             if (SchemeModel.Current.ShouldShowDefaultAnswerIcon)
             {
-                (this.Activity as SchemeOverviewActivity).DefaultValueMenuItem.SetVisible(true);
+                (this.Activity as SchemeOverviewActivity)?.DefaultValueMenuItem.SetVisible(true);
             }
         }
 
