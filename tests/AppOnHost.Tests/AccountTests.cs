@@ -140,8 +140,10 @@ namespace AppOnHost.Tests
         public void TheProjectListOpensFoldersAndSubProjects()
         {
             ToLoginScreen();
+            AppLibrary.SettingsHelper.Current.DisableLatestProjects = true; // projects opened by earlier tests stay out
             AppOnHost.LogIn();
             var shown = AppOnHost.Run("show");
+            AppLibrary.SettingsHelper.Current.DisableLatestProjects = false;
             Assert.DoesNotContain("Havnehuset", shown);
             Assert.DoesNotContain("Skabelon", shown);
             Assert.Contains("Havnehuset", AppOnHost.Run("item list " + Row("Boligbyggeri"), "show"));

@@ -31,6 +31,7 @@ namespace AppOnHost.Tests
 
         static void OpenFunctions()
         {
+            AppLibrary.DrawingOverviewModel.Current.CreateFromDrawing = false; // a failed test may have left a drawing run open
             for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is LoginActivity || AppOnHost.Session.Activity is ProjectActivity || AppOnHost.Session.Activity is AppFunctionActivity); i++)
                 AppOnHost.Run("back", "dialog Yes");
             if (AppOnHost.Session.Activity is AppFunctionActivity && AppLibrary.NewDesign.ProjectModel.Current.SelectedProject?.Id != 1)
@@ -217,7 +218,7 @@ namespace AppOnHost.Tests
             Pick("itemList", "A-102");
             AppOnHost.Run("click imageView", "menu menu_save");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
-            Assert.Contains("Pictures | (1) | Sketches | (0) | Mark on drawing | (✓)", AppOnHost.Run("show"));
+            WaitFor(() => AppOnHost.Run("show").Contains("Pictures | (1) | Sketches | (0) | Mark on drawing | (✓)"));
             AppOnHost.Run("click btnSave", "dialog Save on server");
 
             var doc = AppOnHost.Server.Items("Documentations").Last();

@@ -18,6 +18,7 @@ namespace AppOnHost.Tests
             Assert.NotNull(AppOnHost.Session);
             foreach (var checkpoint in AppOnHost.Server.Items("PredefinedCheckpoints").Where(c => (int)c["SchemeId"] == 1).ToList())
                 checkpoint.Remove();
+            AppLibrary.DrawingOverviewModel.Current.CreateFromDrawing = false; // a failed test may have left a drawing run open
         }
 
         /// <summary>The index of the first row of a list (as show prints it) that contains the text.</summary>

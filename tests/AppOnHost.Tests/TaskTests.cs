@@ -395,6 +395,14 @@ namespace AppOnHost.Tests
         public void ReadingOutApprovedDefectsStoresThemOnTheDevice()
         {
             OpenSchool();
+            // A comment on the approved defect with a photo, which the read-out takes along.
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppOnHost.Server.DataDir, "files"));
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(AppOnHost.Server.DataDir, "files", "readout.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            if (AppOnHost.Server.Find("Documentations", 9108) == null)
+            {
+                AppOnHost.Server.List("Documentations").Add(new JObject { ["Id"] = 9108, ["Items"] = new JArray(new JObject { ["Type"] = "image", ["File"] = "readout.jpg", ["Description"] = "Revne" }) });
+                AppOnHost.Server.List("TaskComments").Add(new JObject { ["Id"] = 9108, ["TaskId"] = 108, ["Comment"] = "Foto", ["Datetime"] = "2025-03-01T10:00:00", ["UserId"] = 1, ["UserName"] = "Anna Holm", ["StatusId"] = 43, ["PreviousStatusId"] = 43, ["DidChangeStatus"] = false, ["DocumentationHeaderId"] = 9108 });
+            }
             AppLibrary.SettingsHelper.Current.OfflineModeDate = System.DateTime.Now;
             try
             {
@@ -409,6 +417,7 @@ namespace AppOnHost.Tests
                 Assert.Contains("The tasks have been downloaded.", screen);
                 AppOnHost.Run("dialog OK");
                 Assert.NotNull(AppLibrary.Database.TaskManager.Current.GetTaskFromId(108, true).Data);
+                Assert.Equal(1, (int)AppLibrary.Helper.Current.DocumentationMediaCountByType(9108, "image").Data);
             }
             finally
             {

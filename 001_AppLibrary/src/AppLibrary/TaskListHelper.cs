@@ -219,7 +219,7 @@ namespace AppLibrary
 
                     if (headerResult.Success)
                     {
-                        var urls = (Dictionary<(string url, string description), int>)headerResult.Data;
+                        var urls = ((List<DocumentationItem>)headerResult.Data).ToDictionary(d => (url: d.uid, description: d.description), d => d.type);
 
                         if(urls.Count > 0)
                         {

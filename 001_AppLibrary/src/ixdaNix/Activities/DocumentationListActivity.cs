@@ -1,17 +1,8 @@
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
-using Android.Content;
 using Android.OS;
-using Android.Support.V4.Content;
-using Android.Support.V7.Widget;
-using Android.Views;
-using Android.Widget;
 using AppLibrary;
-using AppLibrary.Model;
 using AppLibrary.NewDesign;
-using AppLibrary.ViewModels;
-using AppLibrary.ViewModels.NewArchitecture.Task;
 using Newtonsoft.Json;
 using Result = AppLibrary.Model.Result;
 
@@ -23,14 +14,9 @@ namespace ixdaNix.Activities
     /// selection and then mails the report of the checked ones.
     /// </summary>
     [Activity(Label = "DocumentationListActivity")]
-    public class DocumentationListActivity : BaseActivity
+    public class DocumentationListActivity : ReportListActivity
     {
         private DocumentationListModel _model;
-        private RecyclerView _recyclerView;
-        private SelectableAdapter _adapter;
-        private ScrollListener _scrollListener;
-        private TextView _txtNoRegistrations;
-        private ProgressBar _topLoader, _loader;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -39,150 +25,28 @@ namespace ixdaNix.Activities
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
             _model = new DocumentationListModel(Intent.GetBooleanExtra("showOnlyMine", true));
-            _txtNoRegistrations = FindViewById<TextView>(Resource.Id.txtNoRegistrations);
-            _recyclerView = FindViewById<RecyclerView>(Resource.Id.recyclerView);
-            _topLoader = FindViewById<ProgressBar>(Resource.Id.topLoader);
-            _loader = FindViewById<ProgressBar>(Resource.Id.loader);
-            _txtNoRegistrations.Text = DocumentationListModel.TextNoDocumentation;
-            _txtNoRegistrations.Visibility = _loader.Visibility = ViewStates.Gone;
-
-            _recyclerView.SetLayoutManager(new LinearLayoutManager(this));
-            _adapter = new SelectableAdapter(this, new List<SelectableAdapter.ISectionedAdapterItem>());
-            _recyclerView.SetAdapter(_adapter);
-            _scrollListener = new ScrollListener();
-            _recyclerView.AddOnScrollListener(_scrollListener);
-
-            LoadPage();
+            SetUp(DocumentationListModel.TextNoDocumentation, Resource.Menu.toolbar_responselist, SendMailModel.ReportType.Documentation);
         }
 
-        protected override void OnResume()
-        {
-            base.OnResume();
-            _adapter.OnItemClick += Adapter_OnItemClick;
-            _scrollListener.ScrollStateChanged += ScrollListener_ScrollStateChanged;
-        }
+        protected override List<ShowResponseItem> Items => _model.Items;
+        protected override bool IsLoaded => _model.IsLoaded;
+        protected override int ReloadAtIndex => _model.ReloadAtIndex;
+        protected override System.Threading.Tasks.Task Load() => _model.Load();
 
-        protected override void OnPause()
-        {
-            base.OnPause();
-            _adapter.OnItemClick -= Adapter_OnItemClick;
-            _scrollListener.ScrollStateChanged -= ScrollListener_ScrollStateChanged;
-        }
-
-        private async void LoadPage()
-        {
-            (_model.Items.Count == 0 ? _topLoader : _loader).Visibility = ViewStates.Visible;
-            await _model.Load();
-            SetData();
-        }
-
-        private void SetData()
-        {
-            RunOnUiThread(() =>
-            {
-                _topLoader.Visibility = _loader.Visibility = ViewStates.Gone;
-                _txtNoRegistrations.Visibility = _model.Items.Count == 0 ? ViewStates.Visible : ViewStates.Gone;
-                _adapter.SetData(_model.Items.Select(x => (SelectableAdapter.ISectionedAdapterItem)new SelectableAdapter.SelectableSectionedAdapterItem
-                {
-                    Id = x.Id,
-                    Title = x.Title,
-                    Details = x.Subtitle,
-                    TextColor = Android.Graphics.Color.Black
-                }).ToList());
-            });
-        }
-
-        private void ScrollListener_ScrollStateChanged(int state)
-        {
-            var layoutManager = (LinearLayoutManager)_recyclerView.GetLayoutManager();
-            if (!_model.IsLoaded && _loader.Visibility != ViewStates.Visible && layoutManager.FindLastVisibleItemPosition() >= _model.ReloadAtIndex)
-            {
-                LoadPage();
-            }
-        }
-
-        private async void Adapter_OnItemClick(object sender, int id)
+        protected override async void Adapter_OnItemClick(object sender, int id)
         {
             _model.SetSelectedHeader(id);
             StartSpinner();
             Result result = await DocumentationHelper.Current.DownloadDocumentationReport(new List<int> { id });
             StopSpinner();
-            OpenReport(result, "documentation_" + id);
-        }
-
-        /// <summary>
-        /// Writes the downloaded PDF to the app's files and hands it to a PDF viewer.
-        /// </summary>
-        private void OpenReport(Result result, string name)
-        {
-            if (result == null || !result.Success || !(result.Data is byte[] bytes))
-            {
-                ShowAlert(GeneralTexts.TextError, GeneralTexts.TextAlertCouldNotOpenDocument);
-                return;
-            }
-
-            var path = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), name + ".pdf");
-            System.IO.File.WriteAllBytes(path, bytes);
-            var file = new Java.IO.File(path);
-            file.SetReadable(true);
-
-            var intent = new Intent(Intent.ActionView);
-            intent.SetDataAndType(FileProvider.GetUriForFile(this, "dk.melrotia.branovik.fileprovider", file), "application/pdf");
-            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
-            intent.AddFlags(ActivityFlags.NoHistory);
-            StartActivity(intent);
-        }
-
-        public override bool OnCreateOptionsMenu(IMenu menu)
-        {
-            MenuInflater.Inflate(Resource.Menu.toolbar_responselist, menu);
-            menu.FindItem(Resource.Id.menu_email).SetTitle(TaskListViewModel.TextSendEmail);
-            menu.FindItem(Resource.Id.menu_show_drawing).SetTitle(ProjectModel.Current.TextShowOnDrawing);
-            return true;
-        }
-
-        public override bool OnOptionsItemSelected(IMenuItem item)
-        {
-            switch (item.ItemId)
-            {
-                case Android.Resource.Id.Home:
-                    Finish();
-                    break;
-                case Resource.Id.menu_email:
-                    SendMail();
-                    break;
-                case Resource.Id.menu_show_drawing:
-                    ShowOnDrawing();
-                    break;
-            }
-            return base.OnOptionsItemSelected(item);
-        }
-
-        private void SendMail()
-        {
-            if (!_adapter.InEditMode)
-            {
-                _adapter.SetEditMode(true);
-                return;
-            }
-
-            var ids = _adapter.CheckedIds.ToList();
-            _adapter.SetEditMode(false);
-            if (ids.Count > 0)
-            {
-                ViewModelMessageController.ConstructMessage(typeof(SendMailModel))
-                    .Add(SendMailModel.KEY_IDS, ids)
-                    .Add(SendMailModel.KEY_REPORT, SendMailModel.ReportType.Documentation)
-                    .Send();
-                StartNewActivity(typeof(SendMailActivity), null, false, false);
-            }
+            OpenReport(this, result, "documentation_" + id);
         }
 
         /// <summary>
         /// The loaded documentation is handed to the drawing overview, which shows it on the
         /// chosen drawing.
         /// </summary>
-        private async void ShowOnDrawing()
+        protected override async void ShowOnDrawing()
         {
             StartSpinner();
             if (!_model.IsLoaded)

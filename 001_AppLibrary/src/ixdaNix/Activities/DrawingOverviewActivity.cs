@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.Content;
 using Android.Views;
 using AppLibrary;
 using AppLibrary.Localization;
@@ -209,7 +207,7 @@ namespace ixdaNix.Activities
                 _documentationModel.SetSelectedHeader(id);
                 Result result = await DocumentationHelper.Current.DownloadDocumentationReport(new List<int> { id });
                 StopSpinner();
-                OpenReport(result, "documentation_" + id);
+                ReportListActivity.OpenReport(this, result, "documentation_" + id);
             }
             else if (id != 0 && await TaskViewModel.Current.Init(id))
             {
@@ -217,29 +215,6 @@ namespace ixdaNix.Activities
                 StartNewActivity(typeof(TaskViewActivity), null, false, false);
             }
             StopSpinner();
-        }
-
-        /// <summary>
-        /// Writes the downloaded PDF to the app's files and hands it to a PDF viewer.
-        /// </summary>
-        private void OpenReport(Result result, string name)
-        {
-            if (result == null || !result.Success || !(result.Data is byte[] bytes))
-            {
-                ShowAlert(GeneralTexts.TextError, GeneralTexts.TextAlertCouldNotOpenDocument);
-                return;
-            }
-
-            var path = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), name + ".pdf");
-            System.IO.File.WriteAllBytes(path, bytes);
-            var file = new Java.IO.File(path);
-            file.SetReadable(true);
-
-            var intent = new Intent(Intent.ActionView);
-            intent.SetDataAndType(FileProvider.GetUriForFile(this, "dk.melrotia.branovik.fileprovider", file), "application/pdf");
-            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
-            intent.AddFlags(ActivityFlags.NoHistory);
-            StartActivity(intent);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

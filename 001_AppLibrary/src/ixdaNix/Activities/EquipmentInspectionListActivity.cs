@@ -6,10 +6,8 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary;
-using AppLibrary.Localization;
 using AppLibrary.Model;
 using AppLibrary.NewDesign;
-using ixdaNix.Activities.Cameras;
 using ixdaNix.Activities.EquipmentAdministration;
 using Newtonsoft.Json;
 using Result = Android.App.Result;
@@ -25,8 +23,6 @@ namespace ixdaNix.Activities
     [Activity(Label = "EquipmentInspectionListActivity")]
     public class EquipmentInspectionListActivity : BaseActivity
     {
-        const int REQUEST_BARCODE = 0;
-
         RecyclerView _recyclerView;
         InspectionListAdapter _adapter;
         InspectionListViewModel _viewModel;
@@ -87,45 +83,22 @@ namespace ixdaNix.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            switch (item.ItemId)
+            if (item.ItemId == Resource.Id.menu_add)
             {
-                case Android.Resource.Id.Home:
-                    Finish();
-                    break;
-                case Resource.Id.menu_barcode:
-                    StartNewActivityForResult(typeof(BarcodeScanner), REQUEST_BARCODE);
-                    break;
-                case Resource.Id.menu_add:
-                    var bundle = new Bundle();
-                    bundle.PutBoolean("fromInspection", true);
-                    bundle.PutInt("currentStorageId", Intent.GetIntExtra("currentStorageId", 0));
-                    bundle.PutInt("currentTaskId", Intent.GetIntExtra("currentTaskId", 0));
-                    StartNewActivity(typeof(EquipmentAdministrationCreationActivity), bundle);
-                    break;
-                case Resource.Id.menu_save_checkmark:
-                    InspectionListActivity.CompleteInspection(this);
-                    break;
+                var bundle = new Bundle();
+                bundle.PutBoolean("fromInspection", true);
+                bundle.PutInt("currentStorageId", Intent.GetIntExtra("currentStorageId", 0));
+                bundle.PutInt("currentTaskId", Intent.GetIntExtra("currentTaskId", 0));
+                StartNewActivity(typeof(EquipmentAdministrationCreationActivity), bundle);
             }
-
+            InspectionListActivity.OnInspectionMenu(this, item);
             return base.OnOptionsItemSelected(item);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-
-            if (requestCode == REQUEST_BARCODE && resultCode == Result.Ok)
-            {
-                var search = _viewModel.SearchForEquipmentFromBarcodeNew(data.GetStringExtra("data"));
-                if (search.WasFound)
-                {
-                    OpenEquipment(search.Equipment);
-                }
-                else
-                {
-                    ShowAlert(TextManager.Current.Get("App.EquipmentAdministration", "EquipmentNotFound"));
-                }
-            }
+            InspectionListActivity.OnBarcodeResult(this, requestCode, resultCode, data, _viewModel.SearchForEquipmentFromBarcodeNew, OpenEquipment);
         }
 
         void Adapter_OnItemClick(object sender, int equipmentId)

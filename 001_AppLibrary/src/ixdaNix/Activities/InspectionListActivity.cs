@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
@@ -68,41 +69,18 @@ namespace ixdaNix.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            switch (item.ItemId)
+            if (item.ItemId == Resource.Id.menu_info)
             {
-                case Android.Resource.Id.Home:
-                    Finish();
-                    break;
-                case Resource.Id.menu_barcode:
-                    StartNewActivityForResult(typeof(BarcodeScanner), REQUEST_BARCODE);
-                    break;
-                case Resource.Id.menu_info:
-                    StartNewActivity(typeof(EquipmentRemarkActivity));
-                    break;
-                case Resource.Id.menu_save_checkmark:
-                    CompleteInspection(this);
-                    break;
+                StartNewActivity(typeof(EquipmentRemarkActivity));
             }
-
+            OnInspectionMenu(this, item);
             return base.OnOptionsItemSelected(item);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-
-            if (requestCode == REQUEST_BARCODE && resultCode == Result.Ok)
-            {
-                var search = _viewModel.SearchForEquipmentFromBarcode(data.GetStringExtra("data"));
-                if (search.WasFound)
-                {
-                    OpenEquipment(search.Equipment);
-                }
-                else
-                {
-                    ShowAlert(TextManager.Current.Get("App.EquipmentAdministration", "EquipmentNotFound"));
-                }
-            }
+            OnBarcodeResult(this, requestCode, resultCode, data, _viewModel.SearchForEquipmentFromBarcode, OpenEquipment);
         }
 
         void Adapter_OnItemClick(object sender, int equipmentId)
@@ -115,6 +93,44 @@ namespace ixdaNix.Activities
             InspectionViewModel.Current.CurrentEquipment = equipment;
             InspectionViewModel.Current.SelectedEquipment = equipment;
             StartNewActivity(typeof(EquipmentActivity));
+        }
+
+        /// <summary>
+        /// The menu items both inspection lists share: back, find by barcode and complete.
+        /// </summary>
+        public static void OnInspectionMenu(BaseActivity activity, IMenuItem item)
+        {
+            switch (item.ItemId)
+            {
+                case Android.Resource.Id.Home:
+                    activity.Finish();
+                    break;
+                case Resource.Id.menu_barcode:
+                    activity.StartNewActivityForResult(typeof(BarcodeScanner), REQUEST_BARCODE);
+                    break;
+                case Resource.Id.menu_save_checkmark:
+                    CompleteInspection(activity);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Opens the equipment a scanned barcode finds, or says that none was found.
+        /// </summary>
+        public static void OnBarcodeResult(BaseActivity activity, int requestCode, Result resultCode, Intent data, Func<string, BarcodeSearchResult> find, Action<Equipment> open)
+        {
+            if (requestCode == REQUEST_BARCODE && resultCode == Result.Ok)
+            {
+                var search = find(data.GetStringExtra("data"));
+                if (search.WasFound)
+                {
+                    open(search.Equipment);
+                }
+                else
+                {
+                    activity.ShowAlert(TextManager.Current.Get("App.EquipmentAdministration", "EquipmentNotFound"));
+                }
+            }
         }
 
         /// <summary>

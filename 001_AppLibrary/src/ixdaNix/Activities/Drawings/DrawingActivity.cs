@@ -152,7 +152,7 @@ namespace ixdaNix.Activities.Drawings
             switch (item.ItemId)
             {
                 case Android.Resource.Id.Home:
-                    Finish();
+                    OnBackPressed();
                     return true;
                 case Resource.Id.menu_save:
                     Save();
