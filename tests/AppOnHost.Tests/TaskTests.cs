@@ -400,7 +400,7 @@ namespace AppOnHost.Tests
             System.IO.File.WriteAllBytes(System.IO.Path.Combine(AppOnHost.Server.DataDir, "files", "readout.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
             if (AppOnHost.Server.Find("Documentations", 9108) == null)
             {
-                AppOnHost.Server.List("Documentations").Add(new JObject { ["Id"] = 9108, ["Items"] = new JArray(new JObject { ["Type"] = "image", ["File"] = "readout.jpg", ["Description"] = "Revne" }) });
+                AppOnHost.Server.List("Documentations").Add(new JObject { ["Id"] = 9108, ["ProjectId"] = 11, ["Items"] = new JArray(new JObject { ["Id"] = 9108, ["Type"] = "image", ["File"] = "readout.jpg", ["Description"] = "Revne" }) });
                 AppOnHost.Server.List("TaskComments").Add(new JObject { ["Id"] = 9108, ["TaskId"] = 108, ["Comment"] = "Foto", ["Datetime"] = "2025-03-01T10:00:00", ["UserId"] = 1, ["UserName"] = "Anna Holm", ["StatusId"] = 43, ["PreviousStatusId"] = 43, ["DidChangeStatus"] = false, ["DocumentationHeaderId"] = 9108 });
             }
             AppLibrary.SettingsHelper.Current.OfflineModeDate = System.DateTime.Now;
