@@ -36,7 +36,8 @@ namespace AppOnHost.Tests
                 AppOnHost.Run("back", "dialog Yes");
             if (AppOnHost.Session.Activity is AppFunctionActivity && AppLibrary.NewDesign.ProjectModel.Current.SelectedProject?.Id != 1)
                 AppOnHost.Run("back");
-            if (!(AppOnHost.Session.Activity is ProjectActivity || AppOnHost.Session.Activity is AppFunctionActivity))
+            // The project list may stand at another level or search left by another test: start it again.
+            if (!(AppOnHost.Session.Activity is AppFunctionActivity) && !AppOnHost.Run("show").Contains("Ny skole med"))
                 AppOnHost.LogIn();
             for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is AppFunctionActivity); i++)
             {
