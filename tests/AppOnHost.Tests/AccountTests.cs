@@ -158,6 +158,7 @@ namespace AppOnHost.Tests
         [Fact]
         public void AProjectsFunctionsShowTheirBadgesRefreshAndSwitchProject()
         {
+            Assert.NotNull(AppOnHost.Session); // starts the server when this test runs first
             var scheme = AppOnHost.Server.Items("Schemes").FirstOrDefault(s => (int?)s["MenuItemId"] == 2);
             Assert.NotNull(scheme);
             var checkpoints = AppOnHost.Server.Data["PredefinedCheckpoints"] as JArray ?? (JArray)(AppOnHost.Server.Data["PredefinedCheckpoints"] = new JArray());
