@@ -160,8 +160,8 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back");
         }
 
-        [Fact]
-        public void EquipmentIsCreatedWithAUniqueSerialNumberAndAMainStorageIsCreated()
+        /// <summary>Starts a new ladder in Reol A of Hovedlager from the equipment list.</summary>
+        static void NewLadder()
         {
             LogIn();
             AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_button_bar_options_button", "click equipment_administration_list_button_bar_create_button");
@@ -169,6 +169,12 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("Current location"));
             AppOnHost.Run("item " + Actions + " " + Row("Hovedlager", Actions));
             AppOnHost.Run("item " + Actions + " " + Row("Reol A", Actions));
+        }
+
+        [Fact]
+        public void EquipmentIsCreatedWithAUniqueSerialNumberAndAMainStorageIsCreated()
+        {
+            NewLadder();
             AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-1001", "dialog Save", "click btn_save");
             Assert.Contains("ST-1001' er allerede i brug", AppOnHost.Run("show"));
             AppOnHost.Run("dialog 0");
@@ -191,12 +197,7 @@ namespace AppOnHost.Tests
         [Fact]
         public void ManualsAndReceiptsAreAddedAndRemovedAndAVideoIsWatched()
         {
-            LogIn();
-            AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_button_bar_options_button", "click equipment_administration_list_button_bar_create_button");
-            AppOnHost.Run("item list " + Row("Type |"), "dialog Stiger");
-            AppOnHost.Run("item list " + Row("Current location"));
-            AppOnHost.Run("item " + Actions + " " + Row("Hovedlager", Actions));
-            AppOnHost.Run("item " + Actions + " " + Row("Reol A", Actions));
+            NewLadder();
             AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-3004", "dialog Save");
             AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Add YouTube link\"", "type Name Opstilling", "type Link https://www.youtube.com/watch?v=opstilling.mp4", "dialog Save");
             AppOnHost.Run("item list " + Row("Manuals"), "dialog \"Select from documents\"");
@@ -209,10 +210,19 @@ namespace AppOnHost.Tests
             Assert.Equal(1, (int)photo["Type"]);
             Assert.Equal(Com.Google.Android.Cameraview.CameraView.Picture, System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppOnHost.Server.DataDir, "equipment", (string)photo["Uid"] + ".jpg")));
 
+            // The item view: a receipt photo is added, the video watched, the library manual removed and added again.
             AppOnHost.Run("click scanButton", "scan ST-3004");
-            AppOnHost.Run("item manualsList " + Row("Opstilling", "manualsList"));
+            AppOnHost.Run("item receiptsList " + Row("Add"), "dialog \"Add photo\"", "dialog \"Take photo\"", "click btn_take_picture");
+            Assert.Equal(2, Docs().Count(d => (int)d["Type"] == 1));
+            AppOnHost.Run("item manualsList " + Row("Opstilling"));
             Assert.Contains("url \"https://www.youtube.com/embed/opstilling.mp4\"", AppOnHost.Run("show"));
-            AppOnHost.Run("back", "menu #1");
+            AppOnHost.Run("back");
+            AppOnHost.Run("longclick manualsList " + Row("Sikkerhedsregler"), "dialog Delete");
+            Assert.DoesNotContain(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
+            AppOnHost.Run("item manualsList " + Row("Add"), "dialog \"Select from documents\"");
+            AppOnHost.Run("item " + Actions + " " + Row("Sikkerhedsregler", Actions));
+            Assert.Contains(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
+            AppOnHost.Run("menu #1");
             AppOnHost.Run("item list " + Row("Sikkerhedsregler"), "dialog Delete", "click btn_save");
             Assert.DoesNotContain(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
             AppOnHost.Run("back");
@@ -291,6 +301,10 @@ namespace AppOnHost.Tests
             }
 
             AppOnHost.Run("back", "click scanButton", "scan EL-2005", "click moveButton");
+            AppOnHost.Run("click btn_create_main", "dialog \"Create project storage\"", "type edit_text_name Container 9", "click btn_save");
+            var created = AppOnHost.Server.Items("EquipmentStorages").Last();
+            Assert.Equal(("Container 9", false), ((string)created["Name"], (bool)created["IsMain"]));
+            Assert.Equal((int)created["Id"], (int)ServerItem("Equipment", 7)["StorageId"]);
             AppOnHost.Run("item recyclerView " + Row("Hovedlager"));
             Assert.Contains("The equipment has been moved.", AppOnHost.Run("item recyclerView " + Row("Reol A"), "show"));
             Assert.Equal(new[] { 2, 1 }, new[] { (int)ServerItem("Equipment", 7)["StorageId"], (int)ServerItem("Equipment", 7)["StatusId"] });

@@ -24,8 +24,6 @@ namespace ixdaNix.Activities.EquipmentAdministration
     [Activity(Label = "")]
     public class EquipmentAdministrationCreationActivity : BaseActivity
     {
-        const int REQUEST_CAMERA_ROLL = 0;
-
         EquipmentAdministrationCreationViewModel _viewModel;
         SelectableAdapter _adapter;
         List<Action> _rowActions;
@@ -222,18 +220,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
                         ShowOptionDialog(photoIndex =>
                         {
                             var action = _viewModel.SelectPhotoOption(photoIndex);
-                            if (action == ActionType.TakePhoto)
-                            {
-                                var bundle = new Bundle();
-                                bundle.PutBoolean("for_equipment", true);
-                                StartNewActivity(typeof(CameraViewActivity), bundle);
-                            }
-                            else if (action == ActionType.SelectFromCameraRoll)
-                            {
-                                var intent = new Intent(Intent.ActionGetContent);
-                                intent.SetType("image/*");
-                                StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
-                            }
+                            EquipmentAdministrationViewingActivity.StartPhotoSource(this, action == ActionType.TakePhoto, action == ActionType.SelectFromCameraRoll);
                         }, _viewModel.PhotoOptions);
                         break;
                     case ActionType.AddYouTubeVideo:
@@ -279,7 +266,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == REQUEST_CAMERA_ROLL && resultCode == Android.App.Result.Ok && data?.Data != null)
+            if (requestCode == EquipmentAdministrationViewingActivity.REQUEST_CAMERA_ROLL && resultCode == Android.App.Result.Ok && data?.Data != null)
             {
                 using (var stream = ContentResolver.OpenInputStream(data.Data))
                 using (var memory = new System.IO.MemoryStream())

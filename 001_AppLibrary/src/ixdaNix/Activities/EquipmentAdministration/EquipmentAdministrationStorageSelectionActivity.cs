@@ -280,8 +280,12 @@ namespace ixdaNix.Activities.EquipmentAdministration
             // view model is touched.
             if (NetworkManager.IsConnected)
             {
-                ViewModel.CreateStorage(AppLibrary.Model.StorageType.Main);
-                StartNewActivity(typeof(EquipmentAdministrationCreateStorageActivity));
+                // A main or a project storage, unless the caller prohibits project storages.
+                ShowOptionDialog(index =>
+                {
+                    ViewModel.CreateStorage(ViewModel.CreationTypeForIndex(index));
+                    StartNewActivity(typeof(EquipmentAdministrationCreateStorageActivity));
+                }, ViewModel.ProhibitProjectStorageCreation ? new[] { SelectEquipmentStorageViewModel.CreationTypeOptions[0] } : SelectEquipmentStorageViewModel.CreationTypeOptions);
             }
             else
             {

@@ -27,7 +27,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
     [Activity(Label = "")]
     public class EquipmentAdministrationViewingActivity : BaseActivity, EquipmentAdministrationViewingInfoFragment.IViewingInfoFragmentDelegate
     {
-        const int REQUEST_CAMERA_ROLL = 0;
+        internal const int REQUEST_CAMERA_ROLL = 0;
 
         EquipmentAdministrationViewingViewModel _viewModel;
         EquipmentAdministrationViewingInfoFragment _infoFragment;
@@ -224,6 +224,26 @@ namespace ixdaNix.Activities.EquipmentAdministration
             }
         }
 
+        /// <summary>
+        /// The camera for equipment or the camera roll, as the chosen photo option says (the edit screen's too); a
+        /// camera roll picture comes back to the activity's OnActivityResult.
+        /// </summary>
+        internal static void StartPhotoSource(BaseActivity activity, bool takePhoto, bool fromCameraRoll)
+        {
+            if (takePhoto)
+            {
+                var bundle = new Bundle();
+                bundle.PutBoolean("for_equipment", true);
+                activity.StartNewActivity(typeof(CameraViewActivity), bundle);
+            }
+            else if (fromCameraRoll)
+            {
+                var intent = new Intent(Intent.ActionGetContent);
+                intent.SetType("image/*");
+                activity.StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
+            }
+        }
+
         #region IViewingInfoFragmentDelegate
 
         public void OnAddDocument(EquipmentDocumentType type)
@@ -240,18 +260,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
                         ShowOptionDialog(photoIndex =>
                         {
                             var action = _viewModel.SelectPhotoOption(photoIndex);
-                            if (action == ActionType.TakePhoto)
-                            {
-                                var bundle = new Bundle();
-                                bundle.PutBoolean("for_equipment", true);
-                                StartNewActivity(typeof(CameraViewActivity), bundle);
-                            }
-                            else if (action == ActionType.SelectFromCameraRoll)
-                            {
-                                var intent = new Intent(Intent.ActionGetContent);
-                                intent.SetType("image/*");
-                                StartActivityForResult(intent, REQUEST_CAMERA_ROLL);
-                            }
+                            StartPhotoSource(this, action == ActionType.TakePhoto, action == ActionType.SelectFromCameraRoll);
                         }, EquipmentAdministrationHelper.PhotoOptions);
                         break;
                     case ActionType.AddYouTubeVideo:

@@ -98,8 +98,8 @@ namespace ixdaNix.Fragments.EquipmentAdministration
 			_manualsList.SetLayoutManager(new LinearLayoutManager(Activity, LinearLayoutManager.Horizontal, false));
 			_receiptsList.SetLayoutManager(new LinearLayoutManager(Activity, LinearLayoutManager.Horizontal, false));
 
-			_manualsAdapter = new ManualAndReceiptAdapter(Activity, EquipmentDocumentType.Document, new EquipmentDocument[0], false);
-			_receiptsAdapter = new ManualAndReceiptAdapter(Activity, EquipmentDocumentType.Receipt, new EquipmentDocument[0], false);
+			_manualsAdapter = new ManualAndReceiptAdapter(Activity, EquipmentDocumentType.Document, new EquipmentDocument[0]);
+			_receiptsAdapter = new ManualAndReceiptAdapter(Activity, EquipmentDocumentType.Receipt, new EquipmentDocument[0]);
 			_manualsList.SetAdapter(_manualsAdapter);
 			_receiptsList.SetAdapter(_receiptsAdapter);
 
