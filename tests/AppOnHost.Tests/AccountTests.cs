@@ -168,6 +168,7 @@ namespace AppOnHost.Tests
 
             ToLoginScreen();
             AppOnHost.LogIn();
+            AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Skolen i Nordby"));
             foreach (var project in new[] { "Skolen i Nordby", "Skolen - Udearealer |", "Udearealer - Legeplads" })
                 AppOnHost.Run("item list " + Row(project));
             Assert.IsType<AppFunctionActivity>(AppOnHost.Session.Activity);

@@ -42,6 +42,13 @@ namespace AppOnHost.Tests
             return output;
         }
 
+        /// <summary>Lets the app run until done holds (the host doesn't wait for the app's background work), at most the seconds.</summary>
+        public static void WaitFor(Func<bool> done, int seconds = 20)
+        {
+            for (int i = 0; i < seconds * 4 && !done(); i++) Run("wait 0.25");
+            Assert.True(done(), Run("show"));
+        }
+
         /// <summary>Opens the app again from its launcher and logs in as the seed's user, logging out first when the stored
         /// session logs in by itself.</summary>
         public static string LogIn(string user = "anna", string password = "Anna2024!")

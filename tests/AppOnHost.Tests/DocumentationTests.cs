@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ixdaNix.Activities;
@@ -41,7 +40,7 @@ namespace AppOnHost.Tests
                 AppOnHost.LogIn();
             for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is AppFunctionActivity); i++)
             {
-                WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
+                AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
                 AppOnHost.Run("item list " + Row("Ny skole med"));
             }
         }
@@ -61,13 +60,6 @@ namespace AppOnHost.Tests
             Folder(folder);
             AppOnHost.Run("type editPlacement " + location, "click btnDone");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
-        }
-
-        /// <summary>Waits for work the app hands to the thread pool (the host waits only for what it posts and awaits).</summary>
-        static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++) { Thread.Sleep(50); AppOnHost.Run("show"); }
-            Assert.True(done());
         }
 
         static JObject ServerDocumentation(string name) => AppOnHost.Server.Items("Documentations").LastOrDefault(d => (string)d["DocumentationName"] == name);
@@ -110,7 +102,7 @@ namespace AppOnHost.Tests
             Begin("Generelt", "Tagterrasse");
             AppOnHost.Run("click container_photo", "dialog 0", "click btn_take_picture", "click container_sketches", "menu mnbSave",
                 "click container_dictation", "click btnStart", "click btnStop", "dialog Save recording");
-            WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
             Assert.Contains("Pictures | (1) | Sketches | (1) | Mark on drawing | Dictations | (1)", AppOnHost.Run("show"));
             AppOnHost.Run("click btnSave", "dialog Save on server");
 
@@ -185,7 +177,7 @@ namespace AppOnHost.Tests
             CreateDocumentation();
             Begin("Generelt", "Skakt 3");
             AppOnHost.Run("click container_photo", "dialog 0", "click btn_take_picture");
-            WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
             AppOnHost.Run("type edit_note Låg revnet", "click btnSave");
             var files = Path.Combine(AppOnHost.Server.DataDir, "files");
             Directory.CreateDirectory(files);
@@ -219,7 +211,7 @@ namespace AppOnHost.Tests
             Pick("itemList", "A-102");
             AppOnHost.Run("click imageView", "menu menu_save");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
-            WaitFor(() => AppOnHost.Run("show").Contains("Pictures | (1) | Sketches | (0) | Mark on drawing | (✓)"));
+            AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Pictures | (1) | Sketches | (0) | Mark on drawing | (✓)"));
             AppOnHost.Run("click btnSave", "dialog Save on server");
 
             var doc = AppOnHost.Server.Items("Documentations").Last();
@@ -288,14 +280,14 @@ namespace AppOnHost.Tests
         {
             OpenFunctions();
             AppOnHost.Run("back");
-            WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
+            AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
             AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog " + option);
         }
 
         /// <summary>Waits for the intent that the app hands to another app (a viewer, the mail app) once a download is done.</summary>
         static Android.Content.Intent Handed(int before)
         {
-            WaitFor(() => Android.App.Activity.Started.Count > before && Android.App.Activity.Started.Last().ComponentType == null);
+            AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > before && Android.App.Activity.Started.Last().ComponentType == null);
             return Android.App.Activity.Started.Last();
         }
 
@@ -316,7 +308,7 @@ namespace AppOnHost.Tests
             Assert.True(File.Exists(viewer.Data.Path));
 
             AppOnHost.Run("longclick itemList " + Row("A-102"), "dialog Send");
-            WaitFor(() => AppOnHost.Session.Activity is SendMailActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is SendMailActivity);
             started = Android.App.Activity.Started.Count;
             AppOnHost.Run("type edittext_mailaddress bygherre@example.dk", "click btn_send");
             var chooser = Android.App.Activity.Started.Skip(started).Last(i => i.Action == Android.Content.Intent.ActionChooser);
@@ -351,9 +343,9 @@ namespace AppOnHost.Tests
         static void LogInAs(string user, string password)
         {
             AppOnHost.Run("click drawer_logout_btn", "dialog 0");
-            WaitFor(() => AppOnHost.Session.Activity is LoginActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is LoginActivity);
             AppOnHost.LogIn(user, password);
-            WaitFor(() => AppOnHost.Session.Activity is ProjectActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ProjectActivity);
         }
 
         [Fact]

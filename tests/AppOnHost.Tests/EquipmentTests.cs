@@ -71,12 +71,6 @@ namespace AppOnHost.Tests
             Assert.Equal(62, (int)ServerItem("Tasks", 201)["StatusId"]);
         }
 
-        static void WaitFor(System.Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) AppOnHost.Run("wait 0.2");
-            Assert.True(done());
-        }
-
         [Fact]
         public void AnItemOfAnInspectionModuleTaskIsInspectedLocallyThenEditedAndSentAndItsReportOpened()
         {
@@ -104,7 +98,7 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("ST-1002"));
             AppOnHost.Run("item " + Actions + " " + Row("See history", Actions));
             AppOnHost.Run("item " + Actions + " 0");
-            WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
+            AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Android.App.Activity.Started.Last().Data.Path));
             AppOnHost.Run("back");
 

@@ -29,13 +29,7 @@ namespace AppOnHost.Tests
             for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity) && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
                 AppOnHost.Run("back");
             AppOnHost.LogIn(user, password);
-            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity && !AppOnHost.Run("show").Contains("(empty list)"));
-        }
-
-        static void WaitFor(Func<bool> done, int seconds = 20)
-        {
-            for (int i = 0; i < seconds * 4 && !done(); i++) AppOnHost.Run("wait 0.25");
-            Assert.True(done(), AppOnHost.Run("show"));
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity && !AppOnHost.Run("show").Contains("(empty list)"));
         }
 
         /// <summary>Long-presses the project (row containing the text, folder Boligbyggeri opened when needed) and opens its time registrations.</summary>
@@ -88,7 +82,7 @@ namespace AppOnHost.Tests
                 // Seen online first, so the project's time registration settings are on the device.
                 OpenTimeRegistrations("Boligblok Vest");
                 AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog Cancel");
-                WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+                AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
                 Assert.True(SettingsHelper.Current.OfflineModeEnabled);
                 int before = ServerTimeRegs(3).Length;
 
@@ -162,7 +156,7 @@ namespace AppOnHost.Tests
             TimeRegHelper.Current.SaveResponseLocal(new AppLibrary.Model.TimeRegModel.TimeReg { ProjectId = 1, Start = DateTime.Today.AddHours(6), Minutes = 30, Description = "Slettes" });
             Assert.True(AppLibrary.NewDesign.UploadModel.Current.HasDataForUpload);
             AppOnHost.Run("click drawer_settings_btn", "click btn_database_settings", "click btnClear", "dialog OK");
-            WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.SettingsActivity);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.SettingsActivity);
             Assert.False(AppLibrary.NewDesign.UploadModel.Current.HasDataForUpload);
             Assert.Contains((System.Collections.Generic.List<AppLibrary.Model.TimeRegModel.TimeRegActivity>)TimeRegHelper.Current.GetActivities().Data, a => a.Name == "Murerarbejde");
             AppOnHost.Run("back");
@@ -316,7 +310,7 @@ namespace AppOnHost.Tests
             {
                 // Everything is chosen at first; the trades are left out.
                 AppOnHost.Run("click drawer_settings_btn", "click btn_update_settings", "dialog Trades", "dialog OK");
-                WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+                AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
                 Assert.Contains((System.Collections.Generic.List<AppLibrary.Model.UserGroup>)Helper.Current.UserGroupGet().Data, g => g.Name == "Stilladsfolk");
                 Assert.DoesNotContain((System.Collections.Generic.List<AppLibrary.Model.Entreprise>)Helper.Current.EntrepriseGetAll().Data, e => e.Name == "Stillads");
             }
