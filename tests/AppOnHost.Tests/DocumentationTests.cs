@@ -279,7 +279,8 @@ namespace AppOnHost.Tests
         static void ProjectOption(string option)
         {
             OpenFunctions();
-            AppOnHost.Run("back");
+            for (int i = 0; i < 3 && AppOnHost.Session.Activity is AppFunctionActivity; i++)
+                AppOnHost.Run("back");
             AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
             AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog " + option);
         }
