@@ -241,7 +241,7 @@ namespace Host
             if (ActionMode.Current?.Menu.FindItem(id) != null) { ActionMode.Current.SelectItem(id); return; }
             if (Roots().SelectMany(Shown).OfType<ActionMenuView>().FirstOrDefault(m => m.Menu.FindItem(id) != null) is ActionMenuView bar) { bar.PerformMenuItemClick(id); return; }
             var activity = Activity.Current ?? throw new CommandException("no activity");
-            if (activity.OptionsMenu.FindItem(id) == null && id != Android.Resource.Id.Home) throw new CommandException("no menu item " + Name(id));
+            if (activity.OptionsMenu.FindItem(id)?.IsVisible != true && id != Android.Resource.Id.Home) throw new CommandException("no menu item " + Name(id) + " is shown");
             // As on Android, a screen's "not handled" answer shows nothing; only a disabled item is told.
             if (!activity.SelectMenuItem(id) && activity.OptionsMenu.FindItem(id)?.IsEnabled == false) output.WriteLine("(the menu item is disabled)");
         }

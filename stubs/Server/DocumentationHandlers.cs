@@ -240,9 +240,11 @@ namespace Server
         /// The project's drawing folders as one root folder (Id 0) with the folders and drawings
         /// under it; drawings limited to sub-projects show only in those.
         /// </summary>
-        private JObject DrawingFolders_GetByMasterProjectId(Call c)
+        private JObject DrawingFolders_GetByMasterProjectId(Call c) =>
+            Find("Projects", c.Int("masterProjectId")) == null ? Env(null, false, "The project does not exist.") : Env(DrawingRoot(c.Int("masterProjectId"), c.Int("subProjectId")));
+
+        private JObject DrawingRoot(int master, int sub)
         {
-            int master = c.Int("masterProjectId"), sub = c.Int("subProjectId");
             JObject Folder(int id, string name, int parentId, int order) => new JObject
             {
                 ["Id"] = id, ["FolderName"] = name, ["MasterProjectId"] = master, ["MasterFolderId"] = 0, ["ParentId"] = parentId, ["OrderBy"] = order,
@@ -252,7 +254,7 @@ namespace Server
                         && (sub == 0 || sub == master || Ids(d, "SubProjectIds").Count == 0 || Ids(d, "SubProjectIds").Contains(sub)))
                     .OrderBy(d => (int?)d["OrderBy"] ?? 0).Select(d => { var x = (JObject)d.DeepClone(); x.Remove("File"); x.Remove("FolderId"); x["ServerId"] = d["Id"]; return x; }))
             };
-            return Find("Projects", master) == null ? Env(null, false, "The project does not exist.") : Env(Folder(0, "", 0, 0));
+            return Folder(0, "", 0, 0);
         }
 
         private byte[] DrawingPicture(JObject drawing) => drawing == null ? throw new FileNotFoundException("No such drawing.") : LoadFile((string)drawing["File"]) ?? BlankPng;

@@ -153,7 +153,7 @@ namespace Server
                 ["PredefinedCheckpoints"] = Part("schemes", "PredefinedCheckpoints"),
                 ["ExtraModules"] = Part("extraModules", "ExtraModules"),
                 ["InputPhrases"] = Part("inputPhrases", "Phrases"),
-                ["Drawings"] = Part("drawings", "Drawings"),
+                ["Drawings"] = c.Bool("drawings") ? new JObject(projects.Select(p => (int?)p["MasterProjectId"] ?? (int)p["Id"]).Distinct().Select(m => new JProperty(m.ToString(), DrawingRoot(m, 0)))) : null,
                 ["TaskLists"] = Part("tasklist", "TaskLists"),
                 ["TimeRegActivities"] = Data["TimeRegActivities"],
                 ["ProductRoot"] = Part("products", "ProductRoot"),

@@ -194,11 +194,26 @@ namespace AppOnHost.Tests
             Assert.Equal(MenuItemModelMode.Global, MenuItemModel.Current.Mode);
             AppOnHost.Run("click drawer_settings_btn");
             Assert.IsType<SettingsActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back", "click drawer_all_docs");
+            Assert.IsType<DocumentListActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Firmahåndbog", AppOnHost.Run("show"));
             AppOnHost.Run("back", "click drawer_projects");
             Assert.IsType<ProjectActivity>(AppOnHost.Session.Activity);
             Assert.Contains("activity_about_text_view_version_value TextView \"1.0\"", AppOnHost.Run("click drawer_about_btn", "show"));
             AppOnHost.Run("back");
             Assert.IsType<ProjectActivity>(AppOnHost.Session.Activity);
+        }
+
+        [Fact]
+        public void TheAllTasksStartPageOffersSettingsAndLogOutInItsDrawer()
+        {
+            ToLoginScreen();
+            AppOnHost.LogIn("dorte", "Dorte2024");
+            Assert.IsType<ixdaNix.Activities.Tasks.NewTaskListActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("click drawer_settings_btn");
+            Assert.IsType<SettingsActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back", "click drawer_logout_btn", "dialog Yes");
+            Assert.IsType<LoginActivity>(AppOnHost.Session.Activity);
         }
 
         [Fact]

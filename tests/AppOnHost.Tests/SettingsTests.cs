@@ -81,10 +81,12 @@ namespace AppOnHost.Tests
             {
                 // Seen online first, so the project's time registration settings are on the device.
                 OpenTimeRegistrations("Boligblok Vest");
-                AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog Cancel");
+                AppOnHost.Run("back", "click drawer_settings_btn", "click toggle_offline", "dialog OK", "dialog OK");
                 AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
                 Assert.True(SettingsHelper.Current.OfflineModeEnabled);
                 int before = ServerTimeRegs(3).Length;
+                Assert.Contains("Arkitekt", AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog Drawings", "show"));
+                AppOnHost.Run("back");
 
                 OpenTimeRegistrations("Boligblok Vest");
                 AppOnHost.Run("menu overviewMenuAddButton", "type hours 2", "type minutes 30", "type etDescription Offline i dag", "click btn_save");
@@ -140,7 +142,8 @@ namespace AppOnHost.Tests
             Assert.Contains(sent, n => n.StartsWith("branoVikDB_nordbyg-4711-7c1e9a_1_"));
 
             // The login screen opens with the debug database's active user (its password replaced), who then logs in by hand.
-            AppOnHost.Run("dialog OK", "click btnGetDebugDB");
+            Assert.Contains("RootBtn Button \"Get debug database\"", AppOnHost.Run("dialog OK", "show"));
+            AppOnHost.Run("click btnGetDebugDB");
             Assert.IsType<ixdaNix.Activities.LoginActivity>(AppOnHost.Session.Activity);
             var shown = AppOnHost.Run("show");
             Assert.Contains("mEditText EditText \"anna\"", shown);
@@ -234,6 +237,25 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back", "back");
         }
 
+        /// <summary>A new start (with the values a new process starts with) reads the stored default save mode and counts the unread messages on the device.</summary>
+        [Fact]
+        public void ANewStartReadsTheDefaultSaveModeAndTheUnreadMessages()
+        {
+            LogIn();
+            AppOnHost.Run(Push(1, "103", "TASK_ASSIGNED", "Revne i loft"), "click drawer_settings_btn", "item tabStandardSaveMode 1", "back");
+            try
+            {
+                typeof(SettingsValues).GetProperty("StandardSaveMode").SetValue(null, SettingsValues.SaveMode.BothOptions);
+                typeof(PushMessageController).GetProperty("UnreadNotifications").SetValue(null, 0);
+                Assert.Matches("txt_notification_count_main TextView \"[1-9]", AppOnHost.Run("restart", "show"));
+                Assert.Equal(SettingsValues.SaveMode.AlwaysLocal, SettingsValues.StandardSaveMode);
+            }
+            finally
+            {
+                AppOnHost.Run("click drawer_settings_btn", "item tabStandardSaveMode 0", "back");
+            }
+        }
+
         [Fact]
         public void ANewPushTokenIsSentToTheServer()
         {
@@ -266,8 +288,10 @@ namespace AppOnHost.Tests
         {
             LogIn();
             OpenTimeRegistrations("Ny skole med");
-            AppOnHost.Run("menu overviewMenuAddButton", "click btn_save", "back");
-            Assert.NotNull(TimeRegHelper.Current.ClockIn);
+            // The project clocks in and out, so the list offers no new registration; a clock-in kept on the device is ended from the time bar.
+            Assert.DoesNotContain("overviewMenuAddButton", AppOnHost.Run("show"));
+            Assert.True(TimeRegHelper.Current.ClockInCreate(1).Success);
+            AppOnHost.Run("back");
             Assert.Contains("TimeRegBar TimeRegBar\n", AppOnHost.Run("show").Replace("\r", ""));
 
             int before = ServerTimeRegs(1).Length;

@@ -363,6 +363,8 @@ namespace AppLibrary
             User = user;
             LoginDBHandler.Current.Save(user);
             await SetUpDB();
+            await SettingsValues.ReloadStandardSaveMode();
+            await ViewModels.PushMessageController.Init();
         }
 
         public void CreateLoginDatabase()

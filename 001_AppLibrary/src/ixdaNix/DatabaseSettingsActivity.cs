@@ -35,6 +35,7 @@ namespace ixdaNix
             _txtInfo.Text = AppLibrary.Localization.TextManager.Current.Get("App.DatabaseSettings", "Description");
             _btnSend.Text = AppLibrary.Localization.TextManager.Current.Get("App.DatabaseSettings", "BtnSendDatabase");
             _btnClear.Text = AppLibrary.Localization.TextManager.Current.Get("App.DatabaseSettings", "BtnClearDatabase");
+            _btnGetDebugDB.Text = AppLibrary.Localization.TextManager.Current.Get("App.DatabaseSettings", "BtnGetDebugDatabase");
         }
 
         protected override void OnResume()

@@ -167,7 +167,7 @@ namespace ixdaNix
 
             // _addButton is assigned in OnCreateOptionsMenu, so the menu must exist by the time
             // Setup completes. The button shows only for a nonzero settings mode.
-            _addButton.SetVisible(_model.ShowCreateButton);
+            _addButton.SetVisible((int)_model.Settings.Mode != 0);
 
             var items = new List<SelectableAdapter.ISectionedAdapterItem>();
             // Ids run from 0 in Registrations order, so the index the adapter reports indexes
