@@ -227,6 +227,22 @@ namespace Server
         }
 
         /// <summary>
+        /// Body StorageEqTaskEvent: keeps its InspectionList (an item registered from the task joins it); answers a bare bool.
+        /// </summary>
+        private bool Task_UpdateStorageEqTaskEvent(Call c)
+        {
+            var body = c.Json as JObject;
+            var ev = body == null ? null : Find("StorageEqTaskEvents", (int?)body["Id"] ?? 0);
+            if (ev == null)
+            {
+                return false;
+            }
+            ev["InspectionList"] = body["InspectionList"];
+            Save();
+            return true;
+        }
+
+        /// <summary>
         /// The inspections of the task's storage event (its InspectionList) and their equipment;
         /// without a list, all planned inspections of the storage.
         /// </summary>

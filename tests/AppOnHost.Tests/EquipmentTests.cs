@@ -72,7 +72,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void AnItemOfAnInspectionModuleTaskIsInspectedLocallyThenEditedAndSentAndItsReportOpened()
+        public void AnItemOfAnInspectionModuleTaskIsInspectedLocallyThenEditedAndSentAndItsReportOpenedAndANewItemJoinsTheTask()
         {
             OpenInspectionTask("Materieleftersyn", "Årligt eftersyn");
             Assert.IsType<ixdaNix.Activities.EquipmentInspectionListActivity>(AppOnHost.Session.Activity);
@@ -101,6 +101,12 @@ namespace AppOnHost.Tests
             AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Android.App.Activity.Started.Last().Data.Path));
             AppOnHost.Run("back");
+
+            AppOnHost.Run("menu menu_add");
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
+            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-09", "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
+            Assert.Contains("Stilladser | Stelnummer | RS-09", AppOnHost.Run("show"));
 
             AppOnHost.Run("menu menu_save_checkmark");
             Assert.Equal(72, (int)ServerItem("Tasks", 202)["StatusId"]);
