@@ -164,10 +164,6 @@ namespace Server
             {
                 return Env(null, false, "The equipment does not exist.");
             }
-            if (string.IsNullOrWhiteSpace(c.Str("comment")))
-            {
-                return Env(null, false, "A reason is needed.");
-            }
             item["Deleted"] = DateTime.Now;
             item["DeletedComment"] = c.Str("comment");
             item["DeletedByUserId"] = c.User?["Id"] ?? 0;

@@ -195,7 +195,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void ManualsAndReceiptsAreAddedAndRemovedAndAVideoIsWatched()
+        public void ManualsAndReceiptsAreAddedAndRemovedAVideoIsWatchedAndTheItemIsDeleted()
         {
             NewLadder();
             AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-3004", "dialog Save");
@@ -225,7 +225,8 @@ namespace AppOnHost.Tests
             AppOnHost.Run("menu #1");
             AppOnHost.Run("item list " + Row("Sikkerhedsregler"), "dialog Delete", "click btn_save");
             Assert.DoesNotContain(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
-            AppOnHost.Run("back");
+            AppOnHost.Run("menu #2", "dialog Delete");
+            Assert.NotNull(ServerItem("Equipment", id)["Deleted"]);
         }
 
         /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
@@ -359,7 +360,7 @@ namespace AppOnHost.Tests
             Assert.False(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-1001")).Result);
             Assert.True(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-9999")).Result);
             Assert.True(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-1001", true, "ST-1001")).Result);
-            Assert.False(System.Threading.Tasks.Task.Run(() => service.DeleteEquipment(22, "")).Result.Success);
+            Assert.False(System.Threading.Tasks.Task.Run(() => service.DeleteEquipment(999)).Result.Success);
 
             AppLibrary.Helpers.NewArchitecture.EquipmentAdministrationHelper.CurrentSettings = new AppLibrary.Model.EquipmentAdministrationSettings { InspectionDaysBeforeHighlight = 30 };
             AppLibrary.Model.EquipmentMinimal Item(int monthsAgo) => new AppLibrary.Model.EquipmentMinimal { EquipmentInspections = new System.Collections.Generic.List<AppLibrary.Model.EquipmentInspection>

@@ -96,7 +96,7 @@ namespace AppLibrary
             return result;
         }
 
-        public async Task<Result> DeleteEquipment(int equipmentId, string comment)
+        public async Task<Result> DeleteEquipment(int equipmentId, string comment = null)
         {
             // The comment is URL-encoded so that spaces, '&' and '=' cannot split the query.
             var url = Constants.BaseUrl + "Equipment/Delete/?equipmentId=" + equipmentId.ToString() + "&comment=" + HttpUtility.UrlEncode(comment);

@@ -1199,7 +1199,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 			// notifies listeners.
 			_equipment.Deleted = true;
 
-			var result = await EquipmentService.Current.DeleteEquipment(_equipment.Id, "");
+			var result = await EquipmentService.Current.DeleteEquipment(_equipment.Id);
 			
 			if (_equipment.EquipmentInspections != null)
 			{
