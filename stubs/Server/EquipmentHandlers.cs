@@ -22,8 +22,9 @@ namespace Server
         private string StorageName(int id) => (string)Find("EquipmentStorages", id)?["Name"] ?? "";
 
         /// <summary>
-        /// Adds a log entry of the type (EquipmentLogEntryType: 0 created, 1 moved, 3 status changed,
-        /// 6 updated, 7 inspection) and returns its id.
+        /// Adds a log entry of the type (EquipmentLogEntryType: 0 created, 1 moved, 2 delivered (moved
+        /// into a main storage), 3 status changed, 6 updated, 7 inspection) and returns its id; only a
+        /// status change carries a StatusId (-1: none).
         /// </summary>
         private int EqLog(JObject equipment, int type, Call c, string note = null, params string[] args)
         {
@@ -31,7 +32,7 @@ namespace Server
             EqStore("EquipmentLogEntries").Add(new JObject
             {
                 ["Id"] = id, ["EquipmentId"] = equipment["Id"], ["Type"] = type, ["Created"] = DateTime.Now, ["User"] = EqUserName(c.User),
-                ["UserId"] = c.User?["Id"] ?? 0, ["StatusId"] = equipment["StatusId"] ?? 0, ["MessageArguments"] = new JArray(args), ["Note"] = note
+                ["UserId"] = c.User?["Id"] ?? 0, ["StatusId"] = type == 3 ? equipment["StatusId"] : -1, ["MessageArguments"] = new JArray(args), ["Note"] = note
             });
             return id;
         }
@@ -89,14 +90,16 @@ namespace Server
         private JArray Storages(bool main) => new JArray(Items("EquipmentStorages").Where(s => ((bool?)s["IsMain"] ?? false) == main));
 
         /// <summary>
-        /// A scheme response to an equipment log entry (a status's submission scheme) answers the
-        /// item's pending response.
+        /// A scheme response to an equipment log entry (an inspection, or a status's submission scheme)
+        /// is kept on the entry and answers the item's pending response.
         /// </summary>
         private void EqResponseSaved(JObject header, JObject body)
         {
             int logId = (int?)body["EquipmentLogEntryId"] ?? 0;
             if (logId <= 0) return;
             header["EquipmentLogEntryId"] = logId;
+            var entry = Find("EquipmentLogEntries", logId);
+            if (entry != null) entry["SchemeResponseHeaderId"] = header["Id"];
             foreach (var item in Items("Equipment").Where(e => (int?)e["MissingSchemeResponseOnLogEntryId"] == logId))
             {
                 item["MissingSchemeResponseOnLogEntryId"] = 0;
@@ -297,7 +300,7 @@ namespace Server
                 item["StorageId"] = storage["Id"];
                 item["StatusId"] = statusId != 0 ? statusId : storage["DefaultEquipmentStatusId"];
                 int schemeId = (item["StatusSchemeIds"] as JObject)?[(string)item["StatusId"]]?.Value<int>() ?? 0;
-                int logId = EqLog(item, 1, c, null, (string)item["Name"], (string)storage["Name"]);
+                int logId = EqLog(item, (bool?)storage["IsMain"] ?? false ? 2 : 1, c, null, (string)item["Name"], (string)storage["Name"]);
                 item["MissingSchemeResponseOnLogEntryId"] = schemeId == 0 ? 0 : logId;
                 foreach (var inspection in Items("EquipmentInspections").Where(i => (int)i["EquipmentId"] == id))
                 {

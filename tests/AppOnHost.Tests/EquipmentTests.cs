@@ -148,6 +148,7 @@ namespace AppOnHost.Tests
             Assert.Equal(901, (int)header["SchemeId"]);
             Assert.Equal(3, (int)header["EquipmentLogEntryId"]);
             Assert.Equal(0, (int)ServerItem("Equipment", 3)["MissingSchemeResponseOnLogEntryId"]);
+            Assert.Contains("[0] Boremaskine has been delivered", AppOnHost.Run("item tabLayout 1", "item layout_tabs 2", "show"));
 
             AppOnHost.Run("menu #0", "dialog Klar");
             Assert.Equal(1, (int)ServerItem("Equipment", 3)["StatusId"]);
@@ -157,6 +158,10 @@ namespace AppOnHost.Tests
             AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
             Assert.Equal(System.DateTime.Today, ((System.DateTime)ServerItem("EquipmentInspections", 1)["LastInspected"]).Date);
             Assert.Contains(AppOnHost.Server.Items("EquipmentLogEntries"), l => (int)l["EquipmentId"] == 1 && (int)l["Type"] == 7);
+            int started = Android.App.Activity.Started.Count;
+            AppOnHost.Run("item tabLayout 1");
+            AppOnHost.Run("item list " + Row("Stige 3 m has been inspected"));
+            AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             AppOnHost.Run("back");
         }
 
@@ -301,7 +306,8 @@ namespace AppOnHost.Tests
                 Assert.Contains(AppOnHost.Server.Items("SchemeResponseHeaders"), h => (int)h["SchemeId"] == 901 && (int?)h["EquipmentLogEntryId"] == log);
             }
 
-            AppOnHost.Run("back", "click scanButton", "scan EL-2005", "click moveButton");
+            Assert.Contains("Boltpistol has been delivered", AppOnHost.Run("back", "click scanButton", "scan EL-2005", "item tabLayout 1", "item layout_tabs 2", "show"));
+            AppOnHost.Run("click moveButton");
             AppOnHost.Run("click btn_create_main", "dialog \"Create project storage\"", "type edit_text_name Container 9", "click btn_save");
             var created = AppOnHost.Server.Items("EquipmentStorages").Last();
             Assert.Equal(("Container 9", false), ((string)created["Name"], (bool)created["IsMain"]));
