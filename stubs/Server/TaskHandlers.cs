@@ -93,6 +93,7 @@ namespace Server
             }
             task.Remove("ServerId");
             task.Remove("Status");
+            task.Remove("Hidden");
             (Data["Tasks"] as JArray ?? (JArray)(Data["Tasks"] = new JArray())).Add(task);
             int commentId = AddComment(c, task, (int)task["StatusId"], "");
             Save();

@@ -308,7 +308,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void ATaskSavedOnTheDeviceIsReopenedEditedAndSent()
+        public void ATaskSavedOnTheDeviceIsReopenedEditedAndSentAndThenListed()
         {
             NewDefect("Stueetage", "Kælder", "Vand på gulvet");
             AppOnHost.Run("click btnSave", "dialog Save locally");
@@ -324,6 +324,8 @@ namespace AppOnHost.Tests
             Assert.Equal(new[] { 1, 1 }, new[] { (int)task["ProjectId"], (int)task["TaskListId"] });
             Assert.Equal("Kælder", (string)task["Name"]);
             AppOnHost.Run("back");
+            OpenDefects("Show all");
+            OpenTaskRow("Oprettet", "Vand på gulvet i kælderen");
         }
 
         [Fact]
