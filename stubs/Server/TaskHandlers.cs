@@ -25,6 +25,7 @@ namespace Server
             task["IsMine"] = c.User != null && Mine(c.User, t);
             task["ProjectBreadcrumb"] = project == null ? "" : Breadcrumbs(project);
             task["ProjectAddress"] = project == null ? "" : (project["Address"] + ", " + project["Zip"] + " " + project["City"]).Trim(' ', ',');
+            task["DrawingMarkingUId"] = Items("DrawingMarkings").FirstOrDefault(m => (int)m["TypeId"] == 400 && (int)m["RowId"] == (int)t["Id"])?["UId"];
             return task;
         }
 

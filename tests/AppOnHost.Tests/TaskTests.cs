@@ -329,6 +329,21 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
+        public void ATaskCreatedOnADrawingShowsItsMarking()
+        {
+            OpenSchool();
+            AppOnHost.Run("longclick list " + Row("Mangler"), "dialog \"Create from drawing\"");
+            AppOnHost.Run("item recyclerView1 " + Row("Stueetage", "recyclerView1"));
+            AppOnHost.Run("item itemList " + Row("Arkitekt"));
+            AppOnHost.Run("item itemList " + Row("A-101"), "click imageView", "menu menu_save");
+            AppOnHost.Run("type editPlacement Gang", "click btnDone", "type create_task_text_one Revne ved dør", "click btnSave", "dialog Save on server");
+            OpenTask("Oprettet", "Revne ved dør");
+            Assert.Contains("menu_markings \"Marking\"", AppOnHost.Run("show"));
+            AppOnHost.Run("menu menu_markings");
+            Assert.IsType<ixdaNix.Activities.Photo.PhotoViewActivity>(AppOnHost.Session.Activity);
+        }
+
+        [Fact]
         public void AStatusWithMoreThanAPageOfTasksShowsTheRestFromTheNextPage()
         {
             var tasks = (JArray)AppOnHost.Server.Data["Tasks"];
