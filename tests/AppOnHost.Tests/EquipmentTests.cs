@@ -72,7 +72,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void AnItemOfAnInspectionModuleTaskIsInspectedLocallyThenEditedAndSentAndItsReportOpened()
+        public void AnItemOfAnInspectionModuleTaskIsInspectedLocallyThenEditedAndSentAndItsReportOpenedAndANewItemJoinsTheTask()
         {
             OpenInspectionTask("Materieleftersyn", "Årligt eftersyn");
             Assert.IsType<ixdaNix.Activities.EquipmentInspectionListActivity>(AppOnHost.Session.Activity);
@@ -101,6 +101,12 @@ namespace AppOnHost.Tests
             AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Android.App.Activity.Started.Last().Data.Path));
             AppOnHost.Run("back");
+
+            AppOnHost.Run("menu menu_add");
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
+            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-09", "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
+            Assert.Contains("Stilladser | Stelnummer | RS-09", AppOnHost.Run("show"));
 
             AppOnHost.Run("menu menu_save_checkmark");
             Assert.Equal(72, (int)ServerItem("Tasks", 202)["StatusId"]);
@@ -142,6 +148,7 @@ namespace AppOnHost.Tests
             Assert.Equal(901, (int)header["SchemeId"]);
             Assert.Equal(3, (int)header["EquipmentLogEntryId"]);
             Assert.Equal(0, (int)ServerItem("Equipment", 3)["MissingSchemeResponseOnLogEntryId"]);
+            Assert.Contains("[0] Boremaskine has been delivered", AppOnHost.Run("item tabLayout 1", "item layout_tabs 2", "show"));
 
             AppOnHost.Run("menu #0", "dialog Klar");
             Assert.Equal(1, (int)ServerItem("Equipment", 3)["StatusId"]);
@@ -151,6 +158,10 @@ namespace AppOnHost.Tests
             AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
             Assert.Equal(System.DateTime.Today, ((System.DateTime)ServerItem("EquipmentInspections", 1)["LastInspected"]).Date);
             Assert.Contains(AppOnHost.Server.Items("EquipmentLogEntries"), l => (int)l["EquipmentId"] == 1 && (int)l["Type"] == 7);
+            int started = Android.App.Activity.Started.Count;
+            AppOnHost.Run("item tabLayout 1");
+            AppOnHost.Run("item list " + Row("Stige 3 m has been inspected"));
+            AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             AppOnHost.Run("back");
         }
 
@@ -189,7 +200,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void ManualsAndReceiptsAreAddedAndRemovedAndAVideoIsWatched()
+        public void ManualsAndReceiptsAreAddedAndRemovedAVideoIsWatchedAndTheItemIsDeleted()
         {
             NewLadder();
             AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" ST-3004", "dialog Save");
@@ -219,7 +230,8 @@ namespace AppOnHost.Tests
             AppOnHost.Run("menu #1");
             AppOnHost.Run("item list " + Row("Sikkerhedsregler"), "dialog Delete", "click btn_save");
             Assert.DoesNotContain(Docs(), d => (string)d["Filename"] == "Sikkerhedsregler.pdf");
-            AppOnHost.Run("back");
+            AppOnHost.Run("menu #2", "dialog Delete");
+            Assert.NotNull(ServerItem("Equipment", id)["Deleted"]);
         }
 
         /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
@@ -294,7 +306,8 @@ namespace AppOnHost.Tests
                 Assert.Contains(AppOnHost.Server.Items("SchemeResponseHeaders"), h => (int)h["SchemeId"] == 901 && (int?)h["EquipmentLogEntryId"] == log);
             }
 
-            AppOnHost.Run("back", "click scanButton", "scan EL-2005", "click moveButton");
+            Assert.Contains("Boltpistol has been delivered", AppOnHost.Run("back", "click scanButton", "scan EL-2005", "item tabLayout 1", "item layout_tabs 2", "show"));
+            AppOnHost.Run("click moveButton");
             AppOnHost.Run("click btn_create_main", "dialog \"Create project storage\"", "type edit_text_name Container 9", "click btn_save");
             var created = AppOnHost.Server.Items("EquipmentStorages").Last();
             Assert.Equal(("Container 9", false), ((string)created["Name"], (bool)created["IsMain"]));
@@ -353,7 +366,7 @@ namespace AppOnHost.Tests
             Assert.False(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-1001")).Result);
             Assert.True(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-9999")).Result);
             Assert.True(System.Threading.Tasks.Task.Run(() => service.ValueIsUnique(1, "ST-1001", true, "ST-1001")).Result);
-            Assert.False(System.Threading.Tasks.Task.Run(() => service.DeleteEquipment(22, "")).Result.Success);
+            Assert.False(System.Threading.Tasks.Task.Run(() => service.DeleteEquipment(999)).Result.Success);
 
             AppLibrary.Helpers.NewArchitecture.EquipmentAdministrationHelper.CurrentSettings = new AppLibrary.Model.EquipmentAdministrationSettings { InspectionDaysBeforeHighlight = 30 };
             AppLibrary.Model.EquipmentMinimal Item(int monthsAgo) => new AppLibrary.Model.EquipmentMinimal { EquipmentInspections = new System.Collections.Generic.List<AppLibrary.Model.EquipmentInspection>

@@ -308,7 +308,7 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
-        public void ATaskSavedOnTheDeviceIsReopenedEditedAndSent()
+        public void ATaskSavedOnTheDeviceIsReopenedEditedAndSentAndThenListed()
         {
             NewDefect("Stueetage", "Kælder", "Vand på gulvet");
             AppOnHost.Run("click btnSave", "dialog Save locally");
@@ -324,6 +324,23 @@ namespace AppOnHost.Tests
             Assert.Equal(new[] { 1, 1 }, new[] { (int)task["ProjectId"], (int)task["TaskListId"] });
             Assert.Equal("Kælder", (string)task["Name"]);
             AppOnHost.Run("back");
+            OpenDefects("Show all");
+            OpenTaskRow("Oprettet", "Vand på gulvet i kælderen");
+        }
+
+        [Fact]
+        public void ATaskCreatedOnADrawingShowsItsMarking()
+        {
+            OpenSchool();
+            AppOnHost.Run("longclick list " + Row("Mangler"), "dialog \"Create from drawing\"");
+            AppOnHost.Run("item recyclerView1 " + Row("Stueetage", "recyclerView1"));
+            AppOnHost.Run("item itemList " + Row("Arkitekt"));
+            AppOnHost.Run("item itemList " + Row("A-101"), "click imageView", "menu menu_save");
+            AppOnHost.Run("type editPlacement Gang", "click btnDone", "type create_task_text_one Revne ved dør", "click btnSave", "dialog Save on server");
+            OpenTask("Oprettet", "Revne ved dør");
+            Assert.Contains("menu_markings \"Marking\"", AppOnHost.Run("show"));
+            AppOnHost.Run("menu menu_markings");
+            Assert.IsType<ixdaNix.Activities.Photo.PhotoViewActivity>(AppOnHost.Session.Activity);
         }
 
         [Fact]
