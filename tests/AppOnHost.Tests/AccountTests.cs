@@ -145,12 +145,30 @@ namespace AppOnHost.Tests
             var shown = AppOnHost.Run("show");
             AppLibrary.SettingsHelper.Current.DisableLatestProjects = false;
             Assert.DoesNotContain("Havnehuset", shown);
-            Assert.DoesNotContain("Skabelon", shown);
+            Assert.DoesNotContain("Skabelon: Boligbyggeri", shown);
             Assert.Contains("Havnehuset", AppOnHost.Run("item list " + Row("Boligbyggeri"), "show"));
             AppOnHost.Run("back");
             shown = AppOnHost.Run("item list " + Row("Skolen i Nordby"), "show");
             Assert.Contains("Skolen - Byggefelt A", shown);
             Assert.Contains("Skolen - Udearealer", shown);
+        }
+
+        [Fact]
+        public void AProjectIsCreatedFromATemplateAndListed()
+        {
+            ToLoginScreen();
+            AppOnHost.LogIn();
+            AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("menu: addnewitem \"Create project from template\""));
+            try
+            {
+                AppOnHost.Run("menu addnewitem", "dialog \"Skabelon: Boligbyggeri\"", "type \"Project name\" Rækkehuse Syd", "dialog Save");
+                AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Rækkehuse Syd | Skabelon for nye boligprojekter"));
+            }
+            finally
+            {
+                foreach (var project in AppOnHost.Server.Items("Projects").Where(p => (string)p["Name"] == "Rækkehuse Syd").ToList())
+                    project.Remove();
+            }
         }
 
         /// <summary>Sub-project 131 gets checkpoints on the server: the functions show them as badges, a
