@@ -130,15 +130,17 @@ namespace Android.App
         {
             Pause();
             OnNewIntent(intent);
-            if (Current == this)
+            // As on a device, it comes back once the screens started right after it are up, and only if it is still on top.
+            Looper.MainLooper.Post(() =>
             {
+                if (Current != this) return;
                 if (!started)
                 {
                     OnRestart();
                     StartNow();
                 }
                 Resume();
-            }
+            });
             return this;
         }
 

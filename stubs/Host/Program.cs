@@ -9,6 +9,7 @@
 //   dialog N|TEXT      picks entry N or the entry/button named TEXT of the open dialog
 //   scan TEXT          a barcode or NFC tag that the device reads
 //   push JSON          a push message's data (e.g. {"messageType":"1","id":"7"}) delivered to the app's receiver
+//   intent ACTION [NAME=VALUE ...]  another app's intent: starts the activity whose intent filter (AndroidManifest.xml) takes ACTION
 //   wait [SECONDS]     lets background work (downloads, uploads) go on for a while (default 1 s)
 //   restart            closes every screen and opens the app again from its launcher
 //   back, quit

@@ -92,8 +92,9 @@ namespace Host
                     case "back": Back(); break;
                     case "restart": Restart(); break;
                     case "push": Push(Unquote(Rest(1))); break;
+                    case "intent": StartIntent(Arg(1), Rest(2)); break;
                     case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Seconds(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
-                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, wait [SECONDS], back, quit");
+                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, intent ACTION [NAME=VALUE ...], wait [SECONDS], back, quit");
                 }
             });
         }
@@ -269,6 +270,19 @@ namespace Host
             foreach (var p in Newtonsoft.Json.Linq.JObject.Parse(json).Properties())
                 intent.PutExtra(p.Name, p.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)p.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None));
             new ixdaNix.Utils.branoVikBroadcastReceiver().OnReceive(App, intent);
+        }
+
+        /// <summary>Another app's intent: starts the activity whose intent filter in AndroidManifest.xml takes the action, with the extras.</summary>
+        void StartIntent(string action, string extras)
+        {
+            System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+            var name = System.Xml.Linq.XDocument.Load(Path.Combine(Application.AppDirectory, "AndroidManifest.xml")).Descendants("activity")
+                .FirstOrDefault(a => a.Descendants("action").Any(x => (string)x.Attribute(android + "name") == action))?.Attribute(android + "name").Value
+                ?? throw new CommandException("no activity takes the action " + action);
+            var intent = new Intent(App, App.GetType().Assembly.GetType(name, true)).SetAction(action);
+            foreach (var extra in extras.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(e => e.Split(new[] { '=' }, 2)))
+                intent.PutExtra(extra[0], extra.Length > 1 ? extra[1] : "");
+            App.StartActivity(intent);
         }
 
         /// <summary>The user closes every screen and opens the app again from its launcher.</summary>

@@ -184,20 +184,17 @@ namespace AppOnHost.Tests
             }
         }
 
-        static string OpenFromOtherApp(string id)
-        {
-            var intent = new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.ExternalntentActivity)).SetAction("dk.branovik.SHOW_PROJECT_INFO");
-            intent.PutExtra("PROJECT_ID", id);
-            AppOnHost.Session.Activity.StartActivity(intent);
-            return AppOnHost.Run("wait 0", "show");
-        }
+        static string OpenFromOtherApp(string id) => AppOnHost.Run("intent dk.branovik.SHOW_PROJECT_INFO PROJECT_ID=" + id, "show");
 
         [Fact]
         public void AProjectOrTaskOpensFromAnotherAppByItsId()
         {
             LogIn();
-            OpenFromOtherApp("3");
-            Assert.True(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity || AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+            Assert.Contains("MainToolBar Toolbar title \"Boligblok Vest\"", OpenFromOtherApp("3"));
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Tætningsliste ved hoveddør", OpenFromOtherApp("108"));
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back");
         }
 
         [Fact]
