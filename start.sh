@@ -3,7 +3,7 @@
 # usage: ./start.sh [DATADIR [COMMANDFILE]]
 #   DATADIR keeps the app's data (SQLite files, preferences) and the server's (DATADIR/server); default ./data.
 #   Commands (show, type ID TEXT, click ID, item ID N, menu ID, dialog N|TEXT, scan TEXT, intent ACTION [NAME=VALUE ...],
-#   back, quit) are read from COMMANDFILE or typed in; see stubs/Host/Program.cs. FIELDAPP_PORT picks the server's port (default: the first free from 5080).
+#   pin N|TEXT, notification TEXT, back, quit) are read from COMMANDFILE or typed in; see stubs/Host/Program.cs. FIELDAPP_PORT picks the server's port (default: the first free from 5080).
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 mkdir -p "${1:-data}"

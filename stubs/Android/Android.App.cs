@@ -56,6 +56,9 @@ namespace Android.App
         public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+
+        /// <summary>Starts the activity (only activities' pending intents are sent here: a tapped notification).</summary>
+        public void Send() => Application.Context.StartActivity(Intent);
     }
 
     public enum AlarmType { ElapsedRealtime = 3 }
@@ -93,6 +96,7 @@ namespace Android.App
 
         public string Title { get; }
         public string Text { get; }
+        public PendingIntent ContentIntent { get; internal set; }
     }
 
     public class NotificationChannel : Java.Lang.Object

@@ -116,6 +116,9 @@ namespace Android.Gms.Maps
         readonly GoogleMap map = new GoogleMap();
         readonly List<IOnMapReadyCallback> waiting = new List<IOnMapReadyCallback>();
 
+        /// <summary>The map it shows, for the host to tap its pins.</summary>
+        public GoogleMap Map => map;
+
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
             if (IsAdded) OS.Looper.MainLooper.Post(() => callback.OnMapReady(map));

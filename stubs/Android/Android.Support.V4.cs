@@ -103,6 +103,7 @@ namespace Android.Support.V4.App
         public class Builder : Java.Lang.Object
         {
             string title, text;
+            Android.App.PendingIntent contentIntent;
 
             public Builder(Context context) { }
 
@@ -114,10 +115,10 @@ namespace Android.Support.V4.App
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
             public Builder SetSound(Net.Uri sound) => this;
-            public Builder SetContentIntent(Android.App.PendingIntent intent) => this;
+            public Builder SetContentIntent(Android.App.PendingIntent intent) { contentIntent = intent; return this; }
             public Builder SetStyle(Style style) => this;
             public Builder SetChannelId(string channelId) => this;
-            public Android.App.Notification Build() => new Android.App.Notification(title, text);
+            public Android.App.Notification Build() => new Android.App.Notification(title, text) { ContentIntent = contentIntent };
         }
 
         public abstract class Style : Java.Lang.Object

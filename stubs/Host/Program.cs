@@ -1,6 +1,6 @@
 // The host: plays Android's part for the app (there is no device here). It starts the app in a Session and reads plain
 // commands, one a line, from a file given as argument or from standard input, standing for a user's taps:
-//   show               the current screen: activity, views (id name, type, text, state), list items, menu, open dialog, toasts
+//   show               the current screen: activity, views (id name, type, text, state), list items, menu, map pins, open dialog, toasts
 //   type ID TEXT       types TEXT into a text field (or the field inside the view ID; an empty field by its hint)
 //   click ID           taps a view (ID is an id name of ixdaNix.Resource.Id, android:NAME, or a shown text; "quote" texts with spaces)
 //   longclick ID [N]   long-taps a view, or item N of a list
@@ -10,6 +10,8 @@
 //   scan TEXT          a barcode or NFC tag that the device reads
 //   push JSON          a push message's data (e.g. {"messageType":"1","id":"7"}) delivered to the app's receiver
 //   intent ACTION [NAME=VALUE ...]  another app's intent: starts the activity whose intent filter (AndroidManifest.xml) takes ACTION
+//   pin N|TEXT         taps pin N of the map on the screen, or the one whose title starts with TEXT
+//   notification TEXT  taps the posted notification whose title or text holds TEXT
 //   wait [SECONDS]     lets background work (downloads, uploads) go on for a while (default 1 s)
 //   restart            closes every screen and opens the app again from its launcher
 //   back, quit

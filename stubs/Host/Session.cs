@@ -93,8 +93,10 @@ namespace Host
                     case "restart": Restart(); break;
                     case "push": Push(Unquote(Rest(1))); break;
                     case "intent": StartIntent(Arg(1), Rest(2)); break;
+                    case "pin": TapPin(Unquote(Rest(1))); break;
+                    case "notification": TapNotification(Unquote(Rest(1))); break;
                     case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Seconds(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
-                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, intent ACTION [NAME=VALUE ...], wait [SECONDS], back, quit");
+                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, intent ACTION [NAME=VALUE ...], pin N|TEXT, notification TEXT, wait [SECONDS], back, quit");
                 }
             });
         }
@@ -285,6 +287,26 @@ namespace Host
             App.StartActivity(intent);
         }
 
+        static Android.Gms.Maps.GoogleMap Map(Activity activity) => activity?.FragmentManager.Fragments.OfType<Android.Gms.Maps.MapFragment>().FirstOrDefault()?.Map;
+
+        /// <summary>A tap on a pin of the map on the screen: pin N, or the first whose title starts with the text.</summary>
+        void TapPin(string pin)
+        {
+            var map = Map(Activity.Current) ?? throw new CommandException("no map is shown");
+            var marker = int.TryParse(pin, out var n) ? map.Markers.ElementAtOrDefault(n) : map.Markers.FirstOrDefault(m => m.Title?.StartsWith(pin, StringComparison.OrdinalIgnoreCase) == true);
+            if (!map.ClickMarker(marker ?? throw new CommandException("no pin " + pin))) output.WriteLine("(nothing listens to pin taps)");
+        }
+
+        /// <summary>A tap on the posted notification whose title or text holds the text: its content intent is sent.</summary>
+        void TapNotification(string text)
+        {
+            var posted = (NotificationManager)App.GetSystemService(Context.NotificationService);
+            Notification notification;
+            lock (posted.Posted) notification = posted.Posted.Values.LastOrDefault(n => (n.Title + "\n" + n.Text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (notification == null) throw new CommandException("no notification " + text + "; posted: " + string.Join(", ", posted.Posted.Values.Select(n => Quote(n.Title + ": " + n.Text))));
+            notification.ContentIntent?.Send();
+        }
+
         /// <summary>The user closes every screen and opens the app again from its launcher.</summary>
         void Restart()
         {
@@ -321,6 +343,8 @@ namespace Host
                     if (items.Count > 0) output.WriteLine("menu: " + string.Join(", ", items.Select(MenuText)));
                 }
                 catch (Exception ex) { output.Write("menu: "); Error(ex); }
+                if (Map(activity)?.Markers is List<Android.Gms.Maps.Model.Marker> pins && pins.Count > 0)
+                    output.WriteLine("pins: " + string.Join("  ", pins.Select((m, i) => "[" + i + "] " + Quote(m.Title))));
                 if (ActionMode.Current != null)
                     output.WriteLine("action bar: " + string.Join(", ", Enumerable.Range(0, ActionMode.Current.Menu.Size()).Select(ActionMode.Current.Menu.GetItem).Where(i => i.IsVisible).Select(MenuText)));
             }

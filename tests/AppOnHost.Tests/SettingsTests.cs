@@ -459,11 +459,7 @@ namespace AppOnHost.Tests
             var notifications = (Android.App.NotificationManager)AppOnHost.Session.App.GetSystemService(Context.NotificationService);
             AppOnHost.Run(Push(1, "103", "TASK_ASSIGNED", "Fuge ved vindue"));
             Assert.Contains(notifications.Posted.Values, n => n.Title == "Task assigned" && n.Text == "You have been assigned the task Fuge ved vindue");
-            void Tap()
-            {
-                AppOnHost.Session.Activity.StartActivity(new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.NotificationControlActivity)).PutExtra("messageGuid", "push-g9-1-Fuge ved vindue"));
-                AppOnHost.Run("wait 0");
-            }
+            void Tap() => AppOnHost.Run("notification \"Fuge ved vindue\"");
 
             OpenTimeRegistrations("Boligblok Vest");
             AppOnHost.Run("menu overviewMenuAddButton");

@@ -380,10 +380,7 @@ namespace AppOnHost.Tests
             OpenDefects("Show all");
             AppOnHost.Run("menu extraOptionsButton", "dialog Show on map");
             Assert.IsType<ixdaNix.Activities.Tasks.MapActivity>(AppOnHost.Session.Activity);
-            var map = (Android.Gms.Maps.GoogleMap)typeof(ixdaNix.Activities.Tasks.MapActivity)
-                .GetField("_map", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppOnHost.Session.Activity);
-            map.ClickMarker(map.Markers.First(m => m.Title.StartsWith("Loftplade")));
-            var chooser = AppOnHost.Run("wait 0", "show");
+            var chooser = AppOnHost.Run("pin Loftplade", "show");
             Assert.IsType<ixdaNix.Activities.TaskFromMarkingListActivity>(AppOnHost.Session.Activity);
             Assert.Contains("Loftplade mangler", chooser);
             AppOnHost.Run("item RecyclerView " + Row("Tætningsliste", "RecyclerView"));
