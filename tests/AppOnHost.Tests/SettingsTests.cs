@@ -187,20 +187,17 @@ namespace AppOnHost.Tests
             }
         }
 
-        static string OpenFromOtherApp(string id)
-        {
-            var intent = new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.ExternalntentActivity)).SetAction("dk.branovik.SHOW_PROJECT_INFO");
-            intent.PutExtra("PROJECT_ID", id);
-            AppOnHost.Session.Activity.StartActivity(intent);
-            return AppOnHost.Run("wait 0", "show");
-        }
+        static string OpenFromOtherApp(string id) => AppOnHost.Run("intent dk.branovik.SHOW_PROJECT_INFO PROJECT_ID=" + id, "show");
 
         [Fact]
         public void AProjectOrTaskOpensFromAnotherAppByItsId()
         {
             LogIn();
-            OpenFromOtherApp("3");
-            Assert.True(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity || AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity);
+            Assert.Contains("MainToolBar Toolbar title \"Boligblok Vest\"", OpenFromOtherApp("3"));
+            Assert.IsType<ixdaNix.Activities.AppFunctionActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("Tætningsliste ved hoveddør", OpenFromOtherApp("108"));
+            Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("back");
         }
 
         [Fact]
@@ -486,11 +483,7 @@ namespace AppOnHost.Tests
             var notifications = (Android.App.NotificationManager)AppOnHost.Session.App.GetSystemService(Context.NotificationService);
             AppOnHost.Run(Push(1, "103", "TASK_ASSIGNED", "Fuge ved vindue"));
             Assert.Contains(notifications.Posted.Values, n => n.Title == "Task assigned" && n.Text == "You have been assigned the task Fuge ved vindue");
-            void Tap()
-            {
-                AppOnHost.Session.Activity.StartActivity(new Intent(AppOnHost.Session.Activity, typeof(ixdaNix.Activities.NotificationControlActivity)).PutExtra("messageGuid", "push-g9-1-Fuge ved vindue"));
-                AppOnHost.Run("wait 0");
-            }
+            void Tap() => AppOnHost.Run("notification \"Fuge ved vindue\"");
 
             OpenTimeRegistrations("Boligblok Vest");
             AppOnHost.Run("menu overviewMenuAddButton");
