@@ -257,5 +257,15 @@ namespace AppOnHost.Tests
             Assert.True((bool)header["Done"]);
             Assert.Null(header["Signatures"]);
         }
+
+        [Fact]
+        public void APhotoQuestionIsAnsweredWithAPictureTakenInItsDocumentation()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("item list " + Row("Modtagekontrol"), "click \"10. Foto af leverancen\"", "click btn_add_documentation", "click container_photo", "dialog 0", "click btn_take_picture");
+            AppOnHost.WaitFor(() => Run("show").Contains("txt_photos_count TextView \"(1)\""));
+            Run("menu android:home", "click btn_save");
+            Assert.Contains("txt_question TextView \"Kvittering fra chauffør\"", Run("show"));
+        }
     }
 }
