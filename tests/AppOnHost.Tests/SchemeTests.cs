@@ -199,12 +199,14 @@ namespace AppOnHost.Tests
 
             Run("item recyclerView " + Row("SR-1"), "dialog Edit");
             Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
-            Assert.Contains("Sikkerhedsrunde uge 6", Run("show"));
+            var opened = Run("show");
+            Assert.Contains("Sikkerhedsrunde uge 6", opened);
+            Assert.Contains("All questions have been answered.", opened);
             Run("back");
         }
 
         [Fact]
-        public void ASchemesResponsesAreShownOnADrawing()
+        public void ASchemesResponsesAreShownOnADrawingAndOpenedFromTheirMarking()
         {
             OpenSchemes("Kvalitetssikring");
             Run("longclick list " + Row("Brandlukning"), "dialog \"Show on drawing\"");
@@ -212,9 +214,15 @@ namespace AppOnHost.Tests
             Run("item itemList " + Row("Arkitekt"));
             Run("item itemList " + Row("A-101 Stueplan"));
             Assert.IsType<DrawingOverviewActivity>(AppOnHost.Session.Activity);
-            var markings = AppOnHost.Session.Activity.FindViewById<ixdaNix.Widgets.CustomPhotoView>(ixdaNix.Resource.Id.imageView).Coordinates;
-            Assert.Single(markings);
-            Run("back", "back");
+            var drawing = AppOnHost.Session.Activity.FindViewById<ixdaNix.Widgets.CustomPhotoView>(ixdaNix.Resource.Id.imageView);
+            Assert.Single(drawing.Coordinates);
+            // A finger on the marking (the host's views have no size to hit it): the drawing reports the response it marks.
+            var touched = (System.Action<System.Collections.Generic.List<int>>)typeof(ixdaNix.Widgets.CustomPhotoView)
+                .GetField("OnMarkerTouch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(drawing);
+            touched(new System.Collections.Generic.List<int> { (int)AppOnHost.Server.Items("DrawingMarkings").First(m => (int)m["TypeId"] == 1)["RowId"] });
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateEditSchemeActivity);
+            Assert.Contains("All questions have been answered.", Run("show"));
+            Run("back", "back", "back");
         }
 
         [Fact]

@@ -189,6 +189,8 @@ namespace ixdaNix.Activities
                 if (marking != null)
                 {
                     await QuestionResponseViewModel.Current.SelectHeaderFromOnline(marking.SchemeHeader, marking.Scheme);
+                    await QuestionResponseViewModel.Current.Begin();
+                    await LocationModel.Current.Setup(PlacementMode.Scheme);
                     StopSpinner();
                     StartNewActivity(typeof(CreateEditSchemeActivity), null, false, false);
                 }

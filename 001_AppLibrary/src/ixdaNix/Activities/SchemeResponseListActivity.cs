@@ -72,6 +72,8 @@ namespace ixdaNix.Activities
 
             if (opened)
             {
+                await QuestionResponseViewModel.Current.Begin();
+                await LocationModel.Current.Setup(PlacementMode.Scheme);
                 StartNewActivity(typeof(CreateEditSchemeActivity), null, false, false);
             }
             else
