@@ -149,6 +149,7 @@ namespace AppOnHost.Tests
             Assert.Contains("Upload to server", Run("show"));
             Run("click \"Upload to server\"");
             Assert.Equal(before + 1, ServerHeaders(1).Length);
+            Assert.Equal(2, (int)ServerHeaders(1).Last()["MenuItemId"]);
             Assert.DoesNotContain("Upload to server", Run("show"));
 
             Run("item recyclerView " + Row("Modtagekontrol"));

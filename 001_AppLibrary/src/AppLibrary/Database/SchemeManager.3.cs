@@ -239,6 +239,8 @@ namespace AppLibrary.Database
                                 header.SchemeId = Convert.ToInt32(reader["SchemeId"].ToString());
                                 header.IsOverdue = reader["IsOverdue"].ToString().Equals("1");
                                 header.PredefinedCheckPointId = Convert.ToInt32(reader["PredefinedCheckpointId"].ToString());
+                                header.MenuItemId = Convert.ToInt32(reader["MenuItemId"].ToString());
+                                header.DrawingRevId = Convert.ToInt32(reader["DrawingRevId"].ToString());
                                 header.ProjectId = Convert.ToInt32(reader["ProjectId"].ToString());
                                 string dateString = reader["Datetime"].ToString();
                                 DateTime date;
@@ -593,6 +595,8 @@ namespace AppLibrary.Database
                                 header.SchemeId = Convert.ToInt32(reader["SchemeId"].ToString());
                                 header.IsOverdue = reader["IsOverdue"].ToString().Equals("1");
                                 header.PredefinedCheckPointId = Convert.ToInt32(reader["PredefinedCheckpointId"].ToString());
+                                header.MenuItemId = Convert.ToInt32(reader["MenuItemId"].ToString());
+                                header.DrawingRevId = Convert.ToInt32(reader["DrawingRevId"].ToString());
                                 header.ProjectId = Convert.ToInt32(reader["ProjectId"].ToString());
                                 header.Date = DateTime.Parse(reader["Datetime"].ToString());
                                 header.Name = reader["Name"].ToString();
