@@ -114,6 +114,19 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
+        public void TheSketchToolsAreChosenAndTheSketchIsSentWithItsCaption()
+        {
+            CreateDocumentation();
+            Begin("Generelt", "Loft 2");
+            var tools = AppOnHost.Run("click container_sketches", "menu mnbColor", "click \"Anvend farve\"", "menu mnbTool", "dialog OK", "menu mnbReset",
+                "menu mnbText", "type edtPicText Revne i loftet", "dialog OK", "menu mnbSave");
+            Assert.DoesNotContain("error", tools);
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
+            AppOnHost.Run("click btnSave", "dialog Save on server");
+            Assert.Equal("Revne i loftet", (string)Items(ServerDocumentation("Loft 2"), "image").Single()["Description"]);
+        }
+
+        [Fact]
         public void DocumentationSavedLocallyIsResumedAndSentOrDeleted()
         {
             CreateDocumentation();
