@@ -276,5 +276,18 @@ namespace AppOnHost.Tests
             Run("menu android:home", "click btn_save");
             Assert.Contains("txt_question TextView \"Kvittering fra chauffør\"", Run("show"));
         }
+
+        [Fact]
+        public void ANotOkAnswerAsksForATaskInTheChosenTaskFunction()
+        {
+            OpenSchemes("Kvalitetssikring", "Etageboliger");
+            Run("item list " + Row("Tag"));
+            Run("item list " + Row("Tagkontrol"), "click \"1. Er taget tæt?\"", "click btn_answer_picker", "dialog \"Not OK\"", "click btn_save");
+            Assert.IsType<SelectTaskFromSchemeActivity>(AppOnHost.Session.Activity);
+            Run("item recycler_view " + Row("Tilsyn"));
+            Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
+            Assert.Equal("Tilsyn", AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem.Name);
+            Run("back", "dialog Yes");
+        }
     }
 }
