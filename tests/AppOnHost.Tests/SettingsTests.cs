@@ -346,10 +346,11 @@ namespace AppOnHost.Tests
             ((JArray)AppOnHost.Server.Data["Tasks"]).Add(task);
             try
             {
-                AppOnHost.Run(Push(6, "990", "TASKS_CLOSE_TO_DEADLINE", "1"), Push(3, "1", "DRAWING_ADDED", "A-101 Stueplan", "Skolen i Nordby"), Push(4, "1", "MULTIPLE_DOCUMENTS_ADDED", "3", "Skolen i Nordby"));
+                AppOnHost.Run(Push(6, "990,105", "TASKS_CLOSE_TO_DEADLINE", "2"), Push(3, "1", "DRAWING_ADDED", "A-101 Stueplan", "Skolen i Nordby"), Push(4, "1", "MULTIPLE_DOCUMENTS_ADDED", "3", "Skolen i Nordby"));
                 AppOnHost.Run("click drawer_notifications");
-                AppOnHost.Run("item list " + Row("1 tasks are close to their deadline"));
+                AppOnHost.Run("item list " + Row("2 tasks are close to their deadline"));
                 Assert.IsType<ixdaNix.Activities.Tasks.TaskNotificationListActivity>(AppOnHost.Session.Activity);
+                Assert.Contains("Fugtmåling i kælder, opgang A", AppOnHost.Run("show"));
                 AppOnHost.Run("item recyclerView " + Row("Gelænder på trappe", "recyclerView"));
                 Assert.IsType<ixdaNix.Activities.Tasks.TaskViewActivity>(AppOnHost.Session.Activity);
                 AppOnHost.Run("back", "back");
