@@ -149,6 +149,7 @@ namespace AppOnHost.Tests
             Assert.Contains("Upload to server", Run("show"));
             Run("click \"Upload to server\"");
             Assert.Equal(before + 1, ServerHeaders(1).Length);
+            Assert.Equal(2, (int)ServerHeaders(1).Last()["MenuItemId"]);
             Assert.DoesNotContain("Upload to server", Run("show"));
 
             Run("item recyclerView " + Row("Modtagekontrol"));
@@ -199,12 +200,14 @@ namespace AppOnHost.Tests
 
             Run("item recyclerView " + Row("SR-1"), "dialog Edit");
             Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
-            Assert.Contains("Sikkerhedsrunde uge 6", Run("show"));
+            var opened = Run("show");
+            Assert.Contains("Sikkerhedsrunde uge 6", opened);
+            Assert.Contains("All questions have been answered.", opened);
             Run("back");
         }
 
         [Fact]
-        public void ASchemesResponsesAreShownOnADrawing()
+        public void ASchemesResponsesAreShownOnADrawingAndOpenedFromTheirMarking()
         {
             OpenSchemes("Kvalitetssikring");
             Run("longclick list " + Row("Brandlukning"), "dialog \"Show on drawing\"");
@@ -212,9 +215,15 @@ namespace AppOnHost.Tests
             Run("item itemList " + Row("Arkitekt"));
             Run("item itemList " + Row("A-101 Stueplan"));
             Assert.IsType<DrawingOverviewActivity>(AppOnHost.Session.Activity);
-            var markings = AppOnHost.Session.Activity.FindViewById<ixdaNix.Widgets.CustomPhotoView>(ixdaNix.Resource.Id.imageView).Coordinates;
-            Assert.Single(markings);
-            Run("back", "back");
+            var drawing = AppOnHost.Session.Activity.FindViewById<ixdaNix.Widgets.CustomPhotoView>(ixdaNix.Resource.Id.imageView);
+            Assert.Single(drawing.Coordinates);
+            // A finger on the marking (the host's views have no size to hit it): the drawing reports the response it marks.
+            var touched = (System.Action<System.Collections.Generic.List<int>>)typeof(ixdaNix.Widgets.CustomPhotoView)
+                .GetField("OnMarkerTouch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(drawing);
+            touched(new System.Collections.Generic.List<int> { (int)AppOnHost.Server.Items("DrawingMarkings").First(m => (int)m["TypeId"] == 1)["RowId"] });
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateEditSchemeActivity);
+            Assert.Contains("All questions have been answered.", Run("show"));
+            Run("back", "back", "back");
         }
 
         [Fact]
@@ -256,6 +265,29 @@ namespace AppOnHost.Tests
             var header = ServerHeaders(4).Last();
             Assert.True((bool)header["Done"]);
             Assert.Null(header["Signatures"]);
+        }
+
+        [Fact]
+        public void APhotoQuestionIsAnsweredWithAPictureTakenInItsDocumentation()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("item list " + Row("Modtagekontrol"), "click \"10. Foto af leverancen\"", "click btn_add_documentation", "click container_photo", "dialog 0", "click btn_take_picture");
+            AppOnHost.WaitFor(() => Run("show").Contains("txt_photos_count TextView \"(1)\""));
+            Run("menu android:home", "click btn_save");
+            Assert.Contains("txt_question TextView \"Kvittering fra chauffør\"", Run("show"));
+        }
+
+        [Fact]
+        public void ANotOkAnswerAsksForATaskInTheChosenTaskFunction()
+        {
+            OpenSchemes("Kvalitetssikring", "Etageboliger");
+            Run("item list " + Row("Tag"));
+            Run("item list " + Row("Tagkontrol"), "click \"1. Er taget tæt?\"", "click btn_answer_picker", "dialog \"Not OK\"", "click btn_save");
+            Assert.IsType<SelectTaskFromSchemeActivity>(AppOnHost.Session.Activity);
+            Run("item recycler_view " + Row("Tilsyn"));
+            Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
+            Assert.Equal("Tilsyn", AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem.Name);
+            Run("back", "dialog Yes");
         }
     }
 }
