@@ -160,6 +160,13 @@ namespace AppOnHost.Tests
             Run("click ImgDelete", "dialog Delete");
             Assert.Equal(before, ServerHeaders(1).Length);
             Assert.Equal(rows - 1, Regex.Matches(Run("show"), @"^\s*\[\d+\] ", RegexOptions.Multiline).Count);
+
+            // Saved locally again and sent from the upload bar, it keeps its function too.
+            Run("item tabLayout 0");
+            Run("item list " + Row("Modtagekontrol"), "click \"1. Er leverancen komplet?\"", "click btn_answer_picker", "dialog Yes", "click btn_save", "back",
+                "click \"Save response\"", "dialog \"Save locally\"", "click UploadBar");
+            Assert.Equal(before + 1, ServerHeaders(1).Length);
+            Assert.Equal(2, (int)ServerHeaders(1).Last()["MenuItemId"]);
         }
 
         [Fact]

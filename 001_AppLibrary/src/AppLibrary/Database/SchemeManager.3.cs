@@ -674,6 +674,8 @@ namespace AppLibrary.Database
                                 // PredefinedCheckpointId goes through StringExtensions.ToInt here,
                                 // while the other readers use Convert.ToInt32.
                                 header.PredefinedCheckPointId = StringExtensions.ToInt(reader["PredefinedCheckpointId"].ToString());
+                                header.MenuItemId = Convert.ToInt32(reader["MenuItemId"].ToString());
+                                header.DrawingRevId = Convert.ToInt32(reader["DrawingRevId"].ToString());
                                 header.IsOverdue = reader["IsOverdue"].ToString().Equals("1");
                                 // TryParse always assigns its out argument, so the initial
                                 // DateTime.Now is overwritten. A Datetime that does not parse
