@@ -152,7 +152,7 @@ namespace AppLibrary.Service.NewDesign
             return res;
         }
 
-        public async Task<Scheme> GetSchemeById(int schemeId, int masterProjectId)
+        public async Task<Scheme> GetSchemeById(int schemeId, int masterProjectId = 0)
         {
             string url = string.Format("{0}Scheme/GetSchemeById?schemeId={1}&masterProjectId={2}", Constants.BaseUrl, schemeId, masterProjectId);
 

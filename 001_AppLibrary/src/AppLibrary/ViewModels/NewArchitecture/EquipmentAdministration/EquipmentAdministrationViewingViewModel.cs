@@ -709,7 +709,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				if (_equipment.StatusSchemeIds != null && _equipment.StatusSchemeIds.ContainsKey(_equipment.StatusId))
 				{
 					var schemeId = _equipment.StatusSchemeIds[_equipment.StatusId];
-					var schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId, 0);
+					var schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId);
 					var storage = await ProductManager.Current.GetEquipmentStorage(_equipment.StorageId);
 					// The project must be selected before the scheme is opened. storage is
 					// dereferenced without a null check.
@@ -759,7 +759,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				// success false.
 				if (NetworkManager.IsConnected)
 				{
-					schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId, 0);
+					schemeToAnswer = await SchemeService.Current.GetSchemeById(schemeId);
 				}
 				else
 				{
