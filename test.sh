@@ -7,12 +7,12 @@ RUNNER="$(ls -d ${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.
 TESTHOME="$(mktemp -d)"
 ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" mono "$RUNNER" tests/AppLibrary.Tests/bin/Debug/net48/AppLibrary.Tests.dll -noshadow "$@"
 # The app on the host runs its own background threads against one SQLite file, so a test can
-# meet a transient "database is locked" (a save lost at the first login leaves a list empty), and
-# a run can stall; a failed test is run again alone in a new process, at most twice, and each run
-# has a time limit.
+# meet a transient "database is locked" (a save lost at the first login leaves a list empty); a
+# failed test is run again alone in a new process, at most twice. The tests run in the runner's own
+# domain (Mono once stalled unloading a test domain while a timer ran) and each run has a time limit.
 TESTHOME="$(mktemp -d)"
 LOG="$TESTHOME.log"
-ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" timeout 2700 mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow "$@" >"$LOG" 2>&1 || true
+ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" timeout -k 30 2700 mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow -noappdomain "$@" >"$LOG" 2>&1 || true
 grep -vE '^(GET|POST) ' "$LOG"
 FAILED="$(sed -n 's/^ *\(AppOnHost\.Tests\.[A-Za-z0-9_.]*\) \[FAIL\]$/\1/p' "$LOG")"
 grep -q 'Failed: 0,' "$LOG" && exit 0
@@ -20,7 +20,7 @@ grep -q 'Failed: 0,' "$LOG" && exit 0
 for t in $FAILED; do
   for try in 1 2; do
     echo "running $t again"
-    if ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$(mktemp -d)" timeout 600 mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow -method "$t" >"$LOG.again" 2>&1; then
+    if ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$(mktemp -d)" timeout -k 30 600 mono "$RUNNER" tests/AppOnHost.Tests/bin/Debug/net48/AppOnHost.Tests.dll -noshadow -noappdomain -method "$t" >"$LOG.again" 2>&1; then
       grep -vE '^(GET|POST) ' "$LOG.again"
       continue 2
     fi

@@ -20,12 +20,12 @@ namespace AppOnHost.Tests
             return int.Parse(m.Groups[1].Value);
         }
 
-        /// <summary>Goes back to a screen with the drawer, logging in as anna when needed.</summary>
+        /// <summary>Goes back to a screen with the drawer (leaving what a failed test left open), logging in as anna when needed.</summary>
         static void LogIn()
         {
             for (int i = 0; i < 10 && AppOnHost.Session.Activity != null && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity)
                 && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
-                AppOnHost.Run("back");
+                AppOnHost.Run("back", "dialog 0");
             if (AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity || AppLibrary.LoginHelper.Current.User?.Username != "anna")
                 AppOnHost.LogIn();
         }
