@@ -39,6 +39,9 @@ namespace Host
             Environment.SetEnvironmentVariable("HOME", dataDir);
             Application.AppDirectory = Path.GetFullPath(appDir);
             Application.DataDirectory = dataDir;
+            // As on a device: Xamarin.Android's Mono lets the app keep 10 connections a server open, desktop Mono 2; with 2,
+            // a synchronous request on the main thread waited for ever behind two async ones whose ends wait for that thread.
+            System.Net.ServicePointManager.DefaultConnectionLimit = 10;
             if (Path.GetFullPath(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).TrimEnd('/') != dataDir.TrimEnd('/'))
                 output.WriteLine("note: the app's databases go to " + Environment.GetFolderPath(Environment.SpecialFolder.Personal) + " (set HOME to the data folder before starting)");
             foreach (var name in new[] { "Libraries.Stub", "PelvirelVusikview" })

@@ -253,6 +253,22 @@ namespace AppOnHost.Tests
             }
         }
 
+        /// <summary>Pushes that arrive while the app's own camera is in front wait in the preferences; a new start opens the
+        /// project list and replays them into the inbox.</summary>
+        [Fact]
+        public void PushesWhileTheCameraIsInFrontAreInTheInboxAfterANewStart()
+        {
+            LogIn();
+            AppOnHost.Run("longclick list " + Row("Skolen i Nordby"), "dialog Add picture as drawing", Push(1, "110", "TASK_CREATED", "Kloak tilsluttes"), Push(1, "107", "TASK_CREATED", "Rør lagt"));
+            Assert.Contains("Rør lagt", Prefs.GetString("messages", ""));
+            AppOnHost.Run("restart");
+            AppOnHost.WaitFor(() => AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity && AppOnHost.Run("show").Contains("Skolen i Nordby"));
+            var inbox = AppOnHost.Run("click drawer_notifications", "show");
+            Assert.Contains("Kloak tilsluttes", inbox);
+            Assert.Contains("Rør lagt", inbox);
+            AppOnHost.Run("back");
+        }
+
         [Fact]
         public void ANewPushTokenIsSentToTheServer()
         {
