@@ -296,22 +296,22 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back");
         }
 
+        /// <summary>A project that clocks in and out offers clocking in from its long press; the time bar and the project's
+        /// clock-in mark show until the same entry clocks out, which registers the time.</summary>
         [Fact]
-        public void ClockingInShowsTheTimeBarAndClockingOutRegistersTheTime()
+        public void ClockingInFromTheProjectShowsTheTimeBarAndClockingOutRegistersTheTime()
         {
             LogIn();
-            OpenTimeRegistrations("Ny skole med");
-            // The project clocks in and out, so the list offers no new registration; a clock-in kept on the device is ended from the time bar.
-            Assert.DoesNotContain("overviewMenuAddButton", AppOnHost.Run("show"));
-            Assert.True(TimeRegHelper.Current.ClockInCreate(1).Success);
-            AppOnHost.Run("back");
+            AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog Time registrations", "dialog Clock in", "click btn_save");
             Assert.Contains("TimeRegBar TimeRegBar\n", AppOnHost.Run("show").Replace("\r", ""));
+            var list = AppOnHost.Session.Activity.FindViewById<Android.Support.V7.Widget.RecyclerView>(ixdaNix.Resource.Id.list);
+            Assert.Equal(Android.Views.ViewStates.Visible, list.GetChildAt(Row("Ny skole med")).FindViewById(ixdaNix.Resource.Id.project_timereg).Visibility);
 
             int before = ServerTimeRegs(1).Length;
             // An hour has gone by.
             var clockIn = TimeRegHelper.Current.ClockIn;
             clockIn.Date = clockIn.Date.AddHours(-1);
-            AppOnHost.Run("click TimeRegBar", "click btn_save");
+            AppOnHost.Run("longclick list " + Row("Ny skole med"), "dialog Time registrations", "dialog Clock out", "click btn_save");
             Assert.Contains("Activity *", AppOnHost.Run("show"));
             AppOnHost.Run("dialog 0", "click etActivity", "dialog 0", "click btn_save");
             Assert.Equal(before + 1, ServerTimeRegs(1).Length);
