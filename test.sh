@@ -5,7 +5,8 @@ cd "$(dirname "$0")"
 dotnet build FieldApp.slnx -nologo -v q
 RUNNER="$(ls -d ${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48)/xunit.console.exe"
 TESTHOME="$(mktemp -d)"
-ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" mono "$RUNNER" tests/AppLibrary.Tests/bin/Debug/net48/AppLibrary.Tests.dll -noshadow "$@"
+# In the runner's own domain: Mono once stalled at full CPU unloading this run's test domain after all had passed.
+ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" timeout -k 30 900 mono "$RUNNER" tests/AppLibrary.Tests/bin/Debug/net48/AppLibrary.Tests.dll -noshadow -noappdomain "$@"
 # The app on the host runs its own background threads against one SQLite file, so a test can
 # meet a transient "database is locked" (a save lost at the first login leaves a list empty); a
 # failed test is run again alone in a new process, at most twice. The tests run in the runner's own
