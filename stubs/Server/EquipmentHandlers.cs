@@ -571,7 +571,8 @@ namespace Server
         {
             return new JArray(Items("Schemes").Where(s => IsNull(s["Deleted"])).Select(s => new JObject
             {
-                ["Id"] = s["Id"], ["Name"] = s["Name"], ["MenuItemId"] = s["MenuItemId"] ?? 0, ["MenuItemName"] = Find("MenuItems", (int?)s["MenuItemId"] ?? 0)?["Name"]
+                ["Id"] = s["Id"], ["Name"] = s["Name"], ["MenuItemId"] = s["MenuItemId"] ?? 0, ["MenuItemName"] = Find("MenuItems", (int?)s["MenuItemId"] ?? 0)?["Name"],
+                ["SchemeFolderList"] = s["SchemeFolderIds"] ?? new JArray()
             }));
         }
     }

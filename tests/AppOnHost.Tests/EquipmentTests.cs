@@ -102,11 +102,17 @@ namespace AppOnHost.Tests
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Android.App.Activity.Started.Last().Data.Path));
             AppOnHost.Run("back");
 
+            // A type without an inspection scheme: the user picks one in the scheme chooser, whose folders open.
             AppOnHost.Run("menu menu_add");
-            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
-            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-09", "dialog Save");
-            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
-            Assert.Contains("Stilladser | Stelnummer | RS-09", AppOnHost.Run("show"));
+            AppOnHost.Run("item list " + Row("Type |"), "dialog El-værktøj");
+            AppOnHost.Run("item list " + Row("Serienummer"), "type \"\" EL-3002", "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "item list " + Row("Inspection scheme"));
+            Assert.Contains("Tagkontrol", AppOnHost.Run("item list " + Row("Tag"), "show"));
+            AppOnHost.Run("back");
+            AppOnHost.Run("item list " + Row("Eftersyn af materiel"), "click btn_save");
+            Assert.Contains("El-værktøj | Serienummer | EL-3002", AppOnHost.Run("show"));
+            var item = AppOnHost.Server.Items("Equipment").Last();
+            Assert.Equal(901, (int)AppOnHost.Server.Items("EquipmentInspections").Single(i => (int)i["EquipmentId"] == (int)item["Id"])["InspectionSchemeId"]);
 
             AppOnHost.Run("menu menu_save_checkmark");
             Assert.Equal(72, (int)ServerItem("Tasks", 202)["StatusId"]);

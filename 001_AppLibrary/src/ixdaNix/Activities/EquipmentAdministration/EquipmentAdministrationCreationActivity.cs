@@ -17,7 +17,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
 {
     /// <summary>
     /// Creates equipment, or edits the equipment sent through EquipmentAdministrationCreationViewModel's
-    /// message: storage, original storage, status, type and the type's fields, economy and
+    /// message: storage, original storage, status, type and the type's fields, schemes for statuses, economy and
     /// inspections. From an inspection the extras fromInspection, currentStorageId, currentTaskId
     /// and, for editing, currentEquipment (JSON) and Title are used instead.
     /// </summary>
@@ -122,7 +122,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
 
             void AddRow((string Label, string Value) data, Action onClick)
             {
-                rows.Add(new SelectableAdapter.SelectableSectionedAdapterItem { Id = rows.Count, Title = data.Label, Details = data.Value, Clickable = onClick != null, TextColor = Color.Black });
+                rows.Add(new SelectableAdapter.SelectableSectionedAdapterItem { Id = _rowActions.Count, Title = data.Label, Details = data.Value, Clickable = onClick != null, TextColor = Color.Black });
                 _rowActions.Add(onClick);
             }
 
@@ -147,6 +147,16 @@ namespace ixdaNix.Activities.EquipmentAdministration
                 var row = i;
                 var field = _viewModel.CurrentFields[i];
                 AddRow((field.Field.Name, field.CurrentValue), () => SelectField(row));
+            }
+
+            if (EquipmentAdministrationCreationViewModel.SubmissionSchemesEnabled && _viewModel.Statuses.Length > 0)
+            {
+                rows.Add(new SelectableAdapter.SelectableSectionedAdapterSection { Title = EquipmentAdministrationCreationViewModel.TextSchemesForStatuses });
+                for (int i = 0; i < _viewModel.Statuses.Length; i++)
+                {
+                    var row = i;
+                    AddRow((_viewModel.Statuses[i].Status.Name, _viewModel.Statuses[i].SchemeName), () => SelectStatusScheme(row));
+                }
             }
 
             if (EquipmentAdministrationCreationViewModel.EconomyEnabled)
@@ -195,7 +205,11 @@ namespace ixdaNix.Activities.EquipmentAdministration
                         if (int.TryParse(text, out var frequency))
                             _viewModel.UpdateInspectionFrequency(frequency, row);
                     }));
-                    AddRow(inspection.InspectionSchemeData, null);
+                    AddRow(inspection.InspectionSchemeData, () =>
+                    {
+                        _viewModel.SelectSchemeForInspection(row);
+                        StartNewActivity(typeof(EquipmentAdministrationCreationSchemeSelectionActivity));
+                    });
                 }
             }
 
@@ -303,8 +317,38 @@ namespace ixdaNix.Activities.EquipmentAdministration
         }
 
         /// <summary>
+        /// A status without a scheme opens the scheme chooser; one with a scheme offers to choose
+        /// another or to remove it.
+        /// </summary>
+        void SelectStatusScheme(int row)
+        {
+            void Choose()
+            {
+                _viewModel.SelectSchemeForStatusInRow(row);
+                StartNewActivity(typeof(EquipmentAdministrationCreationSchemeSelectionActivity));
+            }
+
+            if (_viewModel.Statuses[row].SchemeId == 0)
+            {
+                Choose();
+                return;
+            }
+            ShowOptionDialog(option =>
+            {
+                if (option == 0)
+                {
+                    Choose();
+                    return;
+                }
+                _viewModel.RemoveSchemeForStatusInRow(row);
+                BuildRows();
+            }, AppLibrary.Localization.TextManager.Current.Get("App.General", "SelectScheme"), GeneralTexts.TextRemove);
+        }
+
+        /// <summary>
         /// A new type without inspections gets the type's default inspection when it has a
-        /// default scheme.
+        /// default scheme, and always when the item is registered from an inspection task (the
+        /// user then picks the scheme the type doesn't give), so it joins the task's list.
         /// </summary>
         void SelectType(int index)
         {
@@ -312,7 +356,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
             {
                 if (_viewModel.EquipmentInspectionsData.Count > 0)
                     _viewModel.UpdateInspectionSchemeAndFrequency();
-                else if (_viewModel.InspectionSchemeData.Value != EquipmentAdministrationCreationViewModel.TextSelect)
+                else if (_viewModel.FromInspection || _viewModel.InspectionSchemeData.Value != EquipmentAdministrationCreationViewModel.TextSelect)
                     _viewModel.SetInspectionSchemeAndFrequency();
             }
 
