@@ -170,6 +170,10 @@ namespace Server
             item["Deleted"] = DateTime.Now;
             item["DeletedComment"] = c.Str("comment");
             item["DeletedByUserId"] = c.User?["Id"] ?? 0;
+            foreach (var inspection in Items("EquipmentInspections").Where(i => (int)i["EquipmentId"] == (int)item["Id"] && IsNull(i["Deleted"])))
+            {
+                inspection["Deleted"] = DateTime.Now;
+            }
             Save();
             return Env(null);
         }

@@ -240,6 +240,23 @@ namespace AppOnHost.Tests
             Assert.NotNull(ServerItem("Equipment", id)["Deleted"]);
         }
 
+        [Fact]
+        public void ADeletedItemAndItsInspectionStayGoneAfterAReload()
+        {
+            NewLadder();
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
+            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-10", "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
+            int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+            AppOnHost.Run("click scanButton", "scan RS-10", "menu #2", "dialog Delete");
+            Assert.NotNull((System.DateTime?)AppOnHost.Server.Items("EquipmentInspections").Single(i => (int)i["EquipmentId"] == id)["Deleted"]);
+
+            AppOnHost.Run("menu mainMenuReload");
+            Assert.DoesNotContain("Reol A (", AppOnHost.Run("type searchBar RS-10", "show"));
+            AppOnHost.Run("type searchBar", "click scanButton", "scan RS-10");
+            Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationListActivity>(AppOnHost.Session.Activity);
+        }
+
         /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
         static void OpenProjectScheme(string scheme)
         {

@@ -190,10 +190,14 @@ namespace AppLibrary.Database
                 r => JsonConvert.DeserializeObject<Equipment>(r["Data"].ToString()), "Id", id).FirstOrDefault();
         }
 
+        /// <summary>
+        /// An item deleted on the device stays stored with Deleted set (the server sends it no
+        /// more); it is left out.
+        /// </summary>
         internal Task<List<EquipmentMinimal>> GetAllAdministrationEquipment()
         {
             return Task.Run(() => Query("SELECT Data FROM Equipment WHERE IsForAdministration=1",
-                r => JsonConvert.DeserializeObject<EquipmentMinimal>(r["Data"].ToString())));
+                r => JsonConvert.DeserializeObject<EquipmentMinimal>(r["Data"].ToString())).Where(e => !e.Deleted).ToList());
         }
 
         internal Result SaveEquipmentFieldValues(List<EquipmentFieldValue> values)
