@@ -170,6 +170,10 @@ namespace Server
             item["Deleted"] = DateTime.Now;
             item["DeletedComment"] = c.Str("comment");
             item["DeletedByUserId"] = c.User?["Id"] ?? 0;
+            foreach (var inspection in Items("EquipmentInspections").Where(i => (int)i["EquipmentId"] == (int)item["Id"] && IsNull(i["Deleted"])))
+            {
+                inspection["Deleted"] = DateTime.Now;
+            }
             Save();
             return Env(null);
         }
@@ -571,7 +575,8 @@ namespace Server
         {
             return new JArray(Items("Schemes").Where(s => IsNull(s["Deleted"])).Select(s => new JObject
             {
-                ["Id"] = s["Id"], ["Name"] = s["Name"], ["MenuItemId"] = s["MenuItemId"] ?? 0, ["MenuItemName"] = Find("MenuItems", (int?)s["MenuItemId"] ?? 0)?["Name"]
+                ["Id"] = s["Id"], ["Name"] = s["Name"], ["MenuItemId"] = s["MenuItemId"] ?? 0, ["MenuItemName"] = Find("MenuItems", (int?)s["MenuItemId"] ?? 0)?["Name"],
+                ["SchemeFolderList"] = s["SchemeFolderIds"] ?? new JArray()
             }));
         }
     }
