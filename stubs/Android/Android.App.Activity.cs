@@ -109,6 +109,8 @@ namespace Android.App
             activity.Title = attr?.Label;
             lock (stack)
                 stack.Add(activity);
+            // Its window joins the screen with it: the content set in OnCreate is attached as it comes in.
+            activity.Window.DecorView.Attach(true);
             activity.OnCreate(null);
             if (!activity.IsFinishing)
             {
@@ -204,6 +206,7 @@ namespace Android.App
             Stop();
             foreach (var m in FragmentManagers.ToList()) m.DestroyAll();
             OnDestroy();
+            Window.DecorView.Attach(false);
             IsDestroyed = true;
             foreach (var d in Dialog.Showing.Where(d => d.Context == this).ToList())
                 d.Dismiss();

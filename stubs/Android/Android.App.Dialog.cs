@@ -65,6 +65,7 @@ namespace Android.App
                 Showing.Add(this);
             }
             IsShowing = true;
+            Window.DecorView.Attach(true);
         }
 
         public void Dismiss()
@@ -73,6 +74,7 @@ namespace Android.App
             lock (Showing)
                 was = Showing.Remove(this);
             IsShowing = false;
+            Window.DecorView.Attach(false);
             if (was)
                 DismissEvent?.Invoke(this, EventArgs.Empty);
         }

@@ -208,8 +208,13 @@ namespace Android.Views
 
         protected virtual void OnDetachedFromWindow() { }
 
+        /// <summary>As on a device, a view is attached once, when the tree it is in joins a window, and detached once, when it leaves.</summary>
+        internal bool IsAttached { get; private set; }
+
         internal void Attach(bool attached)
         {
+            if (IsAttached == attached) return;
+            IsAttached = attached;
             if (attached) OnAttachedToWindow(); else OnDetachedFromWindow();
             if (this is ViewGroup g) foreach (var c in g.Children) c.Attach(attached);
         }
@@ -310,7 +315,7 @@ namespace Android.Views
             if (child.Parent != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent.");
             if (index < 0 || index > Children.Count) Children.Add(child); else Children.Insert(index, child);
             child.Parent = this;
-            child.Attach(true);
+            if (IsAttached) child.Attach(true);
         }
 
         public void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child); }

@@ -210,6 +210,20 @@ namespace AppOnHost.Tests
         /// <summary>Taps the row of the list that shows the text.</summary>
         static void Pick(string list, string text) => AppOnHost.Run("item " + list + " " + Row(text));
 
+        [Fact]
+        public void OneTapOnSketchesInAQuestionsDocumentationOpensOneSketch()
+        {
+            OpenFunctions();
+            foreach (var checkpoint in AppOnHost.Server.Items("PredefinedCheckpoints").Where(c => (int)c["SchemeId"] == 1).ToList())
+                checkpoint.Remove(); // as seeded, so Modtagekontrol starts without asking for one
+            Pick("list", "Kvalitetssikring");
+            Pick("list", "Modtagekontrol");
+            AppOnHost.Run("click \"10. Foto af leverancen\"", "click btn_add_documentation", "click container_sketches");
+            Assert.Equal(1, Android.App.Activity.Stack.Count(a => a is ixdaNix.Activities.Cameras.ImagePreviewActivity));
+            AppOnHost.Run("back");
+            Assert.IsType<SchemeDocumentationViewActivity>(AppOnHost.Session.Activity);
+        }
+
         static JObject Drawing(string name) => AppOnHost.Server.Items("DrawingSheets").First(d => ((string)d["Name"]).StartsWith(name));
 
         static JObject Mark(JObject documentation) => AppOnHost.Server.Items("DrawingMarkings").SingleOrDefault(m => (int)m["TypeId"] == 100 && (int)m["RowId"] == (int)documentation["Id"]);
