@@ -291,10 +291,16 @@ namespace AppOnHost.Tests
             Run("item list " + Row("Tag"));
             Run("item list " + Row("Tagkontrol"), "click \"1. Er taget tæt?\"", "click btn_answer_picker", "dialog \"Not OK\"", "click btn_save");
             Assert.IsType<SelectTaskFromSchemeActivity>(AppOnHost.Session.Activity);
-            Run("item recycler_view " + Row("Tilsyn"));
+            Run("item recycler_view " + Row("Opgaver"));
             Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
-            Assert.Equal("Tilsyn", AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem.Name);
-            Run("back", "dialog Yes");
+            Assert.Equal("Opgaver", AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem.Name);
+            // Opgaver needs a responsible, which the scheme's function offers to choose among its users.
+            Run("type editPlacement Tag nord", "click btnDone", "type create_task_text_one Tagpap utæt", "click speechbubble_btn", "dialog \"Dorte Lund\"", "dialog OK", "click btnSave");
+            Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
+            Run("click \"Save response\"", "dialog \"Save on server\"");
+            var task = AppOnHost.Server.Items("Tasks").Last();
+            Assert.Equal("Tagpap utæt", (string)task["Text1"]);
+            Assert.Equal(new[] { 4 }, task["UserIds"].Values<int>());
         }
     }
 }
