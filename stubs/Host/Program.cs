@@ -12,6 +12,7 @@
 //   intent ACTION [NAME=VALUE ...]  another app's intent: starts the activity whose intent filter (AndroidManifest.xml) takes ACTION
 //   pin N|TEXT         taps pin N of the map on the screen, or the one whose title starts with TEXT
 //   notification TEXT  taps the posted notification whose title or text holds TEXT
+//   pick YYYY-MM-DD|HH:MM  turns the date or time picker on the screen (a date or time dialog) to the value, before its OK
 //   wait [SECONDS]     lets background work (downloads, uploads) go on for a while (default 1 s)
 //   restart            closes every screen and opens the app again from its launcher
 //   back, quit

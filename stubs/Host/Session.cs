@@ -98,14 +98,15 @@ namespace Host
                     case "intent": StartIntent(Arg(1), Rest(2)); break;
                     case "pin": TapPin(Unquote(Rest(1))); break;
                     case "notification": TapNotification(Unquote(Rest(1))); break;
+                    case "pick": Pick(Arg(1)); break;
                     case "wait": for (var end = DateTime.UtcNow.AddSeconds(parts.Length > 1 ? Seconds(Arg(1)) : 1); DateTime.UtcNow < end; Idle()) System.Threading.Thread.Sleep(50); break;
-                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, intent ACTION [NAME=VALUE ...], pin N|TEXT, notification TEXT, wait [SECONDS], back, quit");
+                    default: throw new CommandException("unknown command; commands: show, type ID TEXT, click ID, longclick ID [N], item ID N, menu ID, dialog N|TEXT, scan TEXT, push JSON, intent ACTION [NAME=VALUE ...], pin N|TEXT, notification TEXT, pick YYYY-MM-DD|HH:MM, wait [SECONDS], back, quit");
                 }
             });
         }
 
         static string Usage(string command) =>
-            command == "type" ? "type ID TEXT" : command == "item" ? "item ID N" : command == "menu" ? "menu ID" : command + " ID";
+            command == "type" ? "type ID TEXT" : command == "item" ? "item ID N" : command == "menu" ? "menu ID" : command == "pick" ? "pick YYYY-MM-DD|HH:MM" : command + " ID";
 
         static string Unquote(string s) => s.Length > 1 && s[0] == '"' && s[s.Length - 1] == '"' ? s.Substring(1, s.Length - 2) : s;
 
@@ -308,6 +309,23 @@ namespace Host
             lock (posted.Posted) notification = posted.Posted.Values.LastOrDefault(n => (n.Title + "\n" + n.Text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             if (notification == null) throw new CommandException("no notification " + text + "; posted: " + string.Join(", ", posted.Posted.Values.Select(n => Quote(n.Title + ": " + n.Text))));
             notification.ContentIntent?.Send();
+        }
+
+        /// <summary>Turns the date or time picker on the screen (as in a DatePickerDialog or TimePickerDialog) to the value, as a user
+        /// does before OK.</summary>
+        void Pick(string value)
+        {
+            var shown = Roots().SelectMany(Shown).ToList();
+            var invariant = System.Globalization.CultureInfo.InvariantCulture;
+            if (DateTime.TryParseExact(value, "yyyy-MM-dd", invariant, System.Globalization.DateTimeStyles.None, out var date))
+                (shown.OfType<DatePicker>().FirstOrDefault() ?? throw new CommandException("no date picker is shown")).UpdateDate(date.Year, date.Month - 1, date.Day);
+            else if (TimeSpan.TryParseExact(value, @"h\:mm", invariant, out var time))
+            {
+                var picker = shown.OfType<TimePicker>().FirstOrDefault() ?? throw new CommandException("no time picker is shown");
+                picker.Hour = time.Hours;
+                picker.Minute = time.Minutes;
+            }
+            else throw new CommandException("usage: " + Usage("pick"));
         }
 
         /// <summary>The user closes every screen and opens the app again from its launcher.</summary>

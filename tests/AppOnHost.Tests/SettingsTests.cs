@@ -297,6 +297,19 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
+        public void TimeIsRegisteredByTheStartAndEndSetOnThePickers()
+        {
+            LogIn();
+            OpenTimeRegistrations("Havnehuset");
+            AppOnHost.Run("menu overviewMenuAddButton", "click etStartTime", "pick 2025-03-03", "dialog OK", "pick 07:00", "dialog OK",
+                "click etEndTime", "pick 2025-03-03", "dialog OK", "pick 15:30", "dialog OK", "type etBreak 30", "type etDescription Kajkant støbt", "click btn_save");
+            var reg = ServerTimeRegs(2).Last(r => (string)r["Description"] == "Kajkant støbt");
+            Assert.Equal(new DateTime(2025, 3, 3, 7, 0, 0), (DateTime)reg["Start"]);
+            Assert.Equal(510, (int)reg["Minutes"]);
+            AppOnHost.Run("back");
+        }
+
+        [Fact]
         public void ClockingInShowsTheTimeBarAndClockingOutRegistersTheTime()
         {
             LogIn();
