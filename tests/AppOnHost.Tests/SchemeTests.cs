@@ -301,6 +301,8 @@ namespace AppOnHost.Tests
             var task = AppOnHost.Server.Items("Tasks").Last();
             Assert.Equal("Tagpap utæt", (string)task["Text1"]);
             Assert.Equal(new[] { 4 }, task["UserIds"].Values<int>());
+            // Done with the task, its function no longer decides the location of what follows (documentation's map).
+            Assert.Null(AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem);
         }
     }
 }

@@ -919,6 +919,7 @@ namespace AppLibrary.NewDesign
 			CreateMultiple = false;
 			FromOverview = false;
 			Mode = TaskMode.Normal;
+			SelectedTaskMenuItem = null;
 			Task = null;
 			TaskCommentId = 0;
 			selectedTaskListId = 0;
