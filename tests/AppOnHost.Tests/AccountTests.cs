@@ -28,6 +28,8 @@ namespace AppOnHost.Tests
         {
             for (int i = 0; i < 8 && !(AppOnHost.Session.Activity is LoginActivity) && !(AppOnHost.Session.Activity is ProjectActivity) && !(AppOnHost.Session.Activity is AppFunctionActivity); i++)
                 AppOnHost.Run("back");
+            if (!(AppOnHost.Session.Activity is LoginActivity) && !(AppOnHost.Session.Activity is ProjectActivity) && !(AppOnHost.Session.Activity is AppFunctionActivity))
+                AppOnHost.Run("restart"); // a screen that a test before left open and back doesn't leave
             if (!(AppOnHost.Session.Activity is LoginActivity))
                 AppOnHost.Run("click drawer_logout_btn", "dialog Yes");
             Assert.IsType<LoginActivity>(AppOnHost.Session.Activity);
