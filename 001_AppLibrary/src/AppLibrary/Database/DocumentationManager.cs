@@ -398,7 +398,7 @@ namespace AppLibrary.Database
                     }
                 }
                 return list;
-            });
+            }, false);
         }
 
         /// <summary>
@@ -431,9 +431,11 @@ namespace AppLibrary.Database
         #region Helpers
 
         /// <summary>
-        /// Runs the work on a new connection inside one transaction; Data is what it returns.
+        /// Runs the work on a new connection, inside one transaction where it writes; Data is what it returns. A
+        /// transaction takes the write lock at once, so reads go without: a count waiting for that lock deadlocked with a
+        /// reader that opens a second connection (the project list's task counts) until SQLite's time-out.
         /// </summary>
-        private Result Run(Func<SqliteCommand, object> work)
+        private Result Run(Func<SqliteCommand, object> work, bool write = true)
         {
             try
             {
@@ -441,12 +443,12 @@ namespace AppLibrary.Database
                 {
                     conn.Open();
                     object data;
-                    using (var trans = conn.BeginTransaction())
+                    using (var trans = write ? conn.BeginTransaction() : null)
                     using (var cmd = conn.CreateCommand())
                     {
                         cmd.Transaction = trans;
                         data = work(cmd);
-                        trans.Commit();
+                        trans?.Commit();
                     }
                     conn.Close();
                     return new Result { Success = true, Data = data };
@@ -476,7 +478,7 @@ namespace AppLibrary.Database
                 cmd.CommandText = sql;
                 Bind(cmd, nameValues);
                 return Convert.ToInt32(cmd.ExecuteScalar());
-            });
+            }, false);
         }
 
         private Result Delete(string where, params object[] nameValues)
@@ -534,7 +536,7 @@ namespace AppLibrary.Database
                     }
                 }
                 return list;
-            });
+            }, false);
         }
 
         private static object Content(DocumentationBase input)
@@ -590,7 +592,7 @@ namespace AppLibrary.Database
                     }
                 }
                 return list;
-            });
+            }, false);
         }
 
         #endregion
