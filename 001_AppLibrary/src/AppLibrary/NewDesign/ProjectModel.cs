@@ -242,16 +242,18 @@ namespace AppLibrary.NewDesign
 
         /// <summary>
         /// Drops the counts held for the project (the selected one when 0 is given) and takes its
-        /// local badge counts again, after something was registered on it.
+        /// local badge counts again, after something was registered on it. They are read on the caller's thread: the
+        /// project's reader opens further connections for its counts, and a write on the main thread meanwhile
+        /// deadlocked with it until SQLite's time-out.
         /// </summary>
-        public async Task ClearCountsForSelectedProject(int projectId = 0)
+        public Task ClearCountsForSelectedProject(int projectId = 0)
         {
             if (projectId == 0)
             {
                 projectId = SelectedProjectId;
             }
 
-            Project stored = await Task.Run(() => ProjectManager.Current.GetEntireProjectById(projectId));
+            Project stored = ProjectManager.Current.GetEntireProjectById(projectId);
 
             foreach (Project project in _loadedProjects.Concat(_layers).Concat(new[] { SelectedProject, SelectedMasterProject, LongPressProject }).Where(x => x != null && x.Id == projectId))
             {
@@ -259,6 +261,8 @@ namespace AppLibrary.NewDesign
                 project.BadgeCount = -1;
                 project.BadgeData = stored?.BadgeData;
             }
+
+            return Task.CompletedTask;
         }
     }
 }
