@@ -26,8 +26,7 @@ namespace AppOnHost.Tests
             for (int i = 0; i < 10 && AppOnHost.Session.Activity != null && !(AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity)
                 && !(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity); i++)
                 AppOnHost.Run("back", "dialog 0");
-            if (AppOnHost.Session.Activity is ixdaNix.Activities.LoginActivity || AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity == false
-                || AppLibrary.LoginHelper.Current.User?.Username != "anna")
+            if (!(AppOnHost.Session.Activity is ixdaNix.Activities.ProjectActivity) || AppLibrary.LoginHelper.Current.User?.Username != "anna")
                 AppOnHost.LogIn();
         }
 

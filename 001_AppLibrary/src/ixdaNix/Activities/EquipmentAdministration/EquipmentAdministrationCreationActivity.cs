@@ -342,7 +342,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
                 }
                 _viewModel.RemoveSchemeForStatusInRow(row);
                 BuildRows();
-            }, AppLibrary.Localization.TextManager.Current.Get("App.General", "SelectScheme"), GeneralTexts.TextRemove);
+            }, AppLibrary.NewDesign.SchemeModel.Current.TextSelectScheme, GeneralTexts.TextRemove);
         }
 
         /// <summary>

@@ -6,8 +6,8 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using AppLibrary.Model;
+using AppLibrary.NewDesign;
 using AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration;
-using TextManager = AppLibrary.Localization.TextManager;
 
 namespace ixdaNix.Activities.EquipmentAdministration
 {
@@ -27,7 +27,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             base.OnCreate(savedInstanceState);
 
-            SetContentView(Resource.Layout.ActivityEquipmentAdministrationCreationSchemeSelection, TextManager.Current.Get("App.General", "SelectScheme"));
+            SetContentView(Resource.Layout.ActivityEquipmentAdministrationCreationSchemeSelection, SchemeModel.Current.TextSelectScheme);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
             var list = FindViewById<RecyclerView>(Resource.Id.list);
