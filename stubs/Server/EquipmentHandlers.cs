@@ -444,20 +444,14 @@ namespace Server
             return true;
         }
 
+        /// <summary>
+        /// Changes the inspections it holds and makes none: new ones come by CreateEquipmentInspection.
+        /// </summary>
         private bool EquipmentAdministration_UpdateEquipmentInspections(Call c)
         {
             foreach (var inspection in (c.Json as JArray ?? new JArray()).OfType<JObject>())
             {
-                var stored = Find("EquipmentInspections", (int?)inspection["Id"] ?? 0);
-                if (stored == null)
-                {
-                    inspection["Id"] = EqNextId("EquipmentInspections");
-                    EqStore("EquipmentInspections").Add(inspection);
-                }
-                else
-                {
-                    stored.Merge(inspection);
-                }
+                Find("EquipmentInspections", (int?)inspection["Id"] ?? 0)?.Merge(inspection);
             }
             Save();
             return true;

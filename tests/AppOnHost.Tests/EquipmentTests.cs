@@ -257,6 +257,22 @@ namespace AppOnHost.Tests
             Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationListActivity>(AppOnHost.Session.Activity);
         }
 
+        [Fact]
+        public void ANewItemWithItsTypesSchemeKeepsOneInspectionWhenEditedAfterANewStart()
+        {
+            NewLadder();
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
+            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-60", "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
+            int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+            AppOnHost.Run("restart", "click drawer_equipment_administration", "click scanButton", "scan RS-60", "menu #1");
+            Assert.Single(Regex.Matches(AppOnHost.Run("show"), "Inspection scheme"));
+            AppOnHost.Run("item list " + Row("Price"), "type \"\" 500", "dialog Save", "click btn_save");
+            Assert.Equal(500, (int)ServerItem("Equipment", id)["Price"]);
+            Assert.Single(AppOnHost.Server.Items("EquipmentInspections"), i => (int)i["EquipmentId"] == id);
+            AppOnHost.Run("back");
+        }
+
         /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
         static void OpenProjectScheme(string scheme)
         {

@@ -267,11 +267,12 @@ namespace AppLibrary.Database
         #region Inspections
 
         /// <summary>
-        /// Inspections saved with isUploaded false are sent by the next sync.
+        /// Inspections saved with isUploaded false are sent by the next sync. A new one (Id -1) saved
+        /// as uploaded is on the server and is left to the server's copy, which the next load brings.
         /// </summary>
         internal Result SaveAllEquipmentInspections(List<EquipmentInspection> inspections, bool isUploaded = false)
         {
-            return Save(inspections, @"INSERT OR REPLACE INTO EquipmentInspection (Id, EquipmentId, StorageId, IsPlanned, Created, Deleted, LastInspected, InspectionFrequency, InspectionSchemeId, InspectionDate, IsUploaded)
+            return Save(inspections?.Where(i => !isUploaded || i.Id > 0), @"INSERT OR REPLACE INTO EquipmentInspection (Id, EquipmentId, StorageId, IsPlanned, Created, Deleted, LastInspected, InspectionFrequency, InspectionSchemeId, InspectionDate, IsUploaded)
                                        VALUES (@Id, @EquipmentId, @StorageId, @IsPlanned, @Created, @Deleted, @LastInspected, @InspectionFrequency, @InspectionSchemeId, @InspectionDate, @IsUploaded);",
                 i => new object[] { "Id", i.Id, "EquipmentId", i.EquipmentId, "StorageId", i.StorageId, "IsPlanned", i.IsPlanned, "Created", Date(i.Created),
                     "Deleted", Date(i.Deleted), "LastInspected", Date(i.LastInspected), "InspectionFrequency", i.InspectionFrequency,
