@@ -1,6 +1,7 @@
 // Stand-in for the Android support library (Xamarin.Android.Support.Fragment / Core.UI / Core.Utils / Compat):
 // Android.Support.V4.App, .View and .Widget. Support fragments are the platform's fragments; a ViewPager makes every page at
-// once and the host shows ViewPager.CurrentPageView; permissions are granted at once.
+// its first layout (the next frame, after its screen has resumed) and at once when already laid out, and the host shows
+// ViewPager.CurrentPageView; permissions are granted at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -184,6 +185,7 @@ namespace Android.Support.V4.View
         PagerAdapter adapter;
         readonly List<Java.Lang.Object> pages = new List<Java.Lang.Object>();
         int current;
+        bool laidOut, layoutRequested;
 
         public ViewPager(Context context) : base(context) { }
 
@@ -220,7 +222,7 @@ namespace Android.Support.V4.View
         {
             if (adapter == null || item < 0 || item >= adapter.Count || item == current) return;
             current = item;
-            adapter.SetPrimaryItem(this, current, pages[current]);
+            if (current < pages.Count) adapter.SetPrimaryItem(this, current, pages[current]);
             PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
         }
 
@@ -232,8 +234,29 @@ namespace Android.Support.V4.View
             pages.Clear();
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (adapter != null && !laidOut) Populate();
+        }
+
+        // As on a device, a pager not yet laid out only asks for a layout: its pages are made at its first layout, which is
+        // the next frame once it is in a window (an activity's OnCreate and OnResume have run by then).
         void Populate()
         {
+            if (!laidOut)
+            {
+                if (layoutRequested || !IsAttached) return;
+                layoutRequested = true;
+                Looper.MainLooper.PostFrame(() =>
+                {
+                    layoutRequested = false;
+                    if (!IsAttached || adapter == null) return;
+                    laidOut = true;
+                    Populate();
+                });
+                return;
+            }
             Clear();
             adapter.StartUpdate(this);
             for (var i = 0; i < adapter.Count; i++) pages.Add(adapter.InstantiateItem(this, i));

@@ -74,6 +74,18 @@ namespace AppOnHost.Tests
         }
 
         [Fact]
+        public void ASchemeFunctionOpenedASecondTimeListsItsSchemes()
+        {
+            OpenSchemes("Kvalitetssikring");
+            Run("back");
+            Run("item list " + Row("Kvalitetssikring"));
+            Assert.IsType<SchemeOverviewActivity>(AppOnHost.Session.Activity);
+            var shown = Run("show");
+            Assert.Contains("Modtagekontrol", shown);
+            Assert.Contains("action_default \"Answer all with default values\"", shown);
+        }
+
+        [Fact]
         public void StartingAResponseAsksToConfirmWhenTheControlAmountIsReached()
         {
             OpenSchemes("Arbejdsmiljø");
