@@ -149,9 +149,11 @@ namespace ixdaNix.Fragments.Schemes
 
             this.ShowSchemesInList();
 
+            // At the pager's first layout the options menu is not created yet; LoadItems shows the
+            // item once loading ends.
             if (SchemeModel.Current.ShouldShowDefaultAnswerIcon)
             {
-                (this.Activity as SchemeOverviewActivity).DefaultValueMenuItem.SetVisible(true);
+                (this.Activity as SchemeOverviewActivity).DefaultValueMenuItem?.SetVisible(true);
             }
         }
 
