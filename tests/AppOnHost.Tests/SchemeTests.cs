@@ -315,6 +315,11 @@ namespace AppOnHost.Tests
             Assert.Equal(new[] { 4 }, task["UserIds"].Values<int>());
             // Done with the task, its function no longer decides the location of what follows (documentation's map).
             Assert.Null(AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem);
+            // Nor is the next task, made in a function, tied to that response.
+            Run("back");
+            Run("item list " + Row("Ordrer"), "dialog Create", "type editPlacement Opgang A", "click btnDone", "type create_task_text_one Tagrende løs",
+                "click btnSave", "dialog \"Save on server\"");
+            Assert.Equal(0, (int)AppOnHost.Server.Items("Tasks").Last(t => (string)t["Text1"] == "Tagrende løs")["SchemeResponseId"]);
         }
     }
 }

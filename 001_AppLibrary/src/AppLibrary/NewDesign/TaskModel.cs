@@ -926,6 +926,7 @@ namespace AppLibrary.NewDesign
 			PriorityId = 0;
 			QueuedExitMode = ExitMode.Cancel;
 			TextFromSchemeQuestionResponse = "";
+			schemeQuestionResponseId = 0;
 			taskLists?.Clear();
 			taskLists = null;
 			Helper.Current.OnChunk -= OnChunk;
