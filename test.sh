@@ -7,9 +7,11 @@ RUNNER="$(ls -d ${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.
 TESTHOME="$(mktemp -d)"
 # In the runner's own domain: Mono once stalled at full CPU unloading this run's test domain after all had passed.
 ANDROID_APP_DIR="$PWD/001_AppLibrary" HOME="$TESTHOME" timeout -k 30 900 mono "$RUNNER" tests/AppLibrary.Tests/bin/Debug/net48/AppLibrary.Tests.dll -noshadow -noappdomain "$@"
-# The app on the host runs its own background threads against one SQLite file, so a test can
-# meet a transient "database is locked" (a save lost at the first login leaves a list empty); a
-# failed test is run again alone in a new process, at most twice. The tests run in the runner's own
+# The app on the host runs its own background threads against one SQLite file. The first commit's
+# project reader (ProjectManager.GetProject opens further connections for its counts while its
+# reader is open) can deadlock with login's unawaited saves until SQLite's 30 s time-out, which
+# leaves the project list empty or loses that save, as a device would; a failed test is run again
+# alone in a new process, at most twice. The tests run in the runner's own
 # domain (Mono once stalled unloading a test domain while a timer ran) and each run has a time limit.
 TESTHOME="$(mktemp -d)"
 LOG="$TESTHOME.log"
