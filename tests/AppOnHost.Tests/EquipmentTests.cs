@@ -69,6 +69,8 @@ namespace AppOnHost.Tests
 
             AppOnHost.Run("menu menu_save_checkmark");
             Assert.Equal(62, (int)ServerItem("Tasks", 201)["StatusId"]);
+            // Done with the task, what follows (a documentation) no longer takes its project.
+            Assert.Equal(0, AppLibrary.ViewModels.NewDesign.TaskViewModel.Current.ProjectId);
         }
 
         [Fact]

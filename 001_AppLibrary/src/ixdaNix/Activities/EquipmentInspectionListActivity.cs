@@ -65,6 +65,16 @@ namespace ixdaNix.Activities
             _adapter.SetData(InspectionListActivity.ToAdapterItems(_viewModel.GenerateEquipmentInspectionItem()));
         }
 
+        /// <summary>
+        /// Leaving the list ends the task that the task list opened it with, as leaving TaskViewActivity does, so what
+        /// follows (a documentation) no longer takes that task's project and function.
+        /// </summary>
+        public override void Finish()
+        {
+            AppLibrary.ViewModels.NewDesign.TaskViewModel.Current.Clear();
+            base.Finish();
+        }
+
         protected override void OnPause()
         {
             base.OnPause();
