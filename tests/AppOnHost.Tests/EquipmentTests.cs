@@ -184,6 +184,17 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item " + Actions + " " + Row("Reol A", Actions));
         }
 
+        /// <summary>Creates a Stilladser item (its type gives the default inspection scheme) with the serial number and a last
+        /// inspection, and returns its id on the server.</summary>
+        static int NewScaffold(string number)
+        {
+            NewLadder();
+            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
+            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" " + number, "dialog Save");
+            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
+            return (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+        }
+
         [Fact]
         public void EquipmentIsCreatedWithAUniqueSerialNumberAndAMainStorageIsCreated()
         {
@@ -245,11 +256,7 @@ namespace AppOnHost.Tests
         [Fact]
         public void ADeletedItemAndItsInspectionStayGoneAfterAReload()
         {
-            NewLadder();
-            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
-            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-10", "dialog Save");
-            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
-            int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+            int id = NewScaffold("RS-10");
             AppOnHost.Run("click scanButton", "scan RS-10", "menu #2", "dialog Delete");
             Assert.NotNull((System.DateTime?)AppOnHost.Server.Items("EquipmentInspections").Single(i => (int)i["EquipmentId"] == id)["Deleted"]);
 
@@ -262,11 +269,7 @@ namespace AppOnHost.Tests
         [Fact]
         public void ANewItemWithItsTypesSchemeKeepsOneInspectionWhenEditedAfterANewStart()
         {
-            NewLadder();
-            AppOnHost.Run("item list " + Row("Type |"), "dialog Stilladser");
-            AppOnHost.Run("item list " + Row("Stelnummer"), "type \"\" RS-60", "dialog Save");
-            AppOnHost.Run("item list " + Row("Last inspected"), "dialog OK", "dialog OK", "click btn_save");
-            int id = (int)AppOnHost.Server.Items("Equipment").Last()["Id"];
+            int id = NewScaffold("RS-60");
             AppOnHost.Run("restart", "click drawer_equipment_administration", "click scanButton", "scan RS-60", "menu #1");
             Assert.Single(Regex.Matches(AppOnHost.Run("show"), "Inspection scheme"));
             AppOnHost.Run("item list " + Row("Price"), "type \"\" 500", "dialog Save", "click btn_save");
