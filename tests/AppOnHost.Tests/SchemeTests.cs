@@ -306,13 +306,15 @@ namespace AppOnHost.Tests
             Run("item recycler_view " + Row("Opgaver"));
             Assert.IsType<CreateTaskActivity>(AppOnHost.Session.Activity);
             Assert.Equal("Opgaver", AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem.Name);
-            // Opgaver needs a responsible, which the scheme's function offers to choose among its users.
-            Run("type editPlacement Tag nord", "click btnDone", "type create_task_text_one Tagpap utæt", "click speechbubble_btn", "dialog \"Dorte Lund\"", "dialog OK", "click btnSave");
+            // The form starts with the question's text. Opgaver needs a responsible, which the scheme's function offers.
+            Assert.Contains("Describe the task | Er taget tæt? Not OK", Run("type editPlacement Tag nord", "click btnDone", "show"));
+            Run("type create_task_text_one Tagpap utæt", "click speechbubble_btn", "dialog \"Dorte Lund\"", "dialog OK", "click btnSave");
             Assert.IsType<CreateEditSchemeActivity>(AppOnHost.Session.Activity);
             Run("click \"Save response\"", "dialog \"Save on server\"");
             var task = AppOnHost.Server.Items("Tasks").Last();
             Assert.Equal("Tagpap utæt", (string)task["Text1"]);
             Assert.Equal(new[] { 4 }, task["UserIds"].Values<int>());
+            Assert.Single(AppOnHost.Server.Items("Tasks"), t => (int?)t["SchemeResponseId"] == (int)task["SchemeResponseId"]);
             // Done with the task, its function no longer decides the location of what follows (documentation's map).
             Assert.Null(AppLibrary.NewDesign.TaskModel.Current.SelectedTaskMenuItem);
             // Nor is the next task, made in a function, tied to that response.

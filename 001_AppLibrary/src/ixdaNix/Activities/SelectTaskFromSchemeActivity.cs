@@ -66,12 +66,11 @@ namespace ixdaNix.Activities
             {
                 Bundle bundle = new Bundle();
                 bundle.PutBoolean("fromScheme", true);
-                // The three modes and Begin must be set before CreateTaskActivity starts, since
-                // that screen reads the shared Current models rather than the bundle.
+                // The three modes must be set before CreateTaskActivity starts, since that screen
+                // reads the shared Current models rather than the bundle; its Begin makes the task.
                 TaskModel.Current.Mode = TaskMode.Scheme;
                 DocumentationModel.Current.TypeMode = DocumentationType.Task;
                 LocationModel.Current.Mode = PlacementMode.Task;
-                TaskModel.Current.Begin(null);
                 StartNewActivityForResult(typeof(CreateTaskActivity), 1, bundle);
             }
         }
