@@ -1312,9 +1312,6 @@ namespace AppLibrary.NewDesign
 
 			Helper.Current.OnChunk += OnChunk;
 
-			Task.TaskStatus = Model.Task.TaskStatusType.ReadyForUpload;
-			Task.Hidden = true;
-
 			TaskManager.Current.TaskUpdate(Task, true);
 
 			if (DrawingOverviewModel.Current.CreateFromDrawing)
@@ -1372,7 +1369,6 @@ namespace AppLibrary.NewDesign
 			catch
 			{
 			}
-			TaskManager.Current.TaskUpdate(Task, true);
 
 			if (string.IsNullOrWhiteSpace(Task.Text1))
 			{
@@ -1424,6 +1420,9 @@ namespace AppLibrary.NewDesign
 				}
 			}
 
+			Task.TaskStatus = Model.Task.TaskStatusType.ReadyForUpload;
+			Task.Hidden = true;
+			TaskManager.Current.TaskUpdate(Task, true);
 
 			// The per-point copies are created as in SaveOnServer, marked ReadyForUpload and
 			// stored locally for a later upload.
