@@ -278,6 +278,17 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back");
         }
 
+        [Fact]
+        public void ANewItemWithItsTypesSchemeKeepsOneInspectionWhenEditedInTheSameSession()
+        {
+            int id = NewScaffold("RS-73");
+            AppOnHost.Run("click scanButton", "scan RS-73", "menu #1");
+            AppOnHost.Run("item list " + Row("Price"), "type \"\" 800", "dialog Save", "click btn_save");
+            Assert.Single(AppOnHost.Server.Items("EquipmentInspections"), i => (int)i["EquipmentId"] == id);
+            Assert.Single(Regex.Matches(AppOnHost.Run("menu #1", "show"), "Inspection scheme"));
+            AppOnHost.Run("back", "back");
+        }
+
         /// <summary>Opens a scheme of the function Arbejdsmiljø of Skolen i Nordby.</summary>
         static void OpenProjectScheme(string scheme)
         {

@@ -1367,6 +1367,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                 }
 
                 var equipment = await EquipmentAdministrationHelper.GetEquipmentInspections(toSave.Id);
+                toSave.EquipmentInspections = equipment;
 
                 if (FromInspection)
                 {
