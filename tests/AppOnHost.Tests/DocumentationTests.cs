@@ -483,5 +483,25 @@ namespace AppOnHost.Tests
             Assert.Equal(3, (int)doc["FolderId"]);
             AppOnHost.Run("back", "back");
         }
+
+        [Fact]
+        public void ADocumentationAfterTakingATaskOfAnotherProjectIsListedInItsOwnFunction()
+        {
+            OpenFunctions();
+            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
+                AppOnHost.Run("back");
+            Pick("list", "Boligbyggeri");
+            Pick("list", "Havnehuset");
+            AppOnHost.Run("item list " + Row("Opgaver"), "dialog Show all");
+            Pick("list", "Oprettet |");
+            AppOnHost.Run("longclick list " + Row("Stillads skal flyttes"), "dialog Take task", "back");
+            CreateDocumentation();
+            Begin("Generelt", "Trappe C");
+            AppOnHost.Run("type edit_note Håndliste løs", "click btnSave", "dialog Save locally");
+
+            CreateDocumentation();
+            Assert.IsType<ExistingDocumentationActivity>(AppOnHost.Session.Activity);
+            AppOnHost.Run("longclick " + RecyclerView + " " + Row("Trappe C"), "dialog Yes", "back");
+        }
     }
 }

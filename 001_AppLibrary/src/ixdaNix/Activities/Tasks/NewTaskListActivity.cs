@@ -157,6 +157,10 @@ namespace ixdaNix.Activities.Tasks
         protected override async void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == REQUEST_DATE)
+            {
+                AppLibrary.ViewModels.NewDesign.TaskViewModel.Current.Clear();
+            }
             if (requestCode == REQUEST_DATE && resultCode == Result.Ok)
             {
                 await _viewModel.GetInitialTasks();

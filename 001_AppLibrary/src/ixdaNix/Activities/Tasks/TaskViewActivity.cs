@@ -99,13 +99,17 @@ namespace ixdaNix.Activities.Tasks
             base.OnActivityResult(requestCode, resultCode, data);
             // Any successful result from a child screen closes this view. After a date change,
             // which uses REQUEST_TAKE_TASK, the same activity is started again so it shows the
-            // updated task.
+            // updated task; any other result leaves the task, which is cleared as on back.
             if (resultCode == Result.Ok)
             {
                 Finish();
                 if (requestCode == TaskViewFragment.REQUEST_TAKE_TASK)
                 {
                     StartNewActivity(GetType(), null, false, false);
+                }
+                else
+                {
+                    AppLibrary.ViewModels.NewDesign.TaskViewModel.Current.Clear();
                 }
             }
         }
