@@ -334,7 +334,7 @@ namespace AppOnHost.Tests
             NewDefect("Stueetage", "Kælder", "\"   \"");
             Assert.Contains("has not been filled out", AppOnHost.Run("click btnSave", "dialog Save locally", "show"));
             Assert.IsType<ixdaNix.Activities.CreateTaskActivity>(AppOnHost.Session.Activity);
-            Assert.Empty(AppLibrary.Database.TaskManager.Current.GetLocalTasksOnProject(1, 0).Where(t => string.IsNullOrWhiteSpace(t.Text1)));
+            Assert.DoesNotContain(AppLibrary.Database.TaskManager.Current.GetLocalTasksOnProject(1, 0), t => string.IsNullOrWhiteSpace(t.Text1));
             AppOnHost.Run("back");
         }
 
