@@ -465,16 +465,22 @@ namespace AppOnHost.Tests
             Assert.Equal(before + 1, AppOnHost.Server.Items("DrawingSheets").Count());
         }
 
+        /// <summary>Backs out to the project list's top and opens Havnehuset's functions (in the folder Boligbyggeri).</summary>
+        static void OpenHavnehuset()
+        {
+            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
+                AppOnHost.Run("back");
+            Pick("list", "Boligbyggeri");
+            Pick("list", "Havnehuset");
+        }
+
         [Fact]
         public void AProjectWithOneFolderTakesItWithoutAsking()
         {
             CreateDocumentation();
             Begin("Aflevering", "Skur 1");
             AppOnHost.Run("type edit_note Dør mangler", "click btnSave", "dialog Save on server", "back");
-            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
-                AppOnHost.Run("back");
-            Pick("list", "Boligbyggeri");
-            Pick("list", "Havnehuset");
+            OpenHavnehuset();
             Pick("list", "Dokumentation");
             Assert.IsType<CreateDocumentationActivity>(AppOnHost.Session.Activity);
             AppOnHost.Run("type editPlacement Gavl nord", "click btnDone", "type edit_note Tagrende utæt", "click btnSave", "dialog Save on server");
@@ -488,10 +494,7 @@ namespace AppOnHost.Tests
         public void ADocumentationAfterTakingATaskOfAnotherProjectIsListedInItsOwnFunction()
         {
             OpenFunctions();
-            for (int i = 0; i < 5 && !AppOnHost.Run("show").Contains("] Boligbyggeri"); i++)
-                AppOnHost.Run("back");
-            Pick("list", "Boligbyggeri");
-            Pick("list", "Havnehuset");
+            OpenHavnehuset();
             AppOnHost.Run("item list " + Row("Opgaver"), "dialog Show all");
             Pick("list", "Oprettet |");
             AppOnHost.Run("longclick list " + Row("Stillads skal flyttes"), "dialog Take task", "back");
