@@ -171,6 +171,20 @@ namespace AppOnHost.Tests
             AppOnHost.Run("item list " + Row("Stige 3 m has been inspected"));
             AppOnHost.WaitFor(() => Android.App.Activity.Started.Count > started && Android.App.Activity.Started.Last().ComponentType == null);
             AppOnHost.Run("back");
+
+            // The pending scheme's function is let go: a documentation in Skolen i Nordby offers its map again.
+            LogIn();
+            if (!AppOnHost.Run("show").Contains("Ny skole med"))
+                AppOnHost.LogIn();
+            for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
+            {
+                AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
+                AppOnHost.Run("item list " + Row("Ny skole med"));
+            }
+            AppOnHost.Run("item list " + Row("Dokumentation"));
+            AppOnHost.Run("item itemList " + Row("Generelt", "itemList"), "click containerMap");
+            Assert.Contains("url \"https://maps.example/", AppOnHost.Run("show"));
+            AppOnHost.Run("back", "back");
         }
 
         /// <summary>Starts a new ladder in Reol A of Hovedlager from the equipment list.</summary>

@@ -730,7 +730,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 						await QuestionResponseViewModel.Current.Begin();
 				
 						// The answer result comes back through OnSchemeAnswered, which clears or
-						// keeps the pending log entry id.
+						// keeps the pending log entry id and lets go of the scheme's function.
 						ViewModelMessageController.AddCallback(typeof(QuestionResponseViewModel), QuestionResponseViewModel.ActionType.AnsweredScheme, OnSchemeAnswered);
 
 						success = true;
@@ -1286,6 +1286,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 		bool OnSchemeAnswered(ViewModelMessageController.ViewModelResult result)
 		{
 			ShouldReloadMetadata = true;
+			// Answered or left, the scheme's function no longer decides a later documentation's location.
+			TaskModel.Current.SelectedTaskMenuItem = null;
 			var statusId = result.GetDataForKey<int>("status_id");
 			
 			if (result.Success)
