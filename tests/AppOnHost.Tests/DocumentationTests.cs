@@ -22,7 +22,7 @@ namespace AppOnHost.Tests
         }
 
         /// <summary>Goes back to the project list or the function list (logging in when needed), opens project Skolen i Nordby and taps its function Dokumentation.</summary>
-        static void CreateDocumentation()
+        internal static void CreateDocumentation()
         {
             OpenFunctions();
             AppOnHost.Run("item list " + Row("Dokumentation"));
@@ -46,7 +46,7 @@ namespace AppOnHost.Tests
         }
 
         /// <summary>Picks the folder (past the list of documentation left on the device).</summary>
-        static void Folder(string folder)
+        internal static void Folder(string folder)
         {
             if (AppOnHost.Session.Activity is ExistingDocumentationActivity)
                 AppOnHost.Run("menu addnewitem");

@@ -173,16 +173,9 @@ namespace AppOnHost.Tests
             AppOnHost.Run("back");
 
             // The pending scheme's function is let go: a documentation in Skolen i Nordby offers its map again.
-            LogIn();
-            if (!AppOnHost.Run("show").Contains("Ny skole med"))
-                AppOnHost.LogIn();
-            for (int i = 0; i < 3 && !(AppOnHost.Session.Activity is ixdaNix.Activities.AppFunctionActivity); i++)
-            {
-                AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("Ny skole med"));
-                AppOnHost.Run("item list " + Row("Ny skole med"));
-            }
-            AppOnHost.Run("item list " + Row("Dokumentation"));
-            AppOnHost.Run("item itemList " + Row("Generelt", "itemList"), "click containerMap");
+            DocumentationTests.CreateDocumentation();
+            DocumentationTests.Folder("Generelt");
+            AppOnHost.Run("click containerMap");
             Assert.Contains("url \"https://maps.example/", AppOnHost.Run("show"));
             AppOnHost.Run("back", "back");
         }
