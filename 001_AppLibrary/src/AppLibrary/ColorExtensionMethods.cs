@@ -24,8 +24,8 @@ namespace AppLibrary
             }
             catch
             {
-                // If Name cannot be parsed, the color is rebuilt from its RGB channels.
-                color = new Android.Graphics.Color(c.R, c.G, c.B);
+                // If Name cannot be parsed, the color is rebuilt from its ARGB channels.
+                color = new Android.Graphics.Color(c.R, c.G, c.B, c.A);
             }
             return color;
         }
