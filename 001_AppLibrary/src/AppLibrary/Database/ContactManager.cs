@@ -180,10 +180,8 @@ namespace AppLibrary.Database
             try
             {
                 // This clears the project first, so the list replaces the project's contacts
-                // rather than adding to them. It runs in its own transaction and on its own
-                // connection, before the insert transaction opens. The Result returned by Clear is
-                // not read here.
-                Clear(projectId);
+                // rather than adding to them. It runs inside the insert transaction, so a failed
+                // insert also undoes the clear.
                 using (SqliteConnection conn = new SqliteConnection(mConnectionString))
                 {
                     conn.Open();
@@ -192,6 +190,7 @@ namespace AppLibrary.Database
                         using (SqliteCommand cmd = conn.CreateCommand())
                         {
                             cmd.Transaction = transaction;
+                            Delete(cmd, projectId);
                             // An empty list leaves the project with no contacts once the clear
                             // above has run.
                             foreach (Contact c in list)
