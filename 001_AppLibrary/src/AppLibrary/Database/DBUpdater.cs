@@ -788,6 +788,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception ex)
                 {
+                    return false;
                 }
             }
             return true;
@@ -818,6 +819,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception ex)
                 {
+                    return false;
                 }
             }
             return true;
@@ -849,6 +851,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception ex)
                 {
+                    return false;
                 }
             }
             return true;
@@ -878,6 +881,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception ex)
                 {
+                    return false;
                 }
             }
             return true;
@@ -935,6 +939,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception ex)
                 {
+                    return false;
                 }
             }
             return true;
