@@ -199,12 +199,14 @@ namespace AppLibrary.Database
 
                             foreach (var item in docs)
                             {
+                                command.CommandText = "delete from doc where UId=@UId and FolderId=@FolderId;";
+                                command.Parameters.Add("UId", System.Data.DbType.Guid).Value = item.UId;
+                                command.Parameters.Add("FolderId", System.Data.DbType.Int32).Value = folderId;
+                                command.ExecuteNonQuery();
                                 command.CommandText = @"insert or replace INTO doc
                                                     (UId,FolderId,Name,Extension,Datetime,Path) 
                                                     VALUES
                                                     (@UId,@FolderId,@Name,@Extension,@Datetime,@Path)";
-                                command.Parameters.Add("UId", System.Data.DbType.Guid).Value = item.UId;
-                                command.Parameters.Add("FolderId", System.Data.DbType.Int32).Value = folderId;
                                 command.Parameters.Add("Name", System.Data.DbType.String).Value = item.Name;
                                 command.Parameters.Add("Extension", System.Data.DbType.String).Value = item.Extension;
                                 // The date is stored as text using DateTime.ToString in the
