@@ -179,7 +179,8 @@ namespace AppLibrary.Database
                             mDrawingsToKeep = GetDrawings(command, where, param);
                             command.Parameters.Clear();
 
-                            command.CommandText = "DELETE FROM drawing WHERE MasterProjectId=@MasterProjectId;";
+                            command.CommandText = "DELETE FROM drawing_subproject WHERE DrawingId IN (SELECT ServerId FROM drawing WHERE MasterProjectId=@MasterProjectId);";
+                            command.CommandText += "DELETE FROM drawing WHERE MasterProjectId=@MasterProjectId;";
                             command.CommandText += "DELETE FROM drawing_folder WHERE MasterProjectId=@MasterProjectId;";
                             command.Parameters.Add("MasterProjectId", DbType.Int32).Value = masterProjectId;
                             command.ExecuteNonQuery();
@@ -555,7 +556,7 @@ namespace AppLibrary.Database
                                       WHERE d.FolderId = @DrawingFolderId AND 
                                       ((ds.ProjectId = @ProjectId OR (SELECT COUNT(sub.DrawingId) FROM drawing_subproject sub WHERE sub.DrawingId == d.ServerId) == 0 AND d.MasterProjectId = @MasterProjectId)
                                       AND
-                                      (SELECT COUNT(Id) FROM DrawingIds) == 0 OR d.ServerId IN (SELECT Id FROM DrawingIds))
+                                      ((SELECT COUNT(Id) FROM DrawingIds) == 0 OR d.ServerId IN (SELECT Id FROM DrawingIds)))
                                       GROUP BY d.ServerId;";
 						}
 						
@@ -612,6 +613,7 @@ namespace AppLibrary.Database
                             {
                                 Drawing drawing = new Drawing();
                                 drawing.Id = int.Parse(reader["Id"].ToString());
+                                drawing.ServerId = int.Parse(reader["ServerId"].ToString());
                                 drawing.RevId = int.Parse(reader["RevId"].ToString());
                                 drawing.UId = Guid.Parse(reader["UId"].ToString());
                                 drawing.MasterProjectId = int.Parse(reader["MasterProjectId"].ToString());
@@ -649,9 +651,9 @@ namespace AppLibrary.Database
                         {
                             drawing.SubProjectIds = new List<int>();
                             command.CommandText = "SELECT * FROM drawing_subproject WHERE DrawingId=@DrawingId";
-                            // Links are looked up by the local Id, while DrawingsSave stores them
-                            // under ServerId.
-                            command.Parameters.AddWithValue("DrawingId", drawing.Id);
+                            // Links are looked up by ServerId, matching how DrawingsSave stores
+                            // them.
+                            command.Parameters.AddWithValue("DrawingId", drawing.ServerId);
 
                             using (SqliteDataReader reader = command.ExecuteReader())
                             {
@@ -697,6 +699,7 @@ namespace AppLibrary.Database
                             if (reader.Read())
                             {
                                 drawing.Id = int.Parse(reader["Id"].ToString());
+                                drawing.ServerId = int.Parse(reader["ServerId"].ToString());
                                 drawing.RevId = int.Parse(reader["RevId"].ToString());
                                 drawing.UId = Guid.Parse(reader["UId"].ToString());
                                 drawing.MasterProjectId = int.Parse(reader["MasterProjectId"].ToString());
@@ -729,10 +732,10 @@ namespace AppLibrary.Database
                             reader.Close();
                         }
 
-                        // Runs even when no drawing row was found; the lookup then uses Id 0.
+                        // Runs even when no drawing row was found; the lookup then uses ServerId 0.
                         drawing.SubProjectIds = new List<int>();
                         command.CommandText = "SELECT * FROM drawing_subproject WHERE DrawingId=@DrawingId";
-                        command.Parameters.AddWithValue("DrawingId", drawing.Id);
+                        command.Parameters.AddWithValue("DrawingId", drawing.ServerId);
 
                         using (SqliteDataReader reader = command.ExecuteReader())
                         {
