@@ -102,7 +102,7 @@ namespace AppLibrary.Database
                     }
                 }
             }
-            catch { }
+            catch { throw; }
         }
 
         private void SaveException(SqliteCommand cmd, EntrepriseProjectException exception)
