@@ -338,15 +338,15 @@ namespace AppLibrary.Database
                             {
                                 cmd.CommandText = @"update login set 
                                             UserId=@UserId, ApiKey=@ApiKey, Name=@Name, CompanyName=@CompanyName, CompanyId=@CompanyId, Username=@Username, 
-                                            Password=@Password, ActiveUser=@ActiveUser, ColorTheme=@ColorTheme, TimeRegMode=@TimeRegMode WHERE Id=@Id;";
+                                            Password=@Password, ActiveUser=@ActiveUser, ProjectOverviewHeadline=@ProjectOverviewHeadline, ColorTheme=@ColorTheme, TimeRegMode=@TimeRegMode WHERE Id=@Id;";
                                 cmd.Parameters.Add("Id", DbType.Int32).Value = id;
                             }
                             else
                             {
                                 cmd.CommandText = @"insert or replace INTO login 
-                                            (UserId, ApiKey, Name, CompanyName, CompanyId, Username, Password, ActiveUser, ColorTheme, TimeRegMode) 
+                                            (UserId, ApiKey, Name, CompanyName, CompanyId, Username, Password, ActiveUser, ProjectOverviewHeadline, ColorTheme, TimeRegMode) 
                                             VALUES 
-                                            (@UserId, @ApiKey, @Name, @CompanyName, @CompanyId, @Username, @Password, @ActiveUser, @ColorTheme, @TimeRegMode)";
+                                            (@UserId, @ApiKey, @Name, @CompanyName, @CompanyId, @Username, @Password, @ActiveUser, @ProjectOverviewHeadline, @ColorTheme, @TimeRegMode)";
                             }
                             cmd.Parameters.Add("UserId", DbType.Int32).Value = user.UserId;
                             cmd.Parameters.Add("ApiKey", DbType.String).Value = user.ApiKey;
