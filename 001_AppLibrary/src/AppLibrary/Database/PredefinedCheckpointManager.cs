@@ -194,7 +194,7 @@ namespace AppLibrary.Database
             }
             catch (Exception e)
             {
-
+                throw;
             }
 
         }
@@ -264,7 +264,7 @@ namespace AppLibrary.Database
                 }
                 catch (Exception e)
                 {
-
+                    throw;
                 }
             }
         }
@@ -297,10 +297,11 @@ namespace AppLibrary.Database
                             // but "15,25" does not.
                             cmd.CommandText = $@"SELECT * FROM PredefinedCheckpoint pre
                                     JOIN Project pro ON pro.Id = pre.ProjectId
-                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND pre.SchemeResponseId = 0 AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+ (schemeId != 0 ? "AND pre.SchemeId = @SchemeId;" : ";");
+                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND pre.SchemeResponseId = 0 AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+ (schemeId != 0 ? "AND pre.SchemeId = @SchemeId " : "") + (drawingRevId != 0 ? "AND pre.DrawingRevId = @DrawingRevId;" : ";");
                             cmd.Parameters.Clear();
                             // Added even when schemeId is 0 and the SQL has no @SchemeId.
                             cmd.Parameters.AddWithValue("SchemeId", schemeId);
+                            cmd.Parameters.AddWithValue("DrawingRevId", drawingRevId);
 
                             DateTime? deadline;
                             int overdue = 0;
@@ -328,10 +329,11 @@ namespace AppLibrary.Database
                                 cmd.CommandText = $@"SELECT * FROM PredefinedCheckpoint pre
                                     JOIN Project pro ON pro.Id = pre.ProjectId
                                     JOIN schemes sch ON sch.Id = pre.SchemeId
-                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND pre.SchemeResponseId = 0 AND sch.SchemeTypeId = @MenuItemId AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+ (schemeId != 0 ? "AND pre.SchemeId = @SchemeId;" : ";");
+                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND pre.SchemeResponseId = 0 AND sch.SchemeTypeId = @MenuItemId AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+ (schemeId != 0 ? "AND pre.SchemeId = @SchemeId " : "") + (drawingRevId != 0 ? "AND pre.DrawingRevId = @DrawingRevId;" : ";");
                                 cmd.Parameters.Clear();
                                 cmd.Parameters.AddWithValue("SchemeId", schemeId);
                                 cmd.Parameters.AddWithValue("MenuItemId", menuItemIds[i]);
+                                cmd.Parameters.AddWithValue("DrawingRevId", drawingRevId);
 
                                 int overdue = 0;
                                 int pending = 0;
@@ -348,14 +350,14 @@ namespace AppLibrary.Database
                                             pending++;
                                     }
                                 }
-                                // A menu item id that appears twice in the array makes Add throw,
-                                // which ends the loop early.
-                                data.Add(menuItemIds[i], (pending, overdue));
+                                // A menu item id that appears twice in the array keeps a single
+                                // entry under its key.
+                                data[menuItemIds[i]] = (pending, overdue);
                             }
                     }
                 }
                 catch (Exception e)
-                { }
+                { throw; }
             }
 
             return data;
@@ -380,9 +382,10 @@ namespace AppLibrary.Database
                         {
                             cmd.CommandText = $@"SELECT * FROM PredefinedCheckpoint pre
                                     JOIN Project pro ON pro.Id = pre.ProjectId 
-                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+(schemeId != 0 ? "AND pre.SchemeId = @SchemeId;" : ";");
+                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header) AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+(schemeId != 0 ? "AND pre.SchemeId = @SchemeId " : "") + (drawingRevId != 0 ? "AND pre.DrawingRevId = @DrawingRevId;" : ";");
                             cmd.Parameters.Clear();
                             cmd.Parameters.AddWithValue("SchemeId", schemeId);
+                            cmd.Parameters.AddWithValue("DrawingRevId", drawingRevId);
 
                             DateTime? deadline;
                             int overdue = 0;
@@ -406,10 +409,11 @@ namespace AppLibrary.Database
                                 cmd.CommandText = $@"SELECT * FROM PredefinedCheckpoint pre
                                     JOIN Project pro ON pro.Id = pre.ProjectId
                                     JOIN schemes sch ON sch.Id = pre.SchemeId
-                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header)  AND sch.SchemeTypeId = @MenuItemId AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+(schemeId != 0 ? "AND pre.SchemeId = @SchemeId;" : ";");
+                                    WHERE pre.Id {(answered ? "" : "NOT")} IN (SELECT PredefinedCheckpointId FROM schemes_response_header)  AND sch.SchemeTypeId = @MenuItemId AND (pro.projectList LIKE '%,{projectId},%' OR pro.projectList LIKE '{projectId},%' OR pro.projectList like '%,{projectId}' OR pro.projectList like '{projectId}') "+(schemeId != 0 ? "AND pre.SchemeId = @SchemeId " : "") + (drawingRevId != 0 ? "AND pre.DrawingRevId = @DrawingRevId;" : ";");
                                 cmd.Parameters.Clear();
                                 cmd.Parameters.AddWithValue("SchemeId", schemeId);
                                 cmd.Parameters.AddWithValue("MenuItemId", menuItemIds[i]);
+                                cmd.Parameters.AddWithValue("DrawingRevId", drawingRevId);
 
                                 int overdue = 0;
                                 int pending = 0;
@@ -426,12 +430,12 @@ namespace AppLibrary.Database
                                             pending++;
                                     }
                                 }
-                                data.Add(menuItemIds[i], (pending, overdue));
+                                data[menuItemIds[i]] = (pending, overdue);
                             }
                     }
                 }
                 catch (Exception e)
-                { }
+                { throw; }
             }
 
             return data;
