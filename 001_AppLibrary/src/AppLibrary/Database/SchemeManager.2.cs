@@ -57,6 +57,8 @@ namespace AppLibrary.Database
 
                                 if (scheme.EntrepriseIds != null)
                                     command.Parameters.AddWithValue("NewEntrepriseIds", string.Join(",", scheme.EntrepriseIds));
+                                else
+                                    command.Parameters.AddWithValue("NewEntrepriseIds", DBNull.Value);
 
                                 command.Parameters.Add("SchemeTypeId", DbType.Int32).Value = scheme.MenuItemId;
                                 command.Parameters.Add("Name", DbType.String).Value = scheme.Name;
