@@ -677,16 +677,17 @@ namespace AppLibrary.Database
                                 result.ParentSchemeQuestionResponseId = Convert.ToInt32(reader["ParentSchemeQuestionResponseId"].ToString());
                                 result.StatusId = Convert.ToInt32(reader["StatusId"].ToString());
                                 result.ServerId = Convert.ToInt32(reader["ServerId"].ToString());
-                                result.Skipped = reader["Skipped"].Equals("1");
+                                result.Skipped = reader["Skipped"].ToString().Equals("1");
 
                                 result.Values = new List<SchemeQuestionOptionResponse>();
-                                // The same command is reused for the option query while the outer
-                                // reader is still open. The earlier HeaderId parameter stays
-                                // attached but is not referenced by this SQL.
-                                cmd.CommandText = "SELECT * FROM schemes_question_option_response WHERE QuestionResponseId=@QuestionResponseId;";
-                                cmd.Parameters.AddWithValue("QuestionResponseId", result.Id);
+                                // A separate command on the same connection runs the option query
+                                // while the outer reader is still open.
+                                SqliteCommand optionCmd = conn.CreateCommand();
+                                optionCmd.CommandText = "SELECT * FROM schemes_question_option_response WHERE QuestionResponseId=@QuestionResponseId;";
+                                optionCmd.Parameters.AddWithValue("QuestionResponseId", result.Id);
 
-                                using (SqliteDataReader reader2 = cmd.ExecuteReader())
+                                using (optionCmd)
+                                using (SqliteDataReader reader2 = optionCmd.ExecuteReader())
                                 {
                                     while (reader2.Read())
                                     {
