@@ -261,7 +261,7 @@ namespace AppLibrary.Database
         }
 
         /// <summary>
-        /// The argument is matched against the answer's Id column, then joined through header to
+        /// The argument is matched against the header's Id column, then joined through to the
         /// scheme. Success is false with Data = -1 when no row joins.
         /// </summary>
         internal Result GetEntrepriseIdFromSchemeByHeaderId(int headerId)
@@ -277,7 +277,7 @@ namespace AppLibrary.Database
                         mCommand.CommandText = @"SELECT s.EntrepriseId FROM schemes_question_response sqr 
                                             INNER JOIN schemes_response_header srh ON srh.Id = sqr.HeaderId 
                                             INNER JOIN schemes s ON s.Id = srh.SchemeId 
-                                            WHERE sqr.Id=@Id;";
+                                            WHERE srh.Id=@Id;";
                         mCommand.Parameters.Add("Id", System.Data.DbType.Int32).Value = headerId;
                         using (SqliteDataReader reader = mCommand.ExecuteReader())
                         {
