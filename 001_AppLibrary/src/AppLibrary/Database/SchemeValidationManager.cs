@@ -105,7 +105,7 @@ namespace AppLibrary.Database
             // The Id goes in as a parameter. Only the fixed clause text is concatenated into the
             // SQL.
             var rules = Get($"WHERE Id=@Id", param);
-            return rules.FirstOrDefault();
+            return rules?.FirstOrDefault();
         }
 
         /// <summary>
