@@ -271,7 +271,7 @@ namespace AppLibrary.Database
                         if (projectId != 0)
                         {
                             cmd.Parameters.AddWithValue("ProjectId", projectId);
-                            sql += ",p.Name AS ProjectName FROM Task t JOIN project p on p.Id = t.ProjectId LEFT JOIN project_user pu on pu.ProjectId = p.MasterProjectId AND pu.UserId=" + LoginHelper.Current.UserId + " WHERE ProjectId = @ProjectId AND ";
+                            sql += ",p.Name AS ProjectName FROM Task t JOIN project p on p.Id = t.ProjectId LEFT JOIN project_user pu on pu.ProjectId = p.MasterProjectId AND pu.UserId=" + LoginHelper.Current.UserId + " WHERE t.ProjectId = @ProjectId AND ";
                         }
                         else
                         {
@@ -374,8 +374,8 @@ namespace AppLibrary.Database
                                 string x = reader["GpsX"].ToString().Replace(",", ".");
                                 string y = reader["GpsY"].ToString().Replace(",", ".");
 
-                                task.GpsX = double.Parse(x);
-                                task.GpsY = double.Parse(y);
+                                task.GpsX = double.Parse(x, System.Globalization.CultureInfo.InvariantCulture);
+                                task.GpsY = double.Parse(y, System.Globalization.CultureInfo.InvariantCulture);
 
                                 string userIdsString = reader["UserIds"].ToString();
                                 if (!string.IsNullOrWhiteSpace(userIdsString))
@@ -485,7 +485,7 @@ namespace AppLibrary.Database
                 {
                     parameters.Add("MenuItemId", menuItemId);
                 }
-                if (menuItemId != -1)
+                if (projectId != -1)
                 {
                     parameters.Add("ProjectId", projectId);
                 }
@@ -493,7 +493,7 @@ namespace AppLibrary.Database
                 {
                     parameters.Add("MyTask", myTask);
                 }
-                string where = (menuItemId != -1 ? "WHERE MenuItemId=@MenuItemId " : "")
+                string where = "WHERE 1=1 " + (menuItemId != -1 ? " AND MenuItemId=@MenuItemId " : "")
                                         + (myTask != -1 ? " AND MyTask=@MyTask " : "")
                                         + (projectId != -1 ? " AND ProjectId=@ProjectId " : "")
                                         + string.Format(" AND StatusId IN ({0}) ", string.Join(",", statusIds));
@@ -2260,11 +2260,11 @@ namespace AppLibrary.Database
 
             var tasks = GetTask("WHERE Status=5");
             List<TaskStatus> statuses = new List<TaskStatus>();
-            if (tasks.Count > 0)
+            foreach (var menuItemId in tasks.Select(t => t.MenuItemId).Distinct())
             {
-                // Statuses are loaded for the first task's menu item only, and the same set is
-                // used to look up codes for every task.
-                var loc_List_TaskStatus = await Helper.Current.TaskStatusGetByMenuItemIdAsync(tasks[0].MenuItemId);
+                // Statuses are loaded for each menu item of the pending tasks, and the combined
+                // set is used to look up codes for every task.
+                var loc_List_TaskStatus = await Helper.Current.TaskStatusGetByMenuItemIdAsync(menuItemId);
                 if (loc_List_TaskStatus != null)
                     statuses.AddRange(loc_List_TaskStatus);
             }
@@ -2379,8 +2379,8 @@ namespace AppLibrary.Database
                     string x = reader["GpsX"].ToString().Replace(",", ".");
                     string y = reader["GpsY"].ToString().Replace(",", ".");
 
-                    task.GpsX = double.Parse( x );
-                    task.GpsY = double.Parse( y );
+                    task.GpsX = double.Parse( x, System.Globalization.CultureInfo.InvariantCulture );
+                    task.GpsY = double.Parse( y, System.Globalization.CultureInfo.InvariantCulture );
 
                     // The same comma-joined id lists that SaveTask writes.
                     string userIdsString = reader["UserIds"].ToString();
