@@ -72,6 +72,19 @@ namespace AppLibrary.Tests
         }
 
         [Fact]
+        public void ATimeEntrysNewMinutesAndASettingsMultipleActivitiesAreKept()
+        {
+            var reg = new AppLibrary.Model.TimeRegModel.TimeReg { UserId = 1, ProjectId = 501, Start = new System.DateTime(2026, 12, 1, 7, 0, 0), Minutes = 30,
+                ActivityIds = new List<int> { 4 }, Description = "Opmåling" };
+            reg.Id = (int)TimeRegManager.Current.SaveResponse(reg).Data;
+            reg.Minutes = 45;
+            Assert.True(TimeRegManager.Current.UpdateResponse(reg).Success);
+            Assert.Equal(45, TimeRegManager.Current.GetResponseList().Single(r => r.Id == reg.Id).Minutes);
+            Assert.True(TimeRegManager.Current.SaveSetting(new AppLibrary.Model.TimeRegModel.TimeRegSetting { ProjectId = 501, CanSelectMultipleActivities = true }));
+            Assert.True(((AppLibrary.Model.TimeRegModel.TimeRegSetting)TimeRegManager.Current.GetSetting(501).Data).CanSelectMultipleActivities);
+        }
+
+        [Fact]
         public void SavingSchemeFoldersReplacesTheOldTreeAndFiltersByParent()
         {
             SchemeManager.Current.SaveSchemeFolders(new List<SchemeFolder> { new SchemeFolder { Id = 1, Name = "Old", ParentId = 0 } });

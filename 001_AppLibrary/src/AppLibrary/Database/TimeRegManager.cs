@@ -718,9 +718,9 @@ namespace AppLibrary.Database
             DeleteTimeRegSetting(cmd, "WHERE ProjectId=" + setting.ProjectId.ToString());
 
             cmd.CommandText = @"INSERT INTO TimeRegSetting 
-                                (Mode, BlockChanges, BreakMode, MustAnswerBreak, TimeInterval, MustChooseActivity, MustWriteDescription, ProjectId) 
+                                (Mode, BlockChanges, BreakMode, MustAnswerBreak, TimeInterval, MustChooseActivity, MustWriteDescription, CanSelectMultipleActivities, ProjectId) 
                                 VALUES 
-                                (@Mode, @BlockChanges, @BreakMode, @MustAnswerBreak, @TimeInterval, @MustChooseActivity, @MustWriteDescription, @ProjectId);";
+                                (@Mode, @BlockChanges, @BreakMode, @MustAnswerBreak, @TimeInterval, @MustChooseActivity, @MustWriteDescription, @CanSelectMultipleActivities, @ProjectId);";
             
             // Enums are bound as enum values. GetSetting reads them back with int.Parse, so they
             // must be stored as their numeric form.
@@ -1239,7 +1239,7 @@ namespace AppLibrary.Database
         {
             cmd.Parameters.Clear();
 
-            cmd.CommandText = "UPDATE TimeReg SET Start=@Start, Minutes=Minutes, Status=@Status, Pause=@Pause, " +
+            cmd.CommandText = "UPDATE TimeReg SET Start=@Start, Minutes=@Minutes, Status=@Status, Pause=@Pause, " +
                 "ActivityIds=@ActivityIds, Description=@Description, ServerStatus=@ServerStatus WHERE Id = @Id";
 
             cmd.Parameters.AddWithValue("Id", reg.Id);
