@@ -264,27 +264,27 @@ namespace AppLibrary
         {
             var r = new Result { Success = false };
 
-            // Only the first rule that matches is applied: a missing or more-than-ten-years-old
-            // date is replaced and the method succeeds without checking name, project or user.
+            // Every rule is applied in turn: a missing or more-than-ten-years-old date is replaced,
+            // a missing name is filled in, a missing project fails and a missing user is set.
             if (report.Datetime.Ticks == 0 || report.Datetime < DateTime.Now.AddYears(-10))
             {
                 report.Datetime = DateTime.Now;
                 r.Success = true;
             }
-            else if (String.IsNullOrWhiteSpace(report.DocumentationName))
+            if (String.IsNullOrWhiteSpace(report.DocumentationName))
             {
                 // Example: on 5 March of a year this gives "Documentation_05-03-" followed by the
                 // four-digit year.
                 report.DocumentationName = "Documentation_" + DateTime.Today.ToString("dd-MM-yyyy");
                 r.Success = true;
             }
-            else if (report.ProjectId == 0)
+            if (report.ProjectId == 0)
             {
                 //ProjectId mangler
                 r.Message = "Project not set";
                 return r;
             }
-            else if (report.UserId == 0)
+            if (report.UserId == 0)
             {
                 report.UserId = LoginHelper.Current.UserId;
                 r.Success = true;
