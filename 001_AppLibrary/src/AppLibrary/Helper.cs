@@ -157,7 +157,16 @@ namespace AppLibrary
                     return;
                 }
                 if (_callBack != null) _callBack(DownloadState.Storing, progress);
-                var s = await StoreOfflineData(data);
+                bool s;
+                try
+                {
+                    s = await StoreOfflineData(data);
+                }
+                catch (System.Exception e)
+                {
+                    System.Console.WriteLine(e.ToString());
+                    s = false;
+                }
                 if (s)
                 {
                     if (_callBack != null)
@@ -221,12 +230,11 @@ namespace AppLibrary
 
                 foreach (var updated in updatedTasksNow)
                 {
-                    // Only OldStatus is checked. If NewStatus is not a key, the indexer throws
-                    // KeyNotFoundException.
+                    // Only OldStatus is checked. A NewStatus that is not a key yet starts from 0.
                     if (tasks.ContainsKey(updated.OldStatus))
                     {
                         tasks[updated.OldStatus] = tasks[updated.OldStatus] - 1;
-                        tasks[updated.NewStatus] = tasks[updated.NewStatus] + 1;
+                        tasks[updated.NewStatus] = (tasks.TryGetValue(updated.NewStatus, out var newCount) ? newCount : 0) + 1;
                     }
                 }
             }
@@ -239,7 +247,7 @@ namespace AppLibrary
         /// rewritten only when the package holds a non-empty list for them, so a missing or empty
         /// list keeps the stored data. Project menus, task text fields and drawings are always
         /// cleared. This method always returns true. An exception is thrown out to the caller,
-        /// which is an async void handler.
+        /// which logs it and reports the download as failed.
         /// </summary>
         private async Task<bool> StoreOfflineData(OfflineData data)
         {
@@ -1228,7 +1236,7 @@ namespace AppLibrary
                     else
                     {
                         //Documentation without medias are not uploaded and not needed.
-                        DocumentationManager.Current.DeleteDocOnTask(task.ServerId);
+                        DocumentationManager.Current.DocumentationDelete(doc.Id);
                     }
 
                     count++;
@@ -2459,7 +2467,7 @@ namespace AppLibrary
                 {
                     signature.SchemeResponseHeaderId = responseHeader.ServerId;
                     // This blocks on the async signature upload. The response uploads below are
-                    // started without being awaited, and success is returned before they finish.
+                    // also waited for, and the first failure is returned.
                     bool savedSignature = SignatureViewModel.Current.SaveSignatureOnline(signature, new UploadState()).Result;
                     if (savedSignature)
                     {
@@ -2470,7 +2478,9 @@ namespace AppLibrary
 
                 foreach (var response in orderList)
                 {
-                    SchemeQuestionResponseUploadNew(response, count, orderList.Count());
+                    var uploadResult = Task.Run(() => SchemeQuestionResponseUploadNew(response, count, orderList.Count())).Result;
+                    if (!uploadResult.Success)
+                        return uploadResult;
                     count++;
                 }
             }
