@@ -30,7 +30,7 @@ namespace AppLibrary.Helpers.NewArchitecture
         @"\?vi?=([^&]*)",
         @"watch\?.*v=([^&]*)",
         @"(?:embed|vi?)/([^/?]*)",
-        @"^([A-Za-z0-9\-]*)"
+        @"^([A-Za-z0-9_\-]*)"
     };
         const String youTubeUrlRegEx = @"^(https?)?(://)?(www.)?(m.)?((youtube.com)|(youtu.be))/";
 
@@ -200,12 +200,12 @@ namespace AppLibrary.Helpers.NewArchitecture
                 {
                     (EquipmentStorage storage, string breadcrumb) result = GetStorageAndBreadcrumb(id, storage.Children, storage.Name);
                     currentStorage = result.storage;
-                    breadcrumb = result.breadcrumb;
 
                     // Stops at the first subtree that contains the id, so sibling storages after
                     // it are not searched.
                     if (currentStorage != null)
                     {
+                        breadcrumb = result.breadcrumb;
                         break;
                     }
                 }
@@ -332,12 +332,12 @@ namespace AppLibrary.Helpers.NewArchitecture
                 return doc.Bytes;
             }
 
-            if (string.IsNullOrWhiteSpace(doc.VideoLink) && File.Exists(doc.ThumbnailPath))
+            if (string.IsNullOrWhiteSpace(doc.VideoLink))
             {
                 // The thumbnail path is replaced by a newly generated file before it is read back.
                 await EnqueueDocumentLoad(doc);
 
-                return File.ReadAllBytes(doc.ThumbnailPath);
+                return File.Exists(doc.ThumbnailPath) ? File.ReadAllBytes(doc.ThumbnailPath) : null;
             }
             else
             {
