@@ -577,11 +577,13 @@ namespace AppLibrary
             }
             
             // replaceId is passed on only when there is a current equipment; otherwise 0 is sent.
-            var result = await EquipmentService.Current.CreateEquipment(NewEquipment, CurrentEquipment == null ? 0 : replaceId);
+            var created = NewEquipment;
+            var result = await EquipmentService.Current.CreateEquipment(created, CurrentEquipment == null ? 0 : replaceId);
 
             // NewEquipment is cleared after the call so that the next equipment starts empty.
             NewEquipment = null;
-            CurrentEquipment.Id = result.Data;
+            created.Id = result.Data;
+            CurrentEquipment = created;
             SelectedEquipment = CurrentEquipment;
 
 
@@ -611,7 +613,13 @@ namespace AppLibrary
             CurrentResponse.Note = CurrentRemark;
             CurrentResponse.CreatedBy = LoginHelper.Current.User.Name;
             CurrentResponse.EquipmentId = CurrentEquipment != null ? CurrentEquipment.Id : SelectedEquipment != null ? SelectedEquipment.Id : CurrentEquipmentId;
-            await EquipmentService.Current.CreateTaskEquipmentResponse(CurrentResponse);
+            var uploadResult = await EquipmentService.Current.CreateTaskEquipmentResponse(CurrentResponse);
+            // A refused upload keeps the response on the device, where the sync uploads it later.
+            if (!uploadResult.Success)
+            {
+                SaveTaskEquipmentResponse();
+                return;
+            }
             // The response is marked as uploaded only after the server call returns, and the local
             // copies are updated with that flag before the local record is deleted.
             CurrentResponse.IsUploaded = true;
@@ -680,7 +688,7 @@ namespace AppLibrary
                 }
                 // The stored list wraps eqInsp.Equipment itself. The inspections were set on those
                 // same objects in the loop above.
-                Current.EquipmentLists = new List<EquipmentList> { new EquipmentList { Equipment = eqInsp.Equipment } };
+                Current.EquipmentLists = new List<EquipmentList> { new EquipmentList { Id = CurrentTask?.EquipmentListId ?? 0, Equipment = eqInsp.Equipment } };
             }
         }
 
@@ -784,7 +792,7 @@ namespace AppLibrary
 
                     eqList.Equipment.Add(tmp);
                 }
-                Current.EquipmentLists = new List<EquipmentList> { new EquipmentList { Equipment = result.Equipment } };
+                Current.EquipmentLists = new List<EquipmentList> { new EquipmentList { Id = CurrentTask.EquipmentListId, Equipment = result.Equipment } };
             }
         }
 
