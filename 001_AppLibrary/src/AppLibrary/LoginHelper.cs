@@ -168,7 +168,7 @@ namespace AppLibrary
                     user.TimeRegMode = loginResult.User.TimeRegMode;
                     user.OneTimePassword = loginResult.User.OneTimePassword;
                     await Prepare(user);
-                    StoreLoginData(loginResult, userName, password);
+                    await StoreLoginData(loginResult, userName, password);
                 }
             }
             return result;
