@@ -142,8 +142,8 @@ namespace AppLibrary.Model
         public List<TaskEquipmentResponse> GetCombinedTaskEquipmentResponsesFromTaskId(int taskId, int equipmentId)
         {
             // Responses for the given task and equipment: server ones first, then those kept from
-            // the last combine. No duplicate check is made here, and the result replaces
-            // SavedCombinedResponses.
+            // the last combine. Server ones already among those kept are skipped, and the result
+            // replaces SavedCombinedResponses.
             if (TaskEquipmentResponses != null)
             {
                 foreach (var item in TaskEquipmentResponses)
@@ -152,7 +152,7 @@ namespace AppLibrary.Model
                 }
 
                 var responses = new List<TaskEquipmentResponse>();
-                responses.AddRange (TaskEquipmentResponses.Where (x => taskId == x.TaskId && equipmentId == x.EquipmentId));
+                responses.AddRange (TaskEquipmentResponses.Where (x => taskId == x.TaskId && equipmentId == x.EquipmentId && (SavedCombinedResponses == null || SavedCombinedResponses.FirstOrDefault (r => r.TaskId == x.TaskId && r.EquipmentId == x.EquipmentId && r.SchemeResponseHeaderId == x.SchemeResponseHeaderId) == null)));
 
                 if (SavedCombinedResponses != null)
                 {
