@@ -30,9 +30,9 @@ namespace AppLibrary.Model
         public string Fullname => $"{Firstname} {Lastname}";
         /// <summary>
         /// FirstOrDefault on an empty name gives '\0', which lands in the initials; a null
-        /// Firstname or Lastname throws.
+        /// Firstname or Lastname adds nothing.
         /// </summary>
         [JsonIgnore]
-        public string Initials => Firstname.FirstOrDefault().ToString() + Lastname.FirstOrDefault().ToString();
+        public string Initials => Firstname?.FirstOrDefault().ToString() + Lastname?.FirstOrDefault().ToString();
     }
 }
