@@ -86,12 +86,17 @@ namespace AppLibrary.Model
 
 		public List<SchemeQuestionAnswerOption> AnswerList { get; set; }
 		private List<SchemeStoredAnswer> latestAnswers;
+		private bool latestAnswersLoaded;
 		public List<SchemeStoredAnswer> LatestAnswers {
-			// Every read appends the stored answers again, so repeated reads grow the list with
-			// duplicates; the list must be non-null before the first read.
+			// The first read appends the stored answers once; the list must be non-null before
+			// the first read.
 			get
 			{
-				latestAnswers.AddRange(Database.SchemeManager.Current.GetSchemeStoredAnswer(Id));
+				if (!latestAnswersLoaded)
+				{
+					latestAnswers.AddRange(Database.SchemeManager.Current.GetSchemeStoredAnswer(Id));
+					latestAnswersLoaded = true;
+				}
 				return latestAnswers;
 			}
 			set
@@ -177,6 +182,7 @@ namespace AppLibrary.Model
 			this.AnswerTypeId = sq.AnswerTypeId;
 			this.AnswerList = sq.AnswerList;
 			this.LatestAnswers = sq.LatestAnswers;
+			this.latestAnswersLoaded = sq.latestAnswersLoaded;
 			this.AutoFillLatestAnswer = sq.AutoFillLatestAnswer;
 			this.EnableKeepLatestAnswer = sq.EnableKeepLatestAnswer;
 			this.IsAnswered = sq.IsAnswered;
@@ -208,9 +214,9 @@ namespace AppLibrary.Model
 		{
 			if (this.EnableKeepLatestAnswer)
 			{
-				// Picks the newest dated answer across all projects; projectId is not used, and
-				// undated answers are ignored.
-				var answer = LatestAnswers.Where(y => y.Date.HasValue).OrderByDescending(x => x.Date.Value.Ticks).FirstOrDefault();
+				// Picks the newest dated answer of the given project, and undated answers are
+				// ignored.
+				var answer = LatestAnswers.Where(y => y.ProjectId == projectId && y.Date.HasValue).OrderByDescending(x => x.Date.Value.Ticks).FirstOrDefault();
 				if (answer != null)
 				{
 					String value = answer.Value;
