@@ -81,7 +81,7 @@ namespace AppLibrary.Model
 						break;
 					// Same as case 11 except an empty value is returned unchanged.
 					case 10:
-						if (ret.Contains("|%|"))
+						if (ret != null && ret.Contains("|%|"))
 							ret = ret.Split(new string[] { "|%|" }, StringSplitOptions.None)[0];
 						else if(!String.IsNullOrEmpty(ret))
 						{
