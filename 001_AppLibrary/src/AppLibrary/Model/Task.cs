@@ -88,7 +88,7 @@ namespace AppLibrary.Model
         /// Shallow copy into a new task: id lists are shared with the source, and Id, ServerId,
         /// Status-unrelated links and field values are not copied.
         /// </summary>
-        public Task(Task taskToCopy)
+        public Task(Task taskToCopy) : this()
         {
             Datetime = taskToCopy.Datetime;
             StartDatetime = taskToCopy.StartDatetime;
