@@ -33,10 +33,11 @@ namespace AppLibrary.NewDesign
         public List<SharedModel.MarkingData> DataMarkings => dataMarkings;
 
         /// <summary>
-        /// These static fields pass a selection to other screens. The finalizer clears them even if
-        /// another instance set them.
+        /// These static fields pass a selection to other screens. The finalizer clears them only if
+        /// they still hold what this instance set or took.
         /// </summary>
         public static DocumentationHeader CurrentHeader;
+        private DocumentationHeader ownHeader;
         public static List<DocumentationHeader> DocumentationHeaders { private get; set; }
 
         private List<Entreprise> entreprises;
@@ -62,8 +63,10 @@ namespace AppLibrary.NewDesign
 
         ~DocumentationListModel()
         {
-            CurrentHeader = null;
-            DocumentationHeaders = null;
+            if (ownHeader != null && ReferenceEquals(CurrentHeader, ownHeader))
+                CurrentHeader = null;
+            if (Items != null && ReferenceEquals(DocumentationHeaders, Headers))
+                DocumentationHeaders = null;
         }
 
         public async Task Load(bool loadAll = false)
@@ -164,14 +167,14 @@ namespace AppLibrary.NewDesign
 
         public DocumentationHeader GetSelectedHeader(int id) => Headers.FirstOrDefault(x => x.Id == id);
 
-        public void SetSelectedHeader(int id) => CurrentHeader = GetSelectedHeader(id);
+        public void SetSelectedHeader(int id) => CurrentHeader = ownHeader = GetSelectedHeader(id);
 
         private string GetEntrepriseName(int entrepriseId)
         {
             // An entreprise id of 0 means no company, so no name is shown.
             if (entrepriseId == 0)
                 return "";
-            Entreprise entreprise = entreprises.FirstOrDefault(x => x.Id == entrepriseId);
+            Entreprise entreprise = entreprises?.FirstOrDefault(x => x.Id == entrepriseId);
             if (entreprise != null)
                 return entreprise.Name;
             return "";
