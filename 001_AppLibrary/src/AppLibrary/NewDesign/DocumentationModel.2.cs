@@ -545,8 +545,8 @@ namespace AppLibrary.NewDesign
 		private Dictionary<int, byte[]> sketchesBytearrays;
 		/// <summary>
 		/// Bytes are cached per index, separately for images and sketches, and a cached entry is
-		/// returned until ClearSelectedBytearray or CleanUp removes it. The media id goes into
-		/// imageIds for both kinds under the same index. Returns null when nothing exists at the
+		/// returned until ClearSelectedBytearray or CleanUp removes it. The media id of an image
+		/// goes into imageIds under the same index. Returns null when nothing exists at the
 		/// index.
 		/// </summary>
 		public byte[] ImageForIndex(int index, bool isSketch)
@@ -584,11 +584,14 @@ namespace AppLibrary.NewDesign
 				{
 					imageIds = new Dictionary<int, int>();
 				}
-				if (!imageIds.ContainsKey(index))
+				if (!isSketch && !imageIds.ContainsKey(index))
 				{
 					imageIds.Add(index, 0);
 				}
-				imageIds[index] = img.Id;
+				if (!isSketch)
+				{
+					imageIds[index] = img.Id;
+				}
 				if (!isSketch)
 				{
 					imagesBytearrays.Add(index, img.Content);
@@ -698,7 +701,7 @@ namespace AppLibrary.NewDesign
 				{
 					// Blocks on the folder request. When exactly one folder exists it replaces the
 					// folder chosen through SelectFolder.
-					List<DocumentationFolder> thisDocumentationFolders = DocumentationFolders().Result;
+					List<DocumentationFolder> thisDocumentationFolders = Task.Run(() => DocumentationFolders()).Result;
 					if (thisDocumentationFolders != null && thisDocumentationFolders.Count <= 1 && thisDocumentationFolders.Count>0)
 					{
 						doc.TypeId = thisDocumentationFolders.FirstOrDefault().Id;
