@@ -327,6 +327,11 @@ namespace AppLibrary.NewDesign
                         break;
                     }
                 }
+
+                if (foundEquipment != null)
+                {
+                    break;
+                }
             }
 
             if (foundEquipment != null)
