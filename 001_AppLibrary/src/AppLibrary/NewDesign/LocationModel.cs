@@ -324,7 +324,7 @@ namespace AppLibrary.NewDesign {
 				if(Mode == PlacementMode.Documentation){
 					var result = DocumentationManager.Current.DocumentationGet(DocumentationModel.Current.CurrentDocId);
 
-					if(result.Success){
+					if(result.Success && result.Data != null){
 						var doc = result.Data as Documentation;
 
 						doc.DocumentationName = value;
@@ -564,8 +564,8 @@ namespace AppLibrary.NewDesign {
 				var marking = new MarkedDrawing(){
 					DrawingUId = DrawingOverviewModel.Current.CurrentDrawing.UId,
 					Image = null,
-					RowId = QuestionResponseViewModel.Current.HeaderId,
-					TypeId = 1,
+					RowId = currentId,
+					TypeId = typeId,
 					Coordinates = MarkedDrawing.PointsToCoords(DrawingOverviewModel.Current.CurrentMarking.Points),
 					WithLines = DrawingOverviewModel.Current.CurrentMarking.DrawLines
 				};
