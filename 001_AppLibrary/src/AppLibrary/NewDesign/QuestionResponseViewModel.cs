@@ -570,7 +570,7 @@ namespace AppLibrary.NewDesign
                                     Product p = ProductManager.Current.GetProduct(item.Key);
                                     result.Add(new BubbleContentItem
                                     {
-                                        LeftText = p.Name,
+                                        LeftText = p?.Name ?? "",
                                         RightText = item.Value.ToString() ?? ""
                                     });
                                 }
@@ -1588,7 +1588,7 @@ namespace AppLibrary.NewDesign
                                 responses.Add(new ResponseItem
                                 {
                                     Id = newQ.Id,
-                                    Answer = pr.Name,
+                                    Answer = pr?.Name ?? TextErrorNoProduct,
                                     DateString = newQ.AnswerDate.ToString("dd-MM-yyy HH:mm")
                                 });
                             }
@@ -1760,18 +1760,17 @@ namespace AppLibrary.NewDesign
                             var responseAnswer = response.Value;
                             Dictionary<string, int> skipEvents = question.SkipsOnTriggers;
                             int index = SchemeModel.Current.SelectedScheme.Questions.FindIndex(x => x.Id == question.Id);
-                            if (skipEvents != null && skipEvents.ContainsKey(responseAnswer))
+                            if (skipEvents != null && responseAnswer != null && skipEvents.ContainsKey(responseAnswer))
                             {
-                                // The saved range ends just before the furthest question any
-                                // trigger of this question can skip to, not the target of the
-                                // current answer. With no matching trigger it covers only the
-                                // question itself and the next one.
-                                int toIndex = skipEvents.Max(x => SchemeModel.Current.SelectedScheme.Questions.FindIndex(y => y.Id == x.Value));
-                                _originalSkipEventRange = (index, toIndex - 1);
+                                // The saved range ends at the question the current answer skips
+                                // to. With no matching trigger the end is 0, as in
+                                // SkipEventHasChanged.
+                                int toIndex = SchemeModel.Current.SelectedScheme.Questions.FindIndex(y => y.Id == skipEvents[responseAnswer]);
+                                _originalSkipEventRange = (index, toIndex);
                             }
                             else
                             {
-                                _originalSkipEventRange = (index, index + 1);
+                                _originalSkipEventRange = (index, 0);
                             }
                         }
 
@@ -2230,7 +2229,10 @@ namespace AppLibrary.NewDesign
         {
             if (_header != null)
             {
-                await Current.SaveOnline(false);
+                if (!await Current.SaveOnline(false))
+                {
+                    return false;
+                }
                 UpdateColor();
                 InspectionViewModel.Current.CurrentResponse.SchemeResponseHeaderId = ServerId;
                 InspectionViewModel.Current.CurrentResponse.Done = true;
