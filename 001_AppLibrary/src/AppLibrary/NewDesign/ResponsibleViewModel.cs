@@ -118,7 +118,7 @@ namespace AppLibrary.NewDesign
         }
 
         /// <summary>
-        /// Selected compares ids only, against responsibles of every type.
+        /// Selected compares id and type against the responsibles.
         /// </summary>
         private List<Responsible> Professions {
             get {
@@ -127,7 +127,7 @@ namespace AppLibrary.NewDesign
                         Id = x.Id,
                         Name = x.Name,
                         Type = ResponsibleType.Profession,
-                        Selected = _responsibles.Any(y => y.Id == x.Id)
+                        Selected = _responsibles.Any(y => y.Id == x.Id && y.Type == ResponsibleType.Profession)
                     }).ToList();
             }
         }
@@ -139,7 +139,7 @@ namespace AppLibrary.NewDesign
                         Id = x.Id,
                         Name = x.Name,
                         Type = ResponsibleType.UserGroup,
-                        Selected = _responsibles.Any(y => y.Id == x.Id)
+                        Selected = _responsibles.Any(y => y.Id == x.Id && y.Type == ResponsibleType.UserGroup)
                     }).ToList();
             }
         }
@@ -151,7 +151,7 @@ namespace AppLibrary.NewDesign
                         Id = x.Id,
                         Name = x.Fullname,
                         Type = ResponsibleType.User,
-                        Selected = _responsibles.Any(y => y.Id == x.Id)
+                        Selected = _responsibles.Any(y => y.Id == x.Id && y.Type == ResponsibleType.User)
                     }).ToList();
             }
         }
@@ -174,7 +174,7 @@ namespace AppLibrary.NewDesign
                         Id = x.Id,
                         Name = x.Fullname,
                         Type = ResponsibleType.User,
-                        Selected = _responsibles.Any(y => y.Id == x.Id)
+                        Selected = _responsibles.Any(y => y.Id == x.Id && y.Type == ResponsibleType.User)
                     }).ToList();
             }
         }
@@ -309,9 +309,9 @@ namespace AppLibrary.NewDesign
 						.OrderBy(x => x.Name).OrderBy(x => x.Name).ToList();
                 }
                 // mainProject is a deferred query over the unfiltered list captured before
-                // reassignment. It is enumerated here, so master-project entreprises are appended
-                // after the sorted ones, bypassing filteredIds and the exception list.
-                _entrepriseList.AddRange(mainProject);
+                // reassignment. It is enumerated here, so master-project entreprises not already
+                // present are appended after the sorted ones, bypassing filteredIds and the exception list.
+                _entrepriseList.AddRange(mainProject.Where(x => !_entrepriseList.Any(y => y.Id == x.Id)).ToList());
                 // A MasterProjectId of 0 means there is no master project, so the project's own Id
                 // is used. For example, Id 12 with master 0 gives 12, and Id 12 with master 5
                 // gives 5.
@@ -337,19 +337,19 @@ namespace AppLibrary.NewDesign
             {
                 // Users builds each Selected flag from _responsibles while that list is still
                 // being filled, but only Id, Name and Type matter once these items are stored.
-                _responsibles.AddRange(TaskModel.Current.Task.UserIds.Select(x => Users.FirstOrDefault(y => y.Id == x)));
+                _responsibles.AddRange(TaskModel.Current.Task.UserIds.Select(x => Users.FirstOrDefault(y => y.Id == x)).Where(x => x != null));
             }
             if (TaskModel.Current.Task?.UserGroupIds != null && TaskModel.Current.Task.UserGroupIds.Count > 0)
             {
-                _responsibles.AddRange(TaskModel.Current.Task.UserGroupIds.Select(x => UserGroups.FirstOrDefault(y => y.Id == x)));
+                _responsibles.AddRange(TaskModel.Current.Task.UserGroupIds.Select(x => UserGroups.FirstOrDefault(y => y.Id == x)).Where(x => x != null));
             }
             if (TaskModel.Current.Task?.EntrepriseIds != null && TaskModel.Current.Task.EntrepriseIds.Count > 0)
             {
-                _responsibles.AddRange(TaskModel.Current.Task.EntrepriseIds.Select(x => Professions.FirstOrDefault(y => y.Id == x)));
+                _responsibles.AddRange(TaskModel.Current.Task.EntrepriseIds.Select(x => Professions.FirstOrDefault(y => y.Id == x)).Where(x => x != null));
             }
             if (TaskModel.Current.Task?.ObserverUserIds != null && TaskModel.Current.Task.ObserverUserIds.Count > 0)
             {
-                _observers.AddRange(TaskModel.Current.Task.ObserverUserIds.Select(x => Users.FirstOrDefault(y => y.Id == x)));
+                _observers.AddRange(TaskModel.Current.Task.ObserverUserIds.Select(x => Users.FirstOrDefault(y => y.Id == x)).Where(x => x != null));
             }
             _responsibles = _responsibles.OrderBy(x => x.Name).ToList();
         }
@@ -416,7 +416,7 @@ namespace AppLibrary.NewDesign
             // In the Order module the index is read against ProjectOrg whatever type is selected,
             // and it always goes to _responsibles. Unlike Initialize, this uses SelectedMenuItem
             // with no fallback to the task menu item.
-            if (MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order) {
+            if (MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order) {
                 _responsibles.Add(ProjectOrg[index]);
                 _responsibles = _responsibles.OrderBy(x => x.Name).ToList();
                 return;
@@ -449,7 +449,7 @@ namespace AppLibrary.NewDesign
                     responsibleItem = Observers[index];
                     break;
             }
-            if (MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order)
+            if (MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order)
             {
                 // A match needs both Id and Type, so an item with the same id under another type
                 // stays. If nothing matches, Remove(null) changes nothing.
@@ -494,7 +494,7 @@ namespace AppLibrary.NewDesign
                         }
                         break;
                     case ResponsibleType.User:
-                        if (MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order) {
+                        if (MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order) {
                             foreach (var index in indices) {
                                 _responsibles.Add(ProjectOrg[index]);
                             }
