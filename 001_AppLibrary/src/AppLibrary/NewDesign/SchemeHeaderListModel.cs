@@ -35,6 +35,8 @@ namespace AppLibrary.NewDesign
 		
 		private bool hasLoadedPartialHeaders;
 
+		private int serverHeaderCount;
+
 		private bool _fromLongPressScheme;
 
 		private List<SchemeResponseHeader> partialHeaders;
@@ -57,13 +59,13 @@ namespace AppLibrary.NewDesign
 				// for rows 31 to 60.
 				var resultListForShow = await Helper.Current.SchemeGetMyForShow(
 					MenuItemModel.Current.SelectedMenuItem.Id, ProjectModel.Current.SelectedProjectId,
-					Headers.Count + 1, Headers.Count + PAGE_SIZE, schemeId);
+					serverHeaderCount + 1, serverHeaderCount + PAGE_SIZE, schemeId);
 				result = resultListForShow;
 			}
 			else
 			{
 				var resultListForShow = await Helper.Current.SchemeGetAllForShow(MenuItemModel.Current.SelectedMenuItem.Id,
-					ProjectModel.Current.SelectedProjectId, Headers.Count + 1, Headers.Count + PAGE_SIZE, schemeId);
+					ProjectModel.Current.SelectedProjectId, serverHeaderCount + 1, serverHeaderCount + PAGE_SIZE, schemeId);
 				result = resultListForShow;
 			}
 
@@ -88,6 +90,7 @@ namespace AppLibrary.NewDesign
 				}
 
 				Headers.AddRange(schemes);
+				serverHeaderCount += schemes.Count;
 				
 				foreach (var header in schemes)
 				{
@@ -201,6 +204,7 @@ namespace AppLibrary.NewDesign
 				var schemes = (List<SchemeResponseHeaderMinimal>)result.Data;
 
 				Headers = schemes;
+				serverHeaderCount = schemes.Count;
 				
 				Items = schemes.Select(x => new ShowResponseItem
 				{
