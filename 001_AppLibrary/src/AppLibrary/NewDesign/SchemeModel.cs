@@ -686,7 +686,7 @@ namespace AppLibrary.NewDesign {
             }
             // Index is into the same filtered view that SchemeTitles shows: root lists schemes
             // with no folders, otherwise schemes in the selected folder.
-            var list = selectedFolderId == 0 ? minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList() : minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).ToList();
+            var list = selectedFolderId == 0 ? minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList() : minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).ToList();
             return list[index].Id;
         }
 
@@ -714,7 +714,7 @@ namespace AppLibrary.NewDesign {
                         _lastFolderId = selectedFolderId;
                         // Inside a folder titles show only the name; in the root they carry the
                         // number prefix like the flat view.
-                        _titles = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).Select(x => x.Name).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).Select(x => (String.IsNullOrWhiteSpace(x.Number) ? "" : x.Number + ". ") + x.Name).ToList();
+                        _titles = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).Select(x => x.Name).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).Select(x => (String.IsNullOrWhiteSpace(x.Number) ? "" : x.Number + ". ") + x.Name).ToList();
                     }
                     return _titles;
                 }
@@ -771,7 +771,7 @@ namespace AppLibrary.NewDesign {
                     }
                     else
                     {
-                        return minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).Select(x => { return x.Description + (lastAnsweredDates.ContainsKey(x.Id) && lastAnsweredDates[x.Id].HasValue ? ((String.IsNullOrWhiteSpace(x.Description) ? "" : "\n\n") + String.Format(TextTitleSchemeLastAnswered, lastAnsweredDates[x.Id].Value.ToString("dd-MM-yyyy HH:mm"))) : ""); }).ToList();
+                        return minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).Select(x => { return x.Description + (lastAnsweredDates.ContainsKey(x.Id) && lastAnsweredDates[x.Id].HasValue ? ((String.IsNullOrWhiteSpace(x.Description) ? "" : "\n\n") + String.Format(TextTitleSchemeLastAnswered, lastAnsweredDates[x.Id].Value.ToString("dd-MM-yyyy HH:mm"))) : ""); }).ToList();
                     }
                 }
                 return new List<string>();
@@ -894,10 +894,9 @@ namespace AppLibrary.NewDesign {
                                     value = value.Replace(TextManager.Current.Get("App.SchemeQuestion", "MergeFieldProjectCity"), project?.City);
                                     value = value.Replace(TextManager.Current.Get("App.SchemeQuestion", "MergeFieldProjectDescription"), ProjectModel.Current.SelectedProject.Description);
                                     value = value.Replace(TextManager.Current.Get("App.SchemeQuestion", "MergeFieldProjectStart"), ProjectModel.Current.SelectedProject.Start.ToString("dd-MM-yyyy"));
-                                    // A year of 1 is DateTime.MinValue, used as "no end date", so
-                                    // it becomes an empty string; End.Value throws if End has no
-                                    // value.
-                                    value = value.Replace(TextManager.Current.Get("App.SchemeQuestion", "MergeFieldProjectEnd"), ProjectModel.Current.SelectedProject.End.Value.Year == 1 ? "" : ProjectModel.Current.SelectedProject.End.Value.ToString("dd-MM-yyyy"));
+                                    // A missing end or a year of 1 (DateTime.MinValue) means "no
+                                    // end date", so it becomes an empty string.
+                                    value = value.Replace(TextManager.Current.Get("App.SchemeQuestion", "MergeFieldProjectEnd"), !ProjectModel.Current.SelectedProject.End.HasValue || ProjectModel.Current.SelectedProject.End.Value.Year == 1 ? "" : ProjectModel.Current.SelectedProject.End.Value.ToString("dd-MM-yyyy"));
                                     // Any placeholder left in braces is removed. The pattern is
                                     // greedy, so everything from the first { to the last } goes,
                                     // including text between two placeholders.
@@ -1011,7 +1010,7 @@ namespace AppLibrary.NewDesign {
                 }
                 else
                 {
-                    filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
+                    filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
                     // The folder view can be shorter than the full list, so indexes past it give
                     // zeros.
                     if (index >= filteredSchemes.Count)
@@ -1036,7 +1035,7 @@ namespace AppLibrary.NewDesign {
                 }
                 else
                 {
-                    filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
+                    filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
                     return (filteredSchemes[index].NumberOfAnswers, filteredSchemes[index].ControlAmount);
                 }
             }
@@ -1126,9 +1125,12 @@ namespace AppLibrary.NewDesign {
             // Reset so the next distinct selection is checked again.
             hasCheckedForControlAmount = false;
 
-            // If GetScheme returns null, selectedScheme is null and the MustChooseEntreprise read
-            // below throws.
+            // If GetScheme returns null, the selection ends with Error.
             selectedScheme = await GetScheme(minimalScheme.Id);
+            if (selectedScheme == null)
+            {
+                return SchemeCreateMode.Error;
+            }
 
             if (selectedScheme != null)
             {
@@ -1358,7 +1360,7 @@ namespace AppLibrary.NewDesign {
             }
             else
             {
-                filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
+                filteredSchemes = selectedFolderId != 0 ? minimalSchemes.Where(x => x.FolderIds != null && x.FolderIds.Contains(selectedFolderId)).ToList() : minimalSchemes.Where(x => x.FolderIds == null || x.FolderIds.Length == 0).ToList();
             }
             // The second argument is passed as forExistingHeader, not ignoreModes.
             var schemeMode = await SelectScheme(filteredSchemes[index], ignoreModes);
@@ -1463,6 +1465,8 @@ namespace AppLibrary.NewDesign {
             if (!_loading)
             {
                 _loading = true;
+                try
+                {
                 _titles = new List<string>();
                 // -1 never matches a folder id or the root (0), so the next SchemeTitles read
                 // always rebuilds the title cache.
@@ -1499,6 +1503,10 @@ namespace AppLibrary.NewDesign {
                     // Success here only reflects the scheme list; when loadHeaders is true the
                     // result is overwritten by LoadHeaders.
                     result = new Result() { Success = minimalSchemes != null };
+                    if (minimalSchemes == null)
+                    {
+                        return false;
+                    }
 
                     lastAnsweredDates = new Dictionary<int, DateTime?>();
                     // Last answered dates are only fetched online; offline the dictionary stays
@@ -1512,11 +1520,10 @@ namespace AppLibrary.NewDesign {
                         }
                     }
 
-                    // Every scheme's FolderIds is flattened here without a null check, while other
-                    // filters in this class treat a null FolderIds as "in the root"; allFolders is
-                    // null when SchemeFoldersGet fails.
-                    var folderIds = minimalSchemes.SelectMany(x => x.FolderIds).Distinct();
-                    var folders = allFolders.Where(x => folderIds.Contains(x.Id));
+                    // Schemes with a null FolderIds are in the root, as in the other filters in
+                    // this class; allFolders is null when SchemeFoldersGet fails, giving no folders.
+                    var folderIds = minimalSchemes.Where(x => x.FolderIds != null).SelectMany(x => x.FolderIds).Distinct();
+                    var folders = allFolders?.Where(x => folderIds.Contains(x.Id)) ?? Enumerable.Empty<SchemeFolder>();
                     foreach (SchemeFolder folder in folders)
                     {
                         schemeFolders.Add(folder);
@@ -1534,8 +1541,12 @@ namespace AppLibrary.NewDesign {
                     HeadersLoaded = false;
                     result.Success = await LoadHeaders();
                 }
-                _loading = false;
                 return result.Success;
+                }
+                finally
+                {
+                    _loading = false;
+                }
             }
             return false;
         }
