@@ -71,12 +71,17 @@ namespace AppLibrary.NewDesign
 
             TaskComment draft = Database.TaskManager.Current.GetDraft(TaskViewModel.Current.TaskId, statusId);
             // If loading the existing comment fails, comment keeps its earlier value, which is
-            // null on a first call.
+            // null on a first call, and then Init stops with no schemes.
             if(existingCommentId > 0)
             {
                 Result r = Database.TaskManager.Current.GetTaskComment(existingCommentId);
                 if (r.Success)
                     comment = r.Data as TaskComment; 
+                if (comment == null)
+                {
+                    schemes = new List<TaskStatusScheme>();
+                    return;
+                }
             }
             else
             if (draft == null)
