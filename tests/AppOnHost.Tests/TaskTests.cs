@@ -311,7 +311,7 @@ namespace AppOnHost.Tests
         public void ATaskSavedOnTheDeviceIsReopenedEditedAndSentAndThenListed()
         {
             NewDefect("Stueetage", "Kælder", "Vand på gulvet");
-            AppOnHost.Run("click btnSave", "dialog Save locally");
+            AppOnHost.Run("click btnSave", "dialog Cancel", "click btnSave", "dialog Save locally");
             Assert.Null(ServerTask("Vand på gulvet"));
             AppOnHost.Run("item list " + Row("Mangler"), "dialog Local tasks");
             Assert.IsType<ixdaNix.Activities.Tasks.LocalTaskActivity>(AppOnHost.Session.Activity);

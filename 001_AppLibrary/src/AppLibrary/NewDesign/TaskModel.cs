@@ -776,7 +776,12 @@ namespace AppLibrary.NewDesign
 					return ExitMode.Local;
 				}
 
-				return ExitMode.Server;
+				if (saveOption.Equals(GeneralTexts.TextSaveOnServer))
+				{
+					return ExitMode.Server;
+				}
+
+				return ExitMode.Cancel;
 			}
 			return ExitMode.Cancel;
 		}
