@@ -5,18 +5,18 @@ namespace AppLibrary
     public static class NumberExtensions
     {
         /// <summary>
-        /// value must not be null. A comma becomes a dot, so "1,5" reads as 1.5. Since Any allows
-        /// thousand separators, "1,234" becomes "1.234" and may parse under a dot-grouping culture.
+        /// value must not be null. A comma becomes a dot, so "1,5" reads as 1.5. The dot is read as a
+        /// decimal point first, so "1,234" becomes "1.234" and reads as 1.234.
         /// </summary>
         public static double GetDouble(this string value, double defaultValue)
         {
             var result = value.Replace(",", ".");
-            //Try parsing in the current culture
-            if (!double.TryParse(result, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out var resultValue) &&
+            //Try parsing in invariant culture
+            if (!double.TryParse(result, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var resultValue) &&
                 //Then try in US english
                 !double.TryParse(result, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"), out resultValue) &&
-                //Then in invariant culture
-                !double.TryParse(result, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out resultValue))
+                //Then in the current culture
+                !double.TryParse(result, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out resultValue))
             {
                 resultValue = defaultValue;
             }
