@@ -22,10 +22,11 @@ namespace AppLibrary
     public class SchemeOnDrawingModel
     {
         /// <summary>
-        /// Static, so a list set here is shared by every instance; the finalizer of any instance
-        /// clears it.
+        /// Static, so a list set here is shared by every instance; the finalizer of the last live
+        /// instance clears it.
         /// </summary>
         public static List<SchemeResponseHeaderMinimal> MinimalHeaders { private get; set; }
+        private static int liveInstances;
         private List<Marking> markings;
         public List<Marking> Markings
         {
@@ -49,15 +50,18 @@ namespace AppLibrary
         public SchemeOnDrawingModel(Drawing drawing)
         {           
             this.drawing = drawing;
+            System.Threading.Interlocked.Increment(ref liveInstances);
         }
         
         /// <summary>
-        /// Clearing the shared static list here also drops it for any other live instance that
-        /// still expects to read it.
+        /// The shared static list is only cleared here once no other instance is still alive.
         /// </summary>
         ~SchemeOnDrawingModel()
         {
-            MinimalHeaders = null;
+            if (System.Threading.Interlocked.Decrement(ref liveInstances) == 0)
+            {
+                MinimalHeaders = null;
+            }
         }
 
         /// <summary>
@@ -159,12 +163,12 @@ namespace AppLibrary
 
                     foreach (var header in headers)
                     {
-                        // A missing scheme for a header, or schemes never loaded, throws here; it
-                        // is only logged, so that header keeps its old QuestionCount and gets no
-                        // locally cached drawing.
+                        // A missing scheme for a header throws here; it is only logged, so that
+                        // header keeps its old QuestionCount and gets no locally cached drawing.
+                        // When schemes never loaded, the old QuestionCount is kept.
                         try
                         {
-                            header.QuestionCount = schemes.FirstOrDefault(x => x.Id == header.SchemeId).Questions.Count();
+                            header.QuestionCount = schemes?.FirstOrDefault(x => x.Id == header.SchemeId).Questions.Count() ?? header.QuestionCount;
                             // gucken ob header.Id im DB Cache ist
                             //wenn header.Id im DB Cache ist, gibt es einen lokal offline gespeicherte Version von der Zeichnung vorhanden. Die wird von drawingResult.Data reingeladen
                             var drawingResult = DrawingManager.Current.GetMarkedDrawingByResponse(header.Id, 1);
@@ -201,7 +205,7 @@ namespace AppLibrary
                             {
                                 SchemeHeader = header,
                                 MarkedDrawing = drawingMarkings.FirstOrDefault(x => x.RowId == header.Id),
-                                Scheme = schemes.FirstOrDefault(x => x.Id == header.SchemeId)
+                                Scheme = schemes?.FirstOrDefault(x => x.Id == header.SchemeId)
                             });
                         }
                     }
