@@ -156,7 +156,7 @@ namespace AppLibrary
                 {
                     resultColor = statusColor;
                 }
-                else if (resultColor.Priority > statusColor.Priority)
+                else if (statusColor != null && resultColor.Priority > statusColor.Priority)
                 {
                     resultColor = statusColor;
                 }
