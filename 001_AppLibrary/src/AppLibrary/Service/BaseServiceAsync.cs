@@ -59,9 +59,13 @@ namespace AppLibrary.Service
                 request.Method = "GET";
                 request.Timeout = timeout;
                 request.ContentType = "application/json";
-                // The body is written before the auth header is added. Once GetRequestStream has
-                // been called, some WebRequest implementations reject further header changes.
-                AddObjectToRequestStream(postDate, request);
+                // A GET request carries no body, so postDate is written only for other verbs. Once
+                // GetRequestStream has been called, some WebRequest implementations reject further
+                // header changes.
+                if (request.Method != "GET")
+                {
+                    AddObjectToRequestStream(postDate, request);
+                }
 
                 if (!disableAuth)
                 {
