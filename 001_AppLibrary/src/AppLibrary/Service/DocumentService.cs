@@ -45,8 +45,8 @@ namespace AppLibrary.Service
 
         public async Task<WorksheetRoot> GetExcel(string guid)
         {
-            // This path starts with a slash after BaseUrl, unlike the other calls in this service.
-            var url = Constants.BaseUrl + "/Document/GetExcel?documentGuid=" + guid;
+            // This path follows BaseUrl directly, like the other calls in this service.
+            var url = Constants.BaseUrl + "Document/GetExcel?documentGuid=" + guid;
 
             // ConfigureAwait(false) means callers may resume off the UI thread.
             var result = await Get<WorksheetRoot>(url, 600000, _defaultCts.Token).ConfigureAwait(false);
@@ -55,7 +55,7 @@ namespace AppLibrary.Service
 
         public async Task<Result> SaveExcel(string guid, List<WorksheetCell> editedCells)
         {
-            var url = Constants.BaseUrl + "/Document/SaveExcel?documentGuid=" + guid;
+            var url = Constants.BaseUrl + "Document/SaveExcel?documentGuid=" + guid;
 
             var result = await CreatePost<Result>(url, editedCells, 600000).ConfigureAwait(false);
             return result;
