@@ -119,11 +119,11 @@ namespace AppOnHost.Tests
             CreateDocumentation();
             Begin("Generelt", "Loft 2");
             var tools = AppOnHost.Run("click container_sketches", "menu mnbColor", "click \"Anvend farve\"", "menu mnbTool", "dialog OK", "menu mnbReset",
-                "menu mnbText", "type edtPicText Revne i loftet", "dialog OK", "menu mnbSave");
+                "menu mnbText", "type edtPicText Revne & fugt i loftet", "dialog OK", "menu mnbSave");
             Assert.DoesNotContain("error", tools);
             AppOnHost.WaitFor(() => AppOnHost.Session.Activity is CreateDocumentationActivity);
             AppOnHost.Run("click btnSave", "dialog Save on server");
-            Assert.Equal("Revne i loftet", (string)Items(ServerDocumentation("Loft 2"), "image").Single()["Description"]);
+            Assert.Equal("Revne & fugt i loftet", (string)Items(ServerDocumentation("Loft 2"), "image").Single()["Description"]);
         }
 
         [Fact]

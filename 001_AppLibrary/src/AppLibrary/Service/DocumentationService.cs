@@ -123,11 +123,11 @@ namespace AppLibrary.Service
 
 		public async Task<bool> CreateDocumentationImage(FileData docItem, byte[] image, UploadState state)
 		{
-			// Description and extension are concatenated without URL encoding, so characters such
-			// as & or spaces change the query. The date uses the sortable "s" format, e.g.
+			// The description is URL encoded; the extension is concatenated as is. The date uses
+			// the sortable "s" format, e.g.
 			// 2020-05-01T13:45:00, and the crc32 lets the server compare against the received
 			// bytes.
-			string cmdText = "Documentation/AddDocumentationImage/?headerId=" + docItem.HeaderId.ToString() + "&extension=" + docItem.FileExtenstion + "&description=" + docItem.Description + "&date=" + docItem.Datetime.ToString("s") + "&crc32=" + Crc32.Compute(image).ToString();
+			string cmdText = "Documentation/AddDocumentationImage/?headerId=" + docItem.HeaderId.ToString() + "&extension=" + docItem.FileExtenstion + "&description=" + Uri.EscapeDataString(docItem.Description ?? string.Empty) + "&date=" + docItem.Datetime.ToString("s") + "&crc32=" + Crc32.Compute(image).ToString();
 
 			// This path is relative, unlike the other URLs built with Constants.BaseUrl.
 			var success = await PostWithProgress(cmdText, image, state, this.DefaultCts.Token, true);
