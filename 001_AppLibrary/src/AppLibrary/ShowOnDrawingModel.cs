@@ -112,14 +112,13 @@ namespace AppLibrary
                 var markdata = new MarkingData();
                 var skip = false;
 
-                if (marking.Task != null)
+                if (marking.Task != null && menuItems.FirstOrDefault(x => x.Id == marking.Task.MenuItemId) is MenuItem menuitem)
                 {
-                    MenuItem menuitem = menuItems.FirstOrDefault(x => x.Id == marking.Task.MenuItemId);
                     // The marker letter is the first character of the task list menu item's name.
                     markdata.Letter = menuitem.Name.Substring(0, 1);
                     var hexColor = GetStatusColor(marking.Task, menuitem.ColoringMode)?.Replace("#", "");
-                    Color color = HexToRgb(hexColor);
-                    markdata.Color = color;
+                    if (!string.IsNullOrEmpty(hexColor))
+                        markdata.Color = HexToRgb(hexColor);
 
                     if(hexColor == lowerColor)
                     {
@@ -174,7 +173,7 @@ namespace AppLibrary
                     }
                 }
 
-                hexCode = status.Color;
+                hexCode = status?.Color;
             }
 
             return hexCode;
