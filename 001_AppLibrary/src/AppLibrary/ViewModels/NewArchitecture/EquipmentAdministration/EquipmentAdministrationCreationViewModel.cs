@@ -376,8 +376,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             _receiptsForDeletion = new List<EquipmentDocument>();
 
             // Items that come from the server are marked uploaded, so Save does not send them
-            // again. When the server returns null, only the local variable is replaced and
-            // _manuals stays null; later readers check for null.
+            // again. When the server returns null, the fields are set to empty lists.
             if (manuals != null)
             {
                 for (int i = 0; i < _manuals.Count; i++)
@@ -388,7 +387,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             }
             else
             {
-                manuals = new List<EquipmentDocument>();
+                _manuals = new List<EquipmentDocument>();
             }
 
             if (receipts != null)
@@ -401,11 +400,15 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             }
             else
             {
-                receipts = new List<EquipmentDocument>();
+                _receipts = new List<EquipmentDocument>();
             }
 
             _price = existing.Price;
             _deprecationMonths = existing.DeprecationPeriod;
+
+            _lastInspected = existing.LastInspected;
+            _inspectionFrequency = existing.InspectionFrequency;
+            _inspectionScheme = existing.InspectionSchemeId == 0 ? null : _schemes?.FirstOrDefault(x => x.Id == existing.InspectionSchemeId);
 
             EquipmentInspectionsToDelete = new List<EquipmentInspectionSimple>();
             EquipmentInspectionsData = new List<EquipmentInspectionSimple>();
@@ -1184,7 +1187,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             EquipmentMinimal toSave = new EquipmentMinimal
             {
                 Id = _existingId,
-                Name = _selectedType.Name,
+                Name = string.IsNullOrWhiteSpace(_name) ? _selectedType.Name : _name,
                 Created = (DateTime.Now)
             };
 
@@ -1347,9 +1350,14 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             }
             else
             {
-                // The server id is stored locally and on the inspections before being checked. The
-                // check against <= 0 comes only after the inspection task steps.
+                // The server id is checked against <= 0 before it is stored locally and on the
+                // inspections.
                 toSave.Id = await EquipmentAdministrationHelper.CreateEquipment(toSave);
+
+                if (toSave.Id <= 0)
+                {
+                    return ActionType.Error;
+                }
 
                 ProductManager.Current.SaveAdministrationEquipment(new List<EquipmentMinimal> { toSave });
 
