@@ -246,8 +246,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                     // stored statuses are read back instead.
                     if (equipmentStorageRoot.Statuses != null)
                         await ProductManager.Current.SaveEquipmentStatusesAsync(equipmentStorageRoot.Statuses);
-                    _mainStorages = equipmentStorageRoot.MainStorage.OrderBy(x => x.Name).ToList();
-                    _projectStorages = equipmentStorageRoot.ProjectStorage.OrderBy(x => x.Name).ToList();
+                    _mainStorages = equipmentStorageRoot.MainStorage?.OrderBy(x => x.Name).ToList() ?? new List<EquipmentStorage>();
+                    _projectStorages = equipmentStorageRoot.ProjectStorage?.OrderBy(x => x.Name).ToList() ?? new List<EquipmentStorage>();
                     // Storages are saved only when the list has entries, so an empty response
                     // leaves the stored storages in place.
                     if (equipmentStorageRoot.MainStorage != null && equipmentStorageRoot.MainStorage.Count > 0)
@@ -445,16 +445,16 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                     data.Name = storage.Name;
                     data.Equipment = new List<IEquipmentCell>();
                     // Project storages start with all their direct equipment. A name match below
-                    // replaces that with the matching storage's equipment.
+                    // adds the matching child storage's equipment.
                     data.Equipment.AddRange(_equipmentList.Where(x => x.StorageId == storage.Id));
                     data.ResponsibleUserIds = new List<int>();
                     if (storage.ResponsibleUserIds != null)
                         data.ResponsibleUserIds.AddRange(storage.ResponsibleUserIds);
 
                     string loweredSearchString = _projectSearchString.ToLower();
-                    hasFoundSearchStringInProjectStorage = string.IsNullOrEmpty(loweredSearchString);
+                    hasFoundSearchStringInProjectStorage = string.IsNullOrEmpty(loweredSearchString) || (!string.IsNullOrWhiteSpace(storage.Name) && storage.Name.ToLower().Contains(loweredSearchString));
 
-                    foreach (var child in _projectStorages.Where(x => x.Id == storage.Id))
+                    foreach (var child in _projectStorages.Where(x => x.ParentId == storage.Id))
                     {
                         storage.Children.Add(child);
                         if (child.ResponsibleUserIds != null)
@@ -463,7 +463,6 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                         {
                             if (child.Name.ToLower().Contains(loweredSearchString) || storage.Name.ToLower().Contains(loweredSearchString))
                             {
-                                data.Equipment = new List<IEquipmentCell>();
                                 hasFoundSearchStringInProjectStorage = true;
                                 foreach (var power in _equipmentList.Where(x => x.StorageId == child.Id))
                                 {
