@@ -429,11 +429,11 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 
 			Documents = docs != null ? docs.ToArray() : new List<AppLibrary.Model.EquipmentDocument>().ToArray();
 			Receipts = receipts != null ? receipts.ToArray() : new List<AppLibrary.Model.EquipmentDocument>().ToArray();
-			if (entries != null)
-				LogEntries = entries.ToArray();
+			LogEntries = entries != null
+				? entries.ToArray()
+				: new List<AppLibrary.Model.EquipmentLogEntry>().ToArray();
 
-			// If the metadata carried no entries, LogEntries keeps its earlier value. On the first
-			// load that is null, and the loop below then throws.
+			// If the metadata carried no entries, LogEntries is empty.
 			FilteredLogEntries = LogEntries;
 
 			for (int i = 0; i < LogEntries.Length; i++)
@@ -778,7 +778,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 					// Links the answer to the inspection entry for this scheme so its
 					// last-inspected date can be updated. It stays null for an equipment-level
 					// scheme.
-					QuestionResponseViewModel.Current.EquipmentInspectionToUpdate = _equipment.EquipmentInspections.FirstOrDefault(x => x.InspectionSchemeId == schemeToAnswer.Id);
+					QuestionResponseViewModel.Current.EquipmentInspectionToUpdate = _equipment.EquipmentInspections?.FirstOrDefault(x => x.InspectionSchemeId == schemeToAnswer.Id);
 					await QuestionResponseViewModel.Current.Begin();
 				
 					ViewModelMessageController.AddCallback(typeof(QuestionResponseViewModel), QuestionResponseViewModel.ActionType.AnsweredScheme, OnInspectionDone);
@@ -802,17 +802,15 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				{
 					foreach (var inspection in equipment.EquipmentInspections)
 					{
-						// LastInspected is read with .Value, so an inspection with no
-						// LastInspected date throws; the catch below then returns 0 and the caller
-						// reports that no inspection scheme exists.
-						dates.Add((inspection.LastInspected.Value.AddMonths(inspection.InspectionFrequency), inspection.InspectionSchemeId));
+						// An inspection with no LastInspected date has no due date and is
+						// treated as due first.
+						dates.Add((inspection.LastInspected?.AddMonths(inspection.InspectionFrequency), inspection.InspectionSchemeId));
 					}
 				}
 
 				// A single scheme on the equipment itself is used only when there are no
-				// per-inspection entries. If EquipmentInspections is null, Any() throws and the
-				// method returns 0.
-				if (equipment.InspectionSchemeId > 0 && !equipment.EquipmentInspections.Any())
+				// per-inspection entries. A null EquipmentInspections counts as having none.
+				if (equipment.InspectionSchemeId > 0 && (equipment.EquipmentInspections == null || !equipment.EquipmentInspections.Any()))
 				{
 					dates.Add((equipment.LastInspected, equipment.InspectionSchemeId));
 				}
@@ -821,8 +819,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 				{
 					// The earliest due date wins. Example: one inspection last done 1 Jan every 6
 					// months and one last done 1 Mar every 3 months give 1 Jul and 1 Jun, so the
-					// second scheme id is returned. A null date in the list throws and yields 0.
-					schemeId = dates.OrderBy(i => i.Item1.Value).FirstOrDefault().Item2;
+					// second scheme id is returned. A null date in the list sorts first.
+					schemeId = dates.OrderBy(i => i.Item1 ?? DateTime.MinValue).FirstOrDefault().Item2;
 				}
 			}
 			catch (Exception e)
