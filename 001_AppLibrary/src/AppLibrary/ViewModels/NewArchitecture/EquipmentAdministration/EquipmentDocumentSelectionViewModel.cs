@@ -56,7 +56,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
                     // documents and subfolders instead of one lone entry.
                     if (Folders.Length == 1 && Documents.Length == 0)
                     {
-                        Documents = Folders[0].docs.ToArray();
+                        Documents = Folders[0].docs?.ToArray() ?? new Document[] { };
                         Folders = Folders[0].folders.Where(x => string.IsNullOrWhiteSpace(x.DropboxLink)).ToArray();
                     }
 
@@ -77,18 +77,18 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
         public ActionType SelectFolder(int index)
         {
             var folder = Folders[index];
-            // Only folders with documents can be opened; a folder holding only subfolders reports
+            // Only folders with documents or subfolders can be opened; an empty folder reports
             // NoContent.
             if (folder.docs == null || folder.docs.Count == 0)
             {
-                if (folder.docs == null || folder.docs.Count == 0)
+                if (folder.folders == null || !folder.folders.Any())
                 {
                     return ActionType.NoContent;
                 }
             }
 
             ViewModelMessageController.ConstructMessage(GetType())
-                .Add(DOCUMENTS_KEY, folder.docs?.ToArray())
+                .Add(DOCUMENTS_KEY, folder.docs?.ToArray() ?? new Document[] { })
                 .Add(FOLDERS_KEY, folder.folders?.Where(x => string.IsNullOrWhiteSpace(x.DropboxLink)).ToArray())
                 .Add(EQUIPMENT_ID_KEY, _equipmentId)
                 .Add(DOCUMENT_TYPE_KEY, _documentType)
