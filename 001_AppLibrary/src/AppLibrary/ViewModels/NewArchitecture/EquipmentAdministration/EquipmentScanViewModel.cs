@@ -282,7 +282,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             var logResult = new ViewModelResult { Success = true }
             .AddData("moved_equipment_ids", new List<(int, int, int)> { (_schemeData[0].equipment.Id, result.GetDataForKey("log_entry_id", 0), _status?.Id ?? 0) })
             .AddData("new_storage_id", _storageId)
-            .AddData(IS_MAIN_STORAGE_KEY, true)
+            .AddData(IS_MAIN_STORAGE_KEY, _isMainStorage)
             .AddData("new_master_storage_id", _masterStorageId);
             ViewModelMessageController.TriggerCallback(typeof(EquipmentScanViewModel), ActionType.Moved, logResult);
             return true;
