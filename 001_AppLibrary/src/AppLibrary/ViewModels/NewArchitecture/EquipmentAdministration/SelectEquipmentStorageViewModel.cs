@@ -212,7 +212,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 					// that case _currentParentId is the storage's own id, so the breadcrumb
 					// repeats the name, for example "Site A -> Site A".
 					var returnStorage = FindRecursiveById(_currentParentId, new EquipmentStorage { Children = _rootProjectStorageList });
-					_currentBreadcrumb = $"{returnStorage.Name} -> {_currentStorage.Name}";
+					_currentBreadcrumb = $"{(returnStorage ?? _currentStorage).Name} -> {_currentStorage.Name}";
 				}
 				if (_currentMode == Mode.Normal)
 				{
