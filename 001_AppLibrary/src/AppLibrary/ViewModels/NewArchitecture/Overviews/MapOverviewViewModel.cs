@@ -26,7 +26,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Overviews
 
         public override async System.Threading.Tasks.Task<bool> Initialize()
         {
-            var settings = PrefUtil.Get<TaskListSettings>("task_list_settings");
+            var settings = PrefUtil.Get<TaskListSettings>("task_list_settings") ?? new TaskListSettings();
             // The project id is 0 in global mode, which requests tasks across all projects.
             // Otherwise a long-pressed project takes precedence over the selected one.
             var result = await TaskListHelper.GetMinimalTasks(MenuItemModel.Current.Mode == MenuItemModelMode.Global ? 0 : ProjectModel.Current.LongPressProject != null ? ProjectModel.Current.LongPressProject.Id : ProjectModel.Current.SelectedProjectId, settings.EntrepriseIds, settings.PriorityIds, settings.StatusIds, settings.ScheduledTypes, settings.TaskListId, settings.ShowAll);
