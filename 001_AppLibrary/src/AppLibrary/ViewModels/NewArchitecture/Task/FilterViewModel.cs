@@ -131,7 +131,9 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                 }).ToArray();
 
                 Result projectAppFunctions = ProjectMenuManager.ProjectMenuGet();
+                if (!projectAppFunctions.Success) return false;
                 List<MenuItem> appFunctions = projectAppFunctions.GetData<List<MenuItem>>();
+                if (appFunctions == null) return false;
                 // Only assignment menu items can be filtered on.
                 var filteredFunctions = appFunctions.Where(x => x.Type == MenuItemType.Assignment);
                 FilterAppFunctions = filteredFunctions.Select(x => new FilterItem
