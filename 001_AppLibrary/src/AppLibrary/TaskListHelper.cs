@@ -306,6 +306,7 @@ namespace AppLibrary
                     ProjectModel.Current.SelectedProject = p;
                 }
 
+                InspectionViewModel.Current.EquipmentLists = new List<EquipmentList>();
                 Result<List<Equipment>> _result = await InspectionViewModel.Current.GetEquipmentListFromId(InspectionViewModel.Current.CurrentTask.EquipmentListId);
 
                 if (_result.Success)

@@ -116,9 +116,10 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
 
             if (result.Success)
             {
-                // Only _tasks is trimmed here; _displayItems is left unchanged. The later rows of
-                // this section still carry their old indexes.
-                _tasks[_indexOfLongpressTask.section].RemoveAt(_indexOfLongpressTask.index);
+                // The task is removed from both _tasks and _displayItems, and the later rows of
+                // this section have their indexes shifted down.
+                RemoveTaskAtIndex(_indexOfLongpressTask.section, _indexOfLongpressTask.index);
+                ReloadDisplayList();
                 return ActionType.ReloadUI;
             }
             else
@@ -340,8 +341,8 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                 // the success and the failure path.
                 _loadingPage = true;
                 var section = Sections[sectionIndex];
-                // PageIndex is advanced before the request and is not rolled back if the request
-                // fails, so a failed load skips that page next time.
+                // PageIndex is advanced before the request and is rolled back if the request
+                // fails, so a failed load requests that page again next time.
                 section.PageIndex += 1;
                 // The range is inclusive at both ends. For example, PageIndex 1 with PAGE_SIZE 20
                 // requests items 20 to 39.
@@ -369,6 +370,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                     return true;
                 }
 
+                section.PageIndex -= 1;
                 _loadingPage = false;
             }
 
@@ -561,7 +563,12 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                         else
                         {
                             _tasks[sectionId].Add(task);
-                            _displayItems[sectionId].Add(GetDisplayItem(task, _displayItems[sectionId].Count, sectionId));
+                            var sectionItems = _displayItems[sectionId];
+                            var newItem = GetDisplayItem(task, _tasks[sectionId].Count - 1, sectionId);
+                            if (sectionItems.Count > 0 && sectionItems[sectionItems.Count - 1] is LoadMoreTasksItem)
+                                sectionItems.Insert(sectionItems.Count - 1, newItem);
+                            else
+                                sectionItems.Add(newItem);
                         }
                     }
                 }
@@ -659,14 +666,19 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                 InspectionViewModel.Current.IsGlobal = MenuItemModel.Current.Mode == MenuItemModelMode.Global;
                 await MenuItemModel.Current.SelectById(InspectionViewModel.Current.CurrentTask.MenuItemId);
 
-                // Unlike the branch below, this one does not check for a null project before
-                // reading MasterProjectId.
+                // Like the branch below, this one checks for a null project before reading
+                // MasterProjectId.
                 if (ProjectModel.Current.SelectedProject == null || ProjectModel.Current.SelectedProject.Id != InspectionViewModel.Current.CurrentTask.ProjectId)
                 {
                     ProjectModel.Current.SelectedProject = await ProjectHelper.ProjectGet(InspectionViewModel.Current.CurrentTask.ProjectId);
-                    ProjectModel.Current.SelectedMasterProject = await ProjectHelper.ProjectGet(ProjectModel.Current.SelectedProject.MasterProjectId);
+
+                    if (ProjectModel.Current.SelectedProject != null)
+                    {
+                        ProjectModel.Current.SelectedMasterProject = await ProjectHelper.ProjectGet(ProjectModel.Current.SelectedProject.MasterProjectId);
+                    }
                 }
 
+                InspectionViewModel.Current.EquipmentLists = new List<EquipmentList>();
                 var resultList = await InspectionViewModel.Current.GetEquipmentListFromId(InspectionViewModel.Current.CurrentTask.EquipmentListId);
 
                 if (resultList.Success)
@@ -723,7 +735,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.Task
                         tmp.EquipmentInspections = new List<EquipmentInspection> { tmpResult.EquipmentInspections.FirstOrDefault(x => x.EquipmentId == tmp.Id) };
                         eqList.Equipment.Add(tmp);
                     }
-                    InspectionViewModel.Current.EquipmentLists = new List<EquipmentList> { new EquipmentList() { Equipment = tmpResult.Equipment } };
+                    InspectionViewModel.Current.EquipmentLists = new List<EquipmentList> { new EquipmentList() { Id = InspectionViewModel.Current.CurrentTask.EquipmentListId, Equipment = tmpResult.Equipment } };
                 }
 
                 return ActionType.GoToEquipmentInspection;
