@@ -66,12 +66,14 @@ namespace AppLibrary.ViewModels.NewDesign
                 DrawingOverviewModel.Current.CurrentPoints = new List<SharedModel.MarkingData>();
             }
 
-            DrawingOverviewModel.Current.CurrentPoints.Add(new SharedModel.MarkingData()
+            var marking = new SharedModel.MarkingData()
             {
                 Points = points,
                 Letter = "",
                 DrawLines = drawLines
-            });
+            };
+            DrawingOverviewModel.Current.CurrentPoints.Add(marking);
+            _markings.Add(marking);
         }
     }
 }
