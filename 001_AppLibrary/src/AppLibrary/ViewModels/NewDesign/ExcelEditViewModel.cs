@@ -90,7 +90,7 @@ namespace AppLibrary.ViewModels.NewDesign
             // Starts from OldValue, the formula text captured during setup, rather than from
             // Value, which editing can change.
             string text = cell.OldValue;
-            foreach (var formulaCell in cell.FormulaData.Cells)
+            foreach (var formulaCell in cell.FormulaData.Cells.OrderByDescending(x => x.CellString.Length))
             {
                 if (formulaCell.Row < Cells.GetLength(0) && formulaCell.Column < Cells.GetLength(1))
                 {
@@ -298,6 +298,12 @@ namespace AppLibrary.ViewModels.NewDesign
                         if (formulaCell.HasValue)
                         {
                             formulaCells.Add(formulaCell.Value);
+                        }
+                        else
+                        {
+                            cell.Type = WorksheetCellType.PlainText;
+                            cell.Value = "";
+                            replacedFormula = true;
                         }
                     }
 
