@@ -291,7 +291,7 @@ namespace AppLibrary.ViewModels.NewDesign
 
         /// <summary>
         /// The index is a position in the list returned by AnswerOptions. With more than one status
-        /// option it is shifted down by one, because the comment entry is expected at position 0.
+        /// option it is shifted down by one when CanComment is true, because the comment entry is then at position 0.
         /// For example, options [Comment, Approved, Rejected] and index 2 give
         /// _currentStatusOptions[1], Rejected. With exactly one status option that option is
         /// returned whatever the index. Otherwise an out-of-range index gives null.
@@ -300,7 +300,7 @@ namespace AppLibrary.ViewModels.NewDesign
         {
             if (_currentStatusOptions.Length > 1)
             {
-                int newId = index - 1;
+                int newId = CanComment ? index - 1 : index;
 
                 if (newId >= 0 && newId < _currentStatusOptions.Length)
                 {
@@ -774,8 +774,7 @@ namespace AppLibrary.ViewModels.NewDesign
 
             List<OtherUser> otherUsers = (List<OtherUser>)OtherUserManager.Current.OtherUserGet().Data;
 
-            // Adds at most one other user: the loop stops at the first user listed in the task's
-            // UserIds.
+            // Adds every other user listed in the task's UserIds.
             foreach (OtherUser otherUser in otherUsers)
             {
                 if (t.UserIds.Contains(otherUser.Id))
@@ -783,8 +782,6 @@ namespace AppLibrary.ViewModels.NewDesign
                     ShowResponsible = true;
 
                     Responsible += otherUser.Fullname + ", ";
-
-                    break;
                 }
             }
 
@@ -1048,6 +1045,7 @@ namespace AppLibrary.ViewModels.NewDesign
             _taskId = 0;
             _statusId = 0;
             DrawingImageLink = "";
+            IsDelayed = false;
 
             _taskComments = null;
             _taskStatusList = null;
@@ -1172,7 +1170,7 @@ namespace AppLibrary.ViewModels.NewDesign
                 if (!_texts.ContainsKey(taskCommentId))
                     _texts.Add(taskCommentId, new Dictionary<int, string>());
 
-                _texts[taskCommentId].Add(position, text);
+                _texts[taskCommentId][position] = text;
             }
 
             return text;
