@@ -154,7 +154,8 @@ namespace AppLibrary.ViewModels.Schemes
                     var folders = folderList.Where(x=> folderIds.Contains(x.Id));
                     foreach (var folder in folders)
                     {
-                        Folders.Add(folder);
+                        if (!Folders.Contains(folder))
+                            Folders.Add(folder);
                         if(folder.ParentId>0) { 
                             StoreFolders(folder.ParentId, folderList);
                         }
