@@ -293,7 +293,7 @@ namespace ixdaNix.Activities
                     {
                         badgeContainer.LeftBadges = badgesForId.FilteredTaskCounts.Select(x => new Badge()
                         {
-                            Color = Android.Graphics.Color.ParseColor(x.Color ?? ""),
+                            Color = string.IsNullOrEmpty(x.Color) ? Android.Graphics.Color.Gray : Android.Graphics.Color.ParseColor(x.Color),
                             Title = x.BlueHeader,
                             Count = x.Count,
                         }).ToList();

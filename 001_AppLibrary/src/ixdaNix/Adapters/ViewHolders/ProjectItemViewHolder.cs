@@ -30,12 +30,11 @@ namespace ixdaNix.Adapters.ViewHolders
 		}
 
 		/// <summary>
-		/// The hex string is parsed before the badge is added; Color.ParseColor throws on text it
-		/// cannot parse, including null, which is turned into an empty string here.
+		/// The hex string is parsed before the badge is added; a null or empty one gives a gray badge.
 		/// </summary>
 		public static void AddBadgeView(this IOnBadgeViewProvider provider, string label, string hexColor)
 		{
-			AddBadgeView(provider, label, Color.ParseColor(hexColor ?? ""));
+			AddBadgeView(provider, label, string.IsNullOrEmpty(hexColor) ? Color.Gray : Color.ParseColor(hexColor));
 		}
 	}
 }
