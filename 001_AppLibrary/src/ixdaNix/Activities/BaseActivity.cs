@@ -408,7 +408,7 @@ namespace ixdaNix.Activities
 
             var resultForward = await AppLibrary.Service.DrawingService.Current.GetDrawing(message.LinkedId, false);
 
-            // When the download fails the spinner is left running and no screen opens.
+            // When the download fails the spinner is stopped and no screen opens.
             if (resultForward.Success)
             {
                 LocationModel.Current.Drawing = new Drawing
@@ -422,6 +422,10 @@ namespace ixdaNix.Activities
                 intent.PutBoolean("forViewing", true);
                 StopSpinner();
                 StartNewActivity(typeof(DrawingActivity), intent, cancelAnimation: false);
+            }
+            else
+            {
+                StopSpinner();
             }
         }
 
@@ -481,6 +485,7 @@ namespace ixdaNix.Activities
                 }
                 else
                 {
+                    StopSpinner();
                     ShowAlert(GeneralTexts.TextInfo, PushMessageController.TextNoAccess);
                 }
             });
@@ -879,13 +884,13 @@ namespace ixdaNix.Activities
 
             edittxtNewPassword.Hint = GeneralTexts.TextNewPassword;
             edittxtNewPassword.SetHintTextColor(Resources.GetColor(Resource.Color.dark_gray));
-            edittxtNewPassword.InputType = InputTypes.TextVariationPassword;
+            edittxtNewPassword.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
 
             editTexts.Add(edittxtNewPassword);
 
             edittxtRepeatNewPassword.Hint = GeneralTexts.TextRepeatPassword;
             edittxtRepeatNewPassword.SetHintTextColor(Resources.GetColor(Resource.Color.dark_gray));
-            edittxtRepeatNewPassword.InputType = InputTypes.TextVariationPassword;
+            edittxtRepeatNewPassword.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
 
             editTexts.Add(edittxtRepeatNewPassword);
 
@@ -1225,6 +1230,11 @@ namespace ixdaNix.Activities
         /// </summary>
         public void Notification_DownloadComplete(string path)
         {
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
             File documentFile = new File(path);
             documentFile.SetReadable(true);
 
@@ -1234,7 +1244,15 @@ namespace ixdaNix.Activities
             _pdfIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
             _pdfIntent.AddFlags(ActivityFlags.NoHistory);
             StopSpinner();
-            StartActivity(_pdfIntent);
+
+            try
+            {
+                StartActivity(_pdfIntent);
+            }
+            catch (ActivityNotFoundException)
+            {
+                ShowAlert(GeneralTexts.TextInfo, GeneralTexts.TextNoApp);
+            }
         }
 
         private void Notification_OpenExcelSheet(PushMessageData message)
@@ -1323,6 +1341,11 @@ namespace ixdaNix.Activities
 
         public void Notification_DownloadDocumentComplete(string path)
         {
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
             File documentFile = new File(path);
             documentFile.SetReadable(true);
 
@@ -1337,11 +1360,16 @@ namespace ixdaNix.Activities
         }
 
         /// <summary>
-        /// Unlike the other completion handlers, starting the viewer is guarded, because a type
+        /// Unlike the document completion handler, starting the viewer is guarded, because a type
         /// known to MimeTypeMap may still have no handler installed.
         /// </summary>
         public void Notification_DownloadUnsupportedFileComplete(string path)
         {
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
             File documentFile = new File(path);
             documentFile.SetReadable(true);
 
