@@ -81,7 +81,7 @@ namespace ixdaNix.Activities.Cameras
 
         protected override void OnDestroy ()
         {
-            _cameraSource.Release();
+            _cameraSource?.Release();
             base.OnDestroy ();
         }
 
@@ -95,7 +95,7 @@ namespace ixdaNix.Activities.Cameras
             {
                 // If starting fails, the source is released and the field set to null, so the
                 // camera is not started again.
-                _cameraSource.Release();
+                _cameraSource?.Release();
                 _cameraSource = null;
             }
         }
