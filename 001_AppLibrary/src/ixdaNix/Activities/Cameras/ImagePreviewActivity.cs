@@ -107,7 +107,7 @@ namespace ixdaNix.Activities.Cameras
 						// Rotation back as 0, so the turn is never applied twice.
 						matrix.PreRotate ((float)img.Rotation);
 
-						using (Bitmap rotatedImg = Bitmap.CreateBitmap (image, 0, 0, image.Width, image.Height, matrix, true))
+						Bitmap rotatedImg = Bitmap.CreateBitmap (image, 0, 0, image.Width, image.Height, matrix, true);
 						{
 							RunOnUiThread (() => 
 							{
