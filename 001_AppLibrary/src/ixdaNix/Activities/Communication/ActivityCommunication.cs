@@ -80,9 +80,11 @@ namespace ixdaNix.Activities.Communication
             if (_callbackMessage != null) 
             {
                 // A cancelled or empty result is passed on as null so the page's file input is
-                // released. The camera intent writes to ExtraOutput, so data is often null for a
-                // photo and ends up as null here.
-                Android.Net.Uri[] result = (data == null || resultCode != Result.Ok) ? null : new Android.Net.Uri[] { data.Data };
+                // released. The camera intent writes to ExtraOutput and often returns no data, so a
+                // photo is taken from that file instead.
+                Android.Net.Uri[] result = resultCode != Result.Ok ? null
+                    : requestCode == Request_CaptureImage ? new Android.Net.Uri[] { Android.Net.Uri.FromFile(new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory, "Pic.jpg")) }
+                    : data == null ? null : new Android.Net.Uri[] { data.Data };
                 if (result != null)
                 {
                     _callbackMessage.OnReceiveValue(result);
