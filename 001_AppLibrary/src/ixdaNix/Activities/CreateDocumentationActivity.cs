@@ -110,7 +110,10 @@ namespace ixdaNix.Activities
             _recyclerView.SetAdapter(adapter);
             // Index 2 is passed here and below; each group counts its child row, so it looks like
             // the second group's position.
-            adapter.ExpandParent(2);
+            if (DocumentationModel.Current.IsOld || AppLibrary.DrawingOverviewModel.Current.CreateFromDrawing)
+            {
+                adapter.ExpandParent(2);
+            }
 
             if (!DocumentationModel.Current.IsOld && !AppLibrary.DrawingOverviewModel.Current.CreateFromDrawing)
             {
