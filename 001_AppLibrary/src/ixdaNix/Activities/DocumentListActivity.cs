@@ -305,6 +305,7 @@ namespace ixdaNix.Activities
                 }
                 else
                 {
+                    StopSpinner();
                     ShowAlert(GeneralTexts.TextInfo, GeneralTexts.TextNoApp);
                 }
             }
@@ -314,7 +315,7 @@ namespace ixdaNix.Activities
         {
             Document doc = DocumentModel.Current.CurrentDocument;
             // Only ".doc" and ".docx" are handled. Any other extension with Type Word opens
-            // nothing and leaves the spinner running.
+            // nothing and stops the spinner.
             if (doc.Extension.Equals(".doc", StringComparison.InvariantCultureIgnoreCase))
             {
                 
@@ -329,6 +330,7 @@ namespace ixdaNix.Activities
                 }
                 else
                 {
+                    StopSpinner();
                     ShowAlert(GeneralTexts.TextInfo, GeneralTexts.TextNoApp);
                 }
 
@@ -347,15 +349,26 @@ namespace ixdaNix.Activities
                 }
                 else
                 {
+                    StopSpinner();
                     ShowAlert(GeneralTexts.TextInfo, GeneralTexts.TextNoApp);
                 }
+            }
+            else
+            {
+                StopSpinner();
             }
         }
 
         public void DownloadDocumentComplete(string path)
         {
-            // There is no empty-path check, unlike DownloadComplete. A failed download would reach
-            // Java.IO.File with the failure value.
+            // An empty path means the download failed. The spinner is stopped and nothing is
+            // opened.
+            if (String.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
+
             var file = new Java.IO.File(path);
             file.SetReadable(true);
 
@@ -389,14 +402,19 @@ namespace ixdaNix.Activities
 
         public void DownloadUnsupportedFileComplete(string path)
         {
+            if (String.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
+
             var file = new Java.IO.File(path);
             file.SetReadable(true);
 
             var fileUri = FileProvider.GetUriForFile(this, "dk.melrotia.branovik.fileprovider", file);
             _unsupportedIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
-            // SetFlags replaces all flags, including the GrantReadUriPermission just added. Only
-            // NewTask remains when the viewer starts.
-            _unsupportedIntent.SetFlags(ActivityFlags.NewTask);
+            // NewTask is added alongside the read permission so the viewer starts in its own task.
+            _unsupportedIntent.AddFlags(ActivityFlags.NewTask);
             _unsupportedIntent.SetDataAndType(fileUri, _unsupportedMimeType);
 
             StopSpinner();

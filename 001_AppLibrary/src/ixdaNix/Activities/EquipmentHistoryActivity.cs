@@ -156,6 +156,11 @@ namespace ixdaNix.Activities
         /// </summary>
         public void DownloadComplete(string path)
         {
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                StopSpinner();
+                return;
+            }
             File _file = new File(path);
             _file.SetReadable(true);
             // The file is shared through the app's FileProvider authority, and the read grant lets

@@ -283,6 +283,11 @@ namespace ixdaNix.Activities
 
         private void DownloadComplete(string filePath)
         {
+            if (string.IsNullOrWhiteSpace(filePath))
+            {
+                StopSpinner();
+                return;
+            }
             var intent = new Intent(Intent.ActionView);
             var file = new Java.IO.File(filePath);
             // The file is exposed through a FileProvider content URI with read permission granted,
