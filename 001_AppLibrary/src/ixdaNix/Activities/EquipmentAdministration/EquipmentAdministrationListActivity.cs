@@ -531,8 +531,8 @@ namespace ixdaNix.Activities.EquipmentAdministration
             }
         }
         // This must not run before Initialize or Reload has succeeded, because _animatedButtons is
-        // only set by ReloadCreationButtons. Tapping the options button before then would
-        // dereference a null list.
+        // only set by ReloadCreationButtons. Tapping the options button before then does
+        // nothing, because ToggleCreationOptions returns while the list is null.
         private void Animate(int animateUp, float alpha)
         {
             for (int i = 0; i < _animatedButtons.Count; i++)
@@ -551,6 +551,10 @@ namespace ixdaNix.Activities.EquipmentAdministration
 
         private void ToggleCreationOptions()
         {
+            if (_animatedButtons == null)
+            {
+                return;
+            }
             _extraOptionsOpen = !_extraOptionsOpen;
             if (_extraOptionsOpen == true)
             {
