@@ -197,7 +197,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
             catch (System.Exception)
             {
                 //Camera failed to start
-                _cameraSource.Release();
+                _cameraSource?.Release();
                 _cameraSource = null;
             }
         }
@@ -210,7 +210,8 @@ namespace ixdaNix.Activities.EquipmentAdministration
             if (items != null && items.Size() > 0)
             {
                 Barcode barcode = items.ValueAt(0).JavaCast<Barcode>();
-                Search(barcode.DisplayValue);
+                string code = barcode.DisplayValue;
+                RunOnUiThread(() => Search(code));
             }
         }
 
