@@ -88,9 +88,9 @@ namespace ixdaNix.Activities.EquipmentAdministration
             IMenuItem cameraMenuItem = menu.GetItem(1);
             Android.Nfc.NfcAdapter adapter = Android.Nfc.NfcAdapter.GetDefaultAdapter(this);
             var nfcEnabled = adapter != null && adapter.IsEnabled;
-            // The camera item is shown only while NFC is present and enabled; the NFC item itself
+            // The NFC item is shown only while NFC is present and enabled; the camera item itself
             // is never hidden here.
-            cameraMenuItem.SetVisible(nfcEnabled);
+            nfcMenuItem.SetVisible(nfcEnabled);
             return true;
         }
 
