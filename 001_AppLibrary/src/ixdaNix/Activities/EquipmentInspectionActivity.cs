@@ -55,6 +55,7 @@ namespace ixdaNix.Activities
         EquipmentAdministrationCreationViewModel _viewModel;
         string _title;
         bool _loaded;
+        bool _childOpened;
 
         protected async override void OnCreate(Bundle savedInstanceState)
         {
@@ -176,9 +177,9 @@ namespace ixdaNix.Activities
 
         protected override void OnResume()
         {
-            // A second resume means the user came back from a child screen. The screen closes
+            // A resume after a child screen was opened means the user came back from it. The screen closes
             // instead of showing stale buttons, so any action here returns to the previous screen.
-            if (_loaded)
+            if (_loaded && _childOpened)
             {
                 Finish();
             }
@@ -285,6 +286,7 @@ namespace ixdaNix.Activities
                     StartSpinner();
                     Bundle bundletemp = new Bundle();
                     bundletemp.PutString("title", _title);
+                    _childOpened = true;
                     StartNewActivity(typeof(EquipmentHistoryActivity), bundletemp);
                     StopSpinner();
                     break;
@@ -293,6 +295,7 @@ namespace ixdaNix.Activities
                     break;
                 case EquipmentEvent.Delete:
                     StartSpinner();
+                    _childOpened = true;
                     StartNewActivityForResult(typeof(DeleteEquipmentActivity), REQUEST_DELETE);
                     StopSpinner();
                     break;
@@ -315,6 +318,7 @@ namespace ixdaNix.Activities
                 bundle.PutString("currentEquipment", currentEquipment);
                 bundle.PutString("Title", TextManager.Current.Get("App.General", "Edit"));
 
+                _childOpened = true;
                 StartNewActivity(typeof(EquipmentAdministration.EquipmentAdministrationCreationActivity), bundle);
             }
             else
@@ -328,8 +332,8 @@ namespace ixdaNix.Activities
         /// <summary>
         /// Picks the scheme that is due soonest. Each linked inspection is due at LastInspected
         /// plus InspectionFrequency months; for example, Jan 10 plus 6 gives Jul 10, which is
-        /// chosen over a Sep 1 due date. Any error, such as a null LastInspected, is only logged
-        /// and gives 0.
+        /// chosen over a Sep 1 due date. A null LastInspected counts as due first. Any error is
+        /// only logged and gives 0.
         /// </summary>
         int GetSchemeIdToAnswer(Equipment equipment)
         {
@@ -341,20 +345,20 @@ namespace ixdaNix.Activities
                 {
                     foreach (var equipmentInspection in equipment.EquipmentInspections)
                     {
-                        tuples.Add((equipmentInspection.LastInspected.Value.AddMonths(equipmentInspection.InspectionFrequency), equipmentInspection.InspectionSchemeId));
+                        tuples.Add((equipmentInspection.LastInspected?.AddMonths(equipmentInspection.InspectionFrequency), equipmentInspection.InspectionSchemeId));
                     }
                 }
 
                 // When the equipment has a scheme of its own and no linked inspections, it
                 // competes using its plain LastInspected date.
-                if (equipment.InspectionSchemeId > 0 && !equipment.EquipmentInspections.Any())
+                if (equipment.InspectionSchemeId > 0 && (equipment.EquipmentInspections == null || !equipment.EquipmentInspections.Any()))
                 {
                     tuples.Add((equipment.LastInspected, equipment.InspectionSchemeId));
                 }
 
                 if (tuples.Count > 0)
                 {
-                    schemeId = tuples.OrderBy(i => i.Item1.Value).First().Item2;
+                    schemeId = tuples.OrderBy(i => i.Item1 ?? DateTime.MinValue).First().Item2;
                 }
             }
             catch (Exception e)
@@ -390,7 +394,7 @@ namespace ixdaNix.Activities
 
                 SchemeModel.Current.SetScheme(schemeToAnswer);
                 QuestionResponseViewModel.Current.PrepareForLogEntryWithInspection(_currentEquipment.Name, _currentEquipment.Id);
-                QuestionResponseViewModel.Current.EquipmentInspectionToUpdate = _currentEquipment.EquipmentInspections.FirstOrDefault(x => x.InspectionSchemeId == schemeToAnswer.Id);
+                QuestionResponseViewModel.Current.EquipmentInspectionToUpdate = _currentEquipment.EquipmentInspections?.FirstOrDefault(x => x.InspectionSchemeId == schemeToAnswer.Id);
                 QuestionResponseViewModel.Current.EquipmentInspectionTask = InspectionViewModel.Current.CurrentTask;
                 var equipmentStorage = await ProductManager.Current.GetEquipmentStorage(_currentEquipment.StorageId);
                 QuestionResponseViewModel.Current.StorageProjectId = equipmentStorage?.ProjectId ?? 0;
@@ -408,6 +412,7 @@ namespace ixdaNix.Activities
                     QuestionResponseViewModel.Current.InInspectionMode = true;
                     await QuestionResponseViewModel.Current.Begin();
 
+                    _childOpened = true;
                     StartNewActivityForResult(typeof(CreateEditSchemeActivity), REQUEST_INSPECT);
                 }
                 else
@@ -415,6 +420,7 @@ namespace ixdaNix.Activities
                     QuestionResponseViewModel.Current.InInspectionMode = true;
                     await QuestionResponseViewModel.Current.Begin();
 
+                    _childOpened = true;
                     StartNewActivityForResult(typeof(CreateEditSchemeActivity), REQUEST_INSPECT);
                 }
 
@@ -430,6 +436,7 @@ namespace ixdaNix.Activities
         void OnSkip()
         {
             StartSpinner();
+            _childOpened = true;
             StartActivityForResult(typeof(CreateEquipmentRemarkActivity), REQUEST_SKIP);
             StopSpinner();
         }
