@@ -62,9 +62,6 @@ namespace ixdaNix.Activities
                     projectLoginIntent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
                     StartActivity(projectLoginIntent);
                     StartNewActivity(typeof(ProjectActivity));
-                    // ProjectActivity is started twice here, so two project screens sit on the
-                    // stack above the login screen.
-                    StartNewActivity(typeof(ProjectActivity));
                     break;
                 case UrlSchemeHandler.ActionType.OpenTask:
                     StartNewActivity(typeof(TaskViewActivity));
