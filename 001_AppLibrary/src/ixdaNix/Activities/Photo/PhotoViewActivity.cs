@@ -63,15 +63,22 @@ namespace ixdaNix.Activities.Photo
 
                 // With a URL the image is downloaded and decoded here; without one the bitmap
                 // already held by the task view model is shown.
-                using (var webClient = new System.Net.WebClient())
+                try
                 {
-                    var imageBytes = await webClient.DownloadDataTaskAsync(new System.Uri(Intent.GetStringExtra(IMAGE_URL_KEY)));
-                    // An empty or null download leaves the bitmap null, so the view shows nothing
-                    // rather than failing to decode.
-                    if (imageBytes != null && imageBytes.Length > 0)
+                    using (var webClient = new System.Net.WebClient())
                     {
-                        imageBitmap = await BitmapFactory.DecodeByteArrayAsync(imageBytes, 0, imageBytes.Length);
+                        var imageBytes = await webClient.DownloadDataTaskAsync(new System.Uri(Intent.GetStringExtra(IMAGE_URL_KEY)));
+                        // An empty or null download leaves the bitmap null, so the view shows nothing
+                        // rather than failing to decode.
+                        if (imageBytes != null && imageBytes.Length > 0)
+                        {
+                            imageBitmap = await BitmapFactory.DecodeByteArrayAsync(imageBytes, 0, imageBytes.Length);
+                        }
                     }
+                }
+                catch (System.Exception)
+                {
+                    // A failed download leaves the bitmap null, so the view shows nothing.
                 }
 
                 pv.SetImageBitmap(imageBitmap);
