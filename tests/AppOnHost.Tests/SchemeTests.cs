@@ -187,7 +187,7 @@ namespace AppOnHost.Tests
             OpenSchemes("Kvalitetssikring");
             System.Func<int> withDefaults = () => ServerHeaders(1).Count(h => h["Questions"].Any(r => (int)r["QuestionId"] == 104 && (string)r["Value"] == "10"));
             int before = withDefaults();
-            Run("menu action_default");
+            Run("menu action_default", "dialog Yes");
             // The responses tab opens, and the upload is offered.
             Assert.Contains("[1] \"Responses", Run("show"));
             Assert.Contains("dialog AlertDialog", Run("show"));

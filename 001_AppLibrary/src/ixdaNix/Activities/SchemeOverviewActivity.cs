@@ -117,7 +117,7 @@ namespace ixdaNix.Activities
                     break;
 
                 case Resource.Id.action_default:
-                    AnswerAllSchemes(item);
+                    AnswerAllSchemesClicked(item);
                     break;
 
                 case Resource.Id.action_reload:
@@ -133,7 +133,10 @@ namespace ixdaNix.Activities
             StartSpinner();
             await SchemeModel.Current.Load(true, true);
             _adapter.mSchemeListFragment?.LoadSchemes();
-            await _adapter.mOngoingFragment?.LoadSchemeResponses();
+            if (_adapter.mOngoingFragment != null)
+            {
+                await _adapter.mOngoingFragment.LoadSchemeResponses();
+            }
             StopSpinner();
         }
 
@@ -264,6 +267,21 @@ namespace ixdaNix.Activities
 
                     return mOngoingFragment;
                 }
+            }
+
+            public override Object InstantiateItem(ViewGroup container, int position)
+            {
+                var fragment = base.InstantiateItem(container, position);
+                if (position == 0)
+                {
+                    mSchemeListFragment = fragment as SchemeListFragment;
+                }
+                else
+                {
+                    mOngoingFragment = fragment as OngoingSchemeResponseFragment;
+                }
+
+                return fragment;
             }
 
             /// <summary>
