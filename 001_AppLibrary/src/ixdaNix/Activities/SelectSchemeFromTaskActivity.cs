@@ -267,7 +267,12 @@ namespace ixdaNix.Activities
         {
             // mCommentModel is never null here, because the draft button is made visible only on
             // the editing path in Initialize.
-            await mCommentModel.SaveLocally("", true);
+            TaskSaveResult result = await mCommentModel.SaveLocally("", true);
+            if (result == TaskSaveResult.Error)
+            {
+                SetResult(Result.Canceled);
+                return;
+            }
             SetResult(Result.Ok);
             Finish();
         }
@@ -297,9 +302,9 @@ namespace ixdaNix.Activities
 
         public override void OnBackPressed()
         {
-            // This checks TaskModel.Current even when a comment model is being edited, so the
-            // confirm prompt depends on the current task's answers.
-            if (TaskModel.Current.AnsweredSchemesForStatus.Count > 0)
+            // This checks the model being edited, falling back to TaskModel.Current until it is
+            // loaded, so the confirm prompt depends on that model's answers.
+            if ((mModel ?? TaskModel.Current).AnsweredSchemesForStatus.Count > 0)
             {
                 ShowConfirm(GeneralTexts.TextInfo, TaskModel.Current.TextAlertDeleteSchemeResponses, GeneralTexts.TextDelete, GeneralTexts.TextCancel, (a, b) => { DeleteAndGoBack(); });
             }
