@@ -126,8 +126,8 @@ namespace ixdaNix.Activities
                         
                         var equipmentAndInspections = new EquipmentAndInspections();
                         equipmentAndInspections = await InspectionViewModel.Current.GetEquipmentAndInspections(task.Id);
-                        // An empty or null result leaves EquipmentLists as it was, so the next
-                        // screen may show the previous task's equipment.
+                        // An empty or null result clears EquipmentLists, so the next screen shows
+                        // no equipment.
                         if (equipmentAndInspections != null && equipmentAndInspections.Equipment.Count > 0)
                         {
                             var equipmentList = new EquipmentList { Equipment = new List<Equipment>() };
@@ -146,7 +146,11 @@ namespace ixdaNix.Activities
                             // The stored list wraps the original Equipment collection, whose items
                             // were changed in place above, so they already hold their inspections.
                             InspectionViewModel.Current.EquipmentLists =
-                                new List<EquipmentList> { new EquipmentList { Equipment = equipmentAndInspections.Equipment } };
+                                new List<EquipmentList> { new EquipmentList { Id = InspectionViewModel.Current.CurrentTask.EquipmentListId, Equipment = equipmentAndInspections.Equipment } };
+                        }
+                        else
+                        {
+                            InspectionViewModel.Current.EquipmentLists = new List<EquipmentList>();
                         }
 			    
                         var storage = ProductManager.Current.GetStorageEqTaskEvent(task.Id);
@@ -251,8 +255,8 @@ namespace ixdaNix.Activities
 
 		public void DownloadComplete(string path)
 		{
-			// An empty path means the download failed; the spinner is then left running and
-			// nothing opens.
+			// An empty path means the download failed; the spinner is then stopped and nothing
+			// opens.
 			if (!string.IsNullOrWhiteSpace(path))
 			{
 				var file = new Java.IO.File(path);
@@ -266,6 +270,10 @@ namespace ixdaNix.Activities
 
 				StopSpinner();
 				StartActivity(mPdfIntent);
+			}
+			else
+			{
+				StopSpinner();
 			}
 		}
     }
