@@ -105,8 +105,8 @@ namespace ixdaNix.Activities.Tasks
         }
 
         /// <summary>
-        /// Reloads the view model and rebuilds all markers off the UI thread; map calls are posted
-        /// back with RunOnUiThread.
+        /// Reloads the view model and rebuilds all markers off the UI thread; map calls and marker
+        /// collection updates are posted back with RunOnUiThread.
         /// </summary>
         public async void OnUpdate()
         {
@@ -126,10 +126,11 @@ namespace ixdaNix.Activities.Tasks
                     RunOnUiThread(() =>
                     {
                         _map.Clear();
+                        _markers = new Dictionary<int, MinimalTaskData>();
+                        _markerOptions = new List<MarkerOptions>();
                     });
 
-                    _markers = new Dictionary<int, MinimalTaskData>();
-                    _markerOptions = new List<MarkerOptions>();
+                    var markers = new Dictionary<int, MinimalTaskData>();
 
                     List<int> addedTasks = new List<int>();
                     // Ids start at 1 and grow only when a marker is added, so every snippet is a
@@ -149,13 +150,20 @@ namespace ixdaNix.Activities.Tasks
                             // addedTasks also stops the GPS pass below from adding it again.
                             if (!addedTasks.Contains(t.MinimalTaskData.Id))
                             {
+                                bool isNew = !markers.Any(x => x.Value.Id == t.MinimalTaskData.Id);
+                                int id = markerId;
+                                var data = t.MinimalTaskData;
                                 RunOnUiThread(() => {
                                     _map.AddMarker(markerOp1);
+                                    if (isNew)
+                                    {
+                                        _markerOptions.Add(markerOp1);
+                                        _markers.Add(id, data);
+                                    }
                                 });
-                                if (!_markers.Any(x => x.Value.Id == t.MinimalTaskData.Id))
+                                if (isNew)
                                 {
-                                    _markerOptions.Add(markerOp1);
-                                    _markers.Add(markerId, t.MinimalTaskData);
+                                    markers.Add(id, data);
                                     addedTasks.Add(t.MinimalTaskData.Id);
                                 }
                                 markerId++;
@@ -175,13 +183,19 @@ namespace ixdaNix.Activities.Tasks
                         markerOp1.SetSnippet(markerId.ToString());
                         if (!addedTasks.Contains(task.Id))
                         {
+                            bool isNew = !markers.Any(x => x.Value.Id == task.Id);
+                            int id = markerId;
                             RunOnUiThread(() => {
                                 _map.AddMarker(markerOp1);
+                                if (isNew)
+                                {
+                                    _markerOptions.Add(markerOp1);
+                                    _markers.Add(id, task);
+                                }
                             });
-                            if (!_markers.Any(x => x.Value.Id == task.Id))
+                            if (isNew)
                             {
-                                _markerOptions.Add(markerOp1);
-                                _markers.Add(markerId, task);
+                                markers.Add(id, task);
                                 addedTasks.Add(task.Id);
                             }
                             markerId++;
@@ -386,8 +400,12 @@ namespace ixdaNix.Activities.Tasks
                             // changed in the loop above, so equipmentList itself is not used.
                             InspectionViewModel.Current.EquipmentLists = new System.Collections.Generic.List<EquipmentList>
                             {
-                                new EquipmentList { Equipment = equipmentAndInspections.Equipment }
+                                new EquipmentList { Id = InspectionViewModel.Current.CurrentTask.EquipmentListId, Equipment = equipmentAndInspections.Equipment }
                             };
+                        }
+                        else
+                        {
+                            InspectionViewModel.Current.EquipmentLists = new System.Collections.Generic.List<EquipmentList>();
                         }
 
                         StorageEqTaskEvent storageEvent = AppLibrary.Database.ProductManager.Current.GetStorageEqTaskEvent(task.Id);
@@ -522,7 +540,7 @@ namespace ixdaNix.Activities.Tasks
         public void DownloadComplete(string path)
         {
             // An empty path means the download gave no file: no viewer opens and the spinner is
-            // left running.
+            // stopped.
             if (!string.IsNullOrWhiteSpace(path))
             {
                 Java.IO.File file = new Java.IO.File(path);
@@ -535,6 +553,10 @@ namespace ixdaNix.Activities.Tasks
                 mPdfIntent.AddFlags(Android.Content.ActivityFlags.NoHistory);
                 StopSpinner();
                 StartActivity(mPdfIntent);
+            }
+            else
+            {
+                StopSpinner();
             }
         }
     }
