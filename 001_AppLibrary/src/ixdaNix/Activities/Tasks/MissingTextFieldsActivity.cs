@@ -156,6 +156,8 @@ namespace ixdaNix.Activities.Tasks
 
         private async void SaveButton_Click(object sender, EventArgs e)
         {
+            if (_fieldViews == null) return;
+
             StartSpinner();
             
             // Answers are passed to Save in the same order as MissingFields.
