@@ -214,6 +214,7 @@ namespace ixdaNix.Adapters
                 if (string.IsNullOrWhiteSpace(description))
                 {
                     viewHolder.AlertText.Visibility = ViewStates.Gone;
+                    viewHolder.AlertTextBack.Visibility = ViewStates.Gone;
                 }
                 else
                 {
@@ -316,7 +317,7 @@ namespace ixdaNix.Adapters
             {
                 var fieldAndValue = labelValues[i];
                 var label = fieldAndValue.Item1;
-                var value = fieldAndValue.Item2;
+                var value = fieldAndValue.Item2 ?? "";
 
                 if (i == 0)
                 {
@@ -332,8 +333,8 @@ namespace ixdaNix.Adapters
                 spanText.SetSpan(new Android.Text.Style.StyleSpan(Android.Graphics.TypefaceStyle.Bold), position, position + label.Length, Android.Text.SpanTypes.ExclusiveExclusive);
                 position += label.Length;
 
-                // A null value throws here on value.Length, after having been concatenated as
-                // empty in the first pass.
+                // A null value counts as empty here, as it was concatenated as empty in the
+                // first pass.
                 spanText.SetSpan(new Android.Text.Style.ForegroundColorSpan(Android.Graphics.Color.Gray), position, position + value.Length, Android.Text.SpanTypes.ExclusiveExclusive);
                 spanText.SetSpan(new Android.Text.Style.RelativeSizeSpan(0.8f), position, position + value.Length, Android.Text.SpanTypes.ExclusiveExclusive);
                 spanText.SetSpan(new Android.Text.Style.StyleSpan(Android.Graphics.TypefaceStyle.Normal), position, position + value.Length, Android.Text.SpanTypes.ExclusiveExclusive);
