@@ -133,8 +133,8 @@ namespace ixdaNix.Adapters
         }
 
         /// <summary>
-        /// Badges are only touched when BadgeData is present; otherwise the holder keeps whatever
-        /// badge state it had from its last binding.
+        /// Badges are filled in when BadgeData is present; otherwise both badge containers are
+        /// hidden.
         /// </summary>
         private void SetProjectBadges(ProjectItemViewHolder viewHolder, Project project)
         {
@@ -227,6 +227,12 @@ namespace ixdaNix.Adapters
                 viewHolder.FillerView.Visibility = (string.IsNullOrEmpty(project.Description) &&
                     viewHolder.Container_First_Badges.Visibility == ViewStates.Gone &&
                     viewHolder.Container_Second_Badges.Visibility == ViewStates.Gone) ? ViewStates.Gone : ViewStates.Visible;
+            }
+            else
+            {
+                viewHolder.Container_First_Badges.Visibility = ViewStates.Gone;
+                viewHolder.Container_Second_Badges.Visibility = ViewStates.Gone;
+                viewHolder.FillerView.Visibility = string.IsNullOrEmpty(project?.Description) ? ViewStates.Gone : ViewStates.Visible;
             }
         }
 
