@@ -24,6 +24,7 @@ namespace ixdaNix
 		List<BubbleContentItem> items;
 
 		public TaskType taskType;
+		public bool isObserverList;
 
 		public BubbleItemAdapter(Context context, List<BubbleContentItem> data, CreateTaskView taskView)
 		{
@@ -108,11 +109,12 @@ namespace ixdaNix
 			}
 			else
 			{
-				if (ResponsibleViewModel.Current.SelectedType == ResponsibleType.Observer)
+				// The tapped chip is taken from this adapter's own list. RemoveById edits the list of
+				// the selected type, so this list's type is selected first.
+				data = this.items[(int)((View)sender).Tag];
+				ResponsibleViewModel.Current.SelectType(isObserverList ? ResponsibleViewModel.OBSERVER_INDEX : -1);
+				if (isObserverList)
 				{
-					// Observer and assignee chips both index the list of whichever type is
-					// currently selected, so that list must match the chips on screen.
-					data = ResponsibleViewModel.Current.ObserverNames[(int)((View)sender).Tag];
 					ResponsibleViewModel.Current.RemoveById(data.Id, data.TypeId);
 					this.items = ResponsibleViewModel.Current.ObserverNames;
 					NotifyDataSetChanged();
@@ -121,7 +123,6 @@ namespace ixdaNix
 				}
 				else
 				{
-					data = ResponsibleViewModel.Current.ResponsibleNames[(int)((View)sender).Tag];
 					ResponsibleViewModel.Current.RemoveById(data.Id, data.TypeId);
 					this.items = ResponsibleViewModel.Current.ResponsibleNames;
 					NotifyDataSetChanged();
