@@ -61,6 +61,7 @@ namespace ixdaNix
         ScaleListener _scaleListener;
         protected DateTime _startTime;
         bool _hasLoaded = false;
+        bool _restartCamera;
 
         public View ShutterView
         {
@@ -122,7 +123,7 @@ namespace ixdaNix
                 _cameraView.Facing = FacingBack;
                 _cameraView.Start();
             }
-            else if (!ActivityCompat.ShouldShowRequestPermissionRationale(this, Android.Manifest.Permission.Camera))
+            else
             {
                 ActivityCompat.RequestPermissions(this, new[] { Android.Manifest.Permission.Camera }, 1);
             }
@@ -190,6 +191,14 @@ namespace ixdaNix
 
             _orientationListener?.Enable();
 
+            // Only a camera that OnPause closed is opened again; it is first opened once the
+            // permission is there.
+            if (_restartCamera)
+            {
+                _restartCamera = false;
+                _cameraView.Start();
+            }
+
             // Handlers are attached here and detached in OnPause, so taps during pause do nothing
             // and resuming never adds a handler twice.
             _btnTakePicture.Click += BtnTakePicture_Click;
@@ -203,6 +212,9 @@ namespace ixdaNix
             base.OnPause();
 
             _orientationListener?.Disable();
+
+            _restartCamera = _cameraView.IsCameraOpened;
+            _cameraView.Stop();
 
             _btnTakePicture.Click -= BtnTakePicture_Click;
             _btnFlash.OnToggled -= BtnFlash_OnToggled;
@@ -491,10 +503,19 @@ namespace ixdaNix
                     // Cleared first so a failed upload is not mistaken for the previous shot's
                     // result.
                     result = null;
-                    await System.Threading.Tasks.Task.Run(() =>
+                    try
                     {
-                        result = Helper.Current.DocumentationMediaCreate(image);
-                    });
+                        await System.Threading.Tasks.Task.Run(() =>
+                        {
+                            result = Helper.Current.DocumentationMediaCreate(image);
+                        });
+                    }
+                    catch (Exception)
+                    {
+                        result = null;
+                    }
+                    if (result?.Data == null)
+                        return;
                     // Assumes the media create call returns the new media id in Data.
                     image.Id = (int)result.Data;
                     // Content is dropped once the server record exists; the queued processing
