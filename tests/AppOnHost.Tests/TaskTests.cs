@@ -285,6 +285,17 @@ namespace AppOnHost.Tests
             var lines = JObject.Parse((string)ServerTask("Rør til opgang D")["TaskTextFieldValues"].Single(x => (int)x["TaskMultiFieldId"] == 901)["Value"]);
             Assert.Equal("Rør 22 mm", (string)lines["Orders"][0]["Text"]);
             Assert.Equal(80m, (decimal)lines["Total"]);
+            // An order saved on the device shows its own lines when it is reopened, and sends them.
+            AppOnHost.Run("item list " + Row("Ordrer"), "dialog Create");
+            AppOnHost.Run("type editPlacement Opgang E", "click btnDone", "type create_task_text_one Rør til opgang E", "click \"Add agreement line\"",
+                "type editTaskName Fittings", "type editTaskAmount 3", "type editTaskPrice 5", "dialog OK", "click btnSave", "dialog \"Save locally\"");
+            AppOnHost.Run("item list " + Row("Ordrer"), "dialog \"Local tasks\"");
+            AppOnHost.Run("item list_content " + Row("Rør til opgang E", "list_content"));
+            Assert.Contains("Fittings 3 pcs.", AppOnHost.Run("click btnDone", "show"));
+            AppOnHost.Run("click btnSave", "dialog \"Save on server\"");
+            lines = JObject.Parse((string)ServerTask("Rør til opgang E")["TaskTextFieldValues"].Single(x => (int)x["TaskMultiFieldId"] == 901)["Value"]);
+            Assert.Equal("Fittings", (string)lines["Orders"].Single()["Text"]);
+            AppOnHost.Run("back");
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace ixdaNix.CustomViews
 
         List<View> _taskTextFields;
 
-        bool isAnOrder => MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order;
+        bool isAnOrder => MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order;
         readonly string ENG_BUILDING_PARTS = "Building parts";
         readonly string DA_BUILDING_PARTS = "Bygningsdel";
 
@@ -133,10 +133,10 @@ namespace ixdaNix.CustomViews
             _containerTaskDeal.FindViewById<TextView>(Resource.Id.speechbubble_text).Text = _DealSpecificationText;
             _listDeals.SetLayoutManager(new LinearLayoutManager(_activity, LinearLayoutManager.Vertical, false));
             // The order-row list is reset each time the view is built, so rows from an earlier
-            // screen never carry over.
+            // screen never carry over; a task opened for editing reads its own rows back below.
             TaskModel.Current.taskDeals = new List<TaskDeal>();
 
-            if (MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order)
+            if (MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order)
             {
                 _btnAssignee.Text = TextManager.Current.Get("App.AddTask", "OrderAssignee");
             }
@@ -248,8 +248,8 @@ namespace ixdaNix.CustomViews
             _grid.Adapter = adapter;
 
             _listAssignee.SetAdapter(new BubbleItemAdapter(_activity, new List<BubbleContentItem>(), this));
-            _listObserver.SetAdapter(new BubbleItemAdapter(_activity, new List<BubbleContentItem>(), this));
-            _listDeals.SetAdapter(new BubbleItemAdapter(_activity, new List<BubbleContentItem>(), this));
+            _listObserver.SetAdapter(new BubbleItemAdapter(_activity, new List<BubbleContentItem>(), this) { isObserverList = true });
+            _listDeals.SetAdapter(new BubbleItemAdapter(_activity, new List<BubbleContentItem>(), this) { taskType = TaskType.Order });
 
             if (TaskModel.Current.ForEdit)
             {
@@ -286,7 +286,11 @@ namespace ixdaNix.CustomViews
                 _containerObserverSpeechbubble.Visibility = TaskModel.Current.ShowObservers && observers.Count() > 0 ? ViewStates.Visible : ViewStates.Gone;
                 (_listObserver.GetAdapter() as BubbleItemAdapter)?.SetData(observers);
 
-
+                // Saved order rows are read back from the order-list field's stored value.
+                var orderField = TaskModel.Current.TaskTextFields.FirstOrDefault(x => x.Type == TaskMultiFieldType.OrderList);
+                var orders = _task.TaskTextFieldValues?.FirstOrDefault(x => x.TaskMultiFieldId == orderField?.Id)?.Value;
+                if (!string.IsNullOrWhiteSpace(orders))
+                    TaskModel.Current.taskDeals = Newtonsoft.Json.JsonConvert.DeserializeObject<RootOrder>(orders).Orders.Select(o => new TaskDeal(o.Text, (decimal)o.Quantity, (decimal)o.Unit, (decimal)o.Amount)).ToList();
                 (_listDeals.GetAdapter() as BubbleItemAdapter)?.SetData(ConvertTaskDealsToBubbleContentItems());
             }
 
@@ -520,7 +524,7 @@ namespace ixdaNix.CustomViews
             ResponsibleViewModel.Current.SelectType(index);
             AlertDialog dialog = null;
             AlertDialog.Builder builder = new AlertDialog.Builder(_activity);
-            if (MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order)
+            if (MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order)
             {
                 builder.SetTitle(ResponsibleViewModel.Current.Title)
                .SetMultiChoiceItems(ResponsibleViewModel.Current.ProjectOrg.Select(x => x.Name).ToArray(), ResponsibleViewModel.Current.ProjectOrg.Select(x => x.Selected).ToArray(), (a, b) =>
@@ -864,14 +868,14 @@ namespace ixdaNix.CustomViews
             // Commas become dots before parsing with en-US, so "2,5" reads as 2.5.
             quantityField = quantityField.Replace(",", ".");
             decimal number;
-            if (!decimal.TryParse(quantityField, out number))
+            if (!decimal.TryParse(quantityField, System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("en-US"), out number))
                 number = 0.0m;
             else
                 number = System.Convert.ToDecimal(quantityField, new System.Globalization.CultureInfo("en-US"));
 
             unitField = unitField.Replace(",", ".");
             decimal price;
-            if (!decimal.TryParse(unitField, out price))
+            if (!decimal.TryParse(unitField, System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("en-US"), out price))
                 price = 0.0m;
             else
                 price = System.Convert.ToDecimal(unitField, new System.Globalization.CultureInfo("en-US"));
@@ -926,7 +930,7 @@ namespace ixdaNix.CustomViews
         /// </summary>
         private bool ShouldShowTaskDeals()
         {
-            return MenuItemModel.Current.SelectedMenuItem.ModuleType == ModuleTypeEnum.Order;
+            return MenuItemModel.Current.SelectedMenuItem?.ModuleType == ModuleTypeEnum.Order;
         }
 
         /// <summary>
