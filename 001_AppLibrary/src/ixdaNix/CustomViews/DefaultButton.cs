@@ -66,8 +66,8 @@ namespace ixdaNix.CustomViews
             int btnColor = styledAttributes.GetInt(Resource.Styleable.DefaultButton_btnColor, -1);
             color = (BtnColor)btnColor;
 
-            // Only the view's own Enabled is checked here. Btn starts enabled, so a button first
-            // set disabled shows grey while its inner button still takes clicks.
+            // Only the view's own Enabled is checked here. A button first set disabled shows grey
+            // and its inner button and arrow area are disabled to match.
             if (this.Enabled)
             {
                 SetColor();
@@ -75,6 +75,8 @@ namespace ixdaNix.CustomViews
             else
             {
                 SetColor(BtnColor.Grey);
+                this.Btn.Enabled = false;
+                this.containerRight.Enabled = false;
             }
         }
 
@@ -111,6 +113,7 @@ namespace ixdaNix.CustomViews
                 }
 
                 this.Btn.Enabled = enabled;
+                this.containerRight.Enabled = enabled;
             }
         }
 
