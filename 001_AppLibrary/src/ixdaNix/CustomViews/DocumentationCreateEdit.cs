@@ -323,8 +323,9 @@ namespace ixdaNix.CustomViews
 
 		/// <summary>
 		/// Must be forwarded by the hosting activity, because the activities are started through
-		/// the activity, not this view. Any exception inside the switch is swallowed, and the
-		/// reload after it still runs, so the counts are redrawn even after a failed import.
+		/// the activity, not this view. Any exception inside the switch stops the spinner and is
+		/// shown to the user, and the reload after it still runs, so the counts are redrawn even
+		/// after a failed import.
 		/// </summary>
 		public async void OnResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
 		{
@@ -415,7 +416,11 @@ namespace ixdaNix.CustomViews
 					data = null;
 				}
 			}
-			catch (System.Exception) { }
+			catch (System.Exception ex)
+			{
+				((BaseActivity)_context).StopSpinner();
+				Toast.MakeText(_context, ex.Message, ToastLength.Long).Show();
+			}
 
 			await ReloadDocumentationData();
 		}
