@@ -117,6 +117,7 @@ namespace ixdaNix.CustomViews
                 // model is written directly here as well.
                 LocationModel.Current.Text = _editPlacement.Text;
                 PredefinedRegistrationModel.LocationText = null;
+                _btnDone.SetEnabled(ViewModel.HasData);
             }
 
             _imgBtnBarcode.Visibility = MenuItemModel.Current.AllowBarcodeAsLocation ? ViewStates.Visible : ViewStates.Gone;
