@@ -258,7 +258,7 @@ namespace ixdaNix.CustomViews
         }
 
         /// <summary>
-        /// An empty path opens nothing and leaves the spinner running.
+        /// An empty path opens nothing and stops the spinner.
         /// </summary>
         private void DownloadComplete(string path)
         {
@@ -279,20 +279,28 @@ namespace ixdaNix.CustomViews
                 _activity.StopSpinner();
                 _activity.StartActivity(intent);
             }
+            else
+            {
+                _activity.StopSpinner();
+            }
         }
 
         private void DownloadUnsupportedFileComplete(string path)
         {
             // If file is a temp file, we need to open from FileProvider to work across apps.
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                _activity.StopSpinner();
+                return;
+            }
             var file = new Java.IO.File(path);
             Android.Net.Uri photoURI = FileProvider.GetUriForFile(this.Context, "dk.melrotia.branovik.fileprovider", file);
             _unsupportedIntent.SetDataAndType(photoURI, _unsupportedMimeType);
             _unsupportedIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
             _unsupportedIntent.AddFlags(ActivityFlags.NoHistory);
 
-            // SetFlags replaces every earlier flag, so GrantReadUriPermission and NoHistory added
-            // just above are dropped and only NewTask remains.
-            _unsupportedIntent.SetFlags(ActivityFlags.NewTask);
+            // NewTask is added alongside GrantReadUriPermission and NoHistory added just above.
+            _unsupportedIntent.AddFlags(ActivityFlags.NewTask);
             _activity.StopSpinner();
 
             try
