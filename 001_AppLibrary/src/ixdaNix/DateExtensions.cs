@@ -6,7 +6,7 @@ namespace ixdaNix
     {
         /// <summary>
         /// Unix epoch as UTC. Subtracting it from a DateTime compares ticks and ignores Kind, so
-        /// local times are off by the UTC offset.
+        /// local times are converted to UTC before subtracting.
         /// </summary>
         private static readonly System.DateTime mJan1T1970 = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 
@@ -17,7 +17,7 @@ namespace ixdaNix
 
         public static long CurrentTimeMillis(this System.DateTime date)
         {
-            return (long)(date - mJan1T1970).TotalMilliseconds;
+            return (long)((date.Kind == System.DateTimeKind.Local ? date.ToUniversalTime() : date) - mJan1T1970).TotalMilliseconds;
         }
 
         public static DateTime RoundUp(this DateTime dt, TimeSpan d)
