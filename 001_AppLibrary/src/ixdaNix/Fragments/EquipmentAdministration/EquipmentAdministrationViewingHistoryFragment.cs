@@ -124,6 +124,8 @@ namespace ixdaNix.Fragments.EquipmentAdministration
             {
                 (this.Activity as BaseActivity).StartSpinner();
 
+                try
+                {
                 await Task.Run(async () =>
                 {
                     switch (await this._viewModel.SelectLogEntry(row))
@@ -161,6 +163,15 @@ namespace ixdaNix.Fragments.EquipmentAdministration
                             break;
                     }
                 });
+                }
+                catch (Exception)
+                {
+                    (this.Activity as BaseActivity)?.ShowAlert(GeneralTexts.TextInfo, GeneralTexts.TextError);
+                }
+                finally
+                {
+                    (this.Activity as BaseActivity).StopSpinner();
+                }
             }
             else
             {
