@@ -209,12 +209,15 @@ namespace ixdaNix.Fragments.EquipmentAdministration
 					}
 					viewingCell.LeftText.Text = data.Label;
 					viewingCell.RightText.Text = data.Value;
-					// The circle is only ever turned visible here. A reused cell whose new data
-					// has no colour keeps its previous visibility and colour.
+					// The circle is shown with the row's colour, or hidden when the row has no colour.
 					if (!string.IsNullOrWhiteSpace(data.Color))
 					{
 						viewingCell.ColorCircle.Visibility = ViewStates.Visible;
 						viewingCell.ColorCircle.Background.SetColor(Android.Graphics.Color.ParseColor(data.Color));
+					}
+					else
+					{
+						viewingCell.ColorCircle.Visibility = ViewStates.Gone;
 					}
 					_infoCellContainer.AddView(viewingCell);
 				}
