@@ -278,9 +278,10 @@ namespace ixdaNix.Fragments.Schemes
                         }
 
                         // Make the answer count numbers for effective answers have different colors. (green when good, red when low on answers)
+                        desc = desc ?? string.Empty;
                         SpannableString spannable_detail_scheme = new SpannableString(desc + text_control_amount + onAMonthString);
-                        // desc is not null-checked here, so a null description throws on
-                        // desc.Length. Bold covers everything after the description.
+                        // A null description is treated as empty here. Bold covers everything
+                        // after the description.
                         spannable_detail_scheme.SetSpan(new StyleSpan(TypefaceStyle.Bold), desc.Length, desc.Length + text_control_amount.Length + onAMonthString.Length, SpanTypes.ExclusiveExclusive);
                         // Only the counts part is colored, starting after the
                         // "<TextControlAmount>: " prefix.
