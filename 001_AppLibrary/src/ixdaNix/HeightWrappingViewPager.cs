@@ -20,9 +20,11 @@ namespace ixdaNix
         {
             base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
 
-            // Throws on an empty pager, because GetChildAt(0) returns null when there are no
-            // children.
+            // An empty pager keeps the size from the first measure pass, because GetChildAt(0)
+            // returns null when there are no children.
             View firstChild = GetChildAt(0);
+            if (firstChild == null)
+                return;
             firstChild.Measure(widthMeasureSpec, heightMeasureSpec);
 
             // The second measure pass fixes the height to the first child's measured height.
