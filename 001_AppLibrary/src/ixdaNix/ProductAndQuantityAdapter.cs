@@ -18,6 +18,7 @@ namespace ixdaNix
     public class ProductAndQuantityAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
     {
         int scrollState = 0;
+        bool isBinding;
         Context context;
         LayoutInflater inflater;
         bool hasBadges;
@@ -85,7 +86,10 @@ namespace ixdaNix
                 }
                 Console.WriteLine(count);
                 viewholder.Txt_Title.Text = item.Product.Name;
+                viewholder.Txt_Quantity.Tag = item.Product.Id;
+                isBinding = true;
                 viewholder.Txt_Quantity.Text = count.ToString() ?? "";
+                isBinding = false;
                 viewholder.Img_Folder.Visibility = ViewStates.Gone;
                 viewholder.Img_Accessory.Visibility = ViewStates.Gone;
                 viewholder.Container_Quantity.Visibility = ViewStates.Visible;
@@ -98,7 +102,6 @@ namespace ixdaNix
                 viewholder.ItemView.Tag = item.Product.Id;
                 viewholder.Btn_Decrement.Tag = item.Product.Id;
                 viewholder.Btn_Increment.Tag = item.Product.Id;
-                viewholder.Txt_Quantity.Tag = item.Product.Id;
             }
         }
 
@@ -139,11 +142,11 @@ namespace ixdaNix
 
         /// <summary>
         /// Binding sets the quantity text too, which fires this handler. Acting only when idle and
-        /// when one character changed skips most rebinds during scrolling.
+        /// not binding skips those rebinds.
         /// </summary>
         void Txt_Quantity_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (scrollState == 0 && Math.Abs(e.AfterCount - e.BeforeCount) == 1)
+            if (scrollState == 0 && !isBinding)
             {
                 int productId = (int)((View)sender).Tag;
                 // Only positive ids are product rows; group rows carry negative tags.
