@@ -159,18 +159,18 @@ namespace ixdaNix
 					// replaced by the localised Yes and No.
 					if (TryParseJSON(answer))
 					{
-						var values = JsonConvert.DeserializeObject<Dictionary<string, string>>(answer);
+						var values = JsonConvert.DeserializeObject<Dictionary<string, JToken>>(answer, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Decimal });
 						string text = "";
 
 						foreach (var pair in values)
 						{
-							string value = pair.Value;
-							// A null value in the JSON would make this comparison throw.
-							if (pair.Value.Equals("true", StringComparison.InvariantCultureIgnoreCase))
+							string value = pair.Value is JValue ? (string)pair.Value : pair.Value?.ToString(Formatting.None);
+							// Null values and nested objects or arrays are shown without the Yes/No mapping.
+							if (string.Equals(value, "true", StringComparison.InvariantCultureIgnoreCase))
 							{
 								value = TextManager.Current.Get("App.General", "Yes");
 							}
-							else if (pair.Value.Equals("false", StringComparison.InvariantCultureIgnoreCase))
+							else if (string.Equals(value, "false", StringComparison.InvariantCultureIgnoreCase))
 							{
 								value = TextManager.Current.Get("App.General", "No");
 							}
