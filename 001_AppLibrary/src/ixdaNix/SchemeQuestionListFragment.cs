@@ -24,13 +24,22 @@ namespace ixdaNix
         /// </summary>
         public int BadgeCount => _adapter.BadgeCount;
 
+        public SchemeQuestionListFragment()
+        {
+        }
+
         public SchemeQuestionListFragment(Modes mode)
         {
             _mode = mode;
+            var args = new Bundle();
+            args.PutInt("mode", (int)mode);
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Arguments != null)
+                _mode = (Modes)Arguments.GetInt("mode", (int)_mode);
             View view = inflater.Inflate(Resource.Layout.fragment_scheme_responses, container, false);
             _recyclerView = view.FindViewById<RecyclerView>(Resource.Id.recyclerView);
             _recyclerView.SetLayoutManager(new LinearLayoutManager(Context));
