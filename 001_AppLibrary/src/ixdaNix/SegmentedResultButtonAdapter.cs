@@ -99,6 +99,11 @@ namespace ixdaNix
 							return;
 						}
 
+						if((int)documentationItemViewHolder.mImg.Tag != position)
+						{
+							return;
+						}
+
 						ImageService.Instance.LoadStream(cancel => Task.FromResult<System.IO.Stream>(stream)).
 	                                LoadingPlaceholder("imageloading_placeholder.png", FFImageLoading.Work.ImageSource.ApplicationBundle).
 	                                DownSample(100,100).
