@@ -116,10 +116,11 @@ namespace ixdaNix
             else
                 _cell.Container.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White);
 
-            var textColor = Android.Graphics.Color.Black;
-            // TextColor overwrites both the black default and the red colour set for Destructable
-            // above.
-            textColor = _item.TextColor;
+            var textColor = _item.Destructable ? Android.Graphics.Color.Red : Android.Graphics.Color.Black;
+            // TextColor, when set, overwrites both the black default and the red colour set for
+            // Destructable above.
+            if (_item.TextColor.ToArgb() != 0)
+                textColor = _item.TextColor;
             _cell.TxtName.SetTextColor(textColor);
 
             _cell.TxtName.Text = _item.Title;
