@@ -133,6 +133,7 @@ namespace ixdaNix
                 }
                 catch
                 {
+                    RunOnUiThread(() => StopSpinner());
                 }
             });
         }
