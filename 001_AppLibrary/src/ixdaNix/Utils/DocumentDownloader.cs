@@ -23,22 +23,42 @@ namespace ixdaNix.Utils
             if (!_isDownloading)
             {
                 _isDownloading = true;
-                _downloadComplete = del;
-                var storagePath = Storage.GetStoragePath(false);
+                Uri url;
+                try
+                {
+                    _downloadComplete = del;
+                    var storagePath = Storage.GetStoragePath(false);
 
-                // Slashes become underscores and backslashes are removed so the name stays a
-                // single file name.
-                _pdfFilePath = storagePath + uniqueName.Replace("/", "_").Replace("\\", "") + "." + extension;
+                    // Slashes become underscores and backslashes are removed so the name stays a
+                    // single file name.
+                    _pdfFilePath = storagePath + uniqueName.Replace("/", "_").Replace("\\", "") + "." + extension;
 
-                if (System.IO.File.Exists(_pdfFilePath))
-                    System.IO.File.Delete(_pdfFilePath);
+                    if (System.IO.File.Exists(_pdfFilePath))
+                        System.IO.File.Delete(_pdfFilePath);
 
-                // A new client is created after success, so this handler is not attached twice to
-                // the same client.
-                _webClient.DownloadDataCompleted += OnDocumentDownloadCompleted;
-                var url = new Uri(path);
+                    // A new client is created after success, so this handler is not attached twice to
+                    // the same client.
+                    _webClient.DownloadDataCompleted += OnDocumentDownloadCompleted;
+                    url = new Uri(path);
+                }
+                catch (Exception)
+                {
+                    _webClient.DownloadDataCompleted -= OnDocumentDownloadCompleted;
+                    _forBytes = false;
+                    _isDownloading = false;
+                    _downloadComplete = null;
+                    del?.Invoke("");
+                    return;
+                }
 
-                await _webClient.DownloadDataTaskAsync(url);
+                try
+                {
+                    await _webClient.DownloadDataTaskAsync(url);
+                }
+                catch (Exception)
+                {
+                    // The completed handler reports the failure and clears the state.
+                }
             }
         }
 
@@ -51,6 +71,8 @@ namespace ixdaNix.Utils
         /// </summary>
         public static void GetDownloadBytes(string path, string uniqueName, DownloadCompleteWithBytes del, string extension = "pdf")
         {
+            if (_isDownloading)
+                return;
             _forBytes = true;
             _downloadCompleteWithBytes = del;
             GetDownloadFile(path, uniqueName, null, extension);
