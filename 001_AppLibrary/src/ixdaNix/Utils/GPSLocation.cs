@@ -115,8 +115,7 @@ namespace ixdaNix.Utils
             }
             else
             {
-                // With no provider, the Location objects stay null and the one-argument DistanceTo
-                // will throw.
+                // With no provider, the Location objects stay null until DistanceTo creates them.
                 mBestProvider = string.Empty;
             }
         }
@@ -127,6 +126,11 @@ namespace ixdaNix.Utils
         /// </summary>
         public float DistanceTo(double lat, double lon)
         {
+            if (mLocationUser == null)
+                mLocationUser = new Location(mBestProvider ?? string.Empty);
+            if (mLocationLocation == null)
+                mLocationLocation = new Location(mBestProvider ?? string.Empty);
+
             mLocationUser.Latitude = GpsX;
             mLocationUser.Longitude = GpsY;
 
