@@ -70,7 +70,7 @@ namespace ixdaNix.Utils
                 var bitmap = Bitmap.CreateBitmap(view.DrawingCache);
                 view.DrawingCacheEnabled = false;
                 // Saved in the external storage root, named after the current time to the second.
-                var output = System.IO.Path.Combine(filepath, appStart.ToString("yyyy-MM-dd_hh:mm:ss") + ".jpg");
+                var output = System.IO.Path.Combine(filepath, appStart.ToString("yyyy-MM-dd_HH-mm-ss") + ".jpg");
                 var stream = new FileStream(output, FileMode.Create);
                 bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
                 stream.Close();
