@@ -55,7 +55,16 @@ namespace ixdaNix.Utils
                 _imageRotationQueue.TryDequeue(out image);
 
                 if (image != null)
-                    await Rotate(image);
+                {
+                    try
+                    {
+                        await Rotate(image);
+                    }
+                    catch (Exception)
+                    {
+                        // An image that cannot be processed is skipped so the rest of the queue still runs.
+                    }
+                }
             }
 
             _rotationIsRunning = false;
@@ -71,7 +80,16 @@ namespace ixdaNix.Utils
                 _compressionQueue.TryDequeue(out image);
 
                 if (image != null)
-                    await Compress(image);
+                {
+                    try
+                    {
+                        await Compress(image);
+                    }
+                    catch (Exception)
+                    {
+                        // An image that cannot be processed is skipped so the rest of the queue still runs.
+                    }
+                }
             }
 
             _compressionIsRunning = false;
