@@ -21,21 +21,31 @@ namespace ixdaNix.Utils
         private NumberPicker mMinutePicker;
         private List<string> mDisplayValues;
 
-        private readonly int mTimeInterval;
+        private int mTimeInterval;
 
         public TimeSpan ShownTime { get; set; }
 
         public event Action<TimeSpan> TimeSet;
 
+        public NumberPickerFragment()
+        {
+        }
+
         public NumberPickerFragment(Context ctx, int timeInterval)
         {
             mCtx = ctx;
             mTimeInterval = timeInterval;
+            var args = new Bundle();
+            args.PutInt("timeInterval", timeInterval);
+            Arguments = args;
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            LayoutInflater inflater = ((Activity)mCtx).LayoutInflater;
+            Context ctx = mCtx ?? Activity;
+            if (Arguments != null)
+                mTimeInterval = Arguments.GetInt("timeInterval", mTimeInterval);
+            LayoutInflater inflater = ((Activity)ctx).LayoutInflater;
             View view = inflater.Inflate(Resource.Layout.time_picker, null);
 
             mHourPicker = view.FindViewById<NumberPicker>(Resource.Id.time_picker_hour);
@@ -57,7 +67,7 @@ namespace ixdaNix.Utils
             if (index > 0)
                 mMinutePicker.Value = index;
 
-            AlertDialog.Builder builder = new AlertDialog.Builder(mCtx);
+            AlertDialog.Builder builder = new AlertDialog.Builder(ctx);
             builder.SetView(view);
             builder.SetPositiveButton("OK", this);
             return builder.Create();
