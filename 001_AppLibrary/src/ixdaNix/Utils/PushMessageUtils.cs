@@ -158,9 +158,9 @@ namespace ixdaNix.Utils
                 resultIntent.PutExtra("messageGuid", pushMessage.Identifier);
                 resultIntent.PutExtra("message", JsonConvert.SerializeObject(pushMessage));
                 resultIntent.SetFlags(ActivityFlags.SingleTop);
-                // Request code 0 with UpdateCurrent shares one PendingIntent, so older
-                // notifications open the newest extras.
-                var pendingIntent = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.UpdateCurrent);
+                // The notification id as request code gives each notification its own
+                // PendingIntent, so it keeps its own extras.
+                var pendingIntent = PendingIntent.GetActivity(context, pushMessage.AndroidNotificationId, resultIntent, PendingIntentFlags.UpdateCurrent);
 #pragma warning disable 0618
                 notificationBuilder.SetContentIntent(pendingIntent);
 #pragma warning restore 0618
@@ -185,7 +185,7 @@ namespace ixdaNix.Utils
                 resultIntent.PutExtra("messageGuid", pushMessage.Identifier);
                 resultIntent.PutExtra("message", JsonConvert.SerializeObject(pushMessage));
                 resultIntent.SetFlags(ActivityFlags.SingleTop);
-                var pendingIntent = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.UpdateCurrent);
+                var pendingIntent = PendingIntent.GetActivity(context, pushMessage.AndroidNotificationId, resultIntent, PendingIntentFlags.UpdateCurrent);
 #pragma warning disable 0618
                 notificationBuilder.SetContentIntent(pendingIntent);
 #pragma warning restore 0618
