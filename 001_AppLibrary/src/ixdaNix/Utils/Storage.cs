@@ -66,7 +66,7 @@ namespace ixdaNix.Utils
                     if (availableInternal >= sdAvailSize)
                     {
                         //Internal Storage
-                        path = Environment.RootDirectory.Path;
+                        path = App.GetAppContext().FilesDir.AbsolutePath;
                     }
                     else
                     {
