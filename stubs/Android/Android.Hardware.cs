@@ -42,10 +42,11 @@ namespace Android.Hardware
             public IList<string> SupportedFocusModes { get; } = new List<string>();
             public IList<Size> SupportedPreviewSizes { get; } = new List<Size>();
             public IList<Size> SupportedPictureSizes { get; } = new List<Size>();
+            public Size PictureSize { get; private set; }
 
             public void SetRotation(int rotation) { }
             public void SetPreviewSize(int width, int height) { }
-            public void SetPictureSize(int width, int height) { }
+            public void SetPictureSize(int width, int height) => PictureSize = new Size(width, height);
         }
     }
 }

@@ -321,7 +321,8 @@ namespace ixdaNix.Widgets
 
 
                 // MaxSize 600 takes the smallest of the candidates, 900 the middle one, and 1280
-                // the widest. Any other value leaves _pictureSize as it was, which may be null.
+                // the widest. Any other value leaves _pictureSize as it was, or takes the camera's
+                // current picture size if none was chosen yet.
                 switch (mMaxSize)
                 {
                     case 600:
@@ -340,6 +341,8 @@ namespace ixdaNix.Widgets
                             break;
                         }
                     default:
+                        if (_pictureSize == null)
+                            _pictureSize = parameters.PictureSize;
                         break;
                 }
                 // Re-picks the preview size using the previous preview size as the target, so
