@@ -372,8 +372,9 @@ namespace ixdaNix.Widgets
 					// effect; before the first layout they are all zero.
 					SetFrame(l, t, r, b);
 					Invalidate();               
-					// From here on mBitmap holds the only usable pixels.
-					mOrigImg.Recycle();
+					// mOrigImg keeps an unmarked copy for Clear and Rotate; the passed bitmap is released.
+					mOrigImg = mBitmap.Copy(mBitmap.GetConfig(), false);
+					value.Recycle();
 				} else {
 					// A null value releases both bitmaps; any exception while releasing is
 					// swallowed.
@@ -470,8 +471,9 @@ namespace ixdaNix.Widgets
 		/// </param>
 		public void Rotate(int degress)
 		{
-			mMatrix.PostRotate(90);
-			DrawBitmap = Bitmap.CreateBitmap(mOrigImg, 0, 0, mOrigImg.Width, mOrigImg.Height, mMatrix, true);
+			var rotation = new Matrix();
+			rotation.PostRotate(degress);
+			DrawBitmap = Bitmap.CreateBitmap(mOrigImg, 0, 0, mOrigImg.Width, mOrigImg.Height, rotation, true);
 		}
 
 
@@ -484,7 +486,6 @@ namespace ixdaNix.Widgets
 			try {
 				mPath.Reset();
 				DrawBitmap.Recycle();
-				DrawBitmap = null;
 				mCanvas.Dispose();
 				DrawBitmap = mOrigImg;
 				Invalidate();
@@ -561,7 +562,7 @@ namespace ixdaNix.Widgets
 				// Radius is 4 x the stroke width, e.g. 20 px for width 5, and the outline is drawn
 				// at half width; the width is restored afterwards.
 				mPaint.StrokeWidth = mStrokeWidth / 2f;
-				mCanvas.DrawOval(r, mPaint);
+				mCanvas?.DrawOval(r, mPaint);
 				mPaint.StrokeWidth = mStrokeWidth;
 
 				Invalidate();
@@ -694,7 +695,7 @@ namespace ixdaNix.Widgets
 			this.mMinScale = this.mScale;
 				
 			// Revice image to fit ImageView size.
-			ZoomTo(this.mScale, mWidth / 2, mHeight / 2);
+			ZoomTo(1f, mWidth / 2, mHeight / 2);
 			Cutting();
 			Invalidate();    
 
@@ -832,11 +833,11 @@ namespace ixdaNix.Widgets
 		private float Distance(float x0, float x1, float y0, float y1) {
 			var x = x0 - x1;
 			var y = y0 - y1;
-			return FloatMath.Sqrt(x * x + y * y);
+			return (float)Math.Sqrt(x * x + y * y);
 		}
 
 		private float DispDistance() {
-			return FloatMath.Sqrt(mWidth * mWidth + mHeight * mHeight);
+			return (float)Math.Sqrt(mWidth * mWidth + mHeight * mHeight);
 		}
 
 
