@@ -147,7 +147,7 @@ namespace ixdaNix.Widgets
         /// This value is used for this check. It is calculated based on the DISTANCE_BETWEEN_POINTS_IN_DP width
         /// and the current zoom and photo scale.
         /// </summary>
-        private float DistanceBetweenPoints => Resources.DisplayMetrics.Density * DISTANCE_BETWEEN_POINTS_IN_DP / attacher.Scale / scale;
+        private float DistanceBetweenPoints => Resources.DisplayMetrics.Density * DISTANCE_BETWEEN_POINTS_IN_DP / attacher.Scale * scale;
 
         /// <summary>
         /// Determines if the device is landscape or portrait
@@ -344,6 +344,8 @@ namespace ixdaNix.Widgets
         {
             if (bitmap != null)
                 canvas.DrawBitmap(bitmap, ImageMatrix, new Paint { Color = Color.White });
+            else
+                base.OnDraw(canvas);
 
             // ToScreenPoint divides by scale, which is 0 until a bitmap is set. Skipping here also
             // covers a view that has not been laid out yet.
