@@ -42,7 +42,7 @@ namespace ixdaNix.Widgets
             {
                 hasMultiplePointers = true;
             }
-            if (pointerCount == 1 && e.Action == MotionEventActions.Up)
+            if (pointerCount == 1 && e.Action == MotionEventActions.Down)
             {
                 hasMultiplePointers = false;
             }
