@@ -214,6 +214,7 @@ namespace ixdaNix.Widgets
 
             BitmapFactory.Options options = new BitmapFactory.Options();
             options.InPurgeable = true;
+            options.InMutable = true;
             try
             {
 
@@ -283,9 +284,9 @@ namespace ixdaNix.Widgets
             ImageMatrix = mMatrix;
 
             mMinScale = mScale;
-            // A factor equal to mScale is applied to a matrix that already has mScale in it. It is
-            // refused whenever the result would pass mMaxScale.
-            ZoomTo(mScale, mWidth / 2, mHeight / 2);
+            // A factor of 1 is applied to a matrix that already has mScale in it, so the fitted
+            // scale is kept.
+            ZoomTo(1f, mWidth / 2, mHeight / 2);
             Cutting();
             Draw();
             Invalidate();
@@ -393,12 +394,12 @@ namespace ixdaNix.Widgets
         {
             float x = x0 - x1;
             float y = y0 - y1;
-            return FloatMath.Sqrt(x * x + y * y);
+            return (float)Math.Sqrt(x * x + y * y);
         }
 
         private float DispDistance()
         {
-            return FloatMath.Sqrt(mWidth * mWidth + mHeight * mHeight);
+            return (float)Math.Sqrt(mWidth * mWidth + mHeight * mHeight);
         }
 
         public override bool OnTouchEvent(MotionEvent e)
