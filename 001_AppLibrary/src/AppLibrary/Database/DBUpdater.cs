@@ -88,7 +88,7 @@ namespace AppLibrary.Database
             _updates.Add(new DatabaseUpdate(FourtyFive));
             _updates.Add(new DatabaseUpdate(FourtySix));
             _updates.Add(new DatabaseUpdate(FourtySeven));
-            _updates.Add(new DatabaseUpdate(FourtyEighty));
+            _updates.Add(new DatabaseUpdate(FourtyEight));
             _updates.Add(new DatabaseUpdate(FourtyNine));
             _updates.Add(new DatabaseUpdate(Fifty));
             _updates.Add(new DatabaseUpdate(FiftyOne));
@@ -1477,7 +1477,7 @@ namespace AppLibrary.Database
             }
             return true;
         }
-        private static bool FourtyEighty()
+        private static bool FourtyEight()
         {
             if (_versionNr == 48)
             {

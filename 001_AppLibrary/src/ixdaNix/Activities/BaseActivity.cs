@@ -52,7 +52,7 @@ namespace ixdaNix.Activities
         #region Variables
         public bool IsVisibleInForeground { get; set; }
         protected ISharedPreferences _prefs;
-        private ActionBarDrawerToggle _toogler;
+        private ActionBarDrawerToggle _drawerToggle;
         private ProgressDialog _progressDialog;
 
         // Global UI

@@ -37,7 +37,7 @@ namespace ixdaNix.Activities
             _webView.VerticalScrollBarEnabled = true;
             _webView.HorizontalScrollBarEnabled = true;
 
-            _webView.SetWebViewClient(new AwesomeWebClient(this));
+            _webView.SetWebViewClient(new DropboxWebViewClient(this));
 
             StartSpinner();
             _webView.LoadUrl(DocumentModel.Current.CurrentFolder.DropboxLink);
@@ -71,11 +71,11 @@ namespace ixdaNix.Activities
             DocumentModel.Current.ClearCurrentFolder();
         }
 
-        private class AwesomeWebClient : WebViewClient
+        private class DropboxWebViewClient : WebViewClient
         {
             private Activity _activity;
 
-            public AwesomeWebClient(Activity a)
+            public DropboxWebViewClient(Activity a)
             {
                 _activity = a;
             }

@@ -25,7 +25,7 @@ namespace ixdaNix.Activities.Communication
         /// </summary>
         public IValueCallback _callbackMessage;
         private WebView _webview;
-        private MyWCC _wcc;
+        private FileChooserChromeClient _chromeClient;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -37,8 +37,8 @@ namespace ixdaNix.Activities.Communication
 
             _webview = FindViewById<WebView>(Resource.Id.activityCommunication_Browser);
             _webview.Settings.JavaScriptEnabled = true;
-            _wcc = new MyWCC(this);
-            _webview.SetWebChromeClient(_wcc);
+            _chromeClient = new FileChooserChromeClient(this);
+            _webview.SetWebChromeClient(_chromeClient);
 
             Init();
         }
@@ -96,12 +96,12 @@ namespace ixdaNix.Activities.Communication
             }
         }
 
-        internal class MyWCC : WebChromeClient, Android.Content.IDialogInterfaceOnCancelListener
+        internal class FileChooserChromeClient : WebChromeClient, Android.Content.IDialogInterfaceOnCancelListener
         {
             public ActivityCommunication activity;
             public Android.Content.Intent takePictureIntent;
 
-            public MyWCC(ActivityCommunication activity)
+            public FileChooserChromeClient(ActivityCommunication activity)
             {
                 this.activity = activity;
             }

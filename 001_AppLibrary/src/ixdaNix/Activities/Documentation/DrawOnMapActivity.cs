@@ -43,8 +43,8 @@ namespace ixdaNix.Activities.Documentation
 
             _webView.Settings.JavaScriptEnabled = true;
             _webView.DrawingCacheEnabled = true;
-            _webView.SetWebViewClient(new AwesomeWebClient());
-            _webView.SetWebChromeClient(new AwesomeWebChromeClient(this));
+            _webView.SetWebViewClient(new MapWebViewClient());
+            _webView.SetWebChromeClient(new ProgressTitleChromeClient(this));
             _webView.LoadUrl(AppLibrary.NewDesign.LocationModel.Current.MapUrl);
         }
 
@@ -183,7 +183,7 @@ namespace ixdaNix.Activities.Documentation
             return false;
         }
 
-        private class AwesomeWebClient : WebViewClient
+        private class MapWebViewClient : WebViewClient
         {
         }
 
@@ -191,12 +191,12 @@ namespace ixdaNix.Activities.Documentation
         /// This class provides a version of the WebChromeClient that allows
         /// the application to display the loading progress in the activity's title bar.
         /// </summary>
-        private class AwesomeWebChromeClient : WebChromeClient
+        private class ProgressTitleChromeClient : WebChromeClient
         {
             private readonly Activity _parentActivity;
             private readonly string _title;
 
-            public AwesomeWebChromeClient(Activity parentActivity)
+            public ProgressTitleChromeClient(Activity parentActivity)
             {
                 _parentActivity = parentActivity;
                 _title = parentActivity.Title;
