@@ -2278,10 +2278,10 @@ namespace AppLibrary
                 //Preload responses
                 if (header.ServerId > 0)
                 {
-                    var promtestResponses = SchemeManager.Current.SchemeQuestionResponsesByHeaderNoResult(header.ServerId);
-                    if (promtestResponses != null && promtestResponses.Count > 0)
+                    var serverResponses = SchemeManager.Current.SchemeQuestionResponsesByHeaderNoResult(header.ServerId);
+                    if (serverResponses != null && serverResponses.Count > 0)
                     {
-                        responseList.AddRange(promtestResponses);
+                        responseList.AddRange(serverResponses);
                     }
                 }
 

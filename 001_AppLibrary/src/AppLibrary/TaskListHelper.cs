@@ -194,20 +194,17 @@ namespace AppLibrary
                 {
                     // A task already stored locally keeps its local status, so saving the readout
                     // does not overwrite status changes made on the device.
-                    var task = TaskManager.Current.GetTaskFromId(t.ServerId, true);
-                    if (task.Success && task.Data != null)
+                    var storedResult = TaskManager.Current.GetTaskFromId(t.ServerId, true);
+                    if (storedResult.Success && storedResult.Data != null)
                     {
-                        var _t = (AppLibrary.Model.Task)task.Data;
-                        t.StatusId = _t.StatusId;
-                        t.Status = _t.Status;
+                        var storedTask = (AppLibrary.Model.Task)storedResult.Data;
+                        t.StatusId = storedTask.StatusId;
+                        t.Status = storedTask.Status;
                     }
                 }
 
 
                 SaveTasks(data.Tasks);
-
-                var _example = data.Tasks.FirstOrDefault(x => x.Id == 263 || x.ServerId == 263);
-                var task647 = data.Tasks.FirstOrDefault(x => x.Id == 647 || x.ServerId == 647);
 
                 SaveTaskComments(data.TaskComments);
 

@@ -160,8 +160,8 @@ namespace ixdaNix
 				// badge 1
 				if (badgeCounts[0] != 0)
 				{
-					var believedTask = (GradientDrawable)viewHolder.Left_Badge_1.Background;
-					believedTask.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground1), PorterDuff.Mode.SrcAtop);
+					var badgeBackground = (GradientDrawable)viewHolder.Left_Badge_1.Background;
+					badgeBackground.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground1), PorterDuff.Mode.SrcAtop);
 
 					var badgeText = _badgeTexts != null && _badgeTexts.Length > 0 ? _badgeTexts[0] : "";
 					viewHolder.Left_Badge_1.Text = badgeText + " " + badgeCounts[0];
@@ -171,8 +171,8 @@ namespace ixdaNix
 				// badge 2
 				if (badgeCounts[1] != 0)
 				{
-					var believedTask = (GradientDrawable)viewHolder.Left_Badge_2.Background;
-					believedTask.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground2), PorterDuff.Mode.SrcAtop);
+					var badgeBackground = (GradientDrawable)viewHolder.Left_Badge_2.Background;
+					badgeBackground.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground2), PorterDuff.Mode.SrcAtop);
 
 					var badgeText = _badgeTexts != null && _badgeTexts.Length > 1 ? _badgeTexts[1] : "";
 					viewHolder.Left_Badge_2.Text = badgeText + " " + badgeCounts[1];
@@ -182,8 +182,8 @@ namespace ixdaNix
 				// badge 3
 				if (badgeCounts[2] != 0)
 				{
-					var pendingTask = (GradientDrawable)viewHolder.Left_Badge_3.Background;
-					pendingTask.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground3), PorterDuff.Mode.SrcAtop);
+					var badgeBackground = (GradientDrawable)viewHolder.Left_Badge_3.Background;
+					badgeBackground.SetColorFilter(_context.Resources.GetColor(Resource.Color.bpBadgeBackground3), PorterDuff.Mode.SrcAtop);
 
 					var badgeText = _badgeTexts != null && _badgeTexts.Length > 2 ? _badgeTexts[2] : "";
 					viewHolder.Left_Badge_3.Text = badgeText + " " + badgeCounts[2];

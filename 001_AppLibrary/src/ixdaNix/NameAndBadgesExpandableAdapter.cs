@@ -165,8 +165,8 @@ namespace ixdaNix
                             // More than four badges on a side would index past the four views and
                             // end in the catch.
                             var txtView = txtLeftBadges[i];
-                            var believedTask = (GradientDrawable)txtView.Background;
-                            believedTask.SetColorFilter(badge.Color, PorterDuff.Mode.SrcAtop);
+                            var badgeBackground = (GradientDrawable)txtView.Background;
+                            badgeBackground.SetColorFilter(badge.Color, PorterDuff.Mode.SrcAtop);
 
                             txtView.Text = string.IsNullOrEmpty(badge.Title) ? badge.Count + "" : badge.Title + " " + badge.Count;
                             txtView.Visibility = ViewStates.Visible;
@@ -180,8 +180,8 @@ namespace ixdaNix
                         if (badge.Count != 0)
                         {
                             var txtView = txtRightBadges[i];
-                            var believedTask = (GradientDrawable)txtView.Background;
-                            believedTask.SetColorFilter(badge.Color, PorterDuff.Mode.SrcAtop);
+                            var badgeBackground = (GradientDrawable)txtView.Background;
+                            badgeBackground.SetColorFilter(badge.Color, PorterDuff.Mode.SrcAtop);
 
                             txtView.Text = string.IsNullOrEmpty(badge.Title) ? badge.Count + "" : badge.Title + " " + badge.Count;
                             txtView.Visibility = ViewStates.Visible;

@@ -215,13 +215,13 @@ namespace AppLibrary.Database
                         {
                             while (dr.Read())
                             {
-                                ProjectInputPhrase pcamline = new ProjectInputPhrase();
+                                ProjectInputPhrase phrase = new ProjectInputPhrase();
                                 // Values are read back through text and int.Parse, so a NULL or
                                 // non-numeric column fails the whole read, not just that row.
-                                pcamline.Id = int.Parse(dr["Id"].ToString());
-                                pcamline.MasterProjectId = int.Parse(dr["MasterProjectId"].ToString());
-                                pcamline.Phrase = dr["Phrase"].ToString();
-                                pcamline.MenuItemId = int.Parse(dr["MenuItemId"].ToString());
+                                phrase.Id = int.Parse(dr["Id"].ToString());
+                                phrase.MasterProjectId = int.Parse(dr["MasterProjectId"].ToString());
+                                phrase.Phrase = dr["Phrase"].ToString();
+                                phrase.MenuItemId = int.Parse(dr["MenuItemId"].ToString());
 
                                 string t = dr["EntrepriseIds"].ToString();
                                 // An empty column leaves EntrepriseIds at whatever the
@@ -229,9 +229,9 @@ namespace AppLibrary.Database
                                 // integer makes int.Parse throw, and the whole call then fails.
                                 if (!string.IsNullOrWhiteSpace(t))
                                 {
-                                    pcamline.EntrepriseIds = t.Split(',').Select(x => int.Parse(x)).ToList();
+                                    phrase.EntrepriseIds = t.Split(',').Select(x => int.Parse(x)).ToList();
                                 }
-                                listData.Add(pcamline);
+                                listData.Add(phrase);
                             }
                             dr.Close();
                         }

@@ -449,14 +449,14 @@ namespace AppLibrary.Database
             {
                 while (reader.Read())
                 {
-                    SchemesQuestionFieldValue sqa = new SchemesQuestionFieldValue();
-                    sqa.QuestionId = int.Parse(reader["QuestionId"].ToString());
-                    sqa.FieldName = reader["FieldName"].ToString();
-                    sqa.Value = reader["Value"].ToString();
+                    SchemesQuestionFieldValue fieldValue = new SchemesQuestionFieldValue();
+                    fieldValue.QuestionId = int.Parse(reader["QuestionId"].ToString());
+                    fieldValue.FieldName = reader["FieldName"].ToString();
+                    fieldValue.Value = reader["Value"].ToString();
                     // Only the exact text 1 counts as true. Any other value, including NULL, gives
                     // false.
-                    sqa.ShowOnQuestionScreen = reader["ShowOnQuestionScreen"].ToString().Equals("1");
-                    schemesAnswers.Add(sqa);
+                    fieldValue.ShowOnQuestionScreen = reader["ShowOnQuestionScreen"].ToString().Equals("1");
+                    schemesAnswers.Add(fieldValue);
                 }
 
 
@@ -501,12 +501,12 @@ namespace AppLibrary.Database
             {
                 while (reader.Read())
                 {
-                    SchemeQuestionsDefaultComment sqa = new SchemeQuestionsDefaultComment();
-                    sqa.Id = int.Parse(reader["Id"].ToString());
-                    sqa.Value = reader["Value"].ToString();
+                    SchemeQuestionsDefaultComment defaultComment = new SchemeQuestionsDefaultComment();
+                    defaultComment.Id = int.Parse(reader["Id"].ToString());
+                    defaultComment.Value = reader["Value"].ToString();
                     // An empty or NULL CategoryId becomes 0 instead of throwing in int.Parse.
-                    sqa.CategoryId = (!reader["CategoryId"].ToString().Equals("") ? int.Parse(reader["CategoryId"].ToString()) : 0);
-                    schemeComment.Add(sqa);
+                    defaultComment.CategoryId = (!reader["CategoryId"].ToString().Equals("") ? int.Parse(reader["CategoryId"].ToString()) : 0);
+                    schemeComment.Add(defaultComment);
                 }
 
 
@@ -553,13 +553,13 @@ namespace AppLibrary.Database
  
                 while (reader.Read())
                 {
-                    SchemeFolder sqa = new SchemeFolder();
-                    sqa.Id = int.Parse(reader["Id"].ToString());
-                    sqa.Name = reader["Name"].ToString();
-                    sqa.ParentId = int.Parse(reader["ParentId"].ToString());
+                    SchemeFolder folder = new SchemeFolder();
+                    folder.Id = int.Parse(reader["Id"].ToString());
+                    folder.Name = reader["Name"].ToString();
+                    folder.ParentId = int.Parse(reader["ParentId"].ToString());
 
 
-                    schemeFolder.Add(sqa);
+                    schemeFolder.Add(folder);
                 }
 
 

@@ -1768,7 +1768,7 @@ namespace AppLibrary.Database
         {
             try
             {
-                List<TaskStatus> typeList = new List<TaskStatus>();
+                List<TaskStatus> taskStatuses = new List<TaskStatus>();
                 using (SqliteConnection conn = new SqliteConnection(mConnectionString))
                 {
                     conn.Open();
@@ -1780,23 +1780,23 @@ namespace AppLibrary.Database
                         {
                             while (reader.Read())
                             {
-                                var type = new TaskStatus();
-                                type.StatusId = int.Parse(reader["StatusId"].ToString());
-                                type.MenuItemId = int.Parse(reader["MenuItemId"].ToString());
-                                type.Status = reader["Status"].ToString();
-                                type.StatusCode = int.Parse(reader["StatusCode"].ToString());
-                                type.Color = reader["Color"].ToString();
-                                type.RequireDocumentation = reader["RequireDocumentation"].ToString().Equals("1");
-                                type.RequireComment = reader["RequireComment"].ToString().Equals("1");
+                                var taskStatus = new TaskStatus();
+                                taskStatus.StatusId = int.Parse(reader["StatusId"].ToString());
+                                taskStatus.MenuItemId = int.Parse(reader["MenuItemId"].ToString());
+                                taskStatus.Status = reader["Status"].ToString();
+                                taskStatus.StatusCode = int.Parse(reader["StatusCode"].ToString());
+                                taskStatus.Color = reader["Color"].ToString();
+                                taskStatus.RequireDocumentation = reader["RequireDocumentation"].ToString().Equals("1");
+                                taskStatus.RequireComment = reader["RequireComment"].ToString().Equals("1");
 
-                                typeList.Add(type);
+                                taskStatuses.Add(taskStatus);
                             }
                             reader.Close();
                         }
                     }
                     conn.Close();
                 }
-                return new Result() { Success = true, Data = typeList };
+                return new Result() { Success = true, Data = taskStatuses };
             }
             catch (Exception e)
             {
@@ -1897,7 +1897,7 @@ namespace AppLibrary.Database
         /// </summary>
         internal List<TaskStatus> TaskStatusGet(int menuItemId)
         {
-            List<TaskStatus> typeList = new List<TaskStatus>();
+            List<TaskStatus> taskStatuses = new List<TaskStatus>();
             try
             {
                 using (SqliteConnection conn = new SqliteConnection(mConnectionString))
@@ -1918,22 +1918,22 @@ namespace AppLibrary.Database
                         {
                             while (reader.Read())
                             {
-                                var type = new TaskStatus();
-                                type.StatusId = int.Parse(reader["StatusId"].ToString());
-                                type.MenuItemId = int.Parse(reader["MenuItemId"].ToString());
-                                type.Status = reader["Status"].ToString();
-                                type.StatusCode = int.Parse(reader["StatusCode"].ToString());
-                                type.Color = reader["Color"].ToString();
-                                type.RequireDocumentation = reader["RequireDocumentation"].ToString().Equals("1");
-                                type.RequireComment = reader["RequireComment"].ToString().Equals("1");
-                                typeList.Add(type);
+                                var taskStatus = new TaskStatus();
+                                taskStatus.StatusId = int.Parse(reader["StatusId"].ToString());
+                                taskStatus.MenuItemId = int.Parse(reader["MenuItemId"].ToString());
+                                taskStatus.Status = reader["Status"].ToString();
+                                taskStatus.StatusCode = int.Parse(reader["StatusCode"].ToString());
+                                taskStatus.Color = reader["Color"].ToString();
+                                taskStatus.RequireDocumentation = reader["RequireDocumentation"].ToString().Equals("1");
+                                taskStatus.RequireComment = reader["RequireComment"].ToString().Equals("1");
+                                taskStatuses.Add(taskStatus);
                             }
                             reader.Close();
                         }
                     }
                     conn.Close();
                 }
-                foreach(var status in typeList)
+                foreach(var status in taskStatuses)
                 {
                     status.TaskStatusDefinable = TaskStatusDefinableManager.GetByStatusId(status.StatusId);
                 }
@@ -1942,7 +1942,7 @@ namespace AppLibrary.Database
             {
                 
             }
-            return typeList;
+            return taskStatuses;
         }
 
         /// <summary>

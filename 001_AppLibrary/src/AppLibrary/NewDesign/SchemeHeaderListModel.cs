@@ -41,10 +41,10 @@ namespace AppLibrary.NewDesign
 
 		private List<SchemeResponseHeader> partialHeaders;
 
-		public SchemeHeaderListModel(int schemeId, bool my, bool fromLongPressScheme = false)
+		public SchemeHeaderListModel(int schemeId, bool showOnlyMine, bool fromLongPressScheme = false)
 		{
 			this.schemeId = schemeId;
-			this.mine = my;
+			this.mine = showOnlyMine;
 			this.Headers = new List<SchemeResponseHeaderMinimal>();
 			this.Items = new List<ShowResponseItem>();
 			_fromLongPressScheme = fromLongPressScheme;

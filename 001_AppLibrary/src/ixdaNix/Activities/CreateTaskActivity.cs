@@ -331,12 +331,12 @@ namespace ixdaNix.Activities
                         LocalTaskViewModel.TextExitOrDelete,
                         DocumentationModel.Current.TextGoBack,
                         GeneralTexts.TextDelete,
-                        (sdnr, evt) => {
+                        (sender, evt) => {
                             TaskModel.Current.CleanUp();
                             LocationModel.Current.CleanUp(true);
                             Finish();
                         },
-                        (sdnr, evt) => {
+                        (sender, evt) => {
                             MenuItemModel.Current.ShouldRefresh = true;
                             TaskModel.Current.Delete();
                             LocationModel.Current.CleanUp(true);

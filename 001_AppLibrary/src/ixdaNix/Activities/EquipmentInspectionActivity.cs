@@ -122,20 +122,20 @@ namespace ixdaNix.Activities
 
             // Remarks holds value-type entries. When no remark matches, FirstOrDefault returns a
             // default entry with EquipmentId 0, which is why this tests the id instead of null.
-            var test = InspectionListViewModel.Remarks.FirstOrDefault(x => x.EquipmentId == _currentEquipment.Id);
-            if (test.EquipmentId != 0)
+            var remark = InspectionListViewModel.Remarks.FirstOrDefault(x => x.EquipmentId == _currentEquipment.Id);
+            if (remark.EquipmentId != 0)
             {
                 _remarkContainer.Visibility = ViewStates.Visible;
-                _txtTitle.Text = test.EquipmentName;
-                _txtRemark.Text = test.Remark;
-                _txtUser.Text = test.User;
+                _txtTitle.Text = remark.EquipmentName;
+                _txtRemark.Text = remark.Remark;
+                _txtUser.Text = remark.User;
             }
 
-            var testik = new List<SelectableAdapter.ISectionedAdapterItem>();
+            var buttonItems = new List<SelectableAdapter.ISectionedAdapterItem>();
             var count = 0;
             // count is captured and incremented once per element as ToList runs, so ids follow
             // list order: three buttons get ids 0, 1 and 2.
-            testik = buttonTexts.Select(x => new SelectableAdapter.SelectableSectionedAdapterItem
+            buttonItems = buttonTexts.Select(x => new SelectableAdapter.SelectableSectionedAdapterItem
             {
                 Id = count++,
                 Title = x,
@@ -143,7 +143,7 @@ namespace ixdaNix.Activities
                 TextColor = Color.Black
             }).ToList<SelectableAdapter.ISectionedAdapterItem>();
 
-            _adapter.SetData(testik);
+            _adapter.SetData(buttonItems);
             _recyclerView.SetAdapter(_adapter);
         }
 

@@ -91,7 +91,7 @@ namespace ixdaNix.Activities
             // An empty folder shows a notice and closes the screen on OK, and no data load starts.
             if (mDrawingFolder?.Folders.Count == 0 && mDrawingFolder?.Drawings.Count == 0)
             {
-                ShowConfirm(GeneralTexts.TextInfo, TextManager.Current.Get("App.ProjectList", "AlertNoDrawings"), GeneralTexts.TextOk, null, (sener, args) =>
+                ShowConfirm(GeneralTexts.TextInfo, TextManager.Current.Get("App.ProjectList", "AlertNoDrawings"), GeneralTexts.TextOk, null, (sender, args) =>
                 {
                     Finish();
                 });

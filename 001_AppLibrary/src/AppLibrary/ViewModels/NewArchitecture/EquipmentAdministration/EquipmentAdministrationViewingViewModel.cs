@@ -895,10 +895,10 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 
 			// The master storage id is sent to listeners. A root storage (ParentId 0) counts as
 			// its own master.
-			var _currentParentId = _storage.ParentId;
+			var masterStorageId = _storage.ParentId;
 
 			if (_storage.ParentId == 0)
-				_currentParentId = _storage.Id;
+				masterStorageId = _storage.Id;
 
 			(int equipmentId, int logEntryId, int schemeId) data =
 				await EquipmentAdministrationHelper.ChangeStatus(_equipment.Id, statusId);
@@ -947,7 +947,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
 					                                (_equipment.Id, _equipment.MissingSchemeResponseOnLogEntryId, statusId)
 				                                })
 				.AddData("new_storage_id", _storage.Id)
-				.AddData("new_master_storage_id", _currentParentId)
+				.AddData("new_master_storage_id", masterStorageId)
 				.AddData("is_main_storage", !_equipment.OnProject));
 
 			// Asks the user only when the status has a scheme and the settings allow answering.
