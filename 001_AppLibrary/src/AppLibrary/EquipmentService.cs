@@ -43,7 +43,7 @@ namespace AppLibrary
         public async Task<Result> CreateTaskEquipmentResponse(TaskEquipmentResponse response)
         {
             var url = Constants.BaseUrl + string.Format("Task/CreateTaskEquipmentResponse/");
-            var result = await CreatePost<Result>(url, response, 600000);
+            var result = await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -53,14 +53,14 @@ namespace AppLibrary
         public async Task<Result<int>> CreateEquipment(Equipment equipment, int replaceId = 0)
         {
             var url = Constants.BaseUrl + string.Format("Equipment/Create/?replaceId={0}", replaceId);
-            var result = await CreatePost<Result<int>>(url, equipment, 600000);
+            var result = await CreatePost<Result<int>>(url, equipment, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
         public async Task<Result> UpdateEquipment(Equipment equipment)
         {
             var url = Constants.BaseUrl + "Equipment/Update/";
-            var result = await CreatePost<Result>(url, equipment, 600000);
+            var result = await CreatePost<Result>(url, equipment, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -69,21 +69,21 @@ namespace AppLibrary
             // Repeats the key per id, e.g. [3,7] gives equipmentIds=3&equipmentIds=7. An empty
             // list still sends one empty equipmentIds value.
             var url = Constants.BaseUrl + "Equipment/Get/?equipmentIds=" + string.Join("&equipmentIds=", equipmentIds);
-            var result = await Get<List<EquipmentMinimal>>(url, 600000, _defaultCts.Token, false);
+            var result = await Get<List<EquipmentMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return result;
         }
 
         public async Task<Result<List<Equipment>>> GetEquipmentFromListId(int listId)
         {
             var url = Constants.BaseUrl + "Equipment/GetFromList/?listId=" + listId.ToString();
-            var result = await Get<Result<List<Equipment>>>(url, 600000, _defaultCts.Token, false);
+            var result = await Get<Result<List<Equipment>>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return result;
         }
 
         public async Task<EquipmentAndInspections> GetEquipmentAndInspections(int taskId)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/GetEquipmentAndInspections/?taskId=" + taskId.ToString();
-            var result = await Get<EquipmentAndInspections>(url, 600000, _defaultCts.Token, false);
+            var result = await Get<EquipmentAndInspections>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return result;
         }
         /// <summary>
@@ -92,7 +92,7 @@ namespace AppLibrary
         public async Task<Result<int>> CompleteInspection(int taskId)
         {
             var url = Constants.BaseUrl + "Task/CompleteInspection/?taskId=" + taskId.ToString();
-            var result = await CreatePost<Result<int>>(url, null, 600000);
+            var result = await CreatePost<Result<int>>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -100,7 +100,7 @@ namespace AppLibrary
         {
             // The comment is URL-encoded so that spaces, '&' and '=' cannot split the query.
             var url = Constants.BaseUrl + "Equipment/Delete/?equipmentId=" + equipmentId.ToString() + "&comment=" + HttpUtility.UrlEncode(comment);
-            var result = await CreatePost<Result>(url, null, 600000);
+            var result = await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -109,7 +109,7 @@ namespace AppLibrary
             // A null lastModified omits the filter. Otherwise the "s" sortable format is used,
             // e.g. 2021-03-04T05:06:07, with no time zone offset.
             var url = lastModified == null ? Constants.BaseUrl + "EquipmentAdministration/GetStorages" : Constants.BaseUrl + "EquipmentAdministration/GetStorages/?lastModified=" + lastModified.Value.ToString("s");
-            var result = await Get<EquipmentStorageRoot>(url, 600000, _defaultCts.Token, false);
+            var result = await Get<EquipmentStorageRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return result;
         }
 
@@ -123,21 +123,21 @@ namespace AppLibrary
             int statusId)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/MoveEquipment/";
-            var result = await CreatePost<List<(int EquipmentId, int MyStorageId, int StatusId)>>(url, new Tuple<List<(int EquipmentId, bool IsModel)>, int, int, int>(equipmentIds, masterStorageId, storageId, statusId), 600000);
+            var result = await CreatePost<List<(int EquipmentId, int MyStorageId, int StatusId)>>(url, new Tuple<List<(int EquipmentId, bool IsModel)>, int, int, int>(equipmentIds, masterStorageId, storageId, statusId), Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
         public async Task<int> CreateMainStorage(string name, int[] statusIds)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/CreateMainStorage/?name=" + HttpUtility.UrlEncode(name);
-            var result = await CreatePost<int>(url, statusIds, 600000);
+            var result = await CreatePost<int>(url, statusIds, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
         public async Task<int> CreateProjectStorage(string name)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/CreateProjectStorage/?name=" + HttpUtility.UrlEncode(name);
-            var result = await CreatePost<int>(url, null, 600000);
+            var result = await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -148,14 +148,14 @@ namespace AppLibrary
         public async Task<(int oldMyStorageId, int oldMasterStorageId, int statusId)> ChangeStatus(int equipmentId, int statusId)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/ChangeStatus/?equipmentId={equipmentId}&statusId={statusId}";
-            var result = await CreatePost<(int oldMyStorageId, int oldMasterStorageId, int statusId)>(url, null, 600000);
+            var result = await CreatePost<(int oldMyStorageId, int oldMasterStorageId, int statusId)>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
         public async Task<int> CreateInspectionLogEntry(int equipmentId, string note)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/CreateInspectionLogEntry/?equipmentId={equipmentId}&note={HttpUtility.UrlEncode(note)}";
-            var result = await CreatePost<int>(url, null, 600000);
+            var result = await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -166,37 +166,37 @@ namespace AppLibrary
         public Task<(List<EquipmentDocument> Documents, List<EquipmentDocument> Videos, List<EquipmentLogEntry> Log)> GetEquipmentMetaData(int equipmentId)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/GetMetaData/?equipmentId={equipmentId}";
-            return Get<(List<EquipmentDocument> Documents, List<EquipmentDocument> Videos, List<EquipmentLogEntry> Log)>(url, 600000, _defaultCts.Token, false);
+            return Get<(List<EquipmentDocument> Documents, List<EquipmentDocument> Videos, List<EquipmentLogEntry> Log)>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public Task<int> CreateEquipmentForEquipmentAdministration(EquipmentMinimal equipment)
         {
             var url = Constants.BaseUrl + $"EquipmentAdministration/CreateEquipment/";
-            return CreatePost<int>(url, equipment, 600000);
+            return CreatePost<int>(url, equipment, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<bool> UpdateEquipmentForEquipmentAdministration(EquipmentMinimal equipment)
         {
             var url = Constants.BaseUrl + $"EquipmentAdministration/UpdateEquipment/";
-            return CreatePost<bool>(url, equipment, 600000);
+            return CreatePost<bool>(url, equipment, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<bool> UpdateEquipmentInspections(List<EquipmentInspection> inspections)
         {
             var url = Constants.BaseUrl + $"EquipmentAdministration/UpdateEquipmentInspections/";
-            return CreatePost<bool>(url, inspections, 600000);
+            return CreatePost<bool>(url, inspections, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<bool> CreateEquipmentInspections(List<EquipmentInspection> inspections)
         {
             var url = Constants.BaseUrl + $"EquipmentAdministration/CreateEquipmentInspection/";
-            return CreatePost<bool>(url, inspections, 600000);
+            return CreatePost<bool>(url, inspections, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<List<EquipmentInspection>> GetEquipmentInspections(int equipmentId)
         {
             var url = Constants.BaseUrl + $"EquipmentAdministration/GetEquipmentInspections/?equipmentId=" + equipmentId.ToString();
-            return Get<List<EquipmentInspection>>(url, 600000, _defaultCts.Token, false);
+            return Get<List<EquipmentInspection>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace AppLibrary
         public Task<EquipmentSchemeData[]> GetGlobalSchemeNames(int menuItemId)
         {
             var url = $"{Constants.BaseUrl}Scheme/GetGlobalSchemeNamesForEquipment/";
-            return Get<EquipmentSchemeData[]>(url, 600000, _defaultCts.Token, false);
+            return Get<EquipmentSchemeData[]>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public Task<bool> AddDocuments(int equipmentId, int documentId, EquipmentDocumentType type)
@@ -213,19 +213,19 @@ namespace AppLibrary
             var url = $"{Constants.BaseUrl}EquipmentAdministration/AddDocs/?type={(int)type}";
             // A single document id is wrapped in a one-element list to fit the Tuple<int,
             // List<int>> body.
-            return CreatePost<bool>(url, new Tuple<int, List<int>> (equipmentId, new List<int>() { documentId }), 600000);
+            return CreatePost<bool>(url, new Tuple<int, List<int>> (equipmentId, new List<int>() { documentId }), Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<bool> AddVideoLink(int equipmentId, string name, string videoLink, EquipmentDocumentType type)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/AddVideo/?equipmentId={equipmentId}&name={HttpUtility.UrlEncode(name)}&videoLink={HttpUtility.UrlEncode(videoLink)}&type={(int)type}";
-            return CreatePost<bool>(url, null, 600000);
+            return CreatePost<bool>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<bool> RemoveDocument(int equipmentId, int documentId, EquipmentDocumentType type)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/RemoveDoc/?equipmentId={equipmentId}&docId={documentId}&type={(int)type}";
-            return CreatePost<bool>(url, null, 600000);
+            return CreatePost<bool>(url, null, Constants.DEFAULT_TIMEOUT);
         }
         /// <summary>
         /// This bypasses the base Get/CreatePost helpers. It builds its own HttpClient with Basic
@@ -251,7 +251,7 @@ namespace AppLibrary
         {
             // isUpdate is formatted by bool.ToString, so the query carries "True" or "False".
             var url = $"{Constants.BaseUrl}EquipmentAdministration/ValueIsUnique/?equipmentFieldId={equipmentFieldId}&value={HttpUtility.UrlEncode(value)}&isUpdate={isUpdate}&oldValue={HttpUtility.UrlEncode(oldValue)}";
-            var result = await Get<bool>(url, 600000, _defaultCts.Token, false);
+            var result = await Get<bool>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return result;
         }
     }

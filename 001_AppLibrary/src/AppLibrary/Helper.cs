@@ -102,7 +102,7 @@ namespace AppLibrary
             if (result != null && result.PackageId > 0)
             {
                 if (_callBack != null) _callBack(DownloadState.Downloading, 0);
-                OfflineService.Current.DownloadPackage(result, OnOfflineContentProgress, 600000);
+                OfflineService.Current.DownloadPackage(result, OnOfflineContentProgress, Constants.FULLSYNC_TIMEOUT);
             }
             else return new Result{Success = false};
             return new Result{Success = true};

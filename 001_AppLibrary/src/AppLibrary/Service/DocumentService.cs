@@ -31,7 +31,7 @@ namespace AppLibrary.Service
             var url = Constants.BaseUrl + "DocumentFolders/GetByMasterProjectId?masterProjectId=" + masterProjectId;
 
             // Timeout argument of 600000, which is 10 minutes if it is in milliseconds.
-            var result = await CreateGet<List<DocumentFolder>>(url, 600000, _defaultCts.Token);
+            var result = await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
             return result;
         }
 
@@ -39,7 +39,7 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + "DocumentFolders/GetGlobal";
 
-            var result = await CreateGet<List<DocumentFolder>>(url, 600000, _defaultCts.Token);
+            var result = await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
             return result;
         }
 
@@ -49,7 +49,7 @@ namespace AppLibrary.Service
             var url = Constants.BaseUrl + "Document/GetExcel?documentGuid=" + guid;
 
             // ConfigureAwait(false) means callers may resume off the UI thread.
-            var result = await Get<WorksheetRoot>(url, 600000, _defaultCts.Token).ConfigureAwait(false);
+            var result = await Get<WorksheetRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token).ConfigureAwait(false);
             return result;
         }
 
@@ -57,7 +57,7 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + "Document/SaveExcel?documentGuid=" + guid;
 
-            var result = await CreatePost<Result>(url, editedCells, 600000).ConfigureAwait(false);
+            var result = await CreatePost<Result>(url, editedCells, Constants.DEFAULT_TIMEOUT).ConfigureAwait(false);
             return result;
         }
     }

@@ -46,7 +46,7 @@ namespace AppLibrary.Service
 
 			// The timeout is 600000 ms, ten minutes; the final false is passed through to Get
 			// unchanged.
-			var docs = await Get<List<DocumentationHeader>>(url, 600000, DefaultCts.Token, false);
+			var docs = await Get<List<DocumentationHeader>>(url, Constants.DEFAULT_TIMEOUT, DefaultCts.Token, false);
 
 			return docs;
 		}
@@ -55,7 +55,7 @@ namespace AppLibrary.Service
 		{
 			string url = string.Format("{0}Documentation/GetAllDocumentations/?projectId={1}&menuItemId={2}&from={3}&to={4}", Constants.BaseUrl, projectId, menuItemId, from, to);
 
-			var docs = await Get<List<DocumentationHeader>>(url, 600000, DefaultCts.Token, false);
+			var docs = await Get<List<DocumentationHeader>>(url, Constants.DEFAULT_TIMEOUT, DefaultCts.Token, false);
 
 			return docs;
 		}
@@ -88,7 +88,7 @@ namespace AppLibrary.Service
 		{
 			string url = Constants.BaseUrl + string.Format("Documentation/SendDocPdf/");
 
-			var mailResult = await CreatePost<bool>(url, mail, 600000);
+			var mailResult = await CreatePost<bool>(url, mail, Constants.DEFAULT_TIMEOUT);
 
 			return mailResult;
 		}
@@ -97,7 +97,7 @@ namespace AppLibrary.Service
 		{
 			string url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderGenerel/?documentationFolderId=" + documentationFolderId.ToString();
 
-			var headerid = await CreatePost<int>(url, header, 600000);
+			var headerid = await CreatePost<int>(url, header, Constants.DEFAULT_TIMEOUT);
 
 			return headerid;
 		}
@@ -106,7 +106,7 @@ namespace AppLibrary.Service
 		{
 			string url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderSchemeQuestionResponse/?schemeQuestionReponseId=" + schemeQuestionReponseId.ToString();
 
-			var headerid = await CreatePost<int>(url, documentation, 600000);
+			var headerid = await CreatePost<int>(url, documentation, Constants.DEFAULT_TIMEOUT);
 
 			return headerid;
 		}
@@ -116,7 +116,7 @@ namespace AppLibrary.Service
 			// The argument named taskCommentId is sent as the taskId query value.
 			string url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderTask/?taskId=" + taskCommentId.ToString();
 
-			var headerid = await CreatePost<int>(url, documentation, 600000);
+			var headerid = await CreatePost<int>(url, documentation, Constants.DEFAULT_TIMEOUT);
 
 			return headerid;
 		}
@@ -149,7 +149,7 @@ namespace AppLibrary.Service
 		{
 			string url = Constants.BaseUrl + "Documentation/AddDocumentationText/?documentationHeaderId=" + text.DocumentationHeaderId.ToString();
 
-			var textId = await CreatePost<int>(url, text, 600000);
+			var textId = await CreatePost<int>(url, text, Constants.DEFAULT_TIMEOUT);
 
 			return textId;
 		}
@@ -158,7 +158,7 @@ namespace AppLibrary.Service
 		{
 			string url = Constants.BaseUrl + "Documentation/ShowDocumentationV2/?documentationHeaderId=" + documentationHeaderId.ToString();
 
-			var baseAdresse = await Get<List<DocumentationItem>>(url, 600000, DefaultCts.Token, false);
+			var baseAdresse = await Get<List<DocumentationItem>>(url, Constants.DEFAULT_TIMEOUT, DefaultCts.Token, false);
 			var answer = new List<DocumentationItem>();
 
 			foreach (var di in baseAdresse)

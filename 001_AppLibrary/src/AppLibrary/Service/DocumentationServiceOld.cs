@@ -31,13 +31,13 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result DocumentationGetMy(int projectId, int from, int to)
         {
             var url = Constants.BaseUrl + String.Format("Documentation/GetDocumentations/?projectId={0}&from={1}&to={2}", projectId, from, to);
-            return base.CreateGet<List<AppLibrary.Model.DocumentationHeader>>(url, 600000);
+            return base.CreateGet<List<AppLibrary.Model.DocumentationHeader>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result DocumentationGetAll(int projectId, int from, int to)
         {
             var url = Constants.BaseUrl + String.Format("Documentation/GetAllDocumentations/?projectId={0}&from={1}&to={2}", projectId, from, to);
-            return base.CreateGet<List<AppLibrary.Model.DocumentationHeader>>(url, 600000);
+            return base.CreateGet<List<AppLibrary.Model.DocumentationHeader>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result DownloadReport(List<int> docIds)
@@ -64,43 +64,43 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result DocumentationSendRapport(ServiceEmailRapport mail)
         {
             var url = Constants.BaseUrl + string.Format("Documentation/SendDocPdf/");
-            return base.CreatePost<Result>(url, mail, 600000);
+            return base.CreatePost<Result>(url, mail, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result GetDocumentationFoldersByProject(int projectId)
         {
             var url = Constants.BaseUrl + "DocumentationFolder/GetByProjectId/?projectId=" + projectId;
-            return base.CreateGet<List<DocumentationFolder>>(url, 600000);
+            return base.CreateGet<List<DocumentationFolder>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result GetAllDocumentationFolders()
         {
             var url = Constants.BaseUrl + "DocumentationFolder/GetAll/";
-            return base.CreateGet<List<DocumentationFolder>>(url, 600000);
+            return base.CreateGet<List<DocumentationFolder>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationHeaderGenerel(DocumentationHeader header, int documentationFolderId)
         {
             var url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderGenerel/?documentationFolderId=" + documentationFolderId;
-            return base.CreatePost(url, header, 600000);
+            return base.CreatePost(url, header, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationHeaderScheme(DocumentationHeader documentation, int schemeQuestionReponseId)
         {
             var url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderSchemeQuestionResponse/?schemeQuestionReponseId=" + schemeQuestionReponseId;
-            return base.CreatePost(url, documentation, 600000);
+            return base.CreatePost(url, documentation, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationHeaderTask(DocumentationHeader documentation, int taskId)
         {
             var url = Constants.BaseUrl + "Documentation/CreateDocumentationHeaderTask/?taskId=" + taskId;
-            return base.CreatePost(url, documentation, 600000);
+            return base.CreatePost(url, documentation, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationImage(DocumentationImage img)
         {
             var url = Constants.BaseUrl + "Documentation/AddDocumentationImage/?documentationHeaderId=" + img.DocumentationHeaderId;
-            return base.CreatePost(url, img, 600000);
+            return base.CreatePost(url, img, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -110,25 +110,25 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result CreateDocumentationImage(FileData img)
         {
             var url = Constants.BaseUrl + "Documentation/ImageUpload/";
-            return base.CreatePost(url, img, 600000);
+            return base.CreatePost(url, img, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationSound(DocumentationSound sound)
         {
             var url = Constants.BaseUrl + "Documentation/AddDocumentationSound/?documentationHeaderId=" + sound.DocumentationHeaderId;
-            return base.CreatePost(url, sound, 600000);
+            return base.CreatePost(url, sound, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationSound(FileData sound)
         {
             var url = Constants.BaseUrl + "Documentation/SoundUpload/";
-            return base.CreatePost(url, sound, 600000);
+            return base.CreatePost(url, sound, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result CreateDocumentationText(DocumentationText text)
         {
             var url = Constants.BaseUrl + "Documentation/AddDocumentationText/?documentationHeaderId=" + text.DocumentationHeaderId;
-            return base.CreatePost(url, text, 600000);
+            return base.CreatePost(url, text, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result DocumentationGet(int documentationHeaderId)
         {
             var url = Constants.BaseUrl + "Documentation/ShowDocumentation/?documentationHeaderId=" + documentationHeaderId;
-            var result = base.CreateGet<Dictionary<string, int>>(url, 600000);
+            var result = base.CreateGet<Dictionary<string, int>>(url, Constants.DEFAULT_TIMEOUT);
             if (result.Success)
             {
                 var items = (Dictionary<string, int>)result.Data;

@@ -77,7 +77,7 @@ namespace AppLibrary.Service
             // The schemeId parameter is left out when it is 0.
             var url = Constants.BaseUrl + "DrawingFolders/GetByMasterProjectId/?masterProjectId=" + masterProjectId + "&subProjectId=" + subProjectId + (schemeId == 0 ? "" : "&schemeId=" + schemeId);
 
-            var result = CreateGet<DrawingFolder>(url, 600000, _defaultCts.Token);
+            var result = CreateGet<DrawingFolder>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
             return result;
         }
 
@@ -85,7 +85,7 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + "DrawingMarking/GetDrawingMarkingsByRowIds/?typeId=" + typeId;
 
-            var result = CreatePost<Result<List<MarkedDrawing>>>(url, ids, 600000);
+            var result = CreatePost<Result<List<MarkedDrawing>>>(url, ids, Constants.DEFAULT_TIMEOUT);
             return result;
         }
 
@@ -97,7 +97,7 @@ namespace AppLibrary.Service
                 "projectId=" + projectId + "&drawingUId=" + drawingUid + "&appFunctionIds[]=" + string.Join("&appFunctionIds[]=", menuItems) +
                 "&all=" + showAll.ToString() + "&schemeId=" + schemeId;
 
-            var result = CreateGet<Dictionary<int, int>>(url, 600000, _defaultCts.Token);
+            var result = CreateGet<Dictionary<int, int>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
             return result;
         }
 
@@ -105,7 +105,7 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + "Drawing/UploadMarking/";
 
-            return CreatePost(url, drawing, 600000);
+            return CreatePost(url, drawing, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>

@@ -27,14 +27,14 @@ namespace AppLibrary.Service
             var url = Constants.BaseUrl + $"Entreprise/GetByUserId/";
             // The false argument goes to the base CreateGet overload; its meaning is defined
             // there.
-            Result result = this.CreateGet<List<Entreprise>>(url, 600000, false);
+            Result result = this.CreateGet<List<Entreprise>>(url, Constants.DEFAULT_TIMEOUT, false);
             return result;
         }
 
         public Result EntrepriseGetAll()
         {
             var url = Constants.BaseUrl + $"Entreprise/GetEntrepriser/";
-            Result result = this.CreateGet<List<Entreprise>>(url, 600000, false);
+            Result result = this.CreateGet<List<Entreprise>>(url, Constants.DEFAULT_TIMEOUT, false);
             return result;
         }
     }

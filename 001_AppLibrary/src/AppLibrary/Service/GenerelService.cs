@@ -21,7 +21,7 @@ namespace AppLibrary.Service
         public Result UploadDatabase(FileData db)
         {
             string url = Constants.BaseUrl + "Utils/databaseUpload/";
-            var result = CreatePost(url, db, 600000);
+            var result = CreatePost(url, db, Constants.DEFAULT_TIMEOUT);
             return result;
         }
         protected string CheckIfInited()

@@ -27,24 +27,24 @@ namespace AppLibrary.Service
                + "&phonebrand=" + phoneBrand + "&phonemodel=" + phoneModel + "&versionNr=" + versionNr + "&phoneOsVersion=" + phoneOS
                + "&deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseDeviceToken;
 
-            var result = CreateGet<LoginResult>(requestUrl, 600000,_defaultCts.Token,true);
+            var result = CreateGet<LoginResult>(requestUrl, Constants.DEFAULT_TIMEOUT,_defaultCts.Token,true);
             return result;
         }
 
         internal Task<Result> Logout(string deviceIdentifier)
         {
-            return CreatePost(Constants.BaseUrl + "Login/Logout/?deviceIdentifier=" + deviceIdentifier, null, 600000);
+            return CreatePost(Constants.BaseUrl + "Login/Logout/?deviceIdentifier=" + deviceIdentifier, null, Constants.DEFAULT_TIMEOUT);
         }
 
         internal Task<Result> UpdateTokenOnServer(string deviceIdentifier, string firebaseToken)
         {
-            return CreatePost(Constants.BaseUrl + "Login/UpdateFirebaseToken/?deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseToken, null, 600000);
+            return CreatePost(Constants.BaseUrl + "Login/UpdateFirebaseToken/?deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseToken, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public Task<Result> UpdatePassword(string newPassword)
         {
             string url = Constants.BaseUrl + "Login/UpdatePassword/?password=" + HttpUtility.UrlEncode(newPassword);
-            var result = CreatePost<Result>(url, null, 600000);
+            var result = CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
             return result;
         }
     }

@@ -24,7 +24,7 @@ namespace AppLibrary.Service
         public Result GetPhrases(int masterProjectId)
         {
             var url = Constants.BaseUrl + "Phrase/GetByMasterProjectId/?masterProjectId=" + masterProjectId;
-            return CreateGet<List<ProjectInputPhrase>>(url, 600000, false);
+            return CreateGet<List<ProjectInputPhrase>>(url, Constants.DEFAULT_TIMEOUT, false);
         }
     }
 }

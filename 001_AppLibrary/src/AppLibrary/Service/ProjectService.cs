@@ -35,7 +35,7 @@ namespace AppLibrary.Service
         public async Task<Result> ProjectGetById(int projectId)
         {
             var url = Constants.BaseUrl + "Project/GetById/?projectId=" + projectId;
-            return await CreateGet<Project>(url, 600000, _defaultCts.Token);
+            return await CreateGet<Project>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace AppLibrary.Service
         public async Task<(ProjectSearchResultType, int)> SearchForProjectOrTask(string idString)
         {
             var url = Constants.BaseUrl + "Project/SearchForProjectOrTask/?id=" + HttpUtility.UrlEncode(idString);
-            var result = await CreateGet<(ProjectSearchResultType, int)>(url, 600000, _defaultCts.Token);
+            var result = await CreateGet<(ProjectSearchResultType, int)>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
             return result.Success && result.Data != null ? ((ProjectSearchResultType, int))result.Data : (ProjectSearchResultType.None, 0);
         }
 
@@ -56,19 +56,19 @@ namespace AppLibrary.Service
         public async Task<Result> GetProjectStructure(int parentId)
         {
             var url = Constants.BaseUrl + "Project/GetProjectStructure/?parentId=" + parentId;
-            return await CreateGet<ProjectStructure>(url, 600000, _defaultCts.Token);
+            return await CreateGet<ProjectStructure>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
 
         public async Task<Result> GetTemplates()
         {
             var url = Constants.BaseUrl + "Project/GetTemplates/";
-            return await CreateGet<List<TemplateProject>>(url, 600000, _defaultCts.Token);
+            return await CreateGet<List<TemplateProject>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
 
         public async Task<Result> CreateFromTemplate(TemplateProject template)
         {
             var url = Constants.BaseUrl + "Project/CreateFromTemplate/";
-            return await CreatePost(url, template, 600000);
+            return await CreatePost(url, template, Constants.DEFAULT_TIMEOUT);
         }
     }
 }

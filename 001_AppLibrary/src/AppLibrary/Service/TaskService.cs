@@ -40,7 +40,7 @@ namespace AppLibrary.Service
             // Status ids are repeated as taskStatusIds[]=a&taskStatusIds[]=b. An empty list still
             // emits one empty taskStatusIds[]= pair. The bool prints as True or False.
             var url = Constants.BaseUrl + "Task/ReadoutTasks?taskStatusIds[]=" + string.Join("&taskStatusIds[]=", taskStatusIds) + "&withImages=" + withDrawing + "&projectId=" + projectId;
-            return base.CreateGet<TaskReadout>(url, 600000);
+            return base.CreateGet<TaskReadout>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -49,13 +49,13 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result GetTasksReadoutMetadata(List<int> taskStatusIds, int projectId, bool withDrawing)
         {
             var url = Constants.BaseUrl + "Task/ReadoutTasksMetadata?taskStatusIds[]=" + string.Join("&taskStatusIds[]=", taskStatusIds) + "&withImages=" + withDrawing + "&projectId=" + projectId;
-            return base.CreateGet<AppLibrary.Model.TaskReadoutMeta>(url, 600000);
+            return base.CreateGet<AppLibrary.Model.TaskReadoutMeta>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result TaskUpload(AppLibrary.Model.Task task)
         {
             var url = Constants.BaseUrl + "Task/CreateTask/";
-            return base.CreatePost<Model.TaskCreateResult>(url, task, 600000);
+            return base.CreatePost<Model.TaskCreateResult>(url, task, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace AppLibrary.Service
             if (priorityIds != null && priorityIds.Count > 0) { url += "&priorityIds[]=" + string.Join("&priorityIds[]=", priorityIds); }
             if (entrepriseIds != null && entrepriseIds.Count > 0) { url += "&entrepriseIds[]=" + string.Join("&entrepriseIds[]=", entrepriseIds); }
             url += string.Format("&from={0}&to={1}", from, to);
-            return base.CreateGet<List<AppLibrary.Model.Task>>(url, 600000, false);
+            return base.CreateGet<List<AppLibrary.Model.Task>>(url, Constants.DEFAULT_TIMEOUT, false);
         }
 
         /// <summary>
@@ -99,20 +99,20 @@ namespace AppLibrary.Service
             if (entrepriseIds != null && entrepriseIds.Count() > 0) { url += "&entrepriseIds[]=" + string.Join("&entrepriseIds[]=", entrepriseIds); }
             if (excludeTaskIds != null && excludeTaskIds.Count > 0) { url += "&excludeTaskIds[]=" + string.Join("&excludeTaskIds[]=", excludeTaskIds); }
             url += string.Format("&from={0}&to={1}", from, to);
-            return base.CreateGet<List<AppLibrary.Model.Task>> (url, 600000, false);
+            return base.CreateGet<List<AppLibrary.Model.Task>> (url, Constants.DEFAULT_TIMEOUT, false);
         }
 
         public AppLibrary.Model.Result DoneUploading(int taskId, UploadType uploadType)
         {
             // The enum is formatted by String.Format, so its name is sent, not its number.
             var url = Constants.BaseUrl + String.Format("Task/DoneUploading/?id={0}&type={1}", taskId, uploadType);
-            return base.CreateGet<bool>(url, 600000);
+            return base.CreateGet<bool>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result GetTaskCount(int menuItemId, int projectId)
         {
             var url = Constants.BaseUrl + String.Format("Task/GetTaskCount?menuItemId={0}&projectId={1}", menuItemId, projectId);
-            return base.CreateGet<Dictionary<int, int>>(url, 600000);
+            return base.CreateGet<Dictionary<int, int>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result DownloadReport(List<int> taskIds)
@@ -142,13 +142,13 @@ namespace AppLibrary.Service
         public AppLibrary.Model.Result TaskSendRapport(ServiceEmailRapport mail)
         {
             var url = Constants.BaseUrl + string.Format("Task/SendTaskPdf/");
-            return base.CreatePost<Result>(url, mail, 600000);
+            return base.CreatePost<Result>(url, mail, Constants.DEFAULT_TIMEOUT);
         }
         
         public AppLibrary.Model.Result TaskCommentGet(int taskId)
         {
             var url = Constants.BaseUrl + "TaskComment/GetComments/?taskId=" + taskId;
-            return base.CreateGet<List<Model.TaskComment>>(url, 600000);
+            return base.CreateGet<List<Model.TaskComment>>(url, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result TaskCommentUpload(AppLibrary.Model.TaskComment comment)
@@ -156,7 +156,7 @@ namespace AppLibrary.Service
             // Only the comment text is escaped; a null comment becomes an empty one. The ids go in
             // as plain numbers.
             var url = Constants.BaseUrl + String.Format("Task/ChangeStatus/?taskId={0}&newStatusId={1}&comment={2}", comment.TaskId, comment.StatusId, Uri.EscapeDataString(comment.Comment ?? ""));
-            return base.CreatePost(url, null, 600000);
+            return base.CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result TakeTask(int id, DateTime? start, DateTime? end)
@@ -166,7 +166,7 @@ namespace AppLibrary.Service
             String startStr = start == null ? "" : ((DateTime) start).ToString("s");
             String endStr = end == null ? "" : ((DateTime) end).ToString("s");
             var url = Constants.BaseUrl + String.Format("Task/Take/?id={0}&start={1}&end={2}", id, startStr, endStr);
-            return base.CreatePost(url, null, 600000);
+            return base.CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public AppLibrary.Model.Result TaskPlan(int id, DateTime? start, DateTime? end)
@@ -174,7 +174,7 @@ namespace AppLibrary.Service
             String startStr = start == null ? "" : ((DateTime)start).ToString("s");
             String endStr = end == null ? "" : ((DateTime)end).ToString("s");
             var url = Constants.BaseUrl + String.Format("Task/Plan/?id={0}&start={1}&end={2}", id, startStr, endStr);
-            return base.CreatePost(url, null, 600000);
+            return base.CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
     }

@@ -27,28 +27,28 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/GetSettings?projectId={0}", masterprojectId);
             // The final false is handed to Get unchanged.
-            var ret = await Get<TimeRegSetting>(url, 600000, _defaultCts.Token, false);
+            var ret = await Get<TimeRegSetting>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return ret;
         }
 
         public async Task<List<TimeReg>> GetRegistrations(int projectId)
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/GetByProject?projectId={0}", projectId);
-            var ret = await Get<List<TimeReg>>(url, 600000, _defaultCts.Token, false);
+            var ret = await Get<List<TimeReg>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return ret;
         }
         
         public async Task<Result> CreateResponse(List<TimeReg> response)
         {
             var url = Constants.BaseUrl + "TimeReg/CreateMultiple";
-            var ret = await CreatePost<Result>(url, response, 600000);
+            var ret = await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
             return ret;
         }
 
         public async Task<Result> UpdateRegistration(TimeReg registration)
         {
             var url = Constants.BaseUrl + "TimeReg/Update";
-            var ret = await CreatePost<Result>(url, registration, 600000);
+            var ret = await CreatePost<Result>(url, registration, Constants.DEFAULT_TIMEOUT);
             return ret;
         }
 
@@ -58,7 +58,7 @@ namespace AppLibrary.Service
         public async Task<Result> DeleteResponse(int serverId)
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/Delete?id={0}", serverId);
-            var ret = await CreatePost<Result>(url, null, 600000);
+            var ret = await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
             return ret;
         }
     }

@@ -27,7 +27,7 @@ namespace AppLibrary.Service.NewDesign
         public async Task<int> GetUnreadCount()
         {
             var url = Constants.BaseUrl + "CommunicationPlus/GetUnreadCount/";
-            return await GetAsObject<int>(url, 600000, _defaultCts.Token);
+            return await GetAsObject<int>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace AppLibrary.Service.NewDesign
         public Task<Result> SendOneTimePassword(string companyId, string userName)
         {
             string url = string.Format(Constants.BaseUri, "api") + "Password/SendOneTimePassword/?companyid=" + companyId + "&userName=" + userName.Replace("&", "%26");
-            return CreateGet<bool>(url, 600000, _defaultCts.Token, true);
+            return CreateGet<bool>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, true);
         }
     }
 }

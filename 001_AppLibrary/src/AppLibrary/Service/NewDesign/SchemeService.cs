@@ -43,7 +43,7 @@ namespace AppLibrary.Service.NewDesign
             string urlSchemeResponseGetMy = Constants.BaseUrl + string.Format("Scheme/GetOwnResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
                 menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
 
-            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(urlSchemeResponseGetMy, 600000, _defaultCts.Token, false);            
+            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(urlSchemeResponseGetMy, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);            
             return res;
         }
 
@@ -52,14 +52,14 @@ namespace AppLibrary.Service.NewDesign
             string url = Constants.BaseUrl + string.Format("Scheme/GetAllResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
                 menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
 
-            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(url, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
         public async Task<Result> GetResponseForEdit(int headerId, bool hasScheme)
         {
             string uri = Constants.BaseUrl + string.Format("Scheme/GetResponseForEdit/?headerId={0}&hasScheme={1}", headerId, hasScheme);
-            var res = await CreateGet<SchemeResponseForEdit>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<SchemeResponseForEdit>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -96,7 +96,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string uri = Constants.BaseUrl + string.Format("Scheme/SendSchemePdf/");
 
-            Result res = await CreatePost<Result>(uri, mail, 600000);
+            Result res = await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -105,7 +105,7 @@ namespace AppLibrary.Service.NewDesign
             string url = Constants.BaseUrl + "Scheme/GetByMasterProjectId/?schemeTypeId=" + schemeTypeId + "&masterProjectId=" + masterProjectId;
 
             // ConfigureAwait(false) means the code after the await can run off the UI thread.
-            Result res = await CreateGet<List<Scheme>>(url: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+            Result res = await CreateGet<List<Scheme>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
 
             return res;
         }
@@ -114,7 +114,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = Constants.BaseUrl + "SchemeResponse/ResponseHeaderCreate/";            
 
-            Result res = await CreatePost(url, header, 600000);
+            Result res = await CreatePost(url, header, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -122,7 +122,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = Constants.BaseUrl + "SchemeResponse/QuestionResponseCreate/";            
 
-            Result res = await CreatePost(url, response, 600000);
+            Result res = await CreatePost(url, response, Constants.DEFAULT_TIMEOUT);
             return res;            
         }
 
@@ -130,7 +130,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderGetNotDone?menuItemId={0}&projectId={1}", menuItemId, projectId);
 
-            Result res = await CreateGet<List<SchemeResponseHeader>>(url: url, 600000, _defaultCts.Token, false).ConfigureAwait(false);
+            Result res = await CreateGet<List<SchemeResponseHeader>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
 
             return res;
         }
@@ -138,7 +138,7 @@ namespace AppLibrary.Service.NewDesign
         public async Task<Result> ResponseHeaderDelete(int headerId)
         {
             string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderDelete?headerID={0}", headerId);
-            Result res = await CreatePost(url, null, 600000);
+            Result res = await CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -148,7 +148,7 @@ namespace AppLibrary.Service.NewDesign
 
             // GetAsObject hands back the object itself, not a Result, so what a failed call
             // returns is decided by the base class.
-            var res = await GetAsObject<List<MinimalSchemeData>>(url, 600000, _defaultCts.Token, false);
+            var res = await GetAsObject<List<MinimalSchemeData>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -156,7 +156,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = string.Format("{0}Scheme/GetSchemeById?schemeId={1}&masterProjectId={2}", Constants.BaseUrl, schemeId, masterProjectId);
 
-            var res = await GetAsObject<Scheme>(url, 600000, _defaultCts.Token, false);
+            var res = await GetAsObject<Scheme>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -165,7 +165,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCheckPoints?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
 
-            var res = await GetAsObject<System.Collections.Generic.List<PredefinedCheckpoint>>(url, 600000, _defaultCts.Token, false);
+            var res = await GetAsObject<System.Collections.Generic.List<PredefinedCheckpoint>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -174,7 +174,7 @@ namespace AppLibrary.Service.NewDesign
             string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCountForDrawing?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
 
             // The server reply is read as a tuple of saved and header counts.
-            var res = await CreateGet<(int countSaved, int countHeader)>(url, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<(int countSaved, int countHeader)>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
     }

@@ -39,7 +39,7 @@ namespace AppLibrary.Service.NewDesign
                                                     "&withImages=" + withDrawing.ToString() +
                                                     "&projectId=" + projectId.ToString();
 
-            var res = await CreateGet<Result>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -53,7 +53,7 @@ namespace AppLibrary.Service.NewDesign
                                                     "&withImages=" + withDrawing +
                                                     "&projectId=" + projectId;
 
-            var res = await CreateGet<Result>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -62,7 +62,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string uri = Constants.BaseUrl + "Task/CreateTask/";
 
-            Result<TaskCreateResult> res = await CreatePost<Result<TaskCreateResult>>(uri, task, 600000);
+            Result<TaskCreateResult> res = await CreatePost<Result<TaskCreateResult>>(uri, task, Constants.DEFAULT_TIMEOUT);
 
             return res;
         }
@@ -76,7 +76,7 @@ namespace AppLibrary.Service.NewDesign
             // and must read the data out of it itself.
             string uri = $"{Constants.BaseUrl}Task/GetTask/?taskId={taskId}";
             
-            var res = await CreateGet<AppLibrary.Model.Task>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<AppLibrary.Model.Task>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -86,7 +86,7 @@ namespace AppLibrary.Service.NewDesign
             // the caller has to format the list the way the server expects.
             string uri = Constants.BaseUrl + "Task/GetTaskByIds/?taskIds=" + taskIds;
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -128,7 +128,7 @@ namespace AppLibrary.Service.NewDesign
 
             uri += $"&from={from}&to={to}";
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -177,7 +177,7 @@ namespace AppLibrary.Service.NewDesign
 
             uri += $"&from={from}&to={to}";
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -225,7 +225,7 @@ namespace AppLibrary.Service.NewDesign
                 uri += "&excludeTaskIds[]=" + string.Join("&excludeTaskIds[]=", excludeTaskIds);
             }
 
-            var res = await CreateGet<(int dId, AppLibrary.Model.Task[] loadedTasks, int totalItems)[]>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<(int dId, AppLibrary.Model.Task[] loadedTasks, int totalItems)[]>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             if (res.Success)
             {
@@ -282,7 +282,7 @@ namespace AppLibrary.Service.NewDesign
 
             // The uri argument is named, then the remaining arguments follow by position; that
             // order is allowed in C# 7.2 and later.
-            var res = await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(url: uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(url: uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -296,7 +296,7 @@ namespace AppLibrary.Service.NewDesign
             string uri = Constants.BaseUrl + string.Format($"Task/Delete?taskId={taskId}");
 
             // The post has no body; the id travels in the query string.
-            var res = await CreatePost<Result>(uri, null, 600000);
+            var res = await CreatePost<Result>(uri, null, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -308,13 +308,13 @@ namespace AppLibrary.Service.NewDesign
         {
             string uri = Constants.BaseUrl + string.Format($"Task/UpdateFields/?taskId={taskId}");
 
-            return await CreatePost<bool>(uri, values, 600000);
+            return await CreatePost<bool>(uri, values, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<bool> UpdateStorageEqTaskEvent(StorageEqTaskEvent sete)
         {
             string uri = Constants.BaseUrl + "Task/UpdateStorageEqTaskEvent";
-            return await CreatePost<bool>(uri, sete, 600000);
+            return await CreatePost<bool>(uri, sete, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace AppLibrary.Service.NewDesign
             // The upload type is formatted by its enum name, not its number, unlike scheduled
             // elsewhere.
             string uri = Constants.BaseUrl + string.Format("Task/DoneUploading/?id={0}&type={1}", taskId, uploadType);
-            var res = await CreateGet<bool>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<bool>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
             return res;
         }
 
@@ -364,7 +364,7 @@ namespace AppLibrary.Service.NewDesign
                 uri += $"&excludeTaskIds[]=" + string.Join("&excludeTaskIds[]=", excludeTaskIds);
             }            
 
-            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int>>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -375,7 +375,7 @@ namespace AppLibrary.Service.NewDesign
             // key.
             string uri = $"{Constants.BaseUrl}MenuItem/GetBadges?projectId={projectId}";            
 
-            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int[]>>(uri, 600000, _defaultCts.Token, false);
+            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int[]>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
 
             return res;
         }
@@ -384,7 +384,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string uri = Constants.BaseUrl + string.Format("Task/SendTaskPdf/");
 
-            Result res = await CreatePost<Result>(uri, mail, 600000);
+            Result res = await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -396,7 +396,7 @@ namespace AppLibrary.Service.NewDesign
             string sEnd = end.HasValue ? end.Value.ToString("s") : "";
             // The ':' characters in the times are not encoded, which query strings allow.
             string uri = Constants.BaseUrl + string.Format("Task/Take/?id={0}&start={1}&end={2}", id, sStart, sEnd);
-            var res = await CreatePost(uri, null, 600000);
+            var res = await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
@@ -405,7 +405,7 @@ namespace AppLibrary.Service.NewDesign
             string sStart = start.HasValue ? start.Value.ToString("s") : "";
             string sEnd = end.HasValue ? end.Value.ToString("s") : "";
             string uri = Constants.BaseUrl + string.Format("Task/Plan/?id={0}&start={1}&end={2}", id, sStart, sEnd);
-            var res = await CreatePost(uri, null, 600000);
+            var res = await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
             return res;
         }
 
