@@ -321,9 +321,9 @@ namespace ixdaNix.Activities
             {
                 ((CreateDocumentationAdapter)_recyclerView.GetAdapter())?.mDocumentationView?.OnResult(requestCode, resultCode, data);
 
-                // Request 100 returns text in the "data" extra, and it is shown in the location
+                // The barcode request returns text in the "data" extra, which is shown in the location
                 // view.
-                if (requestCode == 100)
+                if (requestCode == ixdaNix.CustomViews.SetLocation.REQUEST_BARCODE)
                 {
                     ((CreateDocumentationAdapter)_recyclerView.GetAdapter())?.mLocationView.SetText(data.GetStringExtra("data"));
                 }

@@ -383,7 +383,7 @@ namespace ixdaNix.Activities
 			switch (requestCode)
 			{
 				// Result code used for the location description text.
-				case 100:
+				case ixdaNix.CustomViews.SetLocation.REQUEST_BARCODE:
 					if (resultCode == Result.Ok)
 					{
 						string value = data.GetStringExtra("data");

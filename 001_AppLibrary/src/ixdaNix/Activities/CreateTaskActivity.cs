@@ -263,8 +263,8 @@ namespace ixdaNix.Activities
         protected override async void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            // Request code 100 returns text for the location view in the "data" extra.
-            if (requestCode == 100)
+            // The barcode request returns text for the location view in the "data" extra.
+            if (requestCode == ixdaNix.CustomViews.SetLocation.REQUEST_BARCODE)
             {
                 if (resultCode == Result.Ok)
                 {
