@@ -162,7 +162,7 @@ namespace ixdaNix
             // Request code 1 matches the camera permission request made in OnCreate.
             if (requestCode == 1)
             {
-                if (grantResults.Length > 0 && (int)grantResults[0] == (int)Permission.Granted)
+                if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                 {
                     _callback.Activity = this;
                     _cameraView.AddCallback(_callback);

@@ -238,9 +238,8 @@ namespace AppLibrary.Service
                             result = await Task.Run(() => JsonConvert.DeserializeObject<Model.Result>(content));
                             content = null;
                         }
-                        catch(Exception e)
+                        catch(Exception)
                         {
-                            string test = e.ToString();
                         }
 
                         if (result == null)

@@ -319,7 +319,7 @@ namespace ixdaNix.Activities
             {
                 ShowOptionDialog((index =>
                 {
-                    if (index == (int)DRAWING_UPDATE)
+                    if (index == DRAWING_UPDATE)
                     {
                         // Removing the cached image makes the drawing load again the next time it
                         // is opened.

@@ -331,7 +331,7 @@ namespace ixdaNix.CustomViews
 		{
 			try
 			{
-				switch ((int)requestCode)
+				switch (requestCode)
 				{
 					case REQUEST_CAPTURE_BRANOVIK_IMAGE:
 						break;

@@ -83,7 +83,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
 
             // When the permission is missing, the camera starts later in
             // OnRequestPermissionsResult instead of OnResume.
-            if(ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) != (int)Permission.Granted)
+            if(ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) != Permission.Granted)
             {
                 ActivityCompat.RequestPermissions(this, new[] { CAMERA_PERMISSION }, REQUEST_CODE_CAMERA);
             }
@@ -91,7 +91,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
             _sectionText.Text = EquipmentScanViewModel.TextEquipment;
             _recyclerView.SetLayoutManager(new LinearLayoutManager(this));
             _adapter = new ScannedEquipmentAdapter(this);
-            _recyclerView.SetAdapter((RecyclerView.Adapter)_adapter);
+            _recyclerView.SetAdapter(_adapter);
             _moveButton.Text = EquipmentScanViewModel.TextMove;
             _scanSound = MediaPlayer.Create(this, Resource.Raw.blip);
             _viewModel = new EquipmentScanViewModel();
@@ -102,9 +102,9 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             base.OnResume();
             this.SetupForegroundDispatchForNfc();
-            ((ScannedEquipmentAdapter)_adapter).OnRemoveClicked += Adapter_OnRemoveClicked;
+            _adapter.OnRemoveClicked += Adapter_OnRemoveClicked;
 
-            if (ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) == (int)Permission.Granted)
+            if (ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) == Permission.Granted)
             {
                 StartCameraSource();
             }
@@ -115,11 +115,11 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             base.OnPause();
             this.StopForegroundDispatchForNfc();
-            ((ScannedEquipmentAdapter)_adapter).OnRemoveClicked -= Adapter_OnRemoveClicked;
+            _adapter.OnRemoveClicked -= Adapter_OnRemoveClicked;
 
             // The preview is stopped only when the permission is granted, the same condition under
             // which it was started.
-            if (ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) == (int)Permission.Granted)
+            if (ContextCompat.CheckSelfPermission(this, CAMERA_PERMISSION) == Permission.Granted)
             {
                 _preview.Stop();
             }
@@ -131,7 +131,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
             base.OnDestroy();
             // Null when ShowQR is off or the camera failed to start.
             _cameraSource?.Release();
-            ((ScannedEquipmentAdapter)_adapter).RemoveAllEvents();
+            _adapter.RemoveAllEvents();
         }
 
         protected override void OnNewIntent(Intent intent)
@@ -142,7 +142,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
                 EquipmentScanViewModel.ScanResult result = _viewModel.RegisterScan(nfcData);
                 if (result.Success)
                 {
-                    ((ScannedEquipmentAdapter)_adapter).Equipment = _viewModel.ScannedEquipmentData;
+                    _adapter.Equipment = _viewModel.ScannedEquipmentData;
                 }
                 else
                 {
@@ -231,7 +231,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
                 if (result.Success)
                 {
                     _scanSound.Start();
-                    ((ScannedEquipmentAdapter)_adapter).Equipment = _viewModel.ScannedEquipmentData;
+                    _adapter.Equipment = _viewModel.ScannedEquipmentData;
                 }
                 else if(!result.Ignore)
                 {
@@ -260,7 +260,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             // The view model owns the list; after each change the adapter is given its data again.
             _viewModel.DeleteAtIndex(index);
-            ((ScannedEquipmentAdapter)_adapter).Equipment = _viewModel.ScannedEquipmentData;
+            _adapter.Equipment = _viewModel.ScannedEquipmentData;
         }
 
         private async void MoveButton_Click(object sender, EventArgs e)

@@ -123,7 +123,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
 
         protected override async void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
-            if ((int)resultCode == (int)Result.Ok && requestCode == REQUEST_BARCODE)
+            if (resultCode == Result.Ok && requestCode == REQUEST_BARCODE)
             {
                 // The barcode scanner returns its text under the "data" extra.
                 var code = data.GetStringExtra("data");

@@ -92,7 +92,7 @@ namespace ixdaNix.Activities.EquipmentAdministration
         {
             // Any child screen returning Ok also ends this one with Ok, so the caller sees a
             // single completed selection.
-            if ((int)resultCode == (int)Result.Ok)
+            if (resultCode == Result.Ok)
             {
                 SetResult(Result.Ok);
                 Finish();

@@ -369,13 +369,11 @@ namespace ixdaNix.Activities.Tasks
 
                         if (SettingsHelper.Current.OfflineModeEnabled || !branoVik.NetworkManager.IsConnected)
                         {
-                            EquipmentAndInspections result2 = await InspectionViewModel.Current.GetEquipmentAndInspectionsOffline(task.Id);
-                            equipmentAndInspections = result2;
+                            equipmentAndInspections = await InspectionViewModel.Current.GetEquipmentAndInspectionsOffline(task.Id);
                         }
                         else
                         {
-                            EquipmentAndInspections result3 = await InspectionViewModel.Current.GetEquipmentAndInspections(task.Id);
-                            equipmentAndInspections = result3;
+                            equipmentAndInspections = await InspectionViewModel.Current.GetEquipmentAndInspections(task.Id);
                         }
 
                         if (equipmentAndInspections != null && equipmentAndInspections.Equipment.Count > 0)
