@@ -43,8 +43,7 @@ namespace AppLibrary
         public async Task<Result> CreateTaskEquipmentResponse(TaskEquipmentResponse response)
         {
             var url = Constants.BaseUrl + string.Format("Task/CreateTaskEquipmentResponse/");
-            var result = await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -53,15 +52,13 @@ namespace AppLibrary
         public async Task<Result<int>> CreateEquipment(Equipment equipment, int replaceId = 0)
         {
             var url = Constants.BaseUrl + string.Format("Equipment/Create/?replaceId={0}", replaceId);
-            var result = await CreatePost<Result<int>>(url, equipment, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<Result<int>>(url, equipment, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> UpdateEquipment(Equipment equipment)
         {
             var url = Constants.BaseUrl + "Equipment/Update/";
-            var result = await CreatePost<Result>(url, equipment, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<Result>(url, equipment, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<List<EquipmentMinimal>> GetEquipment(List<int> equipmentIds)
@@ -69,22 +66,19 @@ namespace AppLibrary
             // Repeats the key per id, e.g. [3,7] gives equipmentIds=3&equipmentIds=7. An empty
             // list still sends one empty equipmentIds value.
             var url = Constants.BaseUrl + "Equipment/Get/?equipmentIds=" + string.Join("&equipmentIds=", equipmentIds);
-            var result = await Get<List<EquipmentMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return result;
+            return await Get<List<EquipmentMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result<List<Equipment>>> GetEquipmentFromListId(int listId)
         {
             var url = Constants.BaseUrl + "Equipment/GetFromList/?listId=" + listId.ToString();
-            var result = await Get<Result<List<Equipment>>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return result;
+            return await Get<Result<List<Equipment>>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<EquipmentAndInspections> GetEquipmentAndInspections(int taskId)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/GetEquipmentAndInspections/?taskId=" + taskId.ToString();
-            var result = await Get<EquipmentAndInspections>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return result;
+            return await Get<EquipmentAndInspections>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
         /// <summary>
         /// Posts with no body; the task id travels only in the query string.
@@ -92,16 +86,14 @@ namespace AppLibrary
         public async Task<Result<int>> CompleteInspection(int taskId)
         {
             var url = Constants.BaseUrl + "Task/CompleteInspection/?taskId=" + taskId.ToString();
-            var result = await CreatePost<Result<int>>(url, null, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<Result<int>>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> DeleteEquipment(int equipmentId, string comment = null)
         {
             // The comment is URL-encoded so that spaces, '&' and '=' cannot split the query.
             var url = Constants.BaseUrl + "Equipment/Delete/?equipmentId=" + equipmentId.ToString() + "&comment=" + HttpUtility.UrlEncode(comment);
-            var result = await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<EquipmentStorageRoot> GetStorages(DateTime? lastModified)
@@ -109,8 +101,7 @@ namespace AppLibrary
             // A null lastModified omits the filter. Otherwise the "s" sortable format is used,
             // e.g. 2021-03-04T05:06:07, with no time zone offset.
             var url = lastModified == null ? Constants.BaseUrl + "EquipmentAdministration/GetStorages" : Constants.BaseUrl + "EquipmentAdministration/GetStorages/?lastModified=" + lastModified.Value.ToString("s");
-            var result = await Get<EquipmentStorageRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return result;
+            return await Get<EquipmentStorageRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -123,22 +114,19 @@ namespace AppLibrary
             int statusId)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/MoveEquipment/";
-            var result = await CreatePost<List<(int EquipmentId, int MyStorageId, int StatusId)>>(url, new Tuple<List<(int EquipmentId, bool IsModel)>, int, int, int>(equipmentIds, masterStorageId, storageId, statusId), Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<List<(int EquipmentId, int MyStorageId, int StatusId)>>(url, new Tuple<List<(int EquipmentId, bool IsModel)>, int, int, int>(equipmentIds, masterStorageId, storageId, statusId), Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<int> CreateMainStorage(string name, int[] statusIds)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/CreateMainStorage/?name=" + HttpUtility.UrlEncode(name);
-            var result = await CreatePost<int>(url, statusIds, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<int>(url, statusIds, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<int> CreateProjectStorage(string name)
         {
             var url = Constants.BaseUrl + "EquipmentAdministration/CreateProjectStorage/?name=" + HttpUtility.UrlEncode(name);
-            var result = await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -148,15 +136,13 @@ namespace AppLibrary
         public async Task<(int oldMyStorageId, int oldMasterStorageId, int statusId)> ChangeStatus(int equipmentId, int statusId)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/ChangeStatus/?equipmentId={equipmentId}&statusId={statusId}";
-            var result = await CreatePost<(int oldMyStorageId, int oldMasterStorageId, int statusId)>(url, null, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<(int oldMyStorageId, int oldMasterStorageId, int statusId)>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<int> CreateInspectionLogEntry(int equipmentId, string note)
         {
             var url = $"{Constants.BaseUrl}EquipmentAdministration/CreateInspectionLogEntry/?equipmentId={equipmentId}&note={HttpUtility.UrlEncode(note)}";
-            var result = await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
-            return result;
+            return await CreatePost<int>(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -251,8 +237,7 @@ namespace AppLibrary
         {
             // isUpdate is formatted by bool.ToString, so the query carries "True" or "False".
             var url = $"{Constants.BaseUrl}EquipmentAdministration/ValueIsUnique/?equipmentFieldId={equipmentFieldId}&value={HttpUtility.UrlEncode(value)}&isUpdate={isUpdate}&oldValue={HttpUtility.UrlEncode(oldValue)}";
-            var result = await Get<bool>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return result;
+            return await Get<bool>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
     }
 }

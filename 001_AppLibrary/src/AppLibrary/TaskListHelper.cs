@@ -145,21 +145,17 @@ namespace AppLibrary
 
         public static async Task<Result> TakeTask(int id, DateTime? start, DateTime? end)
         {
-            var result = await AppLibrary.Service.NewDesign.TaskService.Current.TakeTask(id, start, end);
-            return result;
+            return await AppLibrary.Service.NewDesign.TaskService.Current.TakeTask(id, start, end);
 
         }
         public static async Task<Result> PlanTask(int id, DateTime? start, DateTime? end)
         {
-            var result = await AppLibrary.Service.NewDesign.TaskService.Current.TaskPlan(id, start, end);
-            return result;
+            return await AppLibrary.Service.NewDesign.TaskService.Current.TaskPlan(id, start, end);
         }
 
         public static async Task<(int Status, AppLibrary.Model.Task[] Tasks, int Total)[]> GetInitialTasks(int pageSize, int projectId, int[] statusIds, int taskListId, bool all, ScheduledTypes scheduled, IEnumerable<int> priorityIds = null, IEnumerable<int> entrepriseIds = null, int[] excludeTaskIds = null)
         {
-            var result = await AppLibrary.Service.NewDesign.TaskService.Current.GetInitialTasks(pageSize, projectId, statusIds, taskListId, all, scheduled, priorityIds, entrepriseIds, excludeTaskIds);
-
-            return result;
+            return await AppLibrary.Service.NewDesign.TaskService.Current.GetInitialTasks(pageSize, projectId, statusIds, taskListId, all, scheduled, priorityIds, entrepriseIds, excludeTaskIds);
         }
 
         /// <summary>
@@ -407,8 +403,7 @@ namespace AppLibrary
                 excludeTaskIds.AddRange(commentData.Select(x => x.TaskId).Distinct());
             }
 
-            Result result = await AppLibrary.Service.NewDesign.TaskService.Current.GetTaskCount(projectId, statusIds, showAll, scheduled, priorityIds, entrepriseIds, excludeTaskIds);
-            return result;
+            return await AppLibrary.Service.NewDesign.TaskService.Current.GetTaskCount(projectId, statusIds, showAll, scheduled, priorityIds, entrepriseIds, excludeTaskIds);
         }
 
         public struct FilterItem

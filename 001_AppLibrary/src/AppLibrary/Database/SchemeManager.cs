@@ -394,9 +394,7 @@ namespace AppLibrary.Database
             parameters.Add("Id", schemeId);
 
             // Returns null when no checklist has this id.
-            var scheme = GetScheme("WHERE Id=@Id", parameters).FirstOrDefault();
-
-            return scheme;
+            return GetScheme("WHERE Id=@Id", parameters).FirstOrDefault();
         }
 
         /// <summary>
@@ -409,9 +407,7 @@ namespace AppLibrary.Database
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("Id", schemeId);
 
-            var scheme = GetScheme(cmd, "WHERE Id=@Id", parameters).FirstOrDefault();
-
-            return scheme;
+            return GetScheme(cmd, "WHERE Id=@Id", parameters).FirstOrDefault();
         }
 
         /// <summary>

@@ -749,14 +749,12 @@ namespace AppLibrary.NewDesign
 		{
 			Result result = System.Threading.Tasks.Task.Run(async () =>
 			{
-				Result serviceResult = await ProjectService.Current.ProjectGetById(projectId);
-				return serviceResult;
+				return await ProjectService.Current.ProjectGetById(projectId);
 			}).Result;
 
 			if (result.Success)
 			{
-				Project project = result.GetData<Project>();
-				return project;
+				return result.GetData<Project>();
 			}
 			return null;
 		}

@@ -31,16 +31,14 @@ namespace AppLibrary.Service
             var url = Constants.BaseUrl + "DocumentFolders/GetByMasterProjectId?masterProjectId=" + masterProjectId;
 
             // Timeout argument of 600000, which is 10 minutes if it is in milliseconds.
-            var result = await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
-            return result;
+            return await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
 
         public async Task<Result> GetGlobalDocuments()
         {
             var url = Constants.BaseUrl + "DocumentFolders/GetGlobal";
 
-            var result = await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
-            return result;
+            return await CreateGet<List<DocumentFolder>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token);
         }
 
         public async Task<WorksheetRoot> GetExcel(string guid)
@@ -49,16 +47,14 @@ namespace AppLibrary.Service
             var url = Constants.BaseUrl + "Document/GetExcel?documentGuid=" + guid;
 
             // ConfigureAwait(false) means callers may resume off the UI thread.
-            var result = await Get<WorksheetRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token).ConfigureAwait(false);
-            return result;
+            return await Get<WorksheetRoot>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token).ConfigureAwait(false);
         }
 
         public async Task<Result> SaveExcel(string guid, List<WorksheetCell> editedCells)
         {
             var url = Constants.BaseUrl + "Document/SaveExcel?documentGuid=" + guid;
 
-            var result = await CreatePost<Result>(url, editedCells, Constants.DEFAULT_TIMEOUT).ConfigureAwait(false);
-            return result;
+            return await CreatePost<Result>(url, editedCells, Constants.DEFAULT_TIMEOUT).ConfigureAwait(false);
         }
     }
 }

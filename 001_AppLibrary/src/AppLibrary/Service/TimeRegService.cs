@@ -27,29 +27,25 @@ namespace AppLibrary.Service
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/GetSettings?projectId={0}", masterprojectId);
             // The final false is handed to Get unchanged.
-            var ret = await Get<TimeRegSetting>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return ret;
+            return await Get<TimeRegSetting>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<List<TimeReg>> GetRegistrations(int projectId)
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/GetByProject?projectId={0}", projectId);
-            var ret = await Get<List<TimeReg>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return ret;
+            return await Get<List<TimeReg>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
         
         public async Task<Result> CreateResponse(List<TimeReg> response)
         {
             var url = Constants.BaseUrl + "TimeReg/CreateMultiple";
-            var ret = await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
-            return ret;
+            return await CreatePost<Result>(url, response, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> UpdateRegistration(TimeReg registration)
         {
             var url = Constants.BaseUrl + "TimeReg/Update";
-            var ret = await CreatePost<Result>(url, registration, Constants.DEFAULT_TIMEOUT);
-            return ret;
+            return await CreatePost<Result>(url, registration, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -58,8 +54,7 @@ namespace AppLibrary.Service
         public async Task<Result> DeleteResponse(int serverId)
         {
             var url = Constants.BaseUrl + string.Format("TimeReg/Delete?id={0}", serverId);
-            var ret = await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
-            return ret;
+            return await CreatePost<Result>(url, null, Constants.DEFAULT_TIMEOUT);
         }
     }
 }

@@ -46,8 +46,7 @@ namespace AppLibrary.ViewModels
             get
             {
                 var pref = ixdaNix.App.Application.GetSharedPreferences("Melrotia", Android.Content.FileCreationMode.Private);
-                var result = pref.GetString("FirebaseToken", "");
-                return result;
+                return pref.GetString("FirebaseToken", "");
             }
             set
             {

@@ -43,8 +43,7 @@ namespace AppLibrary.Service.NewDesign
             string urlSchemeResponseGetMy = Constants.BaseUrl + string.Format("Scheme/GetOwnResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
                 menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
 
-            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(urlSchemeResponseGetMy, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);            
-            return res;
+            return await CreateGet<List<SchemeResponseHeaderMinimal>>(urlSchemeResponseGetMy, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> SchemeResponseGetAll(int menuItemId, int projectId, int from, int to, int? schemeId)
@@ -52,15 +51,13 @@ namespace AppLibrary.Service.NewDesign
             string url = Constants.BaseUrl + string.Format("Scheme/GetAllResponses/?menuItemId={0}&projectId={1}&from={2}&to={3}&schemeId={4}",
                 menuItemId, projectId, from, to, schemeId == 0 ? null : schemeId);
 
-            var res = await CreateGet<List<SchemeResponseHeaderMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<List<SchemeResponseHeaderMinimal>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> GetResponseForEdit(int headerId, bool hasScheme)
         {
             string uri = Constants.BaseUrl + string.Format("Scheme/GetResponseForEdit/?headerId={0}&hasScheme={1}", headerId, hasScheme);
-            var res = await CreateGet<SchemeResponseForEdit>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<SchemeResponseForEdit>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> DownloadReport(List<int> schemeIds)
@@ -96,8 +93,7 @@ namespace AppLibrary.Service.NewDesign
         {
             string uri = Constants.BaseUrl + string.Format("Scheme/SendSchemePdf/");
 
-            Result res = await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> SchemeByProjectIdGet(int schemeTypeId, int masterProjectId)
@@ -105,41 +101,34 @@ namespace AppLibrary.Service.NewDesign
             string url = Constants.BaseUrl + "Scheme/GetByMasterProjectId/?schemeTypeId=" + schemeTypeId + "&masterProjectId=" + masterProjectId;
 
             // ConfigureAwait(false) means the code after the await can run off the UI thread.
-            Result res = await CreateGet<List<Scheme>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
-
-            return res;
+            return await CreateGet<List<Scheme>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
         }
 
         public async Task<Result> PostResponseHeader(SchemeResponseHeader header)
         {
             string url = Constants.BaseUrl + "SchemeResponse/ResponseHeaderCreate/";            
 
-            Result res = await CreatePost(url, header, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost(url, header, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> PostResponse(SchemeQuestionResponse response)
         {
             string url = Constants.BaseUrl + "SchemeResponse/QuestionResponseCreate/";            
 
-            Result res = await CreatePost(url, response, Constants.DEFAULT_TIMEOUT);
-            return res;            
+            return await CreatePost(url, response, Constants.DEFAULT_TIMEOUT);            
         }
 
         public async Task<Result> ResponseHeaderGetNotDone(int menuItemId, int projectId)
         {
             string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderGetNotDone?menuItemId={0}&projectId={1}", menuItemId, projectId);
 
-            Result res = await CreateGet<List<SchemeResponseHeader>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
-
-            return res;
+            return await CreateGet<List<SchemeResponseHeader>>(url: url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false).ConfigureAwait(false);
         }
 
         public async Task<Result> ResponseHeaderDelete(int headerId)
         {
             string url = Constants.BaseUrl + string.Format("SchemeResponse/ResponseHeaderDelete?headerID={0}", headerId);
-            Result res = await CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost(url, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<List<MinimalSchemeData>> GetMinimalSchemeData(int projectId, int menuItemId)
@@ -148,25 +137,21 @@ namespace AppLibrary.Service.NewDesign
 
             // GetAsObject hands back the object itself, not a Result, so what a failed call
             // returns is decided by the base class.
-            var res = await GetAsObject<List<MinimalSchemeData>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await GetAsObject<List<MinimalSchemeData>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Scheme> GetSchemeById(int schemeId, int masterProjectId = 0)
         {
             string url = string.Format("{0}Scheme/GetSchemeById?schemeId={1}&masterProjectId={2}", Constants.BaseUrl, schemeId, masterProjectId);
 
-            var res = await GetAsObject<Scheme>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await GetAsObject<Scheme>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<System.Collections.Generic.List<PredefinedCheckpoint>> GetPredefinedCheckPoints(int projectId, int schemeId, int drawingRevId)
         {
             string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCheckPoints?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
 
-            var res = await GetAsObject<System.Collections.Generic.List<PredefinedCheckpoint>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await GetAsObject<System.Collections.Generic.List<PredefinedCheckpoint>>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> GetPredefinedCountForDrawing(int projectId, int schemeId, int drawingRevId)
@@ -174,8 +159,7 @@ namespace AppLibrary.Service.NewDesign
             string url = $"{Constants.BaseUrl}PredefinedCheckPoint/GetPredefinedCountForDrawing?projectId={projectId}&schemeId={schemeId}&drawingRevId={drawingRevId}";
 
             // The server reply is read as a tuple of saved and header counts.
-            var res = await CreateGet<(int countSaved, int countHeader)>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<(int countSaved, int countHeader)>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
     }
 }

@@ -39,9 +39,7 @@ namespace AppLibrary.Service.NewDesign
                                                     "&withImages=" + withDrawing.ToString() +
                                                     "&projectId=" + projectId.ToString();
 
-            var res = await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> GetTasksReadoutMetadata(System.Collections.Generic.List<int> taskStatusIds, int projectId, bool withDrawing)
@@ -53,18 +51,14 @@ namespace AppLibrary.Service.NewDesign
                                                     "&withImages=" + withDrawing +
                                                     "&projectId=" + projectId;
 
-            var res = await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<Result>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result<TaskCreateResult>> TaskUpload(AppLibrary.Model.Task task)
         {
             string uri = Constants.BaseUrl + "Task/CreateTask/";
 
-            Result<TaskCreateResult> res = await CreatePost<Result<TaskCreateResult>>(uri, task, Constants.DEFAULT_TIMEOUT);
-
-            return res;
+            return await CreatePost<Result<TaskCreateResult>>(uri, task, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -76,8 +70,7 @@ namespace AppLibrary.Service.NewDesign
             // and must read the data out of it itself.
             string uri = $"{Constants.BaseUrl}Task/GetTask/?taskId={taskId}";
             
-            var res = await CreateGet<AppLibrary.Model.Task>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<AppLibrary.Model.Task>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> GetTasksById(string taskIds)
@@ -86,8 +79,7 @@ namespace AppLibrary.Service.NewDesign
             // the caller has to format the list the way the server expects.
             string uri = Constants.BaseUrl + "Task/GetTaskByIds/?taskIds=" + taskIds;
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -128,9 +120,7 @@ namespace AppLibrary.Service.NewDesign
 
             uri += $"&from={from}&to={to}";
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -177,9 +167,7 @@ namespace AppLibrary.Service.NewDesign
 
             uri += $"&from={from}&to={to}";
 
-            var res = await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<System.Collections.Generic.List<AppLibrary.Model.Task>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -282,8 +270,7 @@ namespace AppLibrary.Service.NewDesign
 
             // The uri argument is named, then the remaining arguments follow by position; that
             // order is allowed in C# 7.2 and later.
-            var res = await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(url: uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<System.Collections.Generic.List<MinimalTaskData>>(url: uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -296,8 +283,7 @@ namespace AppLibrary.Service.NewDesign
             string uri = Constants.BaseUrl + string.Format($"Task/Delete?taskId={taskId}");
 
             // The post has no body; the id travels in the query string.
-            var res = await CreatePost<Result>(uri, null, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost<Result>(uri, null, Constants.DEFAULT_TIMEOUT);
         }
 
         /// <summary>
@@ -325,8 +311,7 @@ namespace AppLibrary.Service.NewDesign
             // The upload type is formatted by its enum name, not its number, unlike scheduled
             // elsewhere.
             string uri = Constants.BaseUrl + string.Format("Task/DoneUploading/?id={0}&type={1}", taskId, uploadType);
-            var res = await CreateGet<bool>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-            return res;
+            return await CreateGet<bool>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         /// <summary>
@@ -364,9 +349,7 @@ namespace AppLibrary.Service.NewDesign
                 uri += $"&excludeTaskIds[]=" + string.Join("&excludeTaskIds[]=", excludeTaskIds);
             }            
 
-            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<System.Collections.Generic.Dictionary<int, int>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> GetTaskCounts(int projectId)
@@ -375,17 +358,14 @@ namespace AppLibrary.Service.NewDesign
             // key.
             string uri = $"{Constants.BaseUrl}MenuItem/GetBadges?projectId={projectId}";            
 
-            var res = await CreateGet<System.Collections.Generic.Dictionary<int, int[]>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
-
-            return res;
+            return await CreateGet<System.Collections.Generic.Dictionary<int, int[]>>(uri, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, false);
         }
 
         public async Task<Result> TaskSendRapport(ServiceEmailRapport mail)
         {
             string uri = Constants.BaseUrl + string.Format("Task/SendTaskPdf/");
 
-            Result res = await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost<Result>(uri, mail, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> TakeTask(int id, System.DateTime? start, System.DateTime? end)
@@ -396,8 +376,7 @@ namespace AppLibrary.Service.NewDesign
             string sEnd = end.HasValue ? end.Value.ToString("s") : "";
             // The ':' characters in the times are not encoded, which query strings allow.
             string uri = Constants.BaseUrl + string.Format("Task/Take/?id={0}&start={1}&end={2}", id, sStart, sEnd);
-            var res = await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
         }
 
         public async Task<Result> TaskPlan(int id, System.DateTime? start, System.DateTime? end)
@@ -405,8 +384,7 @@ namespace AppLibrary.Service.NewDesign
             string sStart = start.HasValue ? start.Value.ToString("s") : "";
             string sEnd = end.HasValue ? end.Value.ToString("s") : "";
             string uri = Constants.BaseUrl + string.Format("Task/Plan/?id={0}&start={1}&end={2}", id, sStart, sEnd);
-            var res = await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
-            return res;
+            return await CreatePost(uri, null, Constants.DEFAULT_TIMEOUT);
         }
 
     }

@@ -1028,9 +1028,7 @@ namespace AppLibrary.ViewModels.NewDesign
 
             task = result.Data as Task;
 
-            bool success = await Init(task);
-
-            return success;
+            return await Init(task);
         }
 
         /// <summary>

@@ -834,8 +834,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
             h = h + 1;
             float g = (float)h / 3;
             g = g - 0.01f;
-            int index = (int)g;
-            return index;
+            return (int)g;
         }
 
         /// <summary>
@@ -1665,8 +1664,7 @@ namespace AppLibrary.ViewModels.NewArchitecture.EquipmentAdministration
         public async Task<byte[]> GetThumbnail(int index, EquipmentDocumentType type)
         {
             EquipmentDocument document = type == EquipmentDocumentType.Document ? _manuals[index] : _receipts[index];
-            byte[] thumbnail = await EquipmentAdministrationHelper.LoadThumbnailForDocument(document, _cancellationToken);
-            return thumbnail;
+            return await EquipmentAdministrationHelper.LoadThumbnailForDocument(document, _cancellationToken);
         }
 
         public EquipmentDocument[] GetDocuments()
