@@ -12,7 +12,7 @@ DATA="$(cd "${1:-data}" && pwd)"
 [ $# -gt 0 ] && [ -f "$1" ] && set -- "$(cd "$(dirname "$1")" && pwd)/$(basename "$1")"
 HOST="$ROOT/stubs/Host/bin/Debug/net48/Host.exe"
 SERVER="$ROOT/stubs/Server/bin/Debug/net48/Server.exe"
-if [ ! -f "$HOST" ] || [ ! -f "$SERVER" ] || [ -n "$(find "$ROOT/001_AppLibrary" "$ROOT/002_PelvirelVusikview" "$ROOT/stubs" \
+if [ ! -f "$HOST" ] || [ ! -f "$SERVER" ] || [ -n "$(find "$ROOT/AppLibrary" "$ROOT/PelvirelVusikview" "$ROOT/stubs" \
     \( -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name 'seed*.json' \) -newer "$HOST" -print | head -1)" ]; then
   dotnet build "$ROOT/FieldApp.slnx" -nologo -v q >&2
 fi
@@ -32,4 +32,4 @@ for i in $(seq 100); do
 done
 export FIELDAPP_BASE_URI="http://127.0.0.1:$PORT/{0}/"
 export HOME="$DATA"
-mono --debug "$HOST" --app "$ROOT/001_AppLibrary" --data "$DATA" "$@"
+mono --debug "$HOST" --app "$ROOT/AppLibrary" --data "$DATA" "$@"

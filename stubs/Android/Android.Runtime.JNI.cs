@@ -1,5 +1,5 @@
 // Stand-in for the Android platform: the JNI part of Mono.Android (Android.Runtime.JNIEnv, JValue, JNINativeWrapper, the
-// JNI members of Java.Lang.Object, Java.Lang.Enum and Java.Lang.Thread), as the bound view 002_PelvirelVusikview calls it.
+// JNI members of Java.Lang.Object, Java.Lang.Enum and Java.Lang.Thread), as the bound view PelvirelVusikview calls it.
 // There is no JVM on the host: JNIEnv keeps a table of fake Java classes and objects (fields by name, arrays, enum
 // constants) reached through handles and member ids, and runs the few Java method bodies of the bound jar that it knows
 // (pelvirel/vusikview/VusikView, below: it keeps its FallNotesState in the field "state" and its images in "images").

@@ -16,7 +16,7 @@
 //   wait [SECONDS]     lets background work (downloads, uploads) go on for a while (default 1 s)
 //   restart            closes every screen and opens the app again from its launcher
 //   back, quit
-// Usage: mono Host.exe [--app APPDIR] [--data DATADIR] [COMMANDFILE]. APPDIR is the 001_AppLibrary folder (default: found
+// Usage: mono Host.exe [--app APPDIR] [--data DATADIR] [COMMANDFILE]. APPDIR is the AppLibrary folder (default: found
 // above this program or the working folder, or ANDROID_APP_DIR); DATADIR keeps the app's data (default ./data, or
 // ANDROID_DATA_DIR); HOME should be DATADIR too, as the app keeps its SQLite files in the personal folder.
 using System;
@@ -39,7 +39,7 @@ namespace Host
             app = app ?? new[] { AppDomain.CurrentDomain.BaseDirectory, Environment.CurrentDirectory }.Select(FindApp).FirstOrDefault(d => d != null);
             if (app == null)
             {
-                Console.Error.WriteLine("The app folder (001_AppLibrary) was not found; give it with --app.");
+                Console.Error.WriteLine("The app folder (AppLibrary) was not found; give it with --app.");
                 return 2;
             }
             var session = new Session();
@@ -63,8 +63,8 @@ namespace Host
         static string FindApp(string dir)
         {
             for (var d = new DirectoryInfo(dir); d != null; d = d.Parent)
-                if (File.Exists(Path.Combine(d.FullName, "001_AppLibrary", "FieldApp.csproj")))
-                    return Path.Combine(d.FullName, "001_AppLibrary");
+                if (File.Exists(Path.Combine(d.FullName, "AppLibrary", "FieldApp.csproj")))
+                    return Path.Combine(d.FullName, "AppLibrary");
             return null;
         }
     }
