@@ -50,6 +50,21 @@ namespace AppOnHost.Tests
             Assert.Contains("Nordbyg A/S", shown);
             Assert.Contains("Skolen i Nordby", shown);
             Assert.NotNull(ServerUser("anna")["Devices"][LoginModel.Current.DeviceIdentifier]);
+
+            // A user name with a plus reaches the server as typed.
+            var kim = new JObject(ServerUser("carl")) { ["Id"] = 97, ["Username"] = "kim+vagt", ["Password"] = "Kim2024!", ["OneTimePassword"] = false, ["ProjectIds"] = new JArray() };
+            ((JArray)AppOnHost.Server.Data["Users"]).Add(kim);
+            try
+            {
+                ToLoginScreen();
+                TryLogIn("4711", "kim+vagt", "Kim2024!");
+                Assert.IsType<ProjectActivity>(AppOnHost.Session.Activity);
+                ToLoginScreen();
+            }
+            finally
+            {
+                kim.Remove();
+            }
         }
 
         [Fact]
@@ -83,6 +98,14 @@ namespace AppOnHost.Tests
         public void AOneTimePasswordMustBeReplacedBeforeTheStartPage()
         {
             ToLoginScreen();
+            Assert.Contains("dialog AlertDialog \"Create new password\"", TryLogIn("4711", "carl", "Start123"));
+            // A change the server refuses keeps the dialog open with an error.
+            ServerUser("carl")["Password"] = "Start124";
+            AppOnHost.Run("type \"New password\" Carl2024!", "type \"Repeat password\" Carl2024!", "dialog Save");
+            AppOnHost.WaitFor(() => AppOnHost.Run("show").Contains("message \"Error\""));
+            Assert.IsType<LoginActivity>(AppOnHost.Session.Activity);
+            ServerUser("carl")["Password"] = "Start123";
+            AppOnHost.Run("restart");
             Assert.Contains("dialog AlertDialog \"Create new password\"", TryLogIn("4711", "carl", "Start123"));
             Assert.Contains("The passwords do not match.", AppOnHost.Run("type \"New password\" Carl2024!", "type \"Repeat password\" Carl2025!", "dialog Save", "show"));
             AppOnHost.Run("type \"New password\" Carl2024!", "type \"Repeat password\" Carl2024!", "dialog Save");

@@ -174,7 +174,7 @@ namespace AppLibrary
             return result;
         }
 
-        public async Task UpdatePassword(string newPassword)
+        public async Task<Result> UpdatePassword(string newPassword)
         {
             Result result = await LoginService.Current.UpdatePassword(newPassword);
             if (result != null && result.Success)
@@ -182,6 +182,7 @@ namespace AppLibrary
                 User.Password = newPassword;
                 LoginDBHandler.Current.Save(User);
             }
+            return result;
         }
         
         public Task<Result> Logout(string deviceId)

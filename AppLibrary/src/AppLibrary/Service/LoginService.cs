@@ -23,9 +23,9 @@ namespace AppLibrary.Service
         public Task<Result> Login(string companyId, string userName, string password, string phoneBrand, string phoneModel, string versionNr, string phoneOS, string deviceIdentifier, string firebaseDeviceToken)
         {
             string url = string.Format(Constants.BaseUri, "api");
-            string requestUrl = url + "Login/Login/?companyid=" + companyId + "&userName=" + userName.Replace("&","%26") + "&password=" + HttpUtility.UrlEncode(password)
-               + "&phonebrand=" + phoneBrand + "&phonemodel=" + phoneModel + "&versionNr=" + versionNr + "&phoneOsVersion=" + phoneOS
-               + "&deviceIdentifier=" + deviceIdentifier + "&firebaseToken=" + firebaseDeviceToken;
+            string requestUrl = url + "Login/Login/?companyid=" + HttpUtility.UrlEncode(companyId) + "&userName=" + HttpUtility.UrlEncode(userName) + "&password=" + HttpUtility.UrlEncode(password)
+               + "&phonebrand=" + HttpUtility.UrlEncode(phoneBrand) + "&phonemodel=" + HttpUtility.UrlEncode(phoneModel) + "&versionNr=" + HttpUtility.UrlEncode(versionNr) + "&phoneOsVersion=" + HttpUtility.UrlEncode(phoneOS)
+               + "&deviceIdentifier=" + HttpUtility.UrlEncode(deviceIdentifier) + "&firebaseToken=" + HttpUtility.UrlEncode(firebaseDeviceToken);
 
             var result = CreateGet<LoginResult>(requestUrl, Constants.DEFAULT_TIMEOUT,_defaultCts.Token,true);
             return result;

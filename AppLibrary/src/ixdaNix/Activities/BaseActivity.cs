@@ -867,8 +867,11 @@ namespace ixdaNix.Activities
                 else
                 {
                     string newPass = editTexts[0].Text;
-                    await LoginHelper.Current.UpdatePassword(newPass);
-                    StartActivity(page);
+                    var result = await LoginHelper.Current.UpdatePassword(newPass);
+                    if (result != null && result.Success)
+                        StartActivity(page);
+                    else
+                        ShowChangePasswordAlert(page, result?.Message ?? GeneralTexts.TextError);
                 }
             });
 

@@ -29,7 +29,7 @@ namespace AppLibrary.Service.NewDesign
         /// </summary>
         public Task<Result> SendOneTimePassword(string companyId, string userName)
         {
-            string url = string.Format(Constants.BaseUri, "api") + "Password/SendOneTimePassword/?companyid=" + companyId + "&userName=" + userName.Replace("&", "%26");
+            string url = string.Format(Constants.BaseUri, "api") + "Password/SendOneTimePassword/?companyid=" + System.Web.HttpUtility.UrlEncode(companyId) + "&userName=" + System.Web.HttpUtility.UrlEncode(userName);
             return CreateGet<bool>(url, Constants.DEFAULT_TIMEOUT, _defaultCts.Token, true);
         }
     }
