@@ -32,9 +32,11 @@ namespace AppLibrary.Service
 				request.Method = "GET";
 				request.Timeout = timeout;
 				request.ContentType = "application/json";
-				// A body is written to a GET request; the stream is opened before the auth header
-				// is set, so any headers set after this point may not be applied.
-				AddObjectToRequestStream(postDate, request);
+				// A GET request carries no body, so postDate is written only for other verbs.
+				if (request.Method != "GET")
+				{
+					AddObjectToRequestStream(postDate, request);
+				}
 
 				if (!disableAuth)
 				{

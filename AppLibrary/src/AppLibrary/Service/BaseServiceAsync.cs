@@ -173,9 +173,9 @@ namespace AppLibrary.Service
                         var content = reader.ReadToEnd();
                         var data = JsonConvert.DeserializeObject<Model.Result>(content);
                         // Data.ToString() must produce JSON text for T. For an object or array
-                        // token it does. A bare string value yields its unquoted text, which then
-                        // parses as JSON in its own right.
-                        result = JsonConvert.DeserializeObject<T>(data.Data.ToString());
+                        // token it does. A bare string value yields its unquoted text, which is
+                        // the result itself when T is string.
+                        result = typeof(T) == typeof(string) ? (T)(object)data.Data.ToString() : JsonConvert.DeserializeObject<T>(data.Data.ToString());
                     }
                 }
 
