@@ -312,6 +312,7 @@ namespace AppLibrary.NewDesign {
 					if(QuestionResponseViewModel.Current.CurrentHeader != null){
 						return QuestionResponseViewModel.Current.CurrentHeader.Name;
 					}
+					name = _predefinedText ?? name;
 				}else if(Mode == PlacementMode.Task){
 					if(TaskModel.Current.Task != null){
 						return TaskModel.Current.Task.Name;
@@ -339,7 +340,7 @@ namespace AppLibrary.NewDesign {
 
 							Helper.Current.SchemeResponseHeaderUpdateOnlyHeader(QuestionResponseViewModel.Current.CurrentHeader);
 						}else{
-							// With no header yet, the text is only kept in this instance.
+							// With no header yet, the text is kept in this instance, and Text reads it back.
 							_predefinedText = value;
 						}
 					}else if (Mode == PlacementMode.Task){

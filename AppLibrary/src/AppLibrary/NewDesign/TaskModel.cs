@@ -848,7 +848,7 @@ namespace AppLibrary.NewDesign
 				toConvert = filteredTasks;
 			}
 
-			Result countResult = null;
+			Result countResult = Service.TaskService.Current.GetTaskCount(menuItemId, projectId);
 			Dictionary<int, int> countDict = new Dictionary<int, int>();
 			if (countResult != null && countResult.Success)
 			{
@@ -859,7 +859,7 @@ namespace AppLibrary.NewDesign
 					if (countDict.ContainsKey(uTask.OldStatus))
 					{
 						countDict[uTask.OldStatus]--;
-						countDict[uTask.NewStatus]++;
+						countDict[uTask.NewStatus] = (countDict.TryGetValue(uTask.NewStatus, out var newCount) ? newCount : 0) + 1;
 					}
 				}
 			}

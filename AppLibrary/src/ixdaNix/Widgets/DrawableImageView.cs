@@ -430,6 +430,9 @@ namespace ixdaNix.Widgets
                                 mIsDoubleTap = true;
                                 mDoubleTapX = (int)e.GetX();
                                 mDoubleTapY = (int)e.GetY();
+                                // The first tap of the double tap placed a marker; it is taken back.
+                                if (coordinates.Count > 0)
+                                    coordinates.RemoveAt(coordinates.Count - 1);
                             }
 
                             mLastTime = DateTimeExtensions.CurrentTimeMillis();
@@ -497,6 +500,7 @@ namespace ixdaNix.Widgets
                                 {
                                     MaxZoomTo(mDoubleTapX, mDoubleTapY);
                                     Cutting();
+                                    if (OrigImg != null) { mCanvas.DrawBitmap(OrigImg, 0, 0, null); }
                                     Draw();
                                     Invalidate();
                                 }
@@ -543,7 +547,7 @@ namespace ixdaNix.Widgets
                         hasPanned = false;
                     else
                     {
-                        if (!hasMultiplePointers)
+                        if (!hasMultiplePointers && !mIsDoubleTap)
                         {
 
                             if (e.PointerCount == 1)

@@ -48,10 +48,12 @@ namespace AppLibrary.ViewModels.NewDesign
         private Drawing drawing;
 
         /// <summary>
-        /// Static, so it is shared by every instance; the constructor and finalizer both reset it
-        /// to null, and CreateMarking sets it.
+        /// Static, so it is shared by every instance; the constructor and the newest instance's
+        /// finalizer reset it to null, and CreateMarking sets it.
         /// </summary>
         public static string LocationText { get; set; } = null;
+        private static int lastInstanceNumber;
+        private readonly int instanceNumber = ++lastInstanceNumber;
 
         public byte[] DrawingImage => drawing.Image;
         public int DrawingRevId => drawing.RevId;
@@ -65,12 +67,13 @@ namespace AppLibrary.ViewModels.NewDesign
         }
 
         /// <summary>
-        /// Clears the shared LocationText when the instance is collected, so it can wipe a value
-        /// set by a newer instance at an unpredictable time.
+        /// Clears the shared LocationText when the newest instance is collected; an older one
+        /// leaves the value that a newer instance set.
         /// </summary>
         ~PredefinedRegistrationModel()
         {
-            LocationText = null;
+            if (instanceNumber == lastInstanceNumber)
+                LocationText = null;
         }
 
         /// <summary>

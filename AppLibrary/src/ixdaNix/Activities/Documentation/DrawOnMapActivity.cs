@@ -100,16 +100,11 @@ namespace ixdaNix.Activities.Documentation
         }
 
         /// <summary>
-        /// Replaces any earlier marking: the old one is deleted first, then the new drawing is
-        /// saved and its id stored on success.
+        /// Replaces any earlier marking: the new drawing is saved, and on success the old one is
+        /// deleted and the new id stored.
         /// </summary>
         public async Task SaveMapMarking()
         {
-            if(LocationModel.Current.MapMarkingId > 0)
-            {
-                LocationModel.Current.DeleteMapMarking();
-            }
-
             byte[] image;
 
             using (MemoryStream stream = new MemoryStream())
@@ -138,8 +133,10 @@ namespace ixdaNix.Activities.Documentation
 
             if(result.Success)
             {
-                // On failure MapMarkingId keeps its old value even though the old marking was
-                // already deleted above.
+                if(LocationModel.Current.MapMarkingId > 0)
+                {
+                    LocationModel.Current.DeleteMapMarking();
+                }
                 LocationModel.Current.MapMarkingId = (int)result.Data;
             }
 

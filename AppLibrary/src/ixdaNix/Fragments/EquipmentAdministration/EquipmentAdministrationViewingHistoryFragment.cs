@@ -42,6 +42,10 @@ namespace ixdaNix.Fragments.EquipmentAdministration
 
         private EquipmentAdministrationViewingViewModel _viewModel;
 
+        public EquipmentAdministrationViewingHistoryFragment() : base()
+        {
+        }
+
         public EquipmentAdministrationViewingHistoryFragment(EquipmentAdministrationViewingViewModel viewModel) : base()
         {
             this._viewModel = viewModel;

@@ -70,6 +70,10 @@ namespace ixdaNix.Fragments.EquipmentAdministration
 
 		BaseActivity BaseActivity => Activity as BaseActivity;
 
+		public EquipmentAdministrationViewingInfoFragment()
+		{
+		}
+
 		public EquipmentAdministrationViewingInfoFragment(EquipmentAdministrationViewingViewModel viewModel)
 		{
 			_viewModel = viewModel;
