@@ -349,6 +349,7 @@ namespace AppOnHost.Tests
             AppOnHost.Run("click drawer_equipment_administration", "click equipment_administration_list_move_button");
             AppOnHost.Run("item recyclerView " + Row("Container 1"), "dialog \"Til reparation\"");
             Assert.IsType<ixdaNix.Activities.EquipmentAdministration.EquipmentAdministrationScanActivity>(AppOnHost.Session.Activity);
+            Assert.Contains("(empty list)", AppOnHost.Run("scan EL-2002", "click scannedequipment_button_remove", "show"));
             Assert.Contains("(Status: 'Til reparation')", AppOnHost.Run("scan EL-2004", "click theBUTTON", "show"));
             Assert.Equal(1, (int)ServerItem("Equipment", 6)["StorageId"]);
             AppOnHost.Run("dialog 0", "back");
